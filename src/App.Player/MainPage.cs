@@ -1,0 +1,398 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Threading;
+using libmpv.Extensions;
+using belreren.M3U.Models;
+using belreren.M3U.Xtream.Entities;
+
+namespace App.Player
+{
+    public sealed partial class MainPage
+    {
+        private sealed partial class CategoryItemFactory
+        {
+            internal void BuildCategoryItem()
+            {
+                ComboBoxItem item = new ComboBoxItem { Content = Category.title, Tag = Category.id, Focusable = true };
+                item.PreviewMouseDown += new MouseButtonEventHandler(Owner.OnVodItemMouseDown);
+                Owner.vodGroupBox.Items.Add(item);
+            }
+        }
+
+        private sealed class ElementClickHelper
+        {
+            public FrameworkElement Element;
+
+            public MainPage Owner;
+
+            internal void HandleElementClick(object sender, EventArgs e)
+            {
+                Owner.RemovePage(Element);
+            }
+        }
+
+        private sealed class CategoryLoader
+        {
+            public PlaylistRequest Playlist;
+
+            public kz Host;
+
+            internal async Task LoadCategoriesAsync()
+            {
+                MainPage page = Host.con;
+                if (Playlist.GetFirstList() != null && Playlist.GetFirstList().Count > 0)
+                {
+                    page.channelColumn.Visibility = page.GetLogoShown() ? Visibility.Visible : Visibility.Collapsed;
+                    page.sourceEntries.bcp((List<M3UEntry>)(object)Playlist.GetFirstList(), page.epgCancellation.Token);
+                }
+                else
+                {
+                    if (page.epgCancellation != null && !page.epgCancellation.IsCancellationRequested)
+                    {
+                        page.epgCancellation.Cancel();
+                        page.epgCancellation = null;
+                    }
+                    page.epgCancellation = new CancellationTokenSource();
+                    if (page.accountType != 'X')
+                    {
+                        if (Host.com == StringResolver.ResolveString(2108067232))
+                        {
+                            Playlist = await ChannelService.ql(Host.com, page.GetMacAddress(), StringExtensions.Empty, page.epgCancellation.Token);
+                        }
+                        else
+                        {
+                            Playlist = await ChannelService.qo(Host.com, page.GetMacAddress(), StringExtensions.Empty, page.epgCancellation.Token);
+                        }
+
+                        if (Playlist.GetFirstList() != null && Playlist.GetFirstList().Count > 0)
+                        {
+                            page.SetPortalAddress(Playlist.GetSuffix());
+                            page.channelColumn.Visibility = page.GetLogoShown() ? Visibility.Visible : Visibility.Collapsed;
+                            page.sourceEntries.bcp((List<M3UEntry>)(object)Playlist.GetFirstList(), page.epgCancellation.Token);
+                        }
+                    }
+                }
+
+                Host.col.IsArcsActive = false;
+                page.PopPage();
+                if (page.PlaylistGrid.Visibility != Visibility.Visible)
+                {
+                    page.SlidePlaylist();
+                }
+            }
+        }
+
+        private sealed class AudioTrackState
+        {
+            public string Selected;
+
+            public MainPage Owner;
+
+            internal void AddLanguageItem(KeyValuePair<string, string> pair)
+            {
+                if (StringExtensions.Any(pair.Key))
+                {
+                    MenuItem item = new MenuItem { Header = pair.Key };
+                    if (Selected == pair.Value) item.IsChecked = true;
+                    item.Click += new RoutedEventHandler(Owner.OnSubtitleClick);
+                    Owner.previousMenuItem.Items.Add(item);
+                }
+            }
+        }
+
+        private sealed class OpenFileState
+        {
+            public LoadingDialog ArcsView;
+
+            public OpenFileInfo Owner;
+
+            internal void HandleStopClick(object sender, RoutedEventArgs e)
+            {
+                if (Owner.Owner.epgCancellation != null && !Owner.Owner.epgCancellation.IsCancellationRequested)
+                {
+                    Owner.Owner.epgCancellation.Cancel();
+                }
+                UiDispatcher.RunOnUi(new Action(ResetPlayback));
+            }
+
+            internal void ResetPlayback()
+            {
+                ArcsView.IsArcsActive = false;
+                Owner.Owner.PopPage();
+            }
+
+            internal async Task StopAsync()
+            {
+                ApplyEntriesHandler handler = new ApplyEntriesHandler();
+                handler.cyl = this;
+                handler.cyk = await PlaylistService.LoadFromFileAsync(Owner.Url, Owner.Owner.epgCancellation.Token);
+                if (handler.cyk != null && handler.cyk.Count > 0)
+                {
+                    await UiDispatcher.PostWithSendPriority(new Action(handler.ApplyEntries));
+                }
+                UiDispatcher.InvokeBlocking(new Action(ApplyStoppedState));
+            }
+
+            internal void ApplyStoppedState()
+            {
+                ArcsView.IsArcsActive = false;
+                Owner.Owner.PopPage();
+            }
+        }
+
+        private sealed class SubtitleApplier
+        {
+            public string SubtitlePath;
+
+            public SubtitleLoadState Context;
+
+            internal void ApplySubtitle()
+            {
+                MainPage page = Context.Source.parent.cpj.czs;
+                page.mediaPlayer.RemoveSubtitle();
+                page.mediaPlayer.AddSubtitle(SubtitlePath);
+                page.NotificationMessage = string.Concat(StringResolver.ResolveString(2108067307), StringExtensions.SafeFileName(Context.Source.parent.cpj.czr));
+            }
+        }
+
+        private sealed class ReloadStateMachine : IAsyncStateMachine
+        {
+            public int State;
+
+            public AsyncVoidMethodBuilder Builder;
+
+            public object Sender;
+
+            public EventArgs Args;
+
+            public MainPage Owner;
+
+            private TaskAwaiter Awaiter;
+
+            void IAsyncStateMachine.MoveNext()
+            {
+                try
+                {
+                    TaskAwaiter awaiter;
+                    if (State != 0)
+                    {
+                        Owner.StopPlaybackAsync();
+                        awaiter = UiDispatcher.PostWithSendPriority(new Action(Owner.LoadTrackMenus)).GetAwaiter();
+                        if (!awaiter.IsCompleted)
+                        {
+                            State = 0;
+                            Awaiter = awaiter;
+                            ReloadStateMachine machine = this;
+                            Builder.AwaitUnsafeOnCompleted(ref awaiter, ref machine);
+                            return;
+                        }
+                    }
+                    else
+                    {
+                        awaiter = Awaiter;
+                        Awaiter = default(TaskAwaiter);
+                        State = -1;
+                    }
+                    awaiter.GetResult();
+                }
+                catch (Exception ex)
+                {
+                    State = -2;
+                    Builder.SetException(ex);
+                    return;
+                }
+                State = -2;
+                Builder.SetResult();
+            }
+
+            void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+            {
+            }
+        }
+
+        private sealed class ChannelLoader
+        {
+            public IList Items;
+
+            public MainPage Owner;
+        }
+
+        private sealed class ComboItemMatcher
+        {
+            public string Expected;
+
+            internal bool MatchesItem(ComboBoxItem item) => item != null && StringExtensions.EqualsFast((string)item.Content, Expected);
+        }
+
+        private sealed class FileDropHandler
+        {
+            public string Expected;
+
+            internal bool Matches(string value) => value == Expected;
+        }
+
+        private sealed class StopHandler
+        {
+            public LoadingDialog ArcsView;
+
+            public string Url;
+
+            public MainPage Owner;
+
+            internal void HandleStopClick(object sender, RoutedEventArgs e)
+            {
+                if (Owner.epgCancellation != null && !Owner.epgCancellation.IsCancellationRequested)
+                {
+                    Owner.epgCancellation.Cancel();
+                }
+                if (Owner.loadCancellation != null && !Owner.loadCancellation.IsCancellationRequested)
+                {
+                    Owner.loadCancellation.Cancel();
+                }
+                UiDispatcher.RunOnUi(new Action(ResetPlayback));
+            }
+
+            internal void ResetPlayback()
+            {
+                ArcsView.IsArcsActive = false;
+                Owner.PopPage();
+            }
+
+            internal async Task StopAsync()
+            {
+                ReloadEntriesHandler handler = new ReloadEntriesHandler();
+                handler.cxx = this;
+                if (Owner.accountType == 'X')
+                {
+                    handler.cxw = await XtreamApi.LoadVodPlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), Url, Owner.epgCancellation.Token);
+                }
+                else
+                {
+                    handler.cxw = await ChannelService.qm(Url, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
+                }
+
+                await UiDispatcher.InvokeForResult<Task>(new Func<Task>(handler.ReloadEntries), DispatcherPriority.Send);
+                if (Owner.epgCancellation != null && !Owner.epgCancellation.IsCancellationRequested)
+                {
+                    Owner.epgCancellation.Cancel();
+                    Owner.epgCancellation = null;
+                }
+
+                if (Owner.GetLogoShown())
+                {
+                    await Owner.LoadSourceAsync(ArcKind.Epg, Owner.loadCancellation.Token);
+                }
+                else if (Owner.loadCancellation != null)
+                {
+                    Owner.loadCancellation.Cancel();
+                    Owner.loadCancellation = null;
+                }
+            }
+        }
+
+        private sealed class SubtitleTrackState
+        {
+            public string Expected;
+
+            public MainPage Owner;
+
+            internal void AddTrackItem(KeyValuePair<string, string> pair)
+            {
+                if (StringExtensions.Any(pair.Key))
+                {
+                    MenuItem item = new MenuItem { Header = pair.Key };
+                    if (Expected == pair.Value) item.IsChecked = true;
+                    item.Click += new RoutedEventHandler(Owner.OnVideoClick);
+                    Owner.rewindMenuItem.Items.Add(item);
+                }
+            }
+        }
+
+        private sealed class OpenFileInfo
+        {
+            public string Url;
+
+            public string Expected;
+
+            public MainPage Owner;
+
+            internal bool Matches(string value) => value == Expected;
+        }
+
+        private sealed class SubtitleLoadState
+        {
+            public LoadingDialog ArcsView;
+
+            public ClipboardOpenState Source;
+
+            internal void ProcessSubtitle()
+            {
+                string text = Source.parent.cpj.czq == 1 ? Source.parent.cpj.czr : UpdateChecker.DownloadText(Source.parent.cpj.czr);
+                if (StringExtensions.Any(text))
+                {
+                    SubtitleApplier applier = new SubtitleApplier();
+                    applier.Context = this;
+                    applier.SubtitlePath = null;
+                    if (Source.parent.cpj.czq != 1)
+                    {
+                        applier.SubtitlePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringResolver.ResolveString(2108067322) + Source.parent.cpi);
+                        File.WriteAllText(applier.SubtitlePath, text);
+                    }
+                    else if (File.Exists(text))
+                    {
+                        applier.SubtitlePath = text;
+                    }
+
+                    if (StringExtensions.Any(applier.SubtitlePath))
+                    {
+                        UiDispatcher.InvokeBlocking(new Action(applier.ApplySubtitle));
+                    }
+                }
+                UiDispatcher.InvokeBlocking(new Action(FinishProcessing));
+            }
+
+            internal void FinishProcessing()
+            {
+                ArcsView.IsArcsActive = false;
+                Source.parent.cpj.czs.PopPage();
+            }
+        }
+
+        private sealed partial class KeyDownState : IAsyncStateMachine
+        {
+            public int State;
+
+            public AsyncVoidMethodBuilder Builder;
+
+            public object Sender;
+
+            public KeyEventArgs Args;
+
+            public MainPage Owner;
+
+            private bool IsProcessing;
+
+            private MagUserInfo Info;
+
+            private MagUserInfo FallbackInfo;
+
+            private long Id;
+
+            private string Name;
+
+            private string Path;
+
+            private ErrorMessageFormatter ProcessingState;
+
+            private TaskAwaiter<MagUserInfo> Awaiter;
+        }
+    }
+}

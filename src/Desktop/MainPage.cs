@@ -1,0 +1,316 @@
+#pragma warning disable IDE1006 // Naming Styles
+#pragma warning disable CS1591 // Missing XML comment for publicly visible type or member 'Type_or_Member'
+#pragma warning disable CA1707 // Identifiers should not contain underscores
+#pragma warning disable CS8632 // The annotation for nullable reference types should only be used in code within a '#nullable' annotations context.
+
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Interop;
+using System.Windows.Media;
+using System.Windows.Media.Effects;
+using System.Windows.Threading;
+using System.Windows.Media.Animation;
+
+using libmpv;
+using libmpv.Extensions;
+
+using belreren.Dll;
+using belreren.M3U;
+using belreren.M3U.Models;
+using belreren.M3U.Xtream.Entities;
+using belreren.User_Control;
+using belreren.User_Control.Popups;
+using belreren.User_Control.Popups.Loader;
+using belreren.User_Control.Popups.Loader.External;
+
+namespace App.Player
+{
+    public sealed partial class MainPage : Page, System.ComponentModel.INotifyPropertyChanged, System.Windows.Markup.IComponentConnector
+    {
+
+        private async void PlayEntryAsync(M3UEntry me)
+        {
+            if (GetVodLoading()) return;
+            SetVodLoading(true);
+            forwardMenuItem.IsEnabled = false;
+            if (!GetSyncing())
+            {
+                autoHideTimer = new DispatcherTimer(DispatcherPriority.Background) { Interval = new System.TimeSpan(0, 0, 0, 0, 500), IsEnabled = false };
+                autoHideTimer.Tick += OnMediaPaused;
+                mediaPlayer.MediaPaused += OnMediaHalted;
+                mediaPlayer.MediaResumed += OnMediaResumed;
+                mediaPlayer.MediaLoaded += OnMediaLoaded;
+                mediaPlayer.MediaError += OnMediaErrorAsync;
+                mediaPlayer.MediaFinished += OnMediaFinished;
+                mediaPlayer.MediaUnloaded += OnMediaStopping;
+                mediaPlayer.MediaTracksChanged += OnSelectionChangedAsync;
+                SetSyncing(true);
+            }
+            logoImage.Visibility = Visibility.Hidden;
+            subtitlePanel.ChannelLogo.Visibility = Visibility.Hidden;
+            logoImage.Source = null;
+            subtitlePanel.ChannelLogo.Source = null;
+            infoPanel.ChannelLogo.Source = null;
+            infoPanel.ChannelLogo.Visibility = Visibility.Hidden;
+            SetPlaylistMode(RepeatMode.Off);
+            SetCurrentEntry(null);
+            mediaPlayer.LoopTimeOut = 50;
+            HandleStopRecording(null, new RoutedEventArgs());
+            autoHideTimer.Stop();
+            if (mediaPlayer.IsPlaying)
+            {
+                mediaPlayer.Stop();
+                UnloadMedia();
+                await Task.Delay(500);
+            }
+            try
+            {
+                mediaPlayer.Api.SetPropertyString(StringResolver.ResolveString(2108093019), StringResolver.ResolveString(2108093037));
+                mediaPlayer.Api.SetPropertyString(StringResolver.ResolveString(2108093030), StringResolver.ResolveString(2108093037));
+            }
+            catch
+            {
+
+            }
+            mediaPlayer.LoopTimeOut = 100;
+            try
+            {
+                if (me == null || !me.Url.Any())
+                    return;
+                SetCurrentEntry(me);
+
+                if (streamCancellation != null)
+                {
+                    streamCancellation.Dispose();
+                    streamCancellation = null;
+                }
+                streamCancellation = new CancellationTokenSource();
+                PlayEntry epgEntry = null;
+                string lnk = null;
+                if (string.IsNullOrEmpty(GetMacAddress()))
+                {
+                    if (accountType == 'X')
+                    {
+                        lnk = XtreamApi.BuildStreamUrl(GetServerHost(), GetServerPort(), GetUsername(), GetPassword(), me.Url, me.UrlType, me.StreamType, me.UrlType == ArcKind.online ? StringResolver.ResolveString(2108093048) : me.Id, StringResolver.ResolveString(2108093043));
+                    }
+                    else
+                    {
+                        lnk = me.Url.SafeTrim();
+                    }
+                }
+                else if (me.UrlType == ArcKind.online)
+                {
+                    if (GetPortalAddress() == null)
+                        SetPortalAddress(string.Empty);
+                    var selectHttpStreamTmpVisible = me.UseHttpTmpLink != 0;
+                    if (!selectHttpStreamTmpVisible)
+                        selectHttpStreamTmpVisible = me.Url.IndexOfAnyArray(new[] { StringResolver.ResolveString(2108093060), StringResolver.ResolveString(2108093076), StringResolver.ResolveString(2108093092) }, StringComparison.CurrentCulture) != -1;
+                    if (selectHttpStreamTmpVisible)
+                    {
+                        epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.online, GetMacAddress(), me.Url, me.Id, GetPortalAddress(), streamCancellation.Token);
+                        if (epgEntry != null)
+                        {
+                            lnk = epgEntry.Link;
+                            SetPortalAddress(epgEntry.Token);
+                        }
+                        else
+                        {
+                            if (streamCancellation != null)
+                            {
+                                streamCancellation.Dispose();
+                                streamCancellation = null;
+                            }
+                            streamCancellation = new CancellationTokenSource();
+                            epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.online, GetMacAddress(), me.Url, me.Id, null, streamCancellation.Token);
+                            if (epgEntry != null)
+                            {
+                                lnk = epgEntry.Link;
+                                SetPortalAddress(epgEntry.Token);
+                            }
+                            else
+                                lnk = StripLeadingToken(me.Url);
+                        }
+                    }
+                    else
+                        lnk = StripLeadingToken(me.Url);
+                }
+                else if (me.UrlType == ArcKind.file && !me.Url.IsHttp())
+                {
+                    epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.file, GetMacAddress(), me.Url, me.Id, GetPortalAddress(), streamCancellation.Token);
+                    if (epgEntry != null)
+                    {
+                        lnk = epgEntry.Link;
+                        SetPortalAddress(epgEntry.Token);
+                    }
+                    else
+                    {
+                        epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.file, GetMacAddress(), me.Url, me.Id, null, streamCancellation.Token);
+                        if (epgEntry != null)
+                        {
+                            lnk = epgEntry.Link;
+                            SetPortalAddress(epgEntry.Token);
+                        }
+                    }
+                }
+                else
+                    lnk = StripLeadingToken(me.Url);
+
+
+                currentEpg = null;
+                EpgListItems?.Clear();
+                if (!lnk.IsNullOrEmpty())
+                {
+                    string hf = MainWindow2.AppSettings.Instance.HeaderFields.SafeTrim(',', ' ');
+                    if (hf.Any())
+                        mediaPlayer.HeaderFields = hf;
+                    string r = MainWindow2.AppSettings.Instance.Referrer.SafeTrim();
+                    if (r.Any())
+                        mediaPlayer.Referrer = r;
+                    string ua = MainWindow2.AppSettings.Instance.PlayerUserAgent.SafeTrim();
+                    if (ua.IsNullOrEmpty())
+                    {
+                        ua = StringResolver.ResolveString(2108093113);
+                        MainWindow2.AppSettings.Instance.PlayerUserAgent = ua;
+                    }
+                    mediaPlayer.SetUserAgent(ua);
+                    mediaPlayer.NetworkTimeout = (long)MainWindow2.AppSettings.Instance.NetworkTimeout;
+                    mediaPlayer.Volume = (int)VolumePlayer;
+                    mediaPlayer.Contrast = (long)ContrastSlider.Value;
+                    mediaPlayer.Brightness = (long)BrightnessSlider.Value;
+                    mediaPlayer.Saturation = (long)SaturationSlider.Value;
+                    mediaPlayer.Hue = (long)HueSlider.Value;
+                    switch (MainWindow2.AppSettings.Instance.RepeatMode)
+                    {
+                        case 0:
+                            SetPlaylistMode(RepeatMode.Off);
+                            RepeatIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108093127));
+                            break;
+                        case 1:
+                            SetPlaylistMode(RepeatMode.One);
+                            RepeatIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108093164));
+                            break;
+                        default:
+                            SetPlaylistMode(RepeatMode.All);
+                            RepeatIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108093173));
+                            break;
+                    }
+                    mediaPlayer.Load(lnk, me.Title, true);
+                    mediaPlayer.Resume();
+                    mediaPlayer.SetAspectRatio(StringResolver.ResolveString(2108093186));
+                    if (GetLogoShown())
+                    {
+                        logoImage.Visibility = Visibility.Visible;
+                        logoImage.Source = await ImageExtensions.LoadImageAsync(me.LogoUrl, streamCancellation.Token);
+                        subtitlePanel.ChannelLogo.Source = logoImage.Source;
+                        subtitlePanel.ChannelLogo.Visibility = Visibility.Visible;
+                        infoPanel.ChannelLogo.Source = logoImage.Source;
+                        infoPanel.ChannelLogo.Visibility = Visibility.Visible;
+                    }
+                    titleBlock.Text = me.Title;
+                    NotificationMessage = StringResolver.ResolveString(2108093200) + me.Title;
+                    MediaLoadedVisibility = Visibility.Visible;
+                    if (me.UrlType == ArcKind.online)
+                    {
+                        if (epgEntry?.Epg != null && epgEntry.Epg.Count > 0)
+                        {
+                            var ct = libmpv.Extensions.StringExtensions.CurrentUnixTimestamp();
+                            currentEpg = epgEntry.EpgFirstOrDefault((MagEpgItem e) => e.start_timestamp <= ct && e.stop_timestamp > ct);
+                            if (currentEpg == null)
+                                currentEpg = epgEntry.Epg[0];
+                            EpgListItems = new ObservableCollection<MagEpgItem>(epgEntry.Epg);
+                        }
+                        else if (accountType == 'X')
+                        {
+                            var ln = await XtreamApi.GetEpgListingsAsync(GetServerHost(), GetServerPort(), GetUsername(), GetPassword(), me.Id, streamCancellation.Token);
+                            if (ln != null)
+                            {
+                                EpgListItems = new ObservableCollection<MagEpgItem>();
+                                ln.ForEachEnumerable(OnEpgListingLoaded, streamCancellation.Token);
+                                if (EpgListItems != null && EpgListItems.Count > 0)
+                                    currentEpg = EpgListItems[0];
+                            }
+                        }
+                    }
+                    else if (me.Id.Any())
+                    {
+                        currentEpg = new MagEpgItem() { name = me.Title, descr = me.Description };
+                        EpgListItems = new ObservableCollection<MagEpgItem>(new[] { currentEpg });
+                    }
+                }
+
+                if (streamCancellation != null)
+                {
+                    streamCancellation.Dispose();
+                    streamCancellation = null;
+                }
+                epgEntry = null;
+                lnk = null;
+            }
+            catch (Exception ex)
+            {
+                mediaPlayer.Stop();
+                string sv = ex.Message.SafeTrim();
+                MainWindow2.Announcer.Write(StringResolver.ResolveString(2108093217) + sv);
+                if (sv.Length > 70)
+                {
+                    string oData = sv.UnsafeSubstring(0, 70);
+                    var io = oData.IndexOf(' ');
+                    if (io != -1)
+                        sv = sv.UnsafeSubstring(0, io) + StringResolver.ResolveString(2108066772) + sv.UnsafeSubstring(io + 1, sv.Length - (io + 1));
+                }
+                NotificationMessage = sv;
+            }
+            finally
+            {
+                SetVodLoading(false);
+            }
+        }
+
+
+        private async void PostClearTrackMenus()
+        {
+            await UiDispatcher.PostWithSendPriority(new Action(ClearTrackMenus));
+        }
+
+
+        private async Task RunChannelsAsync(CancellationToken cp)
+        {
+            await Task.Run(async () =>
+            {
+                if (sourceEntries != null && sourceEntries.Count > 0)
+                {
+                    await sourceEntries.ParallelForEachAsync(GetChannelWorker(), 4, cp).ConfigureAwait(false);
+                }
+            });
+        }
+
+        private async Task RunFavoritesAsync(CancellationToken cp)
+        {
+            await Task.Run(async () =>
+            {
+                if (vodEntries != null && vodEntries.Count > 0)
+                {
+                    await vodEntries.ParallelForEachAsync(GetVodWorker(), 4, cp).ConfigureAwait(false);
+                }
+            });
+        }
+
+        private async Task RunAllAsync(CancellationToken cp)
+        {
+            await Task.Run(async () =>
+            {
+                if (seriesPlaylist != null && seriesPlaylist.Count > 0)
+                {
+                    await seriesPlaylist.ParallelForEachAsync(GetSeriesWorker(), 4, cp).ConfigureAwait(false);
+                }
+            });
+        }
+    }
+}

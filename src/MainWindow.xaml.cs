@@ -1,0 +1,588 @@
+using System;
+using System.Globalization;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Threading;
+using libmpv.Extensions;
+using belreren.M3U.Xtream.Entities;
+
+namespace App.Player
+{
+    public sealed partial class MainPage
+    {
+        private sealed partial class ChannelPlayer : IAsyncStateMachine
+        {
+            public int state;
+
+            public AsyncVoidMethodBuilder builder;
+
+            public string firstText;
+
+            public string secondText;
+
+            public MainPage owner;
+
+            private kz closure;
+
+            private string text;
+
+            private LoginResult firstInfo;
+
+            private LoginResult secondInfo;
+
+            private TaskAwaiter<LoginResult> infoAwaiter;
+
+            private TaskAwaiter voidAwaiter;
+        }
+
+        private sealed partial class KeyDownState : IAsyncStateMachine
+        {
+            void IAsyncStateMachine.MoveNext()
+            {
+                int num = State;
+                try
+                {
+                    TaskAwaiter<MagUserInfo> awaiter;
+                    if (num == 0)
+                    {
+                        awaiter = Awaiter;
+                        Awaiter = default(TaskAwaiter<MagUserInfo>);
+                        State = num = -1;
+                        ShowUserInfo(awaiter.GetResult());
+                        Args.Handled = true;
+                    }
+                    else if (!(Args.OriginalSource is TextBox))
+                    {
+                        FocusManager.SetIsFocusScope(Owner, true);
+                        FocusManager.SetFocusedElement(Owner, Owner);
+                        IsProcessing = Keyboard.Modifiers == ModifierKeys.Control;
+                        if (IsProcessing)
+                        {
+                            switch (Args.Key)
+                            {
+                                case Key.A:
+                                    if (Owner.nextMenuItem.IsEnabled)
+                                    {
+                                        Owner.CycleAspectRatio(null, new RoutedEventArgs());
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.B:
+                                    Owner.OnExitClick(null, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.O:
+                                    Owner.OpenFile(null, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.U:
+                                    Owner.PasteFromClipboard(null, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.S:
+                                    Owner.OpenSubtitleFile(null, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.K:
+                                    Owner.ToggleInfoPanel(null, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.D:
+                                    Owner.ShowSideFlyout(null, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.Add:
+                                    if (Owner.mediaPlayer.IsMediaLoaded && Owner.mediaPlayer.IsAddedSub && Owner.mediaPlayer.SubFontSize < 100)
+                                    {
+                                        Owner.mediaPlayer.SubFontSize++;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108093278), Owner.mediaPlayer.SubFontSize);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.Subtract:
+                                    if (Owner.mediaPlayer.IsMediaLoaded && Owner.mediaPlayer.IsAddedSub && Owner.mediaPlayer.SubFontSize > 0)
+                                    {
+                                        Owner.mediaPlayer.SubFontSize--;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108093278), Owner.mediaPlayer.SubFontSize);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.Up:
+                                    if (Owner.mediaPlayer.IsMediaLoaded && Owner.mediaPlayer.IsAddedSub && Owner.mediaPlayer.SubPos > 0)
+                                    {
+                                        Owner.mediaPlayer.SubPos--;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108093308), Owner.mediaPlayer.SubPos);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.Down:
+                                    if (Owner.mediaPlayer.IsMediaLoaded && Owner.mediaPlayer.IsAddedSub && Owner.mediaPlayer.SubPos < 100)
+                                    {
+                                        Owner.mediaPlayer.SubPos++;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108093308), Owner.mediaPlayer.SubPos);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.OemPeriod:
+                                    if (Owner.mediaPlayer.IsMediaLoaded && Owner.mediaPlayer.IsAddedSub)
+                                    {
+                                        Owner.mediaPlayer.SubDelay += 0.1;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108093315), Owner.mediaPlayer.SubDelay.ToString(CultureInfo.InvariantCulture));
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.OemComma:
+                                    if (Owner.mediaPlayer.IsMediaLoaded && Owner.mediaPlayer.IsAddedSub)
+                                    {
+                                        Owner.mediaPlayer.SubDelay -= 0.1;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108093315), Owner.mediaPlayer.SubDelay.ToString(CultureInfo.InvariantCulture));
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            switch (Args.Key)
+                            {
+                                case Key.Space:
+                                    Owner.TogglePlayPause(Sender, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.Escape:
+                                    if (Owner.cursorState != 2)
+                                    {
+                                        Owner.EnterFullscreen();
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.A:
+                                    if (!Owner.GetSeriesLoading())
+                                    {
+                                        Owner.SetSeriesLoading(true);
+                                        if (StringExtensions.Any(Owner.mediaPlayer.CurrentUrl))
+                                        {
+                                            awaiter = ChannelService.dmw(Owner.mediaPlayer.CurrentUrl, default(CancellationToken)).GetAwaiter();
+                                            if (!awaiter.IsCompleted)
+                                            {
+                                                State = num = 0;
+                                                Awaiter = awaiter;
+                                                KeyDownState stateMachine = this;
+                                                Builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+                                                return;
+                                            }
+                                            ShowUserInfo(awaiter.GetResult());
+                                        }
+                                        else
+                                        {
+                                            if (Owner.GetUserInfo() != null && StringExtensions.Any(Owner.GetUserInfo().exp_date))
+                                            {
+                                                Path = Owner.accountButton.Visibility != Visibility.Visible
+                                                    ? string.Format(StringResolver.ResolveString(2108093367), Owner.GetUserInfo().status, Owner.GetUserInfo().exp_date, Owner.GetUserInfo().max_connections, Owner.GetUserInfo().active_cons)
+                                                    : string.Format(StringResolver.ResolveString(2108092423), Owner.GetUserInfo().exp_date);
+                                                Owner.NotificationMessage = Path;
+                                                Path = null;
+                                            }
+                                            Owner.SetSeriesLoading(false);
+                                        }
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.C:
+                                    Owner.ToggleDigitalClock(null, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.Add:
+                                    if (Owner.VolumePlayer <= 100d)
+                                    {
+                                        Owner.VolumePlayer = Owner.VolumePlayer + 5d;
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.Subtract:
+                                    if (Owner.VolumePlayer >= 0d)
+                                    {
+                                        Owner.VolumePlayer = Owner.VolumePlayer - 5d;
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.S:
+                                    if (Owner.cursorState != 2)
+                                    {
+                                        Owner.EnterFullscreen();
+                                    }
+                                    Owner.ResetPlayback(Sender, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.F:
+                                    Owner.EnterFullscreen();
+                                    Args.Handled = true;
+                                    break;
+                                case Key.M:
+                                    Owner.ToggleMute(Sender, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.P:
+                                    Owner.ToggleFullscreenOverlay(Sender, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.L:
+                                    Owner.SlidePlaylist();
+                                    Args.Handled = true;
+                                    break;
+                                case Key.R:
+                                    if (Owner.mediaPlayer != null)
+                                    {
+                                        Owner.mediaPlayer.Contrast = 0;
+                                        MainWindow2.AppSettings.Instance.Contrast = 0d;
+                                        Owner.mediaPlayer.Brightness = 0;
+                                        MainWindow2.AppSettings.Instance.Brightness = 0d;
+                                        Owner.mediaPlayer.Saturation = 0;
+                                        MainWindow2.AppSettings.Instance.Saturation = 0d;
+                                        Owner.mediaPlayer.Hue = 0;
+                                        MainWindow2.AppSettings.Instance.Hue = 0d;
+                                        Owner.NotificationMessage = StringResolver.ResolveString(2108092460);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.D1:
+                                    if (Owner.mediaPlayer.IsMediaLoaded)
+                                    {
+                                        Owner.mediaPlayer.Contrast += 1;
+                                        MainWindow2.AppSettings.Instance.Contrast = Owner.mediaPlayer.Contrast;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092466), MainWindow2.AppSettings.Instance.Contrast);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.D2:
+                                    if (Owner.mediaPlayer.IsMediaLoaded)
+                                    {
+                                        Owner.mediaPlayer.Contrast -= 1;
+                                        MainWindow2.AppSettings.Instance.Contrast = Owner.mediaPlayer.Contrast;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092466), MainWindow2.AppSettings.Instance.Contrast);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.D3:
+                                    if (Owner.mediaPlayer.IsMediaLoaded)
+                                    {
+                                        Owner.mediaPlayer.Brightness += 1;
+                                        MainWindow2.AppSettings.Instance.Brightness = Owner.mediaPlayer.Brightness;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092496), MainWindow2.AppSettings.Instance.Brightness);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.D4:
+                                    if (Owner.mediaPlayer.IsMediaLoaded)
+                                    {
+                                        Owner.mediaPlayer.Brightness -= 1;
+                                        MainWindow2.AppSettings.Instance.Brightness = Owner.mediaPlayer.Brightness;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092496), MainWindow2.AppSettings.Instance.Brightness);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.D5:
+                                    if (Owner.mediaPlayer.IsMediaLoaded)
+                                    {
+                                        Owner.mediaPlayer.Saturation += 1;
+                                        MainWindow2.AppSettings.Instance.Saturation = Owner.mediaPlayer.Saturation;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092528), MainWindow2.AppSettings.Instance.Saturation);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.D6:
+                                    if (Owner.mediaPlayer.IsMediaLoaded)
+                                    {
+                                        Owner.mediaPlayer.Saturation -= 1;
+                                        MainWindow2.AppSettings.Instance.Saturation = Owner.mediaPlayer.Saturation;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092528), MainWindow2.AppSettings.Instance.Saturation);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.I:
+                                    Owner.ToggleInfoOverlay(null, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.Right:
+                                    Owner.PlayNext(null, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.Left:
+                                    Owner.PlayPrevious(null, new RoutedEventArgs());
+                                    Args.Handled = true;
+                                    break;
+                                case Key.T:
+                                    if (!Owner.GetChannelsLoading() && Owner.mediaPlayer.IsMediaLoaded)
+                                    {
+                                        Owner.SetChannelsLoading(true);
+                                        try
+                                        {
+                                            if (StringExtensions.IsNullOrEmpty(MainWindow2.AppSettings.Instance.SnapshotsLocation))
+                                            {
+                                                MainWindow2.AppSettings.Instance.SnapshotsLocation = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), StringResolver.ResolveString(2108077222), StringResolver.ResolveString(2108077515));
+                                            }
+                                            Owner.mediaPlayer.TakeSnapshot(TimestampedPathExtensions.CreateTimestampedPath(MainWindow2.AppSettings.Instance.SnapshotsLocation, StringResolver.ResolveString(2108092560), StringResolver.ResolveString(2108092577)));
+                                            Owner.NotificationMessage = StringResolver.ResolveString(2108092603);
+                                        }
+                                        catch (Exception ex)
+                                        {
+                                            ProcessingState = new ErrorMessageFormatter();
+                                            ProcessingState.cyo = Owner;
+                                            ProcessingState.cyn = ex;
+                                            UiDispatcher.InvokeBlocking(ProcessingState.FormatError);
+                                        }
+                                        finally
+                                        {
+                                            Owner.SetChannelsLoading(false);
+                                        }
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.Oem2:
+                                    if (Owner.mediaPlayer.IsMediaLoaded && Owner.mediaPlayer.IsAddedSub)
+                                    {
+                                        Owner.mediaPlayer.SubDelay = 0d;
+                                        Owner.NotificationMessage = StringResolver.ResolveString(2108092619);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.OemPeriod:
+                                    if (Owner.mediaPlayer.IsMediaLoaded && Owner.mediaPlayer.IsAddedSub)
+                                    {
+                                        Owner.mediaPlayer.SubSeek = 1;
+                                        Owner.NotificationMessage = StringResolver.ResolveString(2108092643);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                                case Key.OemComma:
+                                    if (Owner.mediaPlayer.IsMediaLoaded && Owner.mediaPlayer.IsAddedSub)
+                                    {
+                                        Owner.mediaPlayer.SubSeek = -1;
+                                        Owner.NotificationMessage = StringResolver.ResolveString(2108092677);
+                                    }
+                                    Args.Handled = true;
+                                    break;
+                            }
+                        }
+                    }
+                }
+                catch (Exception exception)
+                {
+                    State = -2;
+                    Builder.SetException(exception);
+                    return;
+                }
+                State = -2;
+                Builder.SetResult();
+            }
+
+            private void ShowUserInfo(MagUserInfo result)
+            {
+                FallbackInfo = result;
+                Info = FallbackInfo;
+                FallbackInfo = null;
+                if (Info != null)
+                {
+                    if (StringExtensions.Any(Info.exp_date))
+                    {
+                        if (long.TryParse(Info.exp_date, out Id))
+                        {
+                            Info.exp_date = StringExtensions.UnixTimestampToString(Id);
+                        }
+                    }
+                    else
+                    {
+                        Info.exp_date = StringResolver.ResolveString(2108093345);
+                    }
+                    Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108093367), Info.status, Info.exp_date, Info.max_connections, Info.active_cons);
+                }
+                else if (Owner.GetUserInfo() != null && StringExtensions.Any(Owner.GetUserInfo().exp_date))
+                {
+                    Name = Owner.accountButton.Visibility != Visibility.Visible
+                        ? string.Format(StringResolver.ResolveString(2108093367), Owner.GetUserInfo().status, Owner.GetUserInfo().exp_date, Owner.GetUserInfo().max_connections, Owner.GetUserInfo().active_cons)
+                        : string.Format(StringResolver.ResolveString(2108092423), Owner.GetUserInfo().exp_date);
+                    Owner.NotificationMessage = Name;
+                    Name = null;
+                }
+                Info = null;
+                Owner.SetSeriesLoading(false);
+            }
+
+            void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+            {
+            }
+        }
+
+        private sealed class GenreContext
+        {
+            public MagGenre genre;
+
+            public MainPage owner;
+        }
+
+        private sealed class SeriesItemContext
+        {
+            public XtreamSeries series;
+
+            public MainPage owner;
+
+            internal void AddSeriesItem()
+            {
+                ComboBoxItem comboBoxItem = new ComboBoxItem
+                {
+                    Content = series.name,
+                    Tag = series.series_id.ToString(),
+                    Focusable = true
+                };
+                comboBoxItem.PreviewMouseDown += owner.ApplyComboSelection;
+                owner.seriesGroupBox.Items.Add(comboBoxItem);
+            }
+        }
+
+        private sealed class OpenMediaState
+        {
+            public string firstValue;
+
+            public string targetValue;
+
+            public int matchIndex;
+
+            public MainPage owner;
+
+            internal bool Matches(string value)
+            {
+                return value == targetValue;
+            }
+        }
+
+        private sealed class LoadingSession
+        {
+            public LoadingPage arcsPanel;
+
+            public string sourceUrl;
+
+            public MainPage owner;
+
+            internal void OnStopClick(object sender, RoutedEventArgs e)
+            {
+                if (owner.epgCancellation != null && !owner.epgCancellation.IsCancellationRequested) owner.epgCancellation.Cancel();
+                if (owner.loadCancellation != null && !owner.loadCancellation.IsCancellationRequested) owner.loadCancellation.Cancel();
+                UiDispatcher.RunOnUi(ResetArcs);
+            }
+
+            internal void ResetArcs()
+            {
+                arcsPanel.IsArcsActive = false;
+                owner.PopPage();
+            }
+
+            internal async Task StopAndRefreshAsync()
+            {
+                RefreshCompletion completion = new RefreshCompletion { czl = this };
+                if (owner.accountType == 'X')
+                {
+                    completion.czk = await XtreamApi.LoadSeriesPlaylistAsync(owner.GetServerHost(), owner.GetServerPort(), owner.GetUsername(), owner.GetPassword(), sourceUrl, owner.epgCancellation.Token);
+                }
+                else
+                {
+                    completion.czk = await ChannelService.qn(sourceUrl, owner.GetMacAddress(), owner.GetPortalAddress(), owner.epgCancellation.Token);
+                }
+                await UiDispatcher.PostWithPriority(completion.Refresh, DispatcherPriority.Send);
+                if (owner.epgCancellation != null && !owner.epgCancellation.IsCancellationRequested)
+                {
+                    owner.epgCancellation.Cancel();
+                    owner.epgCancellation = null;
+                }
+                if (owner.GetLogoShown())
+                {
+                    await owner.LoadSourceAsync((ArcKind)2, owner.loadCancellation.Token);
+                }
+                else if (owner.loadCancellation != null)
+                {
+                    owner.loadCancellation.Cancel();
+                    owner.loadCancellation = null;
+                }
+            }
+        }
+
+        private sealed class AudioTrackContext
+        {
+            public string trackName;
+
+            public MainPage owner;
+
+            internal void UpdateMenuChecked(object d)
+            {
+                MenuItem menuItem = d as MenuItem;
+                if (menuItem != null)
+                {
+                    menuItem.IsChecked = (menuItem.Header as string) == trackName;
+                }
+            }
+
+            internal void ApplyAudioTrack()
+            {
+                owner.mediaPlayer.AudioTrack = trackName;
+            }
+        }
+
+        private sealed class ClipboardOpenState
+        {
+            public LoadingPage arcsPanel;
+
+            public string entryName;
+
+            public double entryDuration;
+
+            public ClipboardTextState parent;
+
+            internal void HandleClick(object sender, RoutedEventArgs e)
+            {
+                if (parent.cpj.czs.epgCancellation != null && !parent.cpj.czs.epgCancellation.IsCancellationRequested) parent.cpj.czs.epgCancellation.Cancel();
+                UiDispatcher.RunOnUi(FinishClick);
+            }
+
+            internal void FinishClick()
+            {
+                arcsPanel.IsArcsActive = false;
+                parent.cpj.czs.PopPage();
+            }
+
+            internal async Task LoadEntriesAsync()
+            {
+                nn holder = new nn
+                {
+                    dcd = this
+                };
+                if (parent.cpj.czq == 1)
+                {
+                    holder.dcc = await PlaylistService.LoadFromFileAsync(parent.cpj.czr, parent.cpj.czs.epgCancellation.Token);
+                }
+                else
+                {
+                    holder.dcc = await PlaylistService.LoadFromUrlAsync(parent.cpj.czr, parent.cpj.czs.epgCancellation.Token);
+                }
+                if (holder.dcc != null && holder.dcc.Count > 0)
+                {
+                    await UiDispatcher.PostWithSendPriority(holder.dce);
+                }
+                UiDispatcher.InvokeBlocking(Complete);
+            }
+
+            internal void Complete()
+            {
+                arcsPanel.IsArcsActive = false;
+                parent.cpj.czs.PopPage();
+            }
+
+            internal void AddEntry()
+            {
+                parent.cpj.czs.sourceEntries.Add(new belreren.M3U.Models.M3UEntry(parent.cpj.czs.sourceEntries.Count + 1, entryName, parent.cpj.czr, null, entryDuration));
+            }
+        }
+    }
+}

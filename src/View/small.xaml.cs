@@ -1,0 +1,118 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using belreren.Controls.Loaders;
+
+namespace App.Player
+{
+    [TemplatePart(Type = typeof(Border), Name = "PART_Border")]
+    public sealed class LoadingIndicator : Control
+    {
+        public static readonly DependencyProperty SpeedRatioProperty = DependencyProperty.Register("SpeedRatio", typeof(double), typeof(LoadingIndicator), new PropertyMetadata(1.0, new PropertyChangedCallback(SpeedRatioChanged)));
+        public static readonly DependencyProperty IsActiveProperty = DependencyProperty.Register("IsActive", typeof(bool), typeof(LoadingIndicator), new PropertyMetadata(true, new PropertyChangedCallback(IsActiveChanged)));
+        public static readonly DependencyProperty ModeProperty = DependencyProperty.Register("Mode", typeof(LoadingIndicatorMode), typeof(LoadingIndicator), new PropertyMetadata(LoadingIndicatorMode.Arcs));
+
+        // The base part in the template.
+        protected Border PartBorder;
+
+        static LoadingIndicator()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(LoadingIndicator), new FrameworkPropertyMetadata(typeof(LoadingIndicator)));
+        }
+
+        public LoadingIndicatorMode Mode
+        {
+            get
+            {
+                return (LoadingIndicatorMode)GetValue(ModeProperty);
+            }
+            set
+            {
+                SetValue(ModeProperty, value);
+            }
+        }
+
+        public double SpeedRatio
+        {
+            get
+            {
+                return (double)GetValue(SpeedRatioProperty);
+            }
+            set
+            {
+                SetValue(SpeedRatioProperty, value);
+            }
+        }
+
+        public bool IsActive
+        {
+            get
+            {
+                return (bool)GetValue(IsActiveProperty);
+            }
+            set
+            {
+                SetValue(IsActiveProperty, value);
+            }
+        }
+
+        private static void SpeedRatioChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            LoadingIndicator indicator = (LoadingIndicator)d;
+            if (indicator.PartBorder == null || !indicator.IsActive)
+            {
+                return;
+            }
+
+            SetSpeedRatio(indicator.PartBorder, (double)e.NewValue);
+        }
+
+        private static void IsActiveChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            LoadingIndicator indicator = (LoadingIndicator)d;
+            if (indicator.PartBorder == null)
+            {
+                return;
+            }
+
+            if ((bool)e.NewValue == false)
+            {
+                VisualStateManager.GoToElementState(indicator.PartBorder, ResourceKeyExtension.GetAlternate().Name, false);
+                indicator.PartBorder.SetCurrentValue(VisibilityProperty, Visibility.Collapsed);
+            }
+            else
+            {
+                VisualStateManager.GoToElementState(indicator.PartBorder, ResourceKeyExtension.GetDefault().Name, false);
+                indicator.PartBorder.SetCurrentValue(VisibilityProperty, Visibility.Visible);
+                SetSpeedRatio(indicator.PartBorder, indicator.SpeedRatio);
+            }
+        }
+
+        private static void SetSpeedRatio(FrameworkElement d, double e)
+        {
+            var visualStates = VisualStateExtensions.GetDefaultStates(d);
+            foreach (var visualState in visualStates)
+            {
+                visualState.Storyboard.SetSpeedRatio(d, e);
+            }
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+
+            PartBorder = (Border)GetTemplateChild("PART_Border");
+            if (PartBorder == null)
+            {
+                return;
+            }
+
+            VisualStateManager.GoToElementState(PartBorder, IsActive ? ResourceKeyExtension.GetDefault().Name : ResourceKeyExtension.GetAlternate().Name, false);
+
+            SetSpeedRatio(PartBorder, SpeedRatio);
+
+            PartBorder.SetCurrentValue(VisibilityProperty, IsActive ? Visibility.Visible : Visibility.Collapsed);
+        }
+    }
+}

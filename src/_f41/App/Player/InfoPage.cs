@@ -1,0 +1,29 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace App.Player
+{
+    public sealed partial class InfoPage : Page
+    {
+        public InfoPage(string message)
+        {
+            InitializeComponent();
+
+            MessageText.Text = string.Format(MessageText.Text, message);
+        }
+
+        private void Page_Loaded(object sender, RoutedEventArgs e)
+        {
+            var item = new TextBindingState();
+            item.SetText(belreren.Properties.Resources.SELECT_SAVE_LOCATION_TO_SAVE_SCAN_RESULT);
+            MainWindow2.ShowSearchItem(item);
+        }
+        private void TextBoxMouse(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            var tboxindex = sender as TextBox;
+
+            tboxindex.Select(0, tboxindex.Text.Length);
+            System.Windows.Clipboard.SetText(tboxindex.Text);
+        }
+    }
+}

@@ -1,0 +1,525 @@
+namespace App.Player
+{
+    using System;
+    using System.Globalization;
+    using System.IO;
+    using System.ComponentModel;
+    using System.Windows.Controls;
+    using System.Windows;
+    using System.Windows.Input;
+    using System.Windows.Media;
+    using System.Windows.Media.Animation;
+    using System.Windows.Threading;
+    using libmpv.Extensions;
+    using libmpv.VistaDialog;
+
+    public sealed partial class MainPage : Page, INotifyPropertyChanged
+    {
+        #region Private Methods
+
+        /// <summary>
+        /// Toggles the visibility of the Info Panel
+        /// </summary>
+        /// <param name="sender">Sender</param>
+        /// <param name="e">RoutedEventArgs</param>
+        private void ToggleInfoOverlay(object sender, RoutedEventArgs e)
+        {
+            if (mediaPlayer.IsMediaLoaded && !epgTimer.IsEnabled)
+            {
+                epgTimer.Start();
+                mediaPlayer.ShowInfo();
+            }
+            else if (epgTimer.IsEnabled)
+            {
+                epgTimer.Stop();
+                mediaPlayer.ShowText(StringExtensions.Empty, StringResolver.ResolveString(2108093497));
+            }
+        }
+
+        /// <summary>
+        /// Takes a snapshot on pressing the button and saves into the Personal folder
+        /// </summary>
+        /// <param name="sender">Sender</param>
+        /// <param name="e">RoutedEventArgs</param>
+        private void TakeSnapshot(object sender, RoutedEventArgs e)
+        {
+            if (GetChannelsLoading() || !mediaPlayer.IsPlaying)
+            {
+                return;
+            }
+
+            SetChannelsLoading(true);
+
+            try
+            {
+                if (MainWindow2.AppSettings.Instance.SnapshotsLocation.IsNullOrEmpty())
+                {
+                    MainWindow2.AppSettings.Instance.SnapshotsLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Snapshots", StringResolver.ResolveString(2108077515));
+                }
+
+                mediaPlayer.TakeSnapshot(TimestampedPathExtensions.CreateTimestampedPath(MainWindow2.AppSettings.Instance.SnapshotsLocation, StringResolver.ResolveString(2108092560), StringResolver.ResolveString(2108092577)));
+                this.NotificationMessage = "Snapshot taken";
+            }
+            catch (Exception se)
+            {
+                this.NotificationMessage = string.Format("OnSnapshot: ({0}) {1}", se.GetType(), se.Message);
+            }
+            finally
+            {
+                SetChannelsLoading(false);
+            }
+        }
+
+        private void OpenSubtitleFile(object sender, RoutedEventArgs e)
+        {
+            if (mediaPlayer != null && mediaPlayer.IsMediaLoaded)
+            {
+                VistaOpenFileDialog dlg = new VistaOpenFileDialog
+                {
+                    Multiselect = false,
+                    Title = StringResolver.ResolveString(2108093802),
+                    RestoreDirectory = true,
+                    Filter = StringResolver.ResolveString(2108093814)
+                };
+
+                if ((bool)dlg.ShowDialog(Application.Current.MainWindow))
+                {
+                    string subPath = dlg.FileName;
+
+                    mediaPlayer.RemoveSubtitle();
+                    mediaPlayer.AddSubtitle(subPath);
+                    this.NotificationMessage = StringResolver.ResolveString(2108067307) + subPath.SafeFileName();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Processes dispatcher timer tick
+        /// </summary>
+        /// <param name="sender">Sender</param>
+        /// <param name="e">EventArgs</param>
+        private void OnIdleTimerTick(object sender, EventArgs e)
+        {
+            if (!EventScheduler.HasEvents())
+            {
+                positionTimer.Stop();
+                UiDispatcher.InvokeOnUi(new Action(OnStopClick));
+                return;
+            }
+
+            switch (EventScheduler.TakeDue())
+            {
+                case EventKind.Alarm:
+                UiDispatcher.InvokeOnUi(new Action(OnScheduledAlarm));
+                break;
+                case EventKind.Clock:
+                UiDispatcher.InvokeOnUi(new Action(OnScheduledClock));
+                break;
+                default:
+                UiDispatcher.InvokeOnUi(new Action(OnScheduledEvent));
+                break;
+            }
+        }
+
+        /// <summary>
+        /// Handles repeat on/off and track looping, repeat playlist
+        /// </summary>
+        /// <param name="sender">Sender</param>
+        /// <param name="e">RoutedEventArgs</param>
+        private void CycleRepeatMode(object sender, RoutedEventArgs e)
+        {
+            switch (MainWindow2.AppSettings.Instance.RepeatMode)
+            {
+                case 0:
+                SetPlaylistMode(RepeatMode.RepeatPlaylist);
+                MainWindow2.AppSettings.Instance.RepeatMode = 1;
+                this.RepeatIcon.Data = (Geometry)FindResource("PlaylistLoopData");
+                this.NotificationMessage = "Playlist looping is On";
+                MainWindow2.Announcer.LogMessage("RepeatHandler: Has toggled playlist looping ON");
+                break;
+                case 1:
+                SetPlaylistMode(RepeatMode.RepeatTrack);
+                MainWindow2.AppSettings.Instance.RepeatMode = 2;
+                this.RepeatIcon.Data = (Geometry)FindResource("LoopData");
+                this.NotificationMessage = "Track looping is On";
+                MainWindow2.Announcer.LogMessage("RepeatHandler: Has toggled track looping ON");
+                break;
+                default:
+                SetPlaylistMode(RepeatMode.NoRepeat);
+                MainWindow2.AppSettings.Instance.RepeatMode = 0;
+                this.RepeatIcon.Data = (Geometry)FindResource("PauseData");
+                this.NotificationMessage = "Playlist looping is Off";
+                MainWindow2.Announcer.LogMessage("RepeatHandler: Has toggled off playlist and track looping");
+                break;
+            }
+        }
+
+        /// <summary>
+        /// Handles record on/off
+        /// </summary>
+        /// <param name="sender">Sender</param>
+        /// <param name="e">RoutedEventArgs</param>
+        private void ToggleRecording(object sender, RoutedEventArgs e)
+        {
+            if (mediaPlayer.IsPlaying && !mediaPlayer.IsRecording)
+            {
+                ShowControls(null, new RoutedEventArgs());
+            }
+            else if (mediaPlayer.IsPlaying && mediaPlayer.IsRecording)
+            {
+                HandleStopRecording(null, new RoutedEventArgs());
+            }
+        }
+
+        private void HideSleepPanel(object sender, RoutedEventArgs e)
+        {
+            Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108094424));
+            var sbClone = sb1.Clone();
+            sbClone.Begin(SleepTimerControl);
+
+            if (!SleepTimerControl.IsAlarmEnabled())
+            {
+                positionTimer.Stop();
+                SleepText.Visibility = Visibility.Collapsed;
+                EventScheduler.Clear();
+            }
+
+            if (!SleepTimerControl.IsClockEnabled())
+                EventScheduler.RemoveByKind(EventKind.Clock);
+        }
+
+        private void ShowSleepSchedule(object sender, RoutedEventArgs e)
+        {
+            Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108094424));
+            var sbClone = sb1.Clone();
+            sbClone.Begin(SleepTimerControl);
+            DateTime current = SleepTimerControl.GetAlarmDate();
+            DateTime clockDate = SleepTimerControl.GetClockDate();
+
+            if (positionTimer.IsEnabled)
+            {
+                positionTimer.Stop();
+                SleepText.Visibility = Visibility.Collapsed;
+                EventScheduler.Clear();
+            }
+
+            DateTime tmp_now = DateTime.Now;
+            DateTime? tmp2 = null;
+
+            if (SleepTimerControl.IsClockEnabled() && (SleepTimerControl.GetClockHour() > tmp_now.Hour || SleepTimerControl.GetClockMinute() > tmp_now.Minute))
+            {
+                tmp2 = new DateTime(clockDate.Year, clockDate.Month, clockDate.Day, SleepTimerControl.GetClockHour(), SleepTimerControl.GetClockMinute(), 0);
+            }
+
+            if (SleepTimerControl.IsAlarmEnabled())
+            {
+                if (SleepTimerControl.GetAlarmHour() >= tmp_now.Hour || SleepTimerControl.GetAlarmMinute() >= tmp_now.Minute)
+                {
+                    DateTime tmp = new DateTime(current.Year, current.Month, current.Day, SleepTimerControl.GetAlarmHour(), SleepTimerControl.GetAlarmMinute(), 0);
+                    EventScheduler.Schedule(tmp, tmp2);
+                    SleepText.Text = string.Format("\t\t\t30 sec before alarm: {0}  ", tmp.ToString(CultureInfo.InvariantCulture));
+                    positionTimer.Start();
+                    SleepText.Visibility = Visibility.Visible;
+                }
+                else if(tmp2 != null)
+                {
+                    EventScheduler.Schedule(tmp_now, tmp2);
+                    SleepText.Visibility = Visibility.Visible;
+                    positionTimer.Start();
+                }
+            }
+        }
+
+        private void ShowControls(object sender, RoutedEventArgs e)
+        {
+            if (mediaPlayer.IsPlaying && !mediaPlayer.IsRecording)
+            {
+                if (!positionTimer.IsEnabled)
+                {
+                    SleepTimerControl.Reset();
+                    EventScheduler.Clear();
+                }
+                
+                Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108095106));
+                var sbClone = sb1.Clone();
+                sbClone.Begin(SleepTimerControl);
+            }
+        }
+
+        private void ShowSideFlyout(object sender, RoutedEventArgs e)
+        {
+            if (mediaPlayer.IsMediaLoaded)
+            {
+                Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108095106));
+                var sbClone = sb1.Clone();
+                sbClone.Begin(SideFlyout);
+            }
+        }
+
+        private void HideSideFlyout(object sender, RoutedEventArgs e)
+        {
+            Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108094424));
+            var sbClone = sb1.Clone();
+            sbClone.Begin(SideFlyout);
+        }
+
+        /// <summary>
+        /// Loads a dropped subtitle file into the playing media
+        /// </summary>
+        private void OnFileDropped(object sender, StringRoutedEventArgs e)
+        {
+            if (mediaPlayer.IsPlaying && e.GetPayload().Any())
+            {
+                mediaPlayer.RemoveSubtitle();
+                mediaPlayer.AddSubtitle(e.GetPayload());
+            }
+        }
+
+        /// <summary>
+        /// Stop recording whenever file is closed
+        /// </summary>
+        private void HandleStopRecording(object sender, RoutedEventArgs e)
+        {
+            ClockMenuItem.IsChecked = false;
+            OverlayPanel.IsActive = false;
+            SleepText.Visibility = Visibility.Collapsed;
+
+            if (mediaPlayer.IsPlaying && mediaPlayer.IsRecording)
+            {
+                mediaPlayer.StopRecording();
+                this.NotificationMessage = "Recorded stopped";
+                RecordIcon.Fill = (Brush)FindResource("recordData");
+            }
+
+            positionTimer.Stop();
+
+            if (EventScheduler.HasEvents())
+                EventScheduler.Clear();
+        }
+
+        private void ToggleSettingsPopup(object sender, RoutedEventArgs e)
+        {
+            SettingsPopup.IsOpen = !SettingsPopup.IsOpen;
+        }
+
+        private void OnContrastChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            mediaPlayer.Contrast = (long)e.NewValue;
+            MainWindow2.AppSettings.Instance.Contrast = e.NewValue;
+        }
+
+        private void OnBrightnessChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            mediaPlayer.Brightness = (long)e.NewValue;
+            MainWindow2.AppSettings.Instance.Brightness = e.NewValue;
+        }
+
+        private void OnSaturationChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            mediaPlayer.Saturation = (long)e.NewValue;
+            MainWindow2.AppSettings.Instance.Saturation = e.NewValue;
+        }
+
+        private void OnHueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            mediaPlayer.Hue = (long)e.NewValue;
+            MainWindow2.AppSettings.Instance.Hue = e.NewValue;
+        }
+
+        private void ResetContrast(object sender, RoutedEventArgs e)
+        {
+            mediaPlayer.Contrast = 0;
+            ContrastSlider.Value = 0;
+            MainWindow2.AppSettings.Instance.Contrast = 0;
+        }
+
+        private void ResetBrightness(object sender, RoutedEventArgs e)
+        {
+            mediaPlayer.Brightness = 0;
+            BrightnessSlider.Value = 0;
+            MainWindow2.AppSettings.Instance.Brightness = 0;
+        }
+
+        private void ResetSaturation(object sender, RoutedEventArgs e)
+        {
+            mediaPlayer.Saturation = 0;
+            SaturationSlider.Value = 0;
+            MainWindow2.AppSettings.Instance.Saturation = 0;
+        }
+
+        private void ResetHue(object sender, RoutedEventArgs e)
+        {
+            mediaPlayer.Hue = 0;
+            HueSlider.Value = 0;
+            MainWindow2.AppSettings.Instance.Hue = 0;
+        }
+
+        private void OnPanelMouseDown(object sender, MouseButtonEventArgs e)
+        {
+            if (PlaylistGrid.Visibility != Visibility.Visible)
+            {
+                SlidePlaylist();
+            }
+        }
+
+        /// <summary>
+        /// Shows the playlist, or hides it when it is already shown
+        /// </summary>
+        private void SlidePlaylist()
+        {
+            if (PlaylistGrid.Visibility != Visibility.Visible)
+            {
+                Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108065432));
+                var sbClone = sb1.Clone();
+                sbClone.Begin(PanelBorder);
+                sbClone.Completed += new EventHandler(OnPanelBorderHidden);
+                var borderAnimation = new ThicknessAnimation(new Thickness(0, 0, -40, 0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
+                PanelBorder.BeginAnimation(FrameworkElement.MarginProperty, borderAnimation);
+                PlaylistGrid.Visibility = Visibility.Visible;
+                Storyboard showStoryboard = FindStoryboard(StringResolver.ResolveString(2108095176));
+                showStoryboard.Begin(PlaylistGrid);
+                var gridAnimation = new ThicknessAnimation(new Thickness(0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
+                PlaylistGrid.BeginAnimation(FrameworkElement.MarginProperty, gridAnimation);
+                this.Cursor = Cursors.Arrow;
+                this.NotificationMessage = StringResolver.ResolveString(2108095184);
+                this.TogglePlaylist = true;
+            }
+            else
+            {
+                HidePlaylist(null, new RoutedEventArgs());
+            }
+        }
+
+        private void OnPlaylistButtonClick(object sender, RoutedEventArgs e)
+        {
+            SlidePlaylist();
+        }
+
+        private void ToggleDigitalClock(object sender, RoutedEventArgs e)
+        {
+            MainWindow2.AppSettings.Instance.IsDigitalClock = !MainWindow2.AppSettings.Instance.IsDigitalClock;
+
+            if (MainWindow2.AppSettings.Instance.IsDigitalClock)
+            {
+                if (ClockMenuItem.IsChecked)
+                {
+                    OverlayPanel.Margin = new Thickness(0, 95, 30, 0);
+                    SleepText.Margin = new Thickness(0, 160, 30, 0);
+                }
+
+                DateTime now = DateTime.Now;
+                DigitalClock.Hours = now.Hour;
+                DigitalClock.Minutes = now.Minute;
+                DigitalClock.Seconds = now.Second;
+                clockTimer.Start();
+                DigitalClock.Visibility = Visibility.Visible;
+            }
+            else
+            {
+                clockTimer.Stop();
+                DigitalClock.Visibility = Visibility.Collapsed;
+                OverlayPanel.Margin = new Thickness(0, 55, 30, 0);
+                SleepText.Margin = new Thickness(0, 120, 30, 0);
+            }
+        }
+
+        private void HidePlaylist(object sender, RoutedEventArgs e)
+        {
+            Storyboard sbClone = FindStoryboard(StringResolver.ResolveString(2108065432)).Clone();
+            sbClone.Completed += new EventHandler(OnPlaylistHidden);
+            sbClone.Begin(PlaylistGrid);
+            double right = -MainWindow2.AppSettings.Instance.PlaylistWidth;
+            var gridAnimation = new ThicknessAnimation(new Thickness(0, 0, right, 0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
+            PlaylistGrid.BeginAnimation(FrameworkElement.MarginProperty, gridAnimation);
+            this.NotificationMessage = StringResolver.ResolveString(2108095229);
+        }
+
+        private void LayoutControls(object sender, SizeChangedEventArgs e)
+        {
+            double width = e.NewSize.Width;
+            ControlPanel.Margin = width < 770 ? new Thickness(0, 0, width / 10, 10) : new Thickness(0, 0, 0, 10);
+            SubtitleButton.Visibility = width < 640 ? Visibility.Collapsed : Visibility.Visible;
+            RepeatButton.Visibility = width < 555 ? Visibility.Collapsed : Visibility.Visible;
+            RecordButton.Visibility = width < 475 ? Visibility.Collapsed : Visibility.Visible;
+            StopButton.Visibility = width < 395 ? Visibility.Collapsed : Visibility.Visible;
+            MuteButton.Visibility = width < 305 ? Visibility.Collapsed : Visibility.Visible;
+            FullscreenButton.Visibility = width < 580 ? Visibility.Collapsed : Visibility.Visible;
+            ProgressSlider.Visibility = width < 480 ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        private void OnResizeGripDown(object sender, MouseButtonEventArgs e)
+        {
+            Grid grip = sender as Grid;
+            if (grip != null)
+            {
+                isInitializing = true;
+                grip.CaptureMouse();
+            }
+        }
+
+        private void OnResizeGripUp(object sender, MouseButtonEventArgs e)
+        {
+            Grid grip = sender as Grid;
+            if (grip != null)
+            {
+                isInitializing = false;
+                grip.ReleaseMouseCapture();
+            }
+        }
+
+        private void OnResizeDrag(object sender, MouseEventArgs e)
+        {
+            if (!isInitializing)
+            {
+                return;
+            }
+
+            Grid grip = sender as Grid;
+            if (grip != null)
+            {
+                Point position = e.GetPosition(hostWindow);
+                double width = position.X;
+                double height = position.Y;
+                grip.CaptureMouse();
+
+                width += 5;
+                if (width > 5)
+                    hostWindow.Width = width;
+
+                height += 5;
+                if (height > 5)
+                    hostWindow.Height = height;
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// Property changed implementation
+        /// </summary>
+        public event PropertyChangedEventHandler PropertyChanged
+        {
+            add { propertyChangedHandler += value; }
+            remove { propertyChangedHandler -= value; }
+        }
+
+        /// <summary>
+        /// Fires property changed event
+        /// </summary>
+        /// <param name="propName">Property name</param>
+        protected void NotifyPropertyChanged(string propName)
+        {
+            if (this.propertyChangedHandler != null)
+            {
+                this.propertyChangedHandler(this, new PropertyChangedEventArgs(propName));
+            }
+        }
+
+        ~MainPage()
+        {
+            if (!isDisposed)
+            {
+                this.ReleaseResources();
+            }
+        }
+    }
+}

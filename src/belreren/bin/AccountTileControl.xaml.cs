@@ -1,0 +1,78 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+using belreren.Classes;
+
+namespace App.Player
+{
+    /// <summary>
+    /// Interaction logic for AccountTileControl.xaml
+    /// </summary>
+    public sealed partial class AccountTileControl : UserControl
+    {
+
+        private Account _account;
+
+        public AccountTileControl()
+        {
+            InitializeComponent();
+        }
+        public void Bind(Account account)
+        {
+            SetAccount(account);
+            NameText.Text = account.Name;
+            HoverGrid.MouseEnter += MainGridMouseEnter;
+            HoverGrid.MouseLeave += MainGridMouseLeave;
+        }
+        public Account GetAccount() => _account;
+        public void SetAccount(Account account) => _account = account;
+        private void ExpandInfoBorder()
+        {
+            var borderOriginalHeight = Height;
+            var animation = new DoubleAnimation(borderOriginalHeight / 6d, new TimeSpan(0, 0, 0, 0, 500));                       
+            animation.AccelerationRatio = animation.DecelerationRatio = 0.5;
+            ExpandBorder.BeginAnimation(Border.HeightProperty, animation);
+        }
+        private void DropBorder()
+        {
+            var animation = new DoubleAnimation(default, new TimeSpan(0, 0, 0, 0, 200));
+            animation.AccelerationRatio = animation.DecelerationRatio = 0.5;
+            ExpandBorder.BeginAnimation(FrameworkElement.HeightProperty, animation);
+        }
+
+        // use some heuristic values to automatically resize the icon
+        private void ControlLargeSizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            var size = e.NewSize;
+            IconPath.Width = size.Width - 45;       // left, right
+            IconPath.Height = size.Height - 50;     // top, bottom
+            NameText.FontSize = size.Width / 10;  // name font size            
+            FirstSlotGrid.Height = size.Height / 6;
+            SecondSlotGrid.Height = size.Height / 6;
+            SecondSlotGrid.Margin = new Thickness(0, 0, size.Width / 4, 0);
+            FirstSlotIcon.Height = size.Height / 10;
+            FirstSlotIcon.Width = size.Width / 7;
+
+            SecondSlotIcon.Height = size.Height / 10;
+            SecondSlotIcon.Width = size.Width / 9;
+        }
+
+
+        private void MainGridMouseEnter(object sender, MouseEventArgs e)
+        {
+            ExpandInfoBorder();
+            Storyboard storyboard = (Storyboard)FindResource("NameTransform1");
+            storyboard.Begin(AnimatedGrid);
+        }
+
+        private void MainGridMouseLeave(object sender, MouseEventArgs e)
+        {
+            DropBorder();
+            Storyboard storyboard = (Storyboard)FindResource("NameTransform2");
+            storyboard.Begin(AnimatedGrid);
+        }
+
+    }
+}

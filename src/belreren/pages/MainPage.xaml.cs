@@ -1,0 +1,866 @@
+using libmpv;
+using libmpv.Extensions;
+using libmpv.Host;
+using libmpv.Host.Interactivity.Notifications;
+using libmpv.Host.Types;
+using libmpv.Player;
+using belreren;
+using belreren.Data;
+using belreren.Epg;
+using belreren.GlobalEvents;
+using belreren.Helpers;
+using belreren.Lang;
+using belreren.M3U;
+using belreren.M3U.Models;
+using belreren.M3U.Xtream;
+using belreren.M3U.Xtream.Entities;
+using belreren.Models;
+using belreren.Popups;
+using belreren.ProxyServer;
+using belreren.Segoe;
+using belreren.Services;
+using belreren.ViewModel;
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Versioning;
+using System.Security.Cryptography;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Documents;
+using System.Windows.Ink;
+using System.Windows.Input;
+using System.Windows.Markup;
+using System.Windows.Media.Animation;
+using System.Windows.Media.TextFormatting;
+using System.Windows.Shapes;
+using System.Windows.Threading;
+using System.Xml.Linq;
+
+namespace App.Player
+{
+	public sealed partial class MainPage : Page, INotifyPropertyChanged, IComponentConnector
+	{
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		void IComponentConnector.Connect(int connectionId, object target)
+		{
+			switch (connectionId)
+			{
+			case 1:
+				pageRoot = (MainPage)target;
+				pageRoot.PreviewKeyDown += new KeyEventHandler(OnPreviewKeyDownAsync);
+				pageRoot.SizeChanged += new SizeChangedEventHandler(LayoutControls);
+				return;
+			case 2:
+				mainGrid = (Grid)target;
+				return;
+			case 3:
+				videoView = (VideoView)target;
+				videoView.Loaded += new RoutedEventHandler(OnControlClickAsync);
+				return;
+			case 4:
+				videoContextMenu = (ContextMenu)target;
+				return;
+			case 5:
+				((MenuItem)target).Click += new RoutedEventHandler(OpenFile);
+				return;
+			case 6:
+				((MenuItem)target).Click += new RoutedEventHandler(PasteFromClipboard);
+				return;
+			case 7:
+				((MenuItem)target).Click += new RoutedEventHandler(OpenSubtitleFile);
+				return;
+			case 8:
+				((MenuItem)target).Click += new RoutedEventHandler(TogglePlayPause);
+				return;
+			case 9:
+				((MenuItem)target).Click += new RoutedEventHandler(ResetPlayback);
+				return;
+			case 10:
+				((MenuItem)target).Click += new RoutedEventHandler(OnFullscreenClick);
+				return;
+			case 11:
+				((MenuItem)target).Click += new RoutedEventHandler(TakeSnapshot);
+				return;
+			case 12:
+				openFileMenuItem = (MenuItem)target;
+				return;
+			case 13:
+				((MenuItem)target).Click += new RoutedEventHandler(SetAspectRatioFromMenu);
+				return;
+			case 14:
+				((MenuItem)target).Click += new RoutedEventHandler(SetAspectRatioFromMenu);
+				return;
+			case 15:
+				((MenuItem)target).Click += new RoutedEventHandler(SetAspectRatioFromMenu);
+				return;
+			case 16:
+				((MenuItem)target).Click += new RoutedEventHandler(SetAspectRatioFromMenu);
+				return;
+			case 17:
+				((MenuItem)target).Click += new RoutedEventHandler(SetAspectRatioFromMenu);
+				return;
+			case 18:
+				((MenuItem)target).Click += new RoutedEventHandler(SetAspectRatioFromMenu);
+				return;
+			case 19:
+				((MenuItem)target).Click += new RoutedEventHandler(SetAspectRatioFromMenu);
+				return;
+			case 20:
+				((MenuItem)target).Click += new RoutedEventHandler(SetAspectRatioFromMenu);
+				return;
+			case 21:
+				((MenuItem)target).Click += new RoutedEventHandler(SetAspectRatioFromMenu);
+				return;
+			case 22:
+				((MenuItem)target).Click += new RoutedEventHandler(SetAspectRatioFromMenu);
+				return;
+			case 23:
+				((MenuItem)target).Click += new RoutedEventHandler(CycleAspectRatio);
+				return;
+			case 24:
+				openUrlMenuItem = (MenuItem)target;
+				return;
+			case 25:
+				ClockMenuItem = (MenuItem)target;
+				ClockMenuItem.Click += new RoutedEventHandler(ShowControls);
+				return;
+			case 26:
+				((MenuItem)target).Click += new RoutedEventHandler(HandleStopRecording);
+				return;
+			case 27:
+				previousMenuItem = (MenuItem)target;
+				return;
+			case 28:
+				nextMenuItem = (MenuItem)target;
+				return;
+			case 29:
+				rewindMenuItem = (MenuItem)target;
+				return;
+			case 30:
+				((MenuItem)target).Click += new RoutedEventHandler(ToggleInfoOverlay);
+				return;
+			case 31:
+				((MenuItem)target).Click += new RoutedEventHandler(OnPlaylistButtonClick);
+				return;
+			case 32:
+				((MenuItem)target).Click += new RoutedEventHandler(ToggleDigitalClock);
+				return;
+			case 33:
+				forwardMenuItem = (MenuItem)target;
+				forwardMenuItem.Click += new RoutedEventHandler(ShowSideFlyout);
+				return;
+			case 34:
+				((MenuItem)target).Click += new RoutedEventHandler(ToggleInfoPanel);
+				return;
+			case 35:
+				((MenuItem)target).Click += new RoutedEventHandler(OnExitClick);
+				return;
+			case 36:
+				pageHost = (Grid)target;
+				return;
+			case 37:
+				overlayGrid = (Grid)target;
+				return;
+			case 38:
+				controlsGrid = (Grid)target;
+				controlsGrid.MouseLeftButtonDown += new MouseButtonEventHandler(OnExitRequested);
+				return;
+			case 39:
+				logoImage = (Image)target;
+				return;
+			case 40:
+				titleBlock = (TextBlock)target;
+				return;
+			case 41:
+				backButton = (Button)target;
+				backButton.Click += new RoutedEventHandler(ToggleEpgPanel);
+				return;
+			case 42:
+				PanelBorder = (Border)target;
+				PanelBorder.MouseLeftButtonDown += new MouseButtonEventHandler(OnPanelMouseDown);
+				return;
+			case 43:
+				searchIcon = (Path)target;
+				return;
+			case 44:
+				PlaylistGrid = (Grid)target;
+				return;
+			case 45:
+				logoutButton = (Button)target;
+				logoutButton.Click += new RoutedEventHandler(HidePlaylist);
+				return;
+			case 46:
+				accountLabel = (TextBlock)target;
+				return;
+			case 47:
+				accountNameBlock = (TextBlock)target;
+				return;
+			case 48:
+				accountButton = (Button)target;
+				accountButton.Click += new RoutedEventHandler(HandleAsyncCommand);
+				return;
+			case 49:
+				accountIcon = (Path)target;
+				return;
+			case 50:
+				liveTab = (TabItem)target;
+				return;
+			case 51:
+				channelGroupBox = (ComboBox)target;
+				channelGroupBox.PreviewTextInput += new TextCompositionEventHandler(OnChannelGroupTextInput);
+				return;
+			case 52:
+				channelGrid = (DataGrid)target;
+				return;
+			case 53:
+				((MenuItem)target).Click += new RoutedEventHandler(OpenFile);
+				return;
+			case 54:
+				((MenuItem)target).Click += new RoutedEventHandler(RemoveChannel);
+				return;
+			case 55:
+				((MenuItem)target).Click += new RoutedEventHandler(ClearChannels);
+				return;
+			case 56:
+				channelColumn = (DataGridTemplateColumn)target;
+				return;
+			case 57:
+				vodTab = (TabItem)target;
+				return;
+			case 58:
+				vodGroupBox = (ComboBox)target;
+				vodGroupBox.PreviewTextInput += new TextCompositionEventHandler(OnVodGroupTextInput);
+				return;
+			case 59:
+				vodGrid = (DataGrid)target;
+				return;
+			case 60:
+				((MenuItem)target).Click += new RoutedEventHandler(RemoveVod);
+				return;
+			case 61:
+				((MenuItem)target).Click += new RoutedEventHandler(ClearVod);
+				return;
+			case 62:
+				vodColumn = (DataGridTemplateColumn)target;
+				return;
+			case 63:
+				seriesTab = (TabItem)target;
+				return;
+			case 64:
+				seriesGroupBox = (ComboBox)target;
+				seriesGroupBox.PreviewTextInput += new TextCompositionEventHandler(OnSeriesGroupTextInput);
+				return;
+			case 65:
+				seriesGrid = (DataGrid)target;
+				return;
+			case 66:
+				((MenuItem)target).Click += new RoutedEventHandler(RemoveSeries);
+				return;
+			case 67:
+				((MenuItem)target).Click += new RoutedEventHandler(ClearSeries);
+				return;
+			case 68:
+				seriesColumn = (DataGridTemplateColumn)target;
+				return;
+			case 69:
+				OverlayPanel = (LoadingIndicator)target;
+				return;
+			case 70:
+				SleepText = (TextBlock)target;
+				return;
+			case 71:
+				playerGrid = (Grid)target;
+				return;
+			case 72:
+				seekSlider = (Slider)target;
+				seekSlider.PreviewMouseDown += new MouseButtonEventHandler(OnSeekStart);
+				seekSlider.PreviewMouseUp += new MouseButtonEventHandler(OnSeekEnd);
+				return;
+			case 73:
+				ProgressSlider = (Slider)target;
+				return;
+			case 74:
+				FullscreenButton = (Button)target;
+				FullscreenButton.Click += new RoutedEventHandler(ToggleMute);
+				return;
+			case 75:
+				ControlPanel = (StackPanel)target;
+				return;
+			case 76:
+				stopButton = (Button)target;
+				stopButton.Click += new RoutedEventHandler(PlayPrevious);
+				return;
+			case 77:
+				previousButton = (Button)target;
+				previousButton.Click += new RoutedEventHandler(TogglePlayPause);
+				return;
+			case 78:
+				nextButton = (Button)target;
+				nextButton.Click += new RoutedEventHandler(PlayNext);
+				return;
+			case 79:
+				fullscreenButton = (Button)target;
+				fullscreenButton.Click += new RoutedEventHandler(ResetPlayback);
+				return;
+			case 80:
+				SubtitleButton = (Button)target;
+				SubtitleButton.Click += new RoutedEventHandler(CycleRepeatMode);
+				return;
+			case 81:
+				RepeatIcon = (Path)target;
+				return;
+			case 82:
+				RepeatButton = (Button)target;
+				RepeatButton.Click += new RoutedEventHandler(ToggleRecording);
+				return;
+			case 83:
+				RecordIcon = (Path)target;
+				return;
+			case 84:
+				RecordButton = (Button)target;
+				RecordButton.Click += new RoutedEventHandler(ToggleSettingsPopup);
+				return;
+			case 85:
+				SettingsPopup = (Popup)target;
+				return;
+			case 86:
+				ContrastSlider = (Slider)target;
+				ContrastSlider.ValueChanged += new RoutedPropertyChangedEventHandler<double>(OnContrastChanged);
+				return;
+			case 87:
+				((Button)target).Click += new RoutedEventHandler(ResetContrast);
+				return;
+			case 88:
+				BrightnessSlider = (Slider)target;
+				BrightnessSlider.ValueChanged += new RoutedPropertyChangedEventHandler<double>(OnBrightnessChanged);
+				return;
+			case 89:
+				((Button)target).Click += new RoutedEventHandler(ResetBrightness);
+				return;
+			case 90:
+				SaturationSlider = (Slider)target;
+				SaturationSlider.ValueChanged += new RoutedPropertyChangedEventHandler<double>(OnSaturationChanged);
+				return;
+			case 91:
+				((Button)target).Click += new RoutedEventHandler(ResetSaturation);
+				return;
+			case 92:
+				HueSlider = (Slider)target;
+				HueSlider.ValueChanged += new RoutedPropertyChangedEventHandler<double>(OnHueChanged);
+				return;
+			case 93:
+				((Button)target).Click += new RoutedEventHandler(ResetHue);
+				return;
+			case 94:
+				StopButton = (Button)target;
+				StopButton.Click += new RoutedEventHandler(ToggleFullscreenOverlay);
+				return;
+			case 95:
+				MuteButton = (Button)target;
+				MuteButton.Click += new RoutedEventHandler(OnFullscreenClick);
+				return;
+			case 96:
+				bottomBarGrid = (Grid)target;
+				bottomBarGrid.MouseLeftButtonDown += new MouseButtonEventHandler(OnResizeGripDown);
+				bottomBarGrid.MouseLeftButtonUp += new MouseButtonEventHandler(OnResizeGripUp);
+				bottomBarGrid.MouseMove += new MouseEventHandler(OnResizeDrag);
+				return;
+			case 97:
+				DigitalClock = (ClockControl)target;
+				return;
+			case 98:
+				playlistPanel = (global::App.Player.OverlayPanel)target;
+				return;
+			case 99:
+				sidebarPanel = (ChannelLogoPanel)target;
+				return;
+			case 100:
+				infoPanel = (EpgGuideControl)target;
+				return;
+			case 101:
+				subtitlePanel = (EpgItemControl)target;
+				return;
+			case 102:
+				SleepTimerControl = (SearchPanel)target;
+				return;
+			case 103:
+				SideFlyout = (SubtitleSearchControl)target;
+				return;
+			default:
+				isInitialized = true;
+				return;
+			}
+		}
+
+		private bool MatchesSearchFilter(object item)
+		{
+			return ((M3UEntry)item).Title.FastToUpper().ContainsString(filterQuery.FastToUpper());
+		}
+
+		private bool MatchesSubtitleFilter(object item)
+		{
+			return ((M3UEntry)item).Title.FastToUpper().ContainsString(filterQuery.FastToUpper());
+		}
+
+		private bool MatchesAudioFilter(object item)
+		{
+			return ((M3UEntry)item).Title.FastToUpper().ContainsString(filterQuery.FastToUpper());
+		}
+
+		private void ShowLogoOverlay()
+		{
+			if (notificationText.IsNullOrEmpty())
+			{
+				playlistPanel.Opacity = 0.0;
+			}
+			else
+			{
+				if (GetSeriesLoading())
+				{
+					Storyboard storyboard = FindStoryboard(StringResolver.ResolveString(2108095304));
+					storyboard.Begin(playlistPanel);
+				}
+				else
+				{
+					Storyboard storyboard2 = FindStoryboard(StringResolver.ResolveString(2108095315));
+					storyboard2.Begin(playlistPanel);
+				}
+				OnPropertyChanged(StringResolver.ResolveString(2108095352));
+			}
+		}
+
+		private void FadeOutPoster()
+		{
+			if (notificationEpg == null)
+			{
+				subtitlePanel.Opacity = 0.0;
+				return;
+			}
+			Storyboard storyboard = FindStoryboard(StringResolver.ResolveString(2108095362));
+			storyboard.Begin(subtitlePanel);
+			OnPropertyChanged(StringResolver.ResolveString(2108095396));
+		}
+
+		private void OnXtreamCategoryLoaded(belreren.M3U.Xtream.Entities.XtreamCategory category)
+		{
+			CategoryLoadState state = new CategoryLoadState();
+			state.Page = this;
+			state.Category = category;
+			UiDispatcher.InvokeWithPriority(new Action(state.Apply), DispatcherPriority.Send);
+		}
+
+		private void OnMagGenreLoaded(belreren.M3U.Xtream.Entities.MagGenre genre)
+		{
+			GenreContext context = new GenreContext();
+			context.owner = this;
+			context.genre = genre;
+			UiDispatcher.InvokeWithPriority(new Action(context.Apply), DispatcherPriority.Send);
+		}
+
+		private void EnableSearchKeyHandling()
+		{
+			channelGroupBox.KeyUp += new KeyEventHandler(OnChannelGroupKeyDown);
+			channelGroupBox.IsEnabled = true;
+		}
+
+		private void OnXtreamCategoryListed(belreren.M3U.Xtream.Entities.XtreamCategory category)
+		{
+			XtreamCategoryState state = new XtreamCategoryState();
+			state.Owner = this;
+			state.Category = category;
+			UiDispatcher.InvokeWithPriority(new Action(state.Apply), DispatcherPriority.Send);
+		}
+
+		private void OnMagCategoryLoaded(belreren.M3U.Xtream.Entities.MagCategory category)
+		{
+			CategoryItemFactory factory = new CategoryItemFactory();
+			factory.Owner = this;
+			factory.Category = category;
+			UiDispatcher.InvokeWithPriority(new Action(factory.BuildCategoryItem), DispatcherPriority.Send);
+		}
+
+		private void EnableSubtitleSearch()
+		{
+			vodGroupBox.IsEnabled = true;
+			vodGroupBox.KeyUp += new KeyEventHandler(OnVodGroupKeyDown);
+		}
+
+		private void OnXtreamSeriesLoaded(belreren.M3U.Xtream.Entities.XtreamSeries series)
+		{
+			SeriesItemContext context = new SeriesItemContext();
+			context.owner = this;
+			context.series = series;
+			UiDispatcher.InvokeWithPriority(new Action(context.AddSeriesItem), DispatcherPriority.Send);
+		}
+
+		private void OnMagCategoryListed(belreren.M3U.Xtream.Entities.MagCategory category)
+		{
+			MagCategoryItemBuilder builder = new MagCategoryItemBuilder();
+			builder.Owner = this;
+			builder.Category = category;
+			UiDispatcher.InvokeWithPriority(new Action(builder.BuildCategoryItem), DispatcherPriority.Send);
+		}
+
+		private void EnableAudioSearch()
+		{
+			seriesGroupBox.IsEnabled = true;
+			seriesGroupBox.KeyUp += new KeyEventHandler(OnSeriesGroupKeyDown);
+		}
+
+		private void ShowVideoView()
+		{
+			videoView.Visibility = Visibility.Hidden;
+			playlistPanel.Visibility = Visibility.Collapsed;
+		}
+
+		private void OnVideoMouseDown(object sender, MouseStateEventArgs e)
+		{
+			if (e.Button == MouseInput.Left)
+			{
+				if (e.ClickCount == 2)
+				{
+					EnterFullscreen();
+				}
+				else if (cursorState != 1)
+				{
+					lastPointerPosition = PointToScreen(e.Location);
+					isDraggingSlider = true;
+					hostWindow.ReleaseMouseCapture();
+				}
+			}
+		}
+
+		private void OpenContextMenu()
+		{
+			videoContextMenu.IsOpen = true;
+		}
+
+		private void OnVideoMouseMove(object sender, MouseStateEventArgs e)
+		{
+			if (isDraggingSlider)
+			{
+				Point point = PointToScreen(e.Location);
+				hostWindow.Left = hostWindow.Left + point.X - lastPointerPosition.X;
+				hostWindow.Top = hostWindow.Top + point.Y - lastPointerPosition.Y;
+				lastPointerPosition = point;
+			}
+			lastActivityTime = DateTime.UtcNow;
+		}
+
+		private void ResetIdleTimer(object sender, EventArgs e)
+		{
+			lastActivityTime = DateTime.UtcNow.Subtract(TimeSpan.FromSeconds(10.0));
+		}
+
+		private void OnIdleTimerTick2(object sender, EventArgs e)
+		{
+			if (DateTime.UtcNow.Subtract(lastActivityTime).TotalMilliseconds >= 3000.0 && !PlaylistGrid.IsMouseOver && !playerGrid.IsMouseOver && !overlayGrid.IsMouseOver && !videoContextMenu.IsOpen && !PanelBorder.IsMouseOver)
+			{
+				if (playerGrid.Opacity > 0.0)
+				{
+					videoView.VideoCursor = blankCursor;
+					Storyboard storyboard = FindStoryboard(StringResolver.ResolveString(2108065432));
+					Storyboard clone = storyboard.Clone();
+					clone.Begin(overlayGrid);
+					clone.Begin(playerGrid);
+					clone.Begin(PanelBorder);
+					clone.Completed += new EventHandler(HideInfoBar);
+					ThicknessAnimation animation = new ThicknessAnimation(new Thickness(0.0, 0.0, -40.0, 0.0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
+					PanelBorder.BeginAnimation(FrameworkElement.MarginProperty, animation);
+					return;
+				}
+			}
+			else if (playerGrid.Opacity < 1.0)
+			{
+				videoView.VideoCursor = System.Windows.Forms.Cursors.Arrow;
+				Storyboard storyboard2 = FindStoryboard(StringResolver.ResolveString(2108065401));
+				Storyboard clone2 = storyboard2.Clone();
+				clone2.Begin(overlayGrid);
+				clone2.Begin(playerGrid);
+				if (PlaylistGrid.Visibility != Visibility.Visible)
+				{
+					Storyboard storyboard3 = FindStoryboard(StringResolver.ResolveString(2108095410));
+					Storyboard clone3 = storyboard3.Clone();
+					PanelBorder.Visibility = Visibility.Visible;
+					clone3.Begin(PanelBorder);
+					ThicknessAnimation animation2 = new ThicknessAnimation(new Thickness(0.0, 0.0, 0.0, 0.0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
+					PanelBorder.BeginAnimation(FrameworkElement.MarginProperty, animation2);
+				}
+			}
+		}
+
+		private void HideInfoBar(object sender, EventArgs e)
+		{
+			PanelBorder.Visibility = Visibility.Collapsed;
+		}
+
+		private void UpdateClock(object sender, EventArgs e)
+		{
+			DateTime now = DateTime.Now;
+			DigitalClock.Hours = now.Hour;
+			DigitalClock.Minutes = now.Minute;
+			DigitalClock.Seconds = now.Second;
+		}
+
+		private void OpenMedia(string path, int index)
+		{
+			OpenMediaState openMediaState = new OpenMediaState();
+			openMediaState.owner = this;
+			openMediaState.firstValue = path;
+			openMediaState.matchIndex = index;
+			openMediaState.targetValue = openMediaState.firstValue.SafeExtension().FastToUpper();
+			CancelPlaybackHandler cancelHandler = new CancelPlaybackHandler();
+			cancelHandler.mediaState = openMediaState;
+			string extension = cancelHandler.mediaState.targetValue;
+			if (extension == StringResolver.ResolveString(2108094270) || extension == StringResolver.ResolveString(2108094259))
+			{
+				epgCancellation = new CancellationTokenSource();
+				cancelHandler.loadingDialog = new LoadingDialog();
+				cancelHandler.loadingDialog.CancelClick += new RoutedEventHandler(cancelHandler.OnCancelClick);
+				PushPage(cancelHandler.loadingDialog);
+				sourceEntries.Clear();
+				Task.Run(new Func<Task>(cancelHandler.RunCancelAsync), epgCancellation.Token);
+				return;
+			}
+			if (extension == StringResolver.ResolveString(2108094279) || extension == StringResolver.ResolveString(2108094296) || extension == StringResolver.ResolveString(2108094317) || extension == StringResolver.ResolveString(2108094310))
+			{
+				if (mediaPlayer.IsMediaLoaded)
+				{
+					mediaPlayer.RemoveSubtitle();
+					mediaPlayer.AddSubtitle(cancelHandler.mediaState.firstValue);
+					NotificationMessage = StringResolver.ResolveString(2108067307) + cancelHandler.mediaState.firstValue.SafeFileName();
+				}
+				return;
+			}
+			if (AppAssets.ImageExtensions.AnyEnumerable(new Func<string, bool>(cancelHandler.mediaState.Matches)))
+			{
+				EntryAdder entryAdder = new EntryAdder();
+				entryAdder.handler = cancelHandler;
+				entryAdder.fileName = entryAdder.handler.mediaState.firstValue.SafeFileName();
+				entryAdder.logoSize = MainWindow2.AppSettings.Instance.LogoSize;
+				UiDispatcher.RunOnUi(new Action(entryAdder.AddEntry));
+			}
+		}
+
+		private void LoadTrackMenus()
+		{
+			Dictionary<string, Dictionary<string, string>> trackList = mediaPlayer.TrackList;
+			if (trackList != null && trackList.Count > 0)
+			{
+				Dictionary<string, string> dictionary;
+				if (trackList.TryGetValue(StringResolver.ResolveString(2108095444), out dictionary) && dictionary != null && dictionary.Count > 1)
+				{
+					VideoTrackState videoTrackState = new VideoTrackState();
+					videoTrackState.Owner = this;
+					videoTrackState.Selected = mediaPlayer.VideoTrack;
+					dictionary.ForEachEnumerable(new Action<KeyValuePair<string, string>>(videoTrackState.AddVideoItem), default(CancellationToken));
+					nextMenuItem.IsEnabled = true;
+					try
+					{
+						((MenuItem)openFileMenuItem.Items[0]).IsChecked = true;
+					}
+					catch
+					{
+					}
+				}
+				Dictionary<string, string> dictionary2;
+				if (trackList.TryGetValue(StringResolver.ResolveString(2108095464), out dictionary2) && dictionary2 != null && dictionary2.Count > 1)
+				{
+					AudioTrackState audioTrackState = new AudioTrackState();
+					audioTrackState.Owner = this;
+					audioTrackState.Selected = mediaPlayer.AudioTrack;
+					dictionary2.ForEachEnumerable(new Action<KeyValuePair<string, string>>(audioTrackState.AddLanguageItem), default(CancellationToken));
+					previousMenuItem.IsEnabled = true;
+				}
+				Dictionary<string, string> dictionary3;
+				if (trackList.TryGetValue(StringResolver.ResolveString(2108095484), out dictionary3) && dictionary3 != null && dictionary3.Count > 1)
+				{
+					SubtitleTrackState subtitleTrackState = new SubtitleTrackState();
+					subtitleTrackState.Owner = this;
+					subtitleTrackState.Expected = mediaPlayer.SubtitleTrack;
+					dictionary3.ForEachEnumerable(new Action<KeyValuePair<string, string>>(subtitleTrackState.AddTrackItem), default(CancellationToken));
+					rewindMenuItem.IsEnabled = true;
+				}
+			}
+		}
+
+		private void ClearTrackMenus()
+		{
+			int count = nextMenuItem.Items.Count;
+			if (count > 0)
+			{
+				for (int i = 0; i < count; i++)
+				{
+					MenuItem menuItem = nextMenuItem.Items[i] as MenuItem;
+					if (menuItem != null)
+					{
+						menuItem.Click -= new RoutedEventHandler(OnAudioTrackClick);
+					}
+				}
+				nextMenuItem.Items.Clear();
+				nextMenuItem.IsEnabled = false;
+			}
+			count = previousMenuItem.Items.Count;
+			if (count > 0)
+			{
+				for (int j = 0; j < count; j++)
+				{
+					MenuItem menuItem2 = previousMenuItem.Items[j] as MenuItem;
+					if (menuItem2 != null)
+					{
+						menuItem2.Click -= new RoutedEventHandler(OnSubtitleClick);
+					}
+				}
+				previousMenuItem.Items.Clear();
+				previousMenuItem.IsEnabled = false;
+			}
+			count = rewindMenuItem.Items.Count;
+			if (count > 0)
+			{
+				for (int k = 0; k < count; k++)
+				{
+					MenuItem menuItem3 = rewindMenuItem.Items[k] as MenuItem;
+					if (menuItem3 != null)
+					{
+						menuItem3.Click -= new RoutedEventHandler(OnVideoClick);
+					}
+				}
+				rewindMenuItem.Items.Clear();
+				rewindMenuItem.IsEnabled = false;
+			}
+		}
+
+		private void ClearSearchText()
+		{
+			titleBlock.Text = string.Empty;
+			UnloadMedia();
+		}
+
+		private void ClearChannelText()
+		{
+			titleBlock.Text = string.Empty;
+			NotificationMessage = StringResolver.ResolveString(2108095478);
+			MainWindow2.Announcer.Write(StringResolver.ResolveString(2108094489));
+			UnloadMedia();
+		}
+
+		private void PlayPreviousEntry()
+		{
+			forwardMenuItem.IsEnabled = false;
+			PlayEntryAsync(GetCurrentEntry());
+			NotificationMessage = StringResolver.ResolveString(2108094556);
+		}
+
+		private void HideInfoBarFromButton()
+		{
+			forwardMenuItem.IsEnabled = false;
+			PlayNext(null, new RoutedEventArgs());
+			NotificationMessage = StringResolver.ResolveString(2108094574);
+		}
+
+		private void PlayNextEntry()
+		{
+			forwardMenuItem.IsEnabled = false;
+			PlayEntryAsync(GetCurrentEntry());
+			NotificationMessage = StringResolver.ResolveString(2108094556);
+		}
+
+		private void HideInfoBarFromMenu()
+		{
+			forwardMenuItem.IsEnabled = false;
+			PlayNext(null, new RoutedEventArgs());
+			NotificationMessage = StringResolver.ResolveString(2108094574);
+		}
+
+		private void OnPlaybackStarted()
+		{
+			openUrlMenuItem.IsEnabled = true;
+			ToggleIsPlaying = true;
+			MediaLoadedVisibility = Visibility.Visible;
+			if (currentEpg != null)
+			{
+				EpgNotification = currentEpg;
+			}
+			mediaPlayer.LoopTimeOut = 200;
+			forwardMenuItem.IsEnabled = true;
+			MainWindow2.Announcer.Write(string.Format(StringResolver.ResolveString(2108094584), mediaPlayer.MediaTitle, mediaPlayer.CurrentUrl));
+		}
+
+		private void UpdateProgress()
+		{
+			DurationPlayer = mediaPlayer.Duration;
+			PositionPlayer = mediaPlayer.Position;
+			DurationTime = FormatTimeHelper.ConvertSecToTime(DurationPlayer);
+			PositionTime = FormatTimeHelper.ConvertSecToTime(PositionPlayer);
+		}
+
+		private void ShowMediaInfo()
+		{
+			if (mediaPlayer.IsMediaLoaded)
+			{
+				mediaPlayer.ShowInfo();
+				return;
+			}
+			epgTimer.Stop();
+			mediaPlayer.ShowText(string.Empty, StringResolver.ResolveString(2108093497));
+		}
+
+		private void PlayMedia()
+		{
+			if (!ToggleIsPlaying)
+			{
+				ToggleIsPlaying = true;
+				NotificationMessage = StringResolver.ResolveString(2108094651);
+			}
+		}
+
+		private void PauseMedia()
+		{
+			if (ToggleIsPlaying)
+			{
+				ToggleIsPlaying = false;
+				NotificationMessage = StringResolver.ResolveString(2108094659);
+			}
+		}
+
+		private void OnEpgListingLoaded(XtreamEpgListings listing)
+		{
+			EpgListItems.Add(new MagEpgItem
+			{
+				name = listing.title,
+				descr = listing.description,
+				start_timestamp = listing.start_timestamp,
+				stop_timestamp = listing.stop_timestamp,
+				t_time = listing.start,
+				t_time_to = listing.end
+			});
+		}
+
+		private void RestorePosition(object sender, EventArgs e)
+		{
+			UiDispatcher.RunOnUi(new Action(RestorePlaybackPosition));
+		}
+
+		private void RestorePlaybackPosition()
+		{
+			mediaPlayer.Position = PositionPlayer;
+		}
+
+		private void OnStopClick()
+		{
+			MainWindow2.Announcer.Write(StringResolver.ResolveString(2108094696));
+			HandleStopRecording(null, new RoutedEventArgs());
+		}
+	}
+}

@@ -1,0 +1,800 @@
+#region
+
+using System;
+using System.ComponentModel;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Threading;
+using libmpv.Extensions;
+using libmpv.VistaDialog;
+using belreren.M3U.Models;
+
+#endregion
+
+namespace App.Player
+{
+    public sealed partial class MainPage : Page, INotifyPropertyChanged
+    {
+        #region 菜单
+
+        private void ApplyComboSelection(object sender, MouseButtonEventArgs e)
+        {
+            if (sender is ComboBoxItem item)
+            {
+                try
+                {
+                    seriesGroupBox.SelectedItem = item;
+                    seriesGroupBox.IsDropDownOpen = false;
+                }
+                catch
+                {
+                    // ignored
+                }
+
+                BeginLoad(item.Tag.ToString(),
+                    (string) item.Content);
+            }
+        }
+
+        private void BeginLoad(string url, string name)
+        {
+            var session = new LoadingSession();
+            session.owner = this;
+            session.sourceUrl = url;
+
+            if (loadCancellation != null &&
+                !loadCancellation.IsCancellationRequested)
+            {
+                loadCancellation.Cancel();
+                loadCancellation = null;
+            }
+
+            if (StringExtensions.IsNullOrEmpty(session.sourceUrl))
+            {
+                return;
+            }
+
+            if (!StringExtensions.IsNullOrEmpty(name))
+            {
+                NotificationMessage = StringResolver.ResolveString(2108092750) +
+                                      name;
+            }
+
+            if (epgCancellation != null &&
+                !epgCancellation.IsCancellationRequested)
+            {
+                epgCancellation.Cancel();
+                epgCancellation = null;
+            }
+
+            epgCancellation = new CancellationTokenSource();
+            loadCancellation = new CancellationTokenSource();
+
+            session.arcsPanel = new LoadingPage();
+            session.arcsPanel.CancelClick += session.OnStopClick;
+
+            PushPage(session.arcsPanel);
+
+            seriesColumn.Visibility = Visibility.Collapsed;
+            seriesEntries.Clear();
+            Task.Run(() => session.StopAndRefreshAsync(), epgCancellation.Token);
+        }
+
+        private void OnAudioTrackClick(object sender, RoutedEventArgs e)
+        {
+            var state = new AudioMenuState();
+            state.owner = this;
+            var item = (MenuItem) sender;
+            if (item == null || item.IsChecked)
+            {
+                return;
+            }
+
+            state.trackName = (string) item.Header;
+            AsyncEnumerableExtensions.ForEachEnumerable(nextMenuItem.Items, state.CheckVideoTrackItem,
+                default(CancellationToken));
+            UiDispatcher.RunOnUi(state.ApplyVideoTrack);
+        }
+
+        private void OnSubtitleClick(object sender, RoutedEventArgs e)
+        {
+            var state = new AudioTrackContext();
+            state.owner = this;
+            var item = (MenuItem) sender;
+            if (item == null || item.IsChecked)
+            {
+                return;
+            }
+
+            state.trackName = (string) item.Header;
+            AsyncEnumerableExtensions.ForEachEnumerable(previousMenuItem.Items, state.UpdateMenuChecked,
+                default(CancellationToken));
+            UiDispatcher.RunOnUi(state.ApplyAudioTrack);
+        }
+
+        private void OnVideoClick(object sender, RoutedEventArgs e)
+        {
+            var state = new SubtitleTrackSelector();
+            state.owner = this;
+            var item = (MenuItem) sender;
+            if (item == null || item.IsChecked)
+            {
+                return;
+            }
+
+            state.trackName = (string) item.Header;
+            AsyncEnumerableExtensions.ForEachEnumerable(rewindMenuItem.Items, state.CheckSubtitleItem,
+                default(CancellationToken));
+            UiDispatcher.RunOnUi(state.ApplySubtitleTrack);
+        }
+
+        private void ToggleEpgPanel(object sender, RoutedEventArgs e)
+        {
+            if (EpgListItems != null &&
+                infoPanel.Visibility != Visibility.Visible &&
+                EpgListItems.Count > 0)
+            {
+                infoPanel.EpgChannelName = StringResolver.ResolveString(2108094460) + mediaPlayer.MediaTitle;
+                var storyboard = FindStoryboard(StringResolver.ResolveString(2108094451));
+                storyboard.Begin(infoPanel);
+            }
+            else if (infoPanel.Visibility == Visibility.Visible)
+            {
+                FadeOutEpg(sender, new RoutedEventArgs());
+            }
+        }
+
+        private void FadeOutEpg(object sender, RoutedEventArgs e)
+        {
+            var storyboard = FindStoryboard(StringResolver.ResolveString(2108094424));
+            storyboard.Begin(infoPanel);
+        }
+
+        private void FadeOutInfo(object sender, RoutedEventArgs e)
+        {
+            var storyboard = FindStoryboard(StringResolver.ResolveString(2108094424));
+            storyboard.Begin(sidebarPanel);
+        }
+
+        private void ToggleInfoPanel(object sender, RoutedEventArgs e)
+        {
+            if (sidebarPanel.Visibility != Visibility.Visible)
+            {
+                var storyboard = FindStoryboard(StringResolver.ResolveString(2108094451));
+                storyboard.Begin(sidebarPanel);
+            }
+            else if (sidebarPanel.Visibility == Visibility.Visible)
+            {
+                FadeOutInfo(sender, new RoutedEventArgs());
+            }
+        }
+
+        #endregion
+
+        #region 播放逻辑控制
+
+        public void ClearFilter()
+        {
+            FilterText = StringExtensions.Empty;
+        }
+
+        private static string StripLeadingToken(string text)
+        {
+            var index = text.IndexOf(' ');
+            if (index != -1)
+            {
+                var rest = StringExtensions.UnsafeSubstring(text,
+                    index,
+                    text.Length - index);
+                return StringExtensions.SafeTrim(rest);
+            }
+
+            return StringExtensions.SafeTrim(text);
+        }
+
+        private void OnGridDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            var grid = sender as DataGrid;
+            if (grid?.SelectedItems != null &&
+                grid.SelectedItems.Count == 1)
+            {
+                var row = grid.ItemContainerGenerator.ContainerFromItem(
+                    grid.SelectedItem) as DataGridRow;
+                if (row?.Item is M3UEntry entry)
+                {
+                    PlayEntryAsync(entry);
+                }
+            }
+        }
+
+        private void OnSeekStart(object sender, MouseButtonEventArgs e)
+        {
+            autoHideTimer.Stop();
+            refreshTimer.Stop();
+            refreshTimer = new DispatcherTimer
+            {
+                Interval = TimeSpan.FromMilliseconds(500)
+            };
+            mediaPlayer.Pause();
+            refreshTimer.Tick += RestorePosition;
+            refreshTimer.Start();
+        }
+
+        private void OnSeekEnd(object sender, MouseButtonEventArgs e)
+        {
+            mediaPlayer.Position = PositionPlayer;
+            refreshTimer.Stop();
+            mediaPlayer.Resume();
+            autoHideTimer.Start();
+        }
+
+        private void ToggleMute(object sender, RoutedEventArgs e)
+        {
+            ToggleIsMuted = !mediaPlayer.IsMuted;
+            mediaPlayer.IsMuted = ToggleIsMuted;
+            NotificationMessage = ToggleIsMuted
+                ? StringResolver.ResolveString(2108093482)
+                : StringResolver.ResolveString(2108093461);
+        }
+
+        private void TogglePlayPause(object sender, RoutedEventArgs e)
+        {
+            if (mediaPlayer.IsPlaying)
+            {
+                mediaPlayer.Pause();
+            }
+            else
+            {
+                mediaPlayer.Resume();
+            }
+        }
+
+        private void PlayNext(object sender, RoutedEventArgs e)
+        {
+            if (liveTab.IsSelected && channelGrid.Items.Count > 0)
+            {
+                if (channelGrid.Items.Count - 1 > SourceCollectionView.CurrentPosition)
+                {
+                    SourceCollectionView.MoveCurrentToNext();
+                    PlayEntryAsync(SourceCollectionView.CurrentItem as M3UEntry);
+                }
+                else
+                {
+                    SourceCollectionView.MoveCurrentToFirst();
+                    PlayEntryAsync(SourceCollectionView.CurrentItem as M3UEntry);
+                }
+            }
+            else if (vodTab.IsSelected && vodGrid.Items.Count > 0)
+            {
+                if (vodGrid.Items.Count - 1 > VodSourceCollectionView.CurrentPosition)
+                {
+                    VodSourceCollectionView.MoveCurrentToNext();
+                    PlayEntryAsync(VodSourceCollectionView.CurrentItem as M3UEntry);
+                }
+                else
+                {
+                    VodSourceCollectionView.MoveCurrentToFirst();
+                    PlayEntryAsync(VodSourceCollectionView.CurrentItem as M3UEntry);
+                }
+            }
+            else if (seriesTab.IsSelected && seriesGrid.Items.Count > 0)
+            {
+                if (seriesGrid.Items.Count - 1 > SeriesSourceCollectionView.CurrentPosition)
+                {
+                    SeriesSourceCollectionView.MoveCurrentToNext();
+                    PlayEntryAsync(SeriesSourceCollectionView.CurrentItem as M3UEntry);
+                }
+                else
+                {
+                    SeriesSourceCollectionView.MoveCurrentToFirst();
+                    PlayEntryAsync(SeriesSourceCollectionView.CurrentItem as M3UEntry);
+                }
+            }
+        }
+
+        private void PlayPrevious(object sender, RoutedEventArgs e)
+        {
+            if (liveTab.IsSelected)
+            {
+                if (channelGrid.Items.Count > 0 && SourceCollectionView.CurrentPosition > 0)
+                {
+                    SourceCollectionView.MoveCurrentToPrevious();
+                    PlayEntryAsync(SourceCollectionView.CurrentItem as M3UEntry);
+                }
+            }
+            else if (vodTab.IsSelected)
+            {
+                if (vodGrid.Items.Count > 0 && VodSourceCollectionView.CurrentPosition > 0)
+                {
+                    VodSourceCollectionView.MoveCurrentToPrevious();
+                    PlayEntryAsync(VodSourceCollectionView.CurrentItem as M3UEntry);
+                }
+            }
+            else if (seriesTab.IsSelected)
+            {
+                if (seriesGrid.Items.Count > 0 && SeriesSourceCollectionView.CurrentPosition > 0)
+                {
+                    SeriesSourceCollectionView.MoveCurrentToPrevious();
+                    PlayEntryAsync(SeriesSourceCollectionView.CurrentItem as M3UEntry);
+                }
+            }
+        }
+
+        private void ResetPlayback(object sender, RoutedEventArgs e)
+        {
+            SetPlaylistMode(default(RepeatMode));
+            SetCurrentEntry(null);
+            if (mediaPlayer != null)
+            {
+                if (mediaPlayer.IsMediaLoaded && mediaPlayer.IsRecording)
+                {
+                    HandleStopRecording(null, new RoutedEventArgs());
+                }
+
+                if (epgTimer.IsEnabled)
+                {
+                    epgTimer.Stop();
+                    mediaPlayer.ShowText(StringExtensions.Empty, StringResolver.ResolveString(2108093497));
+                }
+
+                if (mediaPlayer.IsPlaying)
+                {
+                    MainWindow2.Log.Write(StringResolver.ResolveString(2108093491));
+                    NotificationMessage = StringResolver.ResolveString(2108093556);
+                }
+
+                autoHideTimer.Stop();
+                mediaPlayer.Stop();
+                UnloadMedia();
+                titleBlock.Text = StringExtensions.Empty;
+            }
+
+            logoImage.Visibility = Visibility.Collapsed;
+            subtitlePanel.PosterImage.Visibility = Visibility.Collapsed;
+            logoImage.Source = null;
+            subtitlePanel.PosterImage.Source = null;
+            infoPanel.ChannelLogo.Source = null;
+            infoPanel.ChannelLogo.Visibility = Visibility.Collapsed;
+            SetCurrentEntry(null);
+            EpgListItems?.Clear();
+        }
+
+        private void UnloadMedia()
+        {
+            if (epgTimer.IsEnabled)
+            {
+                epgTimer.Stop();
+                mediaPlayer.ShowText(StringExtensions.Empty, StringResolver.ResolveString(2108093497));
+            }
+
+            forwardMenuItem.IsEnabled = false;
+            if (autoHideTimer.IsEnabled)
+            {
+                autoHideTimer.Stop();
+                mediaPlayer.Stop();
+                MainWindow2.Log.Write(StringResolver.ResolveString(2108093491));
+            }
+
+            SleepText.Visibility = Visibility.Collapsed;
+            StopPlaybackAsync();
+            ToggleIsPlaying = false;
+            seekSlider.Value = 0d;
+            seekSlider.Maximum = 100d;
+            MediaLoadedVisibility = Visibility.Collapsed;
+            openUrlMenuItem.IsEnabled = false;
+            ClockMenuItem.IsChecked = false;
+            RecordIcon.Fill = (Brush) FindResource(StringResolver.ResolveString(2108079258));
+            DurationTime = StringResolver.ResolveString(2108092761);
+            PositionTime = StringResolver.ResolveString(2108092761);
+            SelectAspectRatio(StringResolver.ResolveString(2108093186));
+        }
+
+        #region MPV播放事件
+
+        private void OnMediaStopping(object sender, EventArgs e)
+        {
+            autoHideTimer?.Stop();
+            UiDispatcher.RunOnUi(ClearSearchText);
+        }
+
+        private void OnMediaLoaded(object sender, EventArgs e)
+        {
+            UiDispatcher.RunOnUi(OnPlaybackStarted);
+            autoHideTimer?.Start();
+        }
+
+        private void OnMediaPaused(object sender, EventArgs e)
+        {
+            UiDispatcher.InvokeOnUi(UpdateProgress);
+        }
+
+        private void OnMediaUnloaded(object sender, EventArgs e)
+        {
+            UiDispatcher.InvokeOnUi(ShowMediaInfo);
+        }
+
+        private void OnMediaResumed(object sender, EventArgs e)
+        {
+            autoHideTimer?.Start();
+            UiDispatcher.RunOnUi(PlayMedia);
+        }
+
+        private void OnMediaHalted(object sender, EventArgs e)
+        {
+            autoHideTimer?.Stop();
+            UiDispatcher.RunOnUi(PauseMedia);
+        }
+
+        private void EnterFullscreen()
+        {
+            bottomBarGrid.Visibility = Visibility.Collapsed;
+            NotificationMessage = !ToggleFullscreenState
+                ? StringResolver.ResolveString(2108094414)
+                : StringResolver.ResolveString(2108094368);
+            cursorState = (int) MainWindow2.SetPipMode(MainWindow2.ConfigKey.Toggled);
+
+            ToggleFullscreenState = cursorState == 1;
+
+            FocusManager.SetIsFocusScope(this, true);
+            FocusManager.SetFocusedElement(this, this);
+        }
+
+        private void OnFullscreenClick(object sender, RoutedEventArgs e)
+        {
+            EnterFullscreen();
+        }
+
+        private void ToggleFullscreenOverlay(object sender, RoutedEventArgs e)
+        {
+            cursorState = (int) MainWindow2.SetPipMode(MainWindow2.ConfigKey.NotToggled);
+            bottomBarGrid.Visibility =
+                cursorState != 0
+                    ? Visibility.Collapsed
+                    : Visibility.Visible;
+
+            var state = cursorState != 0
+                ? StringResolver.ResolveString(2108093590)
+                : StringResolver.ResolveString(2108093596);
+
+            NotificationMessage = StringResolver.ResolveString(2108093611) + state;
+        }
+
+        private void OnExitRequested(object sender, MouseButtonEventArgs e)
+        {
+            ReleaseResources();
+        }
+
+        private void OnExitClick(object sender, RoutedEventArgs e)
+        {
+            ReleaseResources();
+        }
+
+        #endregion MPV播放事件
+
+        #endregion 播放逻辑控制
+
+        #region 列表编辑
+
+        private void RemoveChannel(object sender, RoutedEventArgs e)
+        {
+            if (SourceCollectionView.CurrentItem is M3UEntry entry)
+            {
+                sourceEntries.Remove(entry);
+            }
+        }
+
+        private void ClearChannels(object sender, RoutedEventArgs e)
+        {
+            sourceEntries.Clear();
+        }
+
+        private void RemoveVod(object sender, RoutedEventArgs e)
+        {
+            if (VodSourceCollectionView.CurrentItem is M3UEntry entry)
+            {
+                vodEntries.Remove(entry);
+            }
+        }
+
+        private void ClearVod(object sender, RoutedEventArgs e)
+        {
+            vodEntries.Clear();
+        }
+
+        private void RemoveSeries(object sender, RoutedEventArgs e)
+        {
+            if (SeriesSourceCollectionView.CurrentItem is M3UEntry entry)
+            {
+                seriesEntries.Remove(entry);
+            }
+        }
+
+        private void ClearSeries(object sender, RoutedEventArgs e)
+        {
+            seriesEntries.Clear();
+        }
+
+        #endregion
+
+        #region 打开文件
+
+        private void OpenFile(object sender, RoutedEventArgs e)
+        {
+            var dialog = new VistaOpenFileDialog
+            {
+                Multiselect = false,
+                Title = StringResolver.ResolveString(2108079381),
+                RestoreDirectory = true,
+                Filter = AppAssets.FileDialogFilter
+            };
+
+            if (dialog.ShowDialog(Application.Current.MainWindow) != true)
+            {
+                return;
+            }
+
+            var info = new OpenFileInfo();
+            info.owner = this;
+            info.Url = dialog.FileName;
+            info.Expected = StringExtensions.FastToUpper(StringExtensions.SafeExtension(info.Url));
+
+            var state = new OpenFileState();
+            state.Owner = info;
+            var extension = state.Owner.Expected;
+
+            if (extension == StringResolver.ResolveString(2108094270) ||
+                extension == StringResolver.ResolveString(2108094259))
+            {
+                sourceEntries.Clear();
+                epgCancellation = new CancellationTokenSource();
+                state.ArcsView = new LoadingPage();
+                state.ArcsView.CancelClick += state.HandleStopClick;
+                PushPage(state.ArcsView);
+                Task.Run(() => state.StopAsync(), epgCancellation.Token);
+            }
+            else if (extension == StringResolver.ResolveString(2108094279) ||
+                     extension == StringResolver.ResolveString(2108094296) ||
+                     extension == StringResolver.ResolveString(2108094317) ||
+                     extension == StringResolver.ResolveString(2108094310))
+            {
+                if (mediaPlayer.IsMediaLoaded)
+                {
+                    mediaPlayer.RemoveSubtitle();
+                    mediaPlayer.AddSubtitle(state.Owner.Url);
+                    NotificationMessage = StringResolver.ResolveString(2108067307) +
+                                          StringExtensions.SafeFileName(state.Owner.Url);
+                }
+            }
+            else if (AsyncEnumerableExtensions.AnyEnumerable(AppAssets.MediaExtensions, state.Owner.Matches))
+            {
+                var logoSize = MainWindow2.AppSettings.Instance.LogoSize;
+                var title = StringExtensions.SafeFileName(state.Owner.Url);
+                sourceEntries.Clear();
+                sourceEntries.Add(new M3UEntry(0, title, state.Owner.Url, null, logoSize, null, null, null, 0,
+                    default(ArcKind)));
+                PlayEntryAsync(new M3UEntry(0, title, state.Owner.Url, null, logoSize, null, null, null, 0,
+                    default(ArcKind)));
+            }
+        }
+
+        private void PasteFromClipboard(object sender, RoutedEventArgs e)
+        {
+            if (!Clipboard.ContainsText(TextDataFormat.Text))
+            {
+                return;
+            }
+
+            var clipboard = new ClipboardState();
+            clipboard.owner = this;
+            clipboard.text = Clipboard.GetText(TextDataFormat.Text);
+            clipboard.index = StringExtensions.IndexOfAnyArray(clipboard.text,
+                new[] {StringResolver.ResolveString(2108093645), StringResolver.ResolveString(2108093639)},
+                StringComparison.CurrentCulture);
+            if (clipboard.index == -1)
+            {
+                return;
+            }
+
+            var textState = new ClipboardTextState();
+            textState.clipboard = clipboard;
+            textState.extension =
+                StringExtensions.ContainsString(textState.clipboard.text, StringResolver.ResolveString(2108093662))
+                    ? StringResolver.ResolveString(2108093679)
+                    : StringExtensions.SafeExtension(textState.clipboard.text);
+
+            var openState = new ClipboardOpenState();
+            openState.parent = textState;
+            var extension = StringExtensions.FastToUpper(openState.parent.extension);
+
+            if (extension == StringResolver.ResolveString(2108094270))
+            {
+                sourceEntries.Clear();
+                epgCancellation = new CancellationTokenSource();
+                openState.arcsPanel = new LoadingPage();
+                openState.arcsPanel.CancelClick += openState.HandleClick;
+                PushPage(openState.arcsPanel);
+                Task.Run(() => openState.LoadEntriesAsync(), epgCancellation.Token);
+            }
+            else if (extension == StringResolver.ResolveString(2108094279) ||
+                     extension == StringResolver.ResolveString(2108094296) ||
+                     extension == StringResolver.ResolveString(2108094317) ||
+                     extension == StringResolver.ResolveString(2108094310))
+            {
+                if (mediaPlayer.IsMediaLoaded)
+                {
+                    var subtitleState = new SubtitleLoadState();
+                    subtitleState.Source = openState;
+                    subtitleState.ArcsView = new LoadingPage
+                    {
+                        CancelButton = {Visibility = Visibility.Collapsed}
+                    };
+                    PushPage(subtitleState.ArcsView);
+                    Task.Run(() => subtitleState.ProcessSubtitle());
+                }
+            }
+            else
+            {
+                openState.entryName = StringExtensions.SafeFileName(openState.parent.clipboard.text);
+                openState.entryDuration = MainWindow2.AppSettings.Instance.LogoSize;
+                UiDispatcher.RunOnUi(openState.AddEntry);
+                PlayEntryAsync(new M3UEntry(0, openState.entryName, openState.parent.clipboard.text, null,
+                    openState.entryDuration, null, null, null, 0, default(ArcKind)));
+            }
+        }
+
+        #endregion
+
+        #region 设置子菜单
+
+        private void SetAspectRatioFromMenu(object sender, RoutedEventArgs e)
+        {
+            if (!(sender is MenuItem item))
+            {
+                return;
+            }
+
+            var ratio = item.Header.ToString();
+            if (StringExtensions.IsNullOrEmpty(ratio))
+            {
+                return;
+            }
+
+            mediaPlayer.SetAspectRatio(ratio);
+            SelectAspectRatio(ratio);
+            NotificationMessage = string.Format(StringResolver.ResolveString(2108093664), ratio);
+            MainWindow2.Log.Write(string.Format(StringResolver.ResolveString(2108093704), ratio));
+        }
+
+        private void CycleAspectRatio(object sender, RoutedEventArgs e)
+        {
+            var index = AsyncEnumerableExtensions.IndexOfEnumerable<object>(openFileMenuItem.Items,
+                DelegateCache.Instance.IsCheckedItem);
+            if (index != -1 &&
+                index < openFileMenuItem.Items.Count - 3)
+            {
+                ((MenuItem) openFileMenuItem.Items[index]).IsChecked = false;
+                if (openFileMenuItem.Items[index + 1] is MenuItem nextItem)
+                {
+                    var ratio = nextItem.Header.ToString();
+                    if (StringExtensions.IsNullOrEmpty(ratio))
+                    {
+                        return;
+                    }
+
+                    mediaPlayer.SetAspectRatio(ratio);
+                    nextItem.IsChecked = true;
+                    NotificationMessage = string.Format(StringResolver.ResolveString(2108093664), ratio);
+                    MainWindow2.Log.Write(string.Format(StringResolver.ResolveString(2108093704), ratio));
+                }
+            }
+            else
+            {
+                if (openFileMenuItem.Items[0] is MenuItem firstItem)
+                {
+                    var ratio = firstItem.Header.ToString();
+                    if (StringExtensions.IsNullOrEmpty(ratio))
+                    {
+                        return;
+                    }
+
+                    mediaPlayer.SetAspectRatio(ratio);
+                    SelectAspectRatio(ratio);
+                    NotificationMessage = string.Format(StringResolver.ResolveString(2108093664), ratio);
+                    MainWindow2.Log.Write(string.Format(StringResolver.ResolveString(2108093704), ratio));
+                }
+            }
+        }
+
+        private void SelectAspectRatio(string ratio)
+        {
+            for (var i = 0;
+                i < openFileMenuItem.Items.Count;
+                i++)
+            {
+                if (openFileMenuItem.Items[i] is MenuItem item)
+                {
+                    var header = item.Header.ToString();
+                    item.IsChecked = header == ratio;
+                }
+            }
+        }
+
+        #endregion
+
+        #region 释放
+
+        private void ReleaseResources()
+        {
+            isDisposed = true;
+            streamCancellation?.Dispose();
+            streamCancellation = null;
+            epgCancellation?.Dispose();
+            epgCancellation = null;
+            loadCancellation?.Dispose();
+            loadCancellation = null;
+            clockTimer?.Stop();
+            refreshTimer?.Stop();
+            autoHideTimer?.Stop();
+            hideControlsTimer?.Stop();
+            epgTimer?.Stop();
+            SetPlaylistMode(default(RepeatMode));
+            SetCurrentEntry(null);
+            MainWindow2.AppSettings.SaveConfig();
+            MainWindow2.Log.Write(StringResolver.ResolveString(2108093747));
+
+            try
+            {
+                if (mediaPlayer != null)
+                {
+                    mediaPlayer.Stop();
+                    if (GetSyncing())
+                    {
+                        mediaPlayer.MediaPaused -= OnMediaHalted;
+                        mediaPlayer.MediaResumed -= OnMediaResumed;
+                        mediaPlayer.MediaLoaded -= OnMediaLoaded;
+                        mediaPlayer.MediaError -= OnMediaErrorAsync;
+                        mediaPlayer.MediaFinished -= OnMediaFinished;
+                        mediaPlayer.MediaUnloaded -= OnMediaStopping;
+                    }
+                }
+            }
+            catch
+            {
+                // ignored
+            }
+
+            try
+            {
+                if (blankCursor != null)
+                {
+                    blankCursor.Dispose();
+                }
+
+                videoView.VideoMouseWheel -= OnMouseWheelVolume;
+                channelGrid.MouseDoubleClick -= OnGridDoubleClick;
+                vodGrid.MouseDoubleClick -= OnGridDoubleClick;
+                seriesGrid.MouseDoubleClick -= OnGridDoubleClick;
+                Drop -= OnFileDrop;
+                DragEnter -= OnFileDragEnter;
+                PreviewDragOver -= OnFileDragOver;
+                DragLeave -= OnFileDragLeave;
+                channelGrid.Drop -= OnFileDrop;
+                channelGrid.DragEnter -= OnFileDragEnter;
+                channelGrid.PreviewDragOver -= OnFileDragOver;
+                channelGrid.DragLeave -= OnFileDragLeave;
+                MainWindow2.ClearWindowFlag();
+                UiDispatcher.InvokeOnUi(DelegateCache.Instance.AfterRelease);
+            }
+            catch
+            {
+                // ignored
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,111 @@
+using libmpv.Extensions;
+using libmpv.Json;
+using belreren.M3U.Models;
+using belreren.M3U.Xtream.Entities;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Security;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+
+public sealed partial class PlaylistService
+{
+  public static async Task<IList> LoadFromFileAsync(string path, CancellationToken token)
+  {
+    return await PlaylistService.ParseStreamAsync(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.Asynchronous), token);
+  }
+
+  public static async Task<IList> LoadFromUrlAsync(string url, CancellationToken token)
+  {
+    try
+    {
+      HttpWebRequest request = PlaylistService.CreateRequest(url);
+      using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+      {
+        if (response != null && response.StatusCode == HttpStatusCode.OK)
+        {
+          using (Stream stream = response.GetResponseStream())
+          {
+            if (stream != null)
+              return await PlaylistService.ParseStreamAsync(stream, token).ConfigureAwait(false);
+          }
+        }
+      }
+    }
+    catch
+    {
+      return null;
+    }
+    return null;
+  }
+
+  [MethodImpl(MethodImplOptions.AggressiveInlining)]
+  public static async Task<IList> ParseStreamAsync(Stream stream, CancellationToken token)
+  {
+    StreamSource source = new StreamSource();
+    source.Stream = stream;
+    return await Task.Run<List<M3UEntry>>(new Func<List<M3UEntry>>(source.Parse), token).ConfigureAwait(false);
+  }
+
+  public static async Task<MagUserInfo> GetUserInfoAsync(string url, CancellationToken token)
+  {
+    try
+    {
+      string json = await PlaylistService.ReadTextAsync(url, token);
+      if (!json.IsNullOrEmpty())
+      {
+        MagPlayerApi api = JsonParser.FromJson<MagPlayerApi>(json);
+        if (api?.user_info != null)
+          return api.user_info;
+      }
+      return null;
+    }
+    catch
+    {
+      return null;
+    }
+  }
+
+  [MethodImpl(MethodImplOptions.AggressiveInlining)]
+  private static async Task<string> ReadTextAsync(string url, CancellationToken token)
+  {
+    TextSource source = new TextSource();
+    source.Text = url;
+    return await Task.Run<string>(new Func<string>(source.Download), token).ConfigureAwait(false);
+  }
+
+  private static HttpWebRequest CreateRequest(string url)
+  {
+    Uri uri = new Uri(url);
+    HttpWebRequest httpWebRequest = (HttpWebRequest) WebRequest.Create(uri);
+    httpWebRequest.Method = StringResolver.ResolveString(2108077079);
+    httpWebRequest.Timeout = 5000;
+    httpWebRequest.Referer = string.Format(StringResolver.ResolveString(2108067886), uri.Host, uri.Port);
+    httpWebRequest.UserAgent = App.Player.MainWindow2.AppSettings.Instance.StbUserAgent;
+    httpWebRequest.ReadWriteTimeout = 10000;
+    httpWebRequest.KeepAlive = true;
+    httpWebRequest.AllowAutoRedirect = true;
+    return httpWebRequest;
+  }
+
+  [Serializable]
+  private sealed partial class CertificateValidationCache
+  {
+    public static RemoteCertificateValidationCallback ValidationCallback;
+    public static readonly CertificateValidationCache Instance = new CertificateValidationCache();
+  }
+
+  private sealed partial class StreamSource
+  {
+    public Stream Stream;
+  }
+
+  private sealed partial class TextSource
+  {
+    public string Text;
+  }
+}

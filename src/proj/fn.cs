@@ -1,0 +1,35 @@
+using libmpv.Extensions;
+using System;
+using System.Net.Security;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Media.Imaging;
+
+internal static partial class ImageExtensions
+{
+  public static readonly BitmapImage FallbackImage = new BitmapImage(new Uri(StringResolver.ResolveString(2108075563), UriKind.Absolute));
+  private static readonly int BufferSize = 81920;
+
+  [MethodImpl(MethodImplOptions.AggressiveInlining)]
+  public static async Task<BitmapImage> LoadImageAsync(this string url, CancellationToken token)
+  {
+    ImageUrlSource source = new ImageUrlSource();
+    source.Url = url;
+    if (!source.Url.IsHttp())
+      return ImageExtensions.FallbackImage;
+    return await Task.Run<BitmapImage>(new Func<BitmapImage>(source.Download), token);
+  }
+
+  [Serializable]
+  private sealed class ImageCertificateCache
+  {
+    public static RemoteCertificateValidationCallback ValidationCallback;
+    public static readonly ImageCertificateCache Instance = new ImageCertificateCache();
+  }
+
+  private sealed partial class ImageUrlSource
+  {
+    public string Url;
+  }
+}

@@ -1,0 +1,12 @@
+using System;
+
+public sealed class LoaderException : Exception
+{
+  public LoaderException()
+  {
+  }
+
+  public LoaderException(string message) : base(message)
+  {
+  }
+}

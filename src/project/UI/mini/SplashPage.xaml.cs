@@ -1,0 +1,32 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+
+namespace App.Player {
+    public sealed partial class SplashPage : System.Windows.Controls.Page {
+        public SplashPage() {
+            InitializeComponent();
+        }
+
+        private void OnSkipMouseUp(object sender, MouseButtonEventArgs e) { 
+            MainWindow2.RemoveLastPage();
+            MainWindow2.ShowElement(new AccountsPage(true));
+        }
+        private async void OnStartMouseUp(object sender, MouseButtonEventArgs e) {
+            Storyboard storyboard = FindResource("ViLi17766p") as Storyboard;
+            Storyboard animation = storyboard?.Clone();
+            animation?.Begin(IconPath);
+            LoadingDialog loading = new LoadingDialog{dcy = {Visibility = Visibility.Collapsed}};
+            MainWindow2.ShowPage(loading);
+            var ok = await MainWindow2.RunStartupChecksAsync();
+            if (ok) {
+                MainWindow2.ClearAllPages();
+                MainWindow2.ShowElement(new AccountsPage(true));
+            } else {
+                MainWindow2.RemoveLastPage();
+            }
+        }
+    }
+}

@@ -1,0 +1,628 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Markup;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+using System.Windows.Threading;
+using libmpv.Extensions;
+using libmpv.Player;
+using libmpv.Player.Keepopen;
+using belreren.M3U.Models;
+using belreren.M3U.Xtream.Entities;
+
+namespace App.Player
+{
+	public sealed partial class MainPage : Page, INotifyPropertyChanged, IComponentConnector
+	{
+		private sealed partial class ChannelPlayer : IAsyncStateMachine
+		{
+			void IAsyncStateMachine.MoveNext()
+			{
+				int num = state;
+				try
+				{
+					if (num == 1)
+					{
+						TaskAwaiter loadAwaiter = voidAwaiter;
+						voidAwaiter = default(TaskAwaiter);
+						state = num = -1;
+						loadAwaiter.GetResult();
+					}
+					else
+					{
+						bool checkUnlock = num == 0;
+						TaskAwaiter<LoginResult> unlockAwaiter = default(TaskAwaiter<LoginResult>);
+						if (checkUnlock)
+						{
+							unlockAwaiter = infoAwaiter;
+							infoAwaiter = default(TaskAwaiter<LoginResult>);
+							state = num = -1;
+						}
+						else
+						{
+							closure = new ChannelLoadClosure();
+							closure.Owner = owner;
+							closure.Name = firstText;
+							if (owner.loadCancellation != null && !owner.loadCancellation.IsCancellationRequested)
+							{
+								owner.loadCancellation.Cancel();
+								owner.loadCancellation = null;
+							}
+							if (closure.Name.IsNullOrEmpty())
+							{
+								closure.Name = "index.m3u8";
+							}
+							text = MainWindow2.AppSettings.Instance.Pin;
+							if (text.Any() && (closure.Name == "index.m3u8" || secondText.IndexOfAnyArray(new string[2] { "/live/", "/hls/" }, StringComparison.OrdinalIgnoreCase) != -1))
+							{
+								unlockAwaiter = UnlockPage.UnlockAsync(text, owner).GetAwaiter();
+								if (!unlockAwaiter.IsCompleted)
+								{
+									state = num = 0;
+									infoAwaiter = unlockAwaiter;
+									ChannelPlayer stateMachine = this;
+									builder.AwaitUnsafeOnCompleted(ref unlockAwaiter, ref stateMachine);
+									return;
+								}
+								checkUnlock = true;
+							}
+						}
+						bool locked = false;
+						if (checkUnlock)
+						{
+							secondInfo = unlockAwaiter.GetResult();
+							firstInfo = secondInfo;
+							if (firstInfo != 0)
+							{
+								owner.channelGroupBox.Text = StringExtensions.Empty;
+								locked = true;
+							}
+						}
+						if (!locked)
+						{
+							if (!secondText.IsNullOrEmpty())
+							{
+								owner.NotificationMessage = "URI File: " + secondText;
+							}
+							if (owner.epgCancellation != null && !owner.epgCancellation.IsCancellationRequested)
+							{
+								owner.epgCancellation.Cancel();
+								owner.epgCancellation = null;
+							}
+							owner.epgCancellation = new CancellationTokenSource();
+							owner.loadCancellation = new CancellationTokenSource();
+							closure.LoadingPage = new LoadingDialog();
+							closure.LoadingPage.CancelClick += closure.OnCancelClick;
+							owner.PushPage(closure.LoadingPage);
+							owner.channelColumn.Visibility = Visibility.Hidden;
+							owner.sourceEntries.Clear();
+							TaskAwaiter loadAwaiter = Task.Run(new Func<Task>(closure.LoadAsync), owner.epgCancellation.Token).GetAwaiter();
+							if (!loadAwaiter.IsCompleted)
+							{
+								state = num = 1;
+								voidAwaiter = loadAwaiter;
+								ChannelPlayer stateMachine = this;
+								builder.AwaitUnsafeOnCompleted(ref loadAwaiter, ref stateMachine);
+								return;
+							}
+							loadAwaiter.GetResult();
+						}
+					}
+				}
+				catch (Exception exception)
+				{
+					state = -2;
+					builder.SetException(exception);
+					return;
+				}
+				state = -2;
+				builder.SetResult();
+			}
+
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+			}
+		}
+
+		private sealed class AsyncHandlerState : IAsyncStateMachine
+		{
+			public int state;
+
+			public AsyncVoidMethodBuilder builder;
+
+			public object sender;
+
+			public RoutedEventArgs args;
+			public MainPage owner;
+
+			private LoadingDialog loadingPage;
+
+			private Storyboard storyboard;
+
+			private Storyboard storyboardCopy;
+
+			private string address;
+
+			private TaskAwaiter<string> addressAwaiter;
+
+			void IAsyncStateMachine.MoveNext()
+			{
+				int num = state;
+				try
+				{
+					TaskAwaiter<string> awaiter;
+					if (num != 0)
+					{
+						loadingPage = new LoadingDialog();
+						loadingPage.CancelButton.Visibility = Visibility.Hidden;
+						owner.PushPage(loadingPage);
+						storyboard = owner.FindStoryboard("hideControlsAnim");
+						storyboardCopy = storyboard.Clone();
+						storyboardCopy?.Begin(owner.accountIcon);
+						awaiter = ChannelService.GetPortalAddressAsync(owner.GetMacAddress(), default(CancellationToken)).GetAwaiter();
+						if (!awaiter.IsCompleted)
+						{
+							state = num = 0;
+							addressAwaiter = awaiter;
+							AsyncHandlerState stateMachine = this;
+							builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+							return;
+						}
+					}
+					else
+					{
+						awaiter = addressAwaiter;
+						addressAwaiter = default(TaskAwaiter<string>);
+						state = num = -1;
+					}
+					address = awaiter.GetResult();
+					owner.SetPortalAddress(address);
+					address = null;
+					loadingPage.IsArcsActive = false;
+					owner.PopPage();
+				}
+				catch (Exception exception)
+				{
+					state = -2;
+					builder.SetException(exception);
+					return;
+				}
+				state = -2;
+				builder.SetResult();
+			}
+
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+			}
+		}
+
+		private sealed class CategoryLoadState
+		{
+			public XtreamCategory Category;
+			public MainPage Page;
+		}
+
+		private sealed class SeriesListFiller
+		{
+			public IList items;
+			public MainPage owner;
+
+			internal void FillSeriesList()
+			{
+				if (owner.accountType == 'X')
+				{
+					((IEnumerable)items).ForEachEnumerable<XtreamSeries>(owner.OnXtreamSeriesLoaded, default(CancellationToken));
+				}
+				else
+				{
+					((IEnumerable)items).ForEachEnumerable<MagCategory>(owner.OnMagCategoryListed, default(CancellationToken));
+				}
+				UiDispatcher.InvokeWithPriority(owner.EnableAudioSearch, DispatcherPriority.Send);
+			}
+		}
+
+		private sealed class CancelPlaybackHandler
+		{
+			public LoadingDialog loadingPage;
+
+			public OpenMediaState media;
+
+			internal void OnCancelClick(object sender, RoutedEventArgs e)
+			{
+				if (media.owner.epgCancellation != null && !media.owner.epgCancellation.IsCancellationRequested)
+				{
+					media.owner.epgCancellation.Cancel();
+				}
+				UiDispatcher.RunOnUi(ResetCancelState);
+			}
+
+			internal void ResetCancelState()
+			{
+				loadingPage.IsArcsActive = false;
+				media.owner.PopPage();
+			}
+
+			internal async Task RunCancelAsync()
+			{
+				EntryApplier applier = new EntryApplier();
+				applier.handler = this;
+				applier.entries = await PlaylistService.LoadFromFileAsync(media.firstValue, media.owner.epgCancellation.Token);
+				if (applier.entries != null && applier.entries.Count > 0)
+				{
+					await UiDispatcher.PostWithSendPriority(applier.ApplyEntriesToList);
+				}
+				UiDispatcher.InvokeBlocking(ResetArcs);
+			}
+
+			internal void ResetArcs()
+			{
+				loadingPage.IsArcsActive = false;
+				media.owner.PopPage();
+			}
+		}
+
+		private sealed class ReloadEntriesHandler
+		{
+			public PlaylistRequest request;
+
+			public StopHandler stop;
+
+			internal async Task ReloadEntries()
+			{
+				if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
+				{
+					stop.Owner.vodColumn.Visibility = ((!stop.Owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
+					stop.Owner.vodEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), stop.Owner.epgCancellation.Token);
+				}
+				else
+				{
+					if (stop.Owner.epgCancellation != null && !stop.Owner.epgCancellation.IsCancellationRequested)
+					{
+						stop.Owner.epgCancellation.Cancel();
+						stop.Owner.epgCancellation = null;
+					}
+					stop.Owner.epgCancellation = new CancellationTokenSource();
+					if (stop.Owner.accountType == 'X')
+					{
+						request = await XtreamApi.LoadVodPlaylistAsync(stop.Owner.GetServerHost(), stop.Owner.GetServerPort(), stop.Owner.GetUsername(), stop.Owner.GetPassword(), stop.Url, stop.Owner.epgCancellation.Token);
+					}
+					else
+					{
+						request = await ChannelService.LoadPortalPlaylistAsync(stop.Url, stop.Owner.GetMacAddress(), StringExtensions.Empty, stop.Owner.epgCancellation.Token);
+					}
+					if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
+					{
+						stop.Owner.SetPortalAddress(request.GetSuffix());
+						stop.Owner.vodColumn.Visibility = ((!stop.Owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
+						stop.Owner.vodEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), stop.Owner.epgCancellation.Token);
+					}
+				}
+				stop.ArcsView.IsArcsActive = false;
+				stop.Owner.PopPage();
+				if (stop.Owner.PlaylistGrid.Visibility != Visibility.Visible)
+				{
+					stop.Owner.SlidePlaylist();
+				}
+			}
+		}
+
+		private sealed class AudioMenuState
+		{
+			public string track;
+			public MainPage owner;
+
+			internal void CheckVideoTrackItem(object item)
+			{
+				if (item is MenuItem menuItem)
+				{
+					menuItem.IsChecked = (string)menuItem.Header == track;
+				}
+			}
+
+			internal void ApplyVideoTrack()
+			{
+				owner.mediaPlayer.VideoTrack = track;
+			}
+		}
+
+		private sealed class ApplyEntriesHandler
+		{
+			public IList entries;
+			public OpenFileState openFile;
+
+			internal void ApplyEntries()
+			{
+				openFile.Owner.Page.sourceEntries.ReplaceAll((List<M3UEntry>)entries, openFile.Owner.Page.epgCancellation.Token);
+				openFile.Owner.Page.vodTab.IsEnabled = false;
+				openFile.Owner.Page.channelGroupBox.Visibility = Visibility.Hidden;
+			}
+		}
+
+		private sealed class ErrorMessageFormatter
+		{
+			public Exception error;
+			public MainPage owner;
+
+			internal void FormatError()
+			{
+				owner.NotificationMessage = $"[{error.GetType()}]-{error.Message}";
+			}
+		}
+
+		private sealed class ControlClickHandler : IAsyncStateMachine
+		{
+			public int state;
+
+			public AsyncVoidMethodBuilder builder;
+
+			public object sender;
+
+			public RoutedEventArgs args;
+			public MainPage owner;
+
+			private ControlClickClosure closure;
+
+			private double playlistWidth;
+
+			private double rightMargin;
+
+			private string configPath;
+
+			private string scriptsPath;
+
+			private DateTime now;
+
+			private TaskAwaiter loadAwaiter;
+
+			void IAsyncStateMachine.MoveNext()
+			{
+				int num = state;
+				try
+				{
+					if (num == 0)
+					{
+						TaskAwaiter awaiter = loadAwaiter;
+						loadAwaiter = default(TaskAwaiter);
+						state = num = -1;
+						awaiter.GetResult();
+					}
+					else
+					{
+						closure = new ControlClickClosure();
+						closure.Owner = owner;
+						closure.Sender = sender;
+						if (!File.Exists(owner.playerConfigPath))
+						{
+							TaskAwaiter awaiter = UiDispatcher.InvokeForResult<Task>(owner.LoadPlaylistAsync, DispatcherPriority.Send).GetAwaiter();
+							if (!awaiter.IsCompleted)
+							{
+								state = num = 0;
+								loadAwaiter = awaiter;
+								ControlClickHandler stateMachine = this;
+								builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+								return;
+							}
+							awaiter.GetResult();
+						}
+						else
+						{
+							UiDispatcher.RunOnUi(owner.ShowVideoView);
+							if (owner.mediaPlayer == null)
+							{
+								MpvPlayer mpvPlayer = new MpvPlayer(owner.playerConfigPath);
+								mpvPlayer.Loop = false;
+								mpvPlayer.Volume = (int)MainWindow2.AppSettings.Instance.Volume;
+								mpvPlayer.AutoPlay = true;
+								mpvPlayer.KeepOpen = KeepOpen.Yes;
+								owner.mediaPlayer = mpvPlayer;
+							}
+							if (owner.mediaPlayer != null)
+							{
+								configPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mpv\\mpv.conf");
+								owner.mediaPlayer.LoadConfig(configPath);
+								scriptsPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mpv\\settings\\scripts");
+								owner.mediaPlayer.LoadScripts(scriptsPath);
+								owner.videoView.Player = owner.mediaPlayer;
+								configPath = null;
+								scriptsPath = null;
+							}
+							MainWindow2.SetWindowFlag();
+							MainWindow2.ShowLoadingOverlay();
+							owner.pageRoot.Focus();
+							playlistWidth = MainWindow2.AppSettings.Instance.PlaylistWidth;
+							owner.PlaylistGrid.Width = playlistWidth;
+							rightMargin = playlistWidth - playlistWidth * 2.0;
+							owner.PlaylistGrid.Margin = new Thickness(0.0, 0.0, rightMargin, 0.0);
+							switch (MainWindow2.AppSettings.Instance.RepeatMode)
+							{
+							case 0:
+								owner.SetPlaylistMode(RepeatMode.None);
+								owner.RepeatIcon.Data = (Geometry)owner.FindResource("repeat_none");
+								break;
+							case 1:
+								owner.SetPlaylistMode(RepeatMode.All);
+								owner.RepeatIcon.Data = (Geometry)owner.FindResource("repeat_all");
+								break;
+							default:
+								owner.SetPlaylistMode(RepeatMode.One);
+								owner.RepeatIcon.Data = (Geometry)owner.FindResource("repeat_one");
+								break;
+							}
+							owner.hostWindow = Application.Current.MainWindow;
+							owner.videoView.VideoMouseDown += owner.OnVideoMouseDown;
+							owner.videoView.VideoMouseUp += closure.OnVideoMouseUp;
+							owner.lastActivityTime = DateTime.UtcNow;
+							owner.videoView.VideoMouseMove += owner.OnVideoMouseMove;
+							owner.videoView.VideoMouseLeave += owner.ResetIdleTimer;
+							owner.videoView.VideoMouseWheel += owner.OnMouseWheelVolume;
+							owner.hideControlsTimer = new DispatcherTimer(DispatcherPriority.Background)
+							{
+								Interval = TimeSpan.FromMilliseconds(500.0),
+								IsEnabled = true
+							};
+							owner.hideControlsTimer.Tick += owner.OnIdleTimerTick2;
+							owner.hideControlsTimer.Start();
+							owner.clockTimer = new DispatcherTimer(DispatcherPriority.Background)
+							{
+								Interval = TimeSpan.FromSeconds(1.0),
+								IsEnabled = false
+							};
+							owner.clockTimer.Tick += owner.UpdateClock;
+							if (MainWindow2.AppSettings.Instance.IsDigitalClock)
+							{
+								now = DateTime.Now;
+								owner.DigitalClock.Hours = now.Hour;
+								owner.DigitalClock.Minutes = now.Minute;
+								owner.DigitalClock.Seconds = now.Second;
+								owner.clockTimer.Start();
+								owner.DigitalClock.Visibility = Visibility.Visible;
+							}
+							((UIElement)owner.videoView).Visibility = Visibility.Visible;
+							owner.PlaylistGrid.Visibility = Visibility.Hidden;
+							owner.SlidePlaylist();
+							owner.playlistPanel.Visibility = Visibility.Visible;
+							owner.channelGrid.MouseDoubleClick += owner.OnGridDoubleClick;
+							owner.vodGrid.MouseDoubleClick += owner.OnGridDoubleClick;
+							owner.seriesGrid.MouseDoubleClick += owner.OnGridDoubleClick;
+							owner.Drop += owner.OnFileDrop;
+							owner.DragEnter += owner.OnFileDragEnter;
+							owner.PreviewDragOver += owner.OnFileDragOver;
+							owner.DragLeave += owner.OnFileDragLeave;
+							owner.channelGrid.AllowDrop = true;
+							owner.channelGrid.Drop += owner.OnFileDrop;
+							owner.channelGrid.DragEnter += owner.OnFileDragEnter;
+							owner.channelGrid.PreviewDragOver += owner.OnFileDragOver;
+							owner.channelGrid.DragLeave += owner.OnFileDragLeave;
+							owner.ContrastSlider.Value = MainWindow2.AppSettings.Instance.Contrast;
+							owner.BrightnessSlider.Value = MainWindow2.AppSettings.Instance.Brightness;
+							owner.SaturationSlider.Value = MainWindow2.AppSettings.Instance.Saturation;
+							owner.HueSlider.Value = MainWindow2.AppSettings.Instance.Hue;
+							owner.positionTimer = new DispatcherTimer(DispatcherPriority.Background)
+							{
+								Interval = TimeSpan.FromSeconds(2.0),
+								IsEnabled = false
+							};
+							owner.positionTimer.Tick += owner.OnIdleTimerTick;
+							owner.epgTimer = new DispatcherTimer(DispatcherPriority.Background)
+							{
+								Interval = TimeSpan.FromSeconds(1.0),
+								IsEnabled = false
+							};
+							owner.epgTimer.Tick += owner.OnMediaUnloaded;
+							FocusManager.SetIsFocusScope(owner, value: true);
+							FocusManager.SetFocusedElement(owner, owner);
+						}
+					}
+				}
+				catch (Exception exception)
+				{
+					state = -2;
+					builder.SetException(exception);
+					return;
+				}
+				state = -2;
+				builder.SetResult();
+			}
+
+			[DebuggerHidden]
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+			}
+		}
+
+		private sealed class ChannelGroupKeyHandler
+		{
+			public string text;
+		}
+
+		private sealed class MagCategoryItemBuilder
+		{
+			public MagCategory category;
+			public MainPage owner;
+
+			internal void BuildCategoryItem()
+			{
+				ComboBoxItem item = new ComboBoxItem
+				{
+					Content = category.title,
+					Tag = category.id,
+					Focusable = true
+				};
+				item.PreviewMouseDown += owner.ApplyComboSelection;
+				owner.seriesGroupBox.Items.Add(item);
+			}
+		}
+
+		private sealed class EntryApplier
+		{
+			public IList entries;
+			public CancelPlaybackHandler handler;
+
+			internal void ApplyEntriesToList()
+			{
+				handler.media.owner.sourceEntries.ReplaceAll((List<M3UEntry>)entries, handler.media.owner.epgCancellation.Token);
+				handler.media.owner.vodTab.IsEnabled = false;
+				handler.media.owner.channelGroupBox.Visibility = Visibility.Hidden;
+			}
+		}
+
+		private sealed class RefreshCompletion
+		{
+			public PlaylistRequest request;
+			public LoadingSession session;
+
+			internal void Refresh()
+			{
+				if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
+				{
+					session.owner.seriesColumn.Visibility = ((!session.owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
+					session.owner.seriesEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), session.owner.epgCancellation.Token);
+				}
+				session.arcsPanel.IsArcsActive = false;
+				session.owner.PopPage();
+				if (session.owner.PlaylistGrid.Visibility != Visibility.Visible)
+				{
+					session.owner.SlidePlaylist();
+				}
+			}
+		}
+
+		private sealed class SubtitleTrackSelector
+		{
+			public string track;
+			public MainPage owner;
+
+			internal void CheckSubtitleItem(object item)
+			{
+				if (item is MenuItem menuItem)
+				{
+					menuItem.IsChecked = (string)menuItem.Header == track;
+				}
+			}
+
+			internal void ApplySubtitleTrack()
+			{
+				owner.mediaPlayer.SubtitleTrack = track;
+			}
+		}
+
+		private sealed class ClipboardState
+		{
+			public int mode;
+			public string text;
+			public MainPage owner;
+		}
+	}
+}
