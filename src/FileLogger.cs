@@ -14,7 +14,7 @@ public sealed class FileLogger
 
 	public void WriteLog(string message)
 	{
-		if (!MainWindow2.AppSettings.Instance.IsLogging)
+		if (!MainWindow2.Settings.Instance.IsLogging)
 			return;
 
 		try

@@ -238,13 +238,13 @@ namespace App.Player
                                     if (Owner.mediaPlayer != null)
                                     {
                                         Owner.mediaPlayer.Contrast = 0;
-                                        MainWindow2.AppSettings.Instance.Contrast = 0d;
+                                        MainWindow2.Settings.Instance.Contrast = 0d;
                                         Owner.mediaPlayer.Brightness = 0;
-                                        MainWindow2.AppSettings.Instance.Brightness = 0d;
+                                        MainWindow2.Settings.Instance.Brightness = 0d;
                                         Owner.mediaPlayer.Saturation = 0;
-                                        MainWindow2.AppSettings.Instance.Saturation = 0d;
+                                        MainWindow2.Settings.Instance.Saturation = 0d;
                                         Owner.mediaPlayer.Hue = 0;
-                                        MainWindow2.AppSettings.Instance.Hue = 0d;
+                                        MainWindow2.Settings.Instance.Hue = 0d;
                                         Owner.NotificationMessage = StringResolver.ResolveString(2108092460);
                                     }
                                     Args.Handled = true;
@@ -253,8 +253,8 @@ namespace App.Player
                                     if (Owner.mediaPlayer.IsMediaLoaded)
                                     {
                                         Owner.mediaPlayer.Contrast += 1;
-                                        MainWindow2.AppSettings.Instance.Contrast = Owner.mediaPlayer.Contrast;
-                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092466), MainWindow2.AppSettings.Instance.Contrast);
+                                        MainWindow2.Settings.Instance.Contrast = Owner.mediaPlayer.Contrast;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092466), MainWindow2.Settings.Instance.Contrast);
                                     }
                                     Args.Handled = true;
                                     break;
@@ -262,8 +262,8 @@ namespace App.Player
                                     if (Owner.mediaPlayer.IsMediaLoaded)
                                     {
                                         Owner.mediaPlayer.Contrast -= 1;
-                                        MainWindow2.AppSettings.Instance.Contrast = Owner.mediaPlayer.Contrast;
-                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092466), MainWindow2.AppSettings.Instance.Contrast);
+                                        MainWindow2.Settings.Instance.Contrast = Owner.mediaPlayer.Contrast;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092466), MainWindow2.Settings.Instance.Contrast);
                                     }
                                     Args.Handled = true;
                                     break;
@@ -271,8 +271,8 @@ namespace App.Player
                                     if (Owner.mediaPlayer.IsMediaLoaded)
                                     {
                                         Owner.mediaPlayer.Brightness += 1;
-                                        MainWindow2.AppSettings.Instance.Brightness = Owner.mediaPlayer.Brightness;
-                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092496), MainWindow2.AppSettings.Instance.Brightness);
+                                        MainWindow2.Settings.Instance.Brightness = Owner.mediaPlayer.Brightness;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092496), MainWindow2.Settings.Instance.Brightness);
                                     }
                                     Args.Handled = true;
                                     break;
@@ -280,8 +280,8 @@ namespace App.Player
                                     if (Owner.mediaPlayer.IsMediaLoaded)
                                     {
                                         Owner.mediaPlayer.Brightness -= 1;
-                                        MainWindow2.AppSettings.Instance.Brightness = Owner.mediaPlayer.Brightness;
-                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092496), MainWindow2.AppSettings.Instance.Brightness);
+                                        MainWindow2.Settings.Instance.Brightness = Owner.mediaPlayer.Brightness;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092496), MainWindow2.Settings.Instance.Brightness);
                                     }
                                     Args.Handled = true;
                                     break;
@@ -289,8 +289,8 @@ namespace App.Player
                                     if (Owner.mediaPlayer.IsMediaLoaded)
                                     {
                                         Owner.mediaPlayer.Saturation += 1;
-                                        MainWindow2.AppSettings.Instance.Saturation = Owner.mediaPlayer.Saturation;
-                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092528), MainWindow2.AppSettings.Instance.Saturation);
+                                        MainWindow2.Settings.Instance.Saturation = Owner.mediaPlayer.Saturation;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092528), MainWindow2.Settings.Instance.Saturation);
                                     }
                                     Args.Handled = true;
                                     break;
@@ -298,8 +298,8 @@ namespace App.Player
                                     if (Owner.mediaPlayer.IsMediaLoaded)
                                     {
                                         Owner.mediaPlayer.Saturation -= 1;
-                                        MainWindow2.AppSettings.Instance.Saturation = Owner.mediaPlayer.Saturation;
-                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092528), MainWindow2.AppSettings.Instance.Saturation);
+                                        MainWindow2.Settings.Instance.Saturation = Owner.mediaPlayer.Saturation;
+                                        Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108092528), MainWindow2.Settings.Instance.Saturation);
                                     }
                                     Args.Handled = true;
                                     break;
@@ -321,11 +321,11 @@ namespace App.Player
                                         Owner.SetChannelsLoading(true);
                                         try
                                         {
-                                            if (StringExtensions.IsNullOrEmpty(MainWindow2.AppSettings.Instance.SnapshotsLocation))
+                                            if (StringExtensions.IsNullOrEmpty(MainWindow2.Settings.Instance.SnapshotsLocation))
                                             {
-                                                MainWindow2.AppSettings.Instance.SnapshotsLocation = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), StringResolver.ResolveString(2108077222), StringResolver.ResolveString(2108077515));
+                                                MainWindow2.Settings.Instance.SnapshotsLocation = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), StringResolver.ResolveString(2108077222), StringResolver.ResolveString(2108077515));
                                             }
-                                            Owner.mediaPlayer.TakeSnapshot(TimestampedPathExtensions.CreateTimestampedPath(MainWindow2.AppSettings.Instance.SnapshotsLocation, StringResolver.ResolveString(2108092560), StringResolver.ResolveString(2108092577)));
+                                            Owner.mediaPlayer.TakeSnapshot(TimestampedPathExtensions.CreateTimestampedPath(MainWindow2.Settings.Instance.SnapshotsLocation, StringResolver.ResolveString(2108092560), StringResolver.ResolveString(2108092577)));
                                             Owner.NotificationMessage = StringResolver.ResolveString(2108092603);
                                         }
                                         catch (Exception ex)

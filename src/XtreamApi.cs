@@ -105,7 +105,7 @@ public sealed partial class XtreamApi
 
             if (channels != null && channels.Count > 0)
             {
-                var logoSize = MainWindow2.AppSettings.Instance.LogoSize;
+                var logoSize = MainWindow2.Settings.Instance.LogoSize;
                 entries = new List<M3UEntry>(channels.Count);
                 AsyncEnumerableExtensions.ForEachEnumerable(channels,
                     (channel, index) => entries.Add(CreateLiveEntry(channel, index, logoSize)), 1, token);
@@ -154,7 +154,7 @@ public sealed partial class XtreamApi
 
             if (channels != null && channels.Count > 0)
             {
-                var logoSize = MainWindow2.AppSettings.Instance.LogoSize;
+                var logoSize = MainWindow2.Settings.Instance.LogoSize;
                 entries = new List<M3UEntry>(channels.Count);
                 AsyncEnumerableExtensions.ForEachEnumerable(channels,
                     (channel, index) => entries.Add(new M3UEntry(index, channel.name, channel.stream_id.ToString(),
@@ -197,7 +197,7 @@ public sealed partial class XtreamApi
             if (seriesInfo?.episodes != null && seriesInfo.episodes.Count > 0)
             {
                 var counter = 1;
-                var logoSize = MainWindow2.AppSettings.Instance.LogoSize;
+                var logoSize = MainWindow2.Settings.Instance.LogoSize;
                 entries = new List<M3UEntry>(seriesInfo.episodes.Count);
                 AsyncEnumerableExtensions.ForEachEnumerable(seriesInfo.episodes,
                     season => AsyncEnumerableExtensions.ForEachEnumerable(season.Value,

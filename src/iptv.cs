@@ -26,7 +26,7 @@ public sealed class UpdateChecker
                     await UiDispatcher.InvokeForResult<Task>(async () =>
                     {
                         var version = data[StringResolver.ResolveString(2108077958)];
-                        MainWindow2.Log.aia(StringResolver.ResolveString(2108077975) + version);
+                        MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108077975) + version);
                         var result = await DetailPage.OpenDetailAsync(null,
                             StringResolver.ResolveString(2108078014) + version + StringResolver.ResolveString(2108078016),
                             StringResolver.ResolveString(2108078070), default(PanelMode));

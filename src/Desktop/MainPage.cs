@@ -18,17 +18,11 @@ using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
 
-using libmpv;
 using libmpv.Extensions;
 
-using belreren.Dll;
 using belreren.M3U;
 using belreren.M3U.Models;
 using belreren.M3U.Xtream.Entities;
-using belreren.User_Control;
-using belreren.User_Control.Popups;
-using belreren.User_Control.Popups.Loader;
-using belreren.User_Control.Popups.Loader.External;
 
 namespace App.Player
 {
@@ -167,26 +161,26 @@ namespace App.Player
                 EpgListItems?.Clear();
                 if (!lnk.IsNullOrEmpty())
                 {
-                    string hf = MainWindow2.AppSettings.Instance.HeaderFields.SafeTrim(',', ' ');
+                    string hf = MainWindow2.Settings.Instance.HeaderFields.SafeTrim(',', ' ');
                     if (hf.Any())
                         mediaPlayer.HeaderFields = hf;
-                    string r = MainWindow2.AppSettings.Instance.Referrer.SafeTrim();
+                    string r = MainWindow2.Settings.Instance.Referrer.SafeTrim();
                     if (r.Any())
                         mediaPlayer.Referrer = r;
-                    string ua = MainWindow2.AppSettings.Instance.PlayerUserAgent.SafeTrim();
+                    string ua = MainWindow2.Settings.Instance.PlayerUserAgent.SafeTrim();
                     if (ua.IsNullOrEmpty())
                     {
                         ua = StringResolver.ResolveString(2108093113);
-                        MainWindow2.AppSettings.Instance.PlayerUserAgent = ua;
+                        MainWindow2.Settings.Instance.PlayerUserAgent = ua;
                     }
                     mediaPlayer.SetUserAgent(ua);
-                    mediaPlayer.NetworkTimeout = (long)MainWindow2.AppSettings.Instance.NetworkTimeout;
+                    mediaPlayer.NetworkTimeout = (long)MainWindow2.Settings.Instance.NetworkTimeout;
                     mediaPlayer.Volume = (int)VolumePlayer;
                     mediaPlayer.Contrast = (long)ContrastSlider.Value;
                     mediaPlayer.Brightness = (long)BrightnessSlider.Value;
                     mediaPlayer.Saturation = (long)SaturationSlider.Value;
                     mediaPlayer.Hue = (long)HueSlider.Value;
-                    switch (MainWindow2.AppSettings.Instance.RepeatMode)
+                    switch (MainWindow2.Settings.Instance.RepeatMode)
                     {
                         case 0:
                             SetPlaylistMode(RepeatMode.Off);
@@ -257,7 +251,7 @@ namespace App.Player
             {
                 mediaPlayer.Stop();
                 string sv = ex.Message.SafeTrim();
-                MainWindow2.Announcer.Write(StringResolver.ResolveString(2108093217) + sv);
+                MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108093217) + sv);
                 if (sv.Length > 70)
                 {
                     string oData = sv.UnsafeSubstring(0, 70);

@@ -8,13 +8,11 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using libmpv;
 using libmpv.Extensions;
 using libmpv.VistaDialog;
 using Microsoft.Win32;
 using System.Windows.Input;
 using belreren;
-using wpf_vlc;
 
 namespace App.Player
 {

@@ -35,7 +35,7 @@ namespace App.Player
             set
             {
                 _isAutoUpdate = value;
-                MainWindow2.AppSettings.Instance.AutoUpdate = _isAutoUpdate;
+                MainWindow2.Settings.Instance.AutoUpdate = _isAutoUpdate;
                 RaisePropertyChanged("IsAutoUpdate");
             }
         }
@@ -46,7 +46,7 @@ namespace App.Player
             set
             {
                 _isLogging = value;
-                MainWindow2.AppSettings.Instance.IsLogging = _isLogging;
+                MainWindow2.Settings.Instance.IsLogging = _isLogging;
                 RaisePropertyChanged("IsLogging");
             }
         }
@@ -57,7 +57,7 @@ namespace App.Player
             set
             {
                 _isLogos = value;
-                MainWindow2.AppSettings.Instance.IsLogo = _isLogos;
+                MainWindow2.Settings.Instance.IsLogo = _isLogos;
                 RaisePropertyChanged("IsLogos");
             }
         }
@@ -68,7 +68,7 @@ namespace App.Player
             set
             {
                 _isAutohidePlaylist = value;
-                MainWindow2.AppSettings.Instance.AutohidePlaylist = _isAutohidePlaylist;
+                MainWindow2.Settings.Instance.AutohidePlaylist = _isAutohidePlaylist;
                 RaisePropertyChanged("IsAutohidePlaylist");
             }
         }
@@ -79,7 +79,7 @@ namespace App.Player
             set
             {
                 _isOsd = value;
-                MainWindow2.AppSettings.Instance.IsOsd = _isOsd;
+                MainWindow2.Settings.Instance.IsOsd = _isOsd;
                 RaisePropertyChanged("IsOsd");
             }
         }
@@ -90,7 +90,7 @@ namespace App.Player
             set
             {
                 _playerUserAgent = value;
-                MainWindow2.AppSettings.Instance.PlayerUserAgent = _playerUserAgent;
+                MainWindow2.Settings.Instance.PlayerUserAgent = _playerUserAgent;
                 RaisePropertyChanged("PlayerUserAgent");
             }
         }
@@ -101,7 +101,7 @@ namespace App.Player
             set
             {
                 _stbUserAgent = value;
-                MainWindow2.AppSettings.Instance.StbUserAgent = _stbUserAgent;
+                MainWindow2.Settings.Instance.StbUserAgent = _stbUserAgent;
                 RaisePropertyChanged("StbUserAgent");
             }
         }
@@ -112,7 +112,7 @@ namespace App.Player
             set
             {
                 _headerFields = value;
-                MainWindow2.AppSettings.Instance.HeaderFields = _headerFields;
+                MainWindow2.Settings.Instance.HeaderFields = _headerFields;
                 RaisePropertyChanged("HeaderFields");
             }
         }
@@ -123,7 +123,7 @@ namespace App.Player
             set
             {
                 _isDigitalClock = value;
-                MainWindow2.AppSettings.Instance.IsDigitalClock = _isDigitalClock;
+                MainWindow2.Settings.Instance.IsDigitalClock = _isDigitalClock;
                 RaisePropertyChanged("IsDigitalClock");
             }
         }
@@ -134,7 +134,7 @@ namespace App.Player
             set
             {
                 _timezone = value;
-                MainWindow2.AppSettings.Instance.Timezone = _timezone;
+                MainWindow2.Settings.Instance.Timezone = _timezone;
                 RaisePropertyChanged("Timezone");
             }
         }
@@ -145,7 +145,7 @@ namespace App.Player
             set
             {
                 _configLocation = value;
-                MainWindow2.AppSettings.RoamingDir = _configLocation;
+                MainWindow2.Settings.RoamingDir = _configLocation;
                 RaisePropertyChanged("ConfigLocation");
             }
         }
@@ -156,7 +156,7 @@ namespace App.Player
             set
             {
                 _recLocation = value;
-                MainWindow2.AppSettings.Instance.RecordingLocation = _recLocation;
+                MainWindow2.Settings.Instance.RecordingLocation = _recLocation;
                 RaisePropertyChanged("RecLocation");
             }
         }
@@ -167,7 +167,7 @@ namespace App.Player
             set
             {
                 _picturesLocation = value;
-                MainWindow2.AppSettings.Instance.SnapshotsLocation = _picturesLocation;
+                MainWindow2.Settings.Instance.SnapshotsLocation = _picturesLocation;
                 RaisePropertyChanged("PicturesLocation");
             }
         }
@@ -178,7 +178,7 @@ namespace App.Player
             set
             {
                 _referrer = value;
-                MainWindow2.AppSettings.Instance.Referrer = _referrer;
+                MainWindow2.Settings.Instance.Referrer = _referrer;
                 RaisePropertyChanged("Referrer");
             }
         }
@@ -189,7 +189,7 @@ namespace App.Player
             set
             {
                 _networkTimeout = value;
-                MainWindow2.AppSettings.Instance.NetworkTimeout = _networkTimeout;
+                MainWindow2.Settings.Instance.NetworkTimeout = _networkTimeout;
                 RaisePropertyChanged("NetworkTimeout");
             }
         }
@@ -200,7 +200,7 @@ namespace App.Player
             set
             {
                 _playlistWidth = value;
-                MainWindow2.AppSettings.Instance.PlaylistWidth = _playlistWidth;
+                MainWindow2.Settings.Instance.PlaylistWidth = _playlistWidth;
                 RaisePropertyChanged("PlaylistWidth");
             }
         }
@@ -211,7 +211,7 @@ namespace App.Player
             set
             {
                 _playlistFontSize = value;
-                MainWindow2.AppSettings.Instance.PlaylistFontSize = _playlistFontSize;
+                MainWindow2.Settings.Instance.PlaylistFontSize = _playlistFontSize;
                 RaisePropertyChanged("PlaylistFontSize");
             }
         }
@@ -222,7 +222,7 @@ namespace App.Player
             set
             {
                 _logoSize = value;
-                MainWindow2.AppSettings.Instance.LogoSize = _logoSize;
+                MainWindow2.Settings.Instance.LogoSize = _logoSize;
                 RaisePropertyChanged("LogoSize");
             }
         }
@@ -245,7 +245,7 @@ namespace App.Player
                 if (_magSelectedItem != value)
                 {
                     _magSelectedItem = value;
-                    MainWindow2.AppSettings.Instance.StbModel = _magSelectedItem;
+                    MainWindow2.Settings.Instance.StbModel = _magSelectedItem;
                     RaisePropertyChanged("MagSelectedItem");
                 }
             }
@@ -273,7 +273,7 @@ namespace App.Player
                     if (newTheme != null)
                     {
                         _themeSelectedItem = value;
-                        MainWindow2.AppSettings.Instance.Theme = _themeSelectedItem;
+                        MainWindow2.Settings.Instance.Theme = _themeSelectedItem;
                         ChangeTheme(newTheme);
                         RaisePropertyChanged("ThemeSelectedItem");
                     }
@@ -287,7 +287,7 @@ namespace App.Player
             set
             {
                 _serialNumber = value;
-                MainWindow2.AppSettings.Instance.SerialNumber = _serialNumber;
+                MainWindow2.Settings.Instance.SerialNumber = _serialNumber;
                 RaisePropertyChanged("SerialNumber");
             }
         }
@@ -298,41 +298,41 @@ namespace App.Player
 
         //---------------- Player ----------------
 
-        private bool _isAutoUpdate = MainWindow2.AppSettings.Instance.AutoUpdate;
+        private bool _isAutoUpdate = MainWindow2.Settings.Instance.AutoUpdate;
 
-        private bool _isLogging = MainWindow2.AppSettings.Instance.IsLogging;
+        private bool _isLogging = MainWindow2.Settings.Instance.IsLogging;
 
-        private bool _isLogos = MainWindow2.AppSettings.Instance.IsLogo;
+        private bool _isLogos = MainWindow2.Settings.Instance.IsLogo;
 
-        private bool _isAutohidePlaylist = MainWindow2.AppSettings.Instance.AutohidePlaylist;
+        private bool _isAutohidePlaylist = MainWindow2.Settings.Instance.AutohidePlaylist;
 
-        private bool _isOsd = MainWindow2.AppSettings.Instance.IsOsd;
+        private bool _isOsd = MainWindow2.Settings.Instance.IsOsd;
 
-        private string _playerUserAgent = MainWindow2.AppSettings.Instance.PlayerUserAgent;
+        private string _playerUserAgent = MainWindow2.Settings.Instance.PlayerUserAgent;
 
-        private string _stbUserAgent = MainWindow2.AppSettings.Instance.StbUserAgent;
+        private string _stbUserAgent = MainWindow2.Settings.Instance.StbUserAgent;
 
-        private string _headerFields = MainWindow2.AppSettings.Instance.HeaderFields;
+        private string _headerFields = MainWindow2.Settings.Instance.HeaderFields;
 
-        private bool _isDigitalClock = MainWindow2.AppSettings.Instance.IsDigitalClock;
+        private bool _isDigitalClock = MainWindow2.Settings.Instance.IsDigitalClock;
 
-        private string _timezone = MainWindow2.AppSettings.Instance.Timezone;
+        private string _timezone = MainWindow2.Settings.Instance.Timezone;
 
-        private string _configLocation = MainWindow2.AppSettings.RoamingDir;
+        private string _configLocation = MainWindow2.Settings.RoamingDir;
 
-        private string _recLocation = MainWindow2.AppSettings.Instance.RecordingLocation;
+        private string _recLocation = MainWindow2.Settings.Instance.RecordingLocation;
 
-        private string _picturesLocation = MainWindow2.AppSettings.Instance.SnapshotsLocation;
+        private string _picturesLocation = MainWindow2.Settings.Instance.SnapshotsLocation;
 
-        private string _referrer = MainWindow2.AppSettings.Instance.Referrer;
+        private string _referrer = MainWindow2.Settings.Instance.Referrer;
 
-        private int _networkTimeout = MainWindow2.AppSettings.Instance.NetworkTimeout;
+        private int _networkTimeout = MainWindow2.Settings.Instance.NetworkTimeout;
 
-        private double _playlistWidth = MainWindow2.AppSettings.Instance.PlaylistWidth;
+        private double _playlistWidth = MainWindow2.Settings.Instance.PlaylistWidth;
 
-        private double _playlistFontSize = MainWindow2.AppSettings.Instance.PlaylistFontSize;
+        private double _playlistFontSize = MainWindow2.Settings.Instance.PlaylistFontSize;
 
-        private double _logoSize = MainWindow2.AppSettings.Instance.LogoSize;
+        private double _logoSize = MainWindow2.Settings.Instance.LogoSize;
 
         private ObservableCollection<string> _magSource = new ObservableCollection<string>()
         {
@@ -357,7 +357,7 @@ namespace App.Player
             StringResolver.ResolveString(2108067595),
         };
 
-        private string _magSelectedItem = MainWindow2.AppSettings.Instance.StbModel;
+        private string _magSelectedItem = MainWindow2.Settings.Instance.StbModel;
 
         private ObservableCollection<string> _themeSource = new ObservableCollection<string>()
         {
@@ -367,9 +367,9 @@ namespace App.Player
             "Gray",
         };
 
-        private string _themeSelectedItem = MainWindow2.AppSettings.Instance.Theme;
+        private string _themeSelectedItem = MainWindow2.Settings.Instance.Theme;
 
-        private string _serialNumber = MainWindow2.AppSettings.Instance.SerialNumber;
+        private string _serialNumber = MainWindow2.Settings.Instance.SerialNumber;
 
         #endregion
 
@@ -390,35 +390,35 @@ namespace App.Player
         
         private void LoadSettings()
         {
-            ThemeSelectedItem = MainWindow2.AppSettings.Instance.Theme;
-            ConfigLocation = MainWindow2.AppSettings.RoamingDir;
-            PlayerUserAgent = MainWindow2.AppSettings.Instance.PlayerUserAgent;
-            StbUserAgent = MainWindow2.AppSettings.Instance.StbUserAgent;
-            HeaderFields = MainWindow2.AppSettings.Instance.HeaderFields;
-            Referrer = MainWindow2.AppSettings.Instance.Referrer;
-            Timezone = string.IsNullOrEmpty(MainWindow2.AppSettings.Instance.Timezone) ? "Europe/Berlin" : MainWindow2.AppSettings.Instance.Timezone;
-            MagSelectedItem = MainWindow2.AppSettings.Instance.StbModel;
-            SerialNumber = MainWindow2.AppSettings.Instance.SerialNumber;
+            ThemeSelectedItem = MainWindow2.Settings.Instance.Theme;
+            ConfigLocation = MainWindow2.Settings.RoamingDir;
+            PlayerUserAgent = MainWindow2.Settings.Instance.PlayerUserAgent;
+            StbUserAgent = MainWindow2.Settings.Instance.StbUserAgent;
+            HeaderFields = MainWindow2.Settings.Instance.HeaderFields;
+            Referrer = MainWindow2.Settings.Instance.Referrer;
+            Timezone = string.IsNullOrEmpty(MainWindow2.Settings.Instance.Timezone) ? "Europe/Berlin" : MainWindow2.Settings.Instance.Timezone;
+            MagSelectedItem = MainWindow2.Settings.Instance.StbModel;
+            SerialNumber = MainWindow2.Settings.Instance.SerialNumber;
 
-            NetworkTimeout = MainWindow2.AppSettings.Instance.NetworkTimeout;
-            PlaylistWidth = MainWindow2.AppSettings.Instance.PlaylistWidth;
-            _playlistFontSize = MainWindow2.AppSettings.Instance.PlaylistFontSize;
-            LogoSize = MainWindow2.AppSettings.Instance.LogoSize;
-            IsAutoUpdate = MainWindow2.AppSettings.Instance.AutoUpdate;
-            IsLogging = MainWindow2.AppSettings.Instance.IsLogging;
-            IsLogos = MainWindow2.AppSettings.Instance.IsLogo;
-            IsAutohidePlaylist = MainWindow2.AppSettings.Instance.AutohidePlaylist;
-            IsOsd = MainWindow2.AppSettings.Instance.IsOsd;
-            IsDigitalClock = MainWindow2.AppSettings.Instance.IsDigitalClock;
+            NetworkTimeout = MainWindow2.Settings.Instance.NetworkTimeout;
+            PlaylistWidth = MainWindow2.Settings.Instance.PlaylistWidth;
+            _playlistFontSize = MainWindow2.Settings.Instance.PlaylistFontSize;
+            LogoSize = MainWindow2.Settings.Instance.LogoSize;
+            IsAutoUpdate = MainWindow2.Settings.Instance.AutoUpdate;
+            IsLogging = MainWindow2.Settings.Instance.IsLogging;
+            IsLogos = MainWindow2.Settings.Instance.IsLogo;
+            IsAutohidePlaylist = MainWindow2.Settings.Instance.AutohidePlaylist;
+            IsOsd = MainWindow2.Settings.Instance.IsOsd;
+            IsDigitalClock = MainWindow2.Settings.Instance.IsDigitalClock;
 
-            if (string.IsNullOrEmpty(MainWindow2.AppSettings.Instance.RecordingLocation))
-                MainWindow2.AppSettings.Instance.RecordingLocation = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), StringResolver.ResolveString(2108077222), StringResolver.ResolveString(2108077477));
+            if (string.IsNullOrEmpty(MainWindow2.Settings.Instance.RecordingLocation))
+                MainWindow2.Settings.Instance.RecordingLocation = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), StringResolver.ResolveString(2108077222), StringResolver.ResolveString(2108077477));
 
-            if (string.IsNullOrEmpty(MainWindow2.AppSettings.Instance.SnapshotsLocation))
-                MainWindow2.AppSettings.Instance.SnapshotsLocation = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), StringResolver.ResolveString(2108077222), StringResolver.ResolveString(2108077515));
+            if (string.IsNullOrEmpty(MainWindow2.Settings.Instance.SnapshotsLocation))
+                MainWindow2.Settings.Instance.SnapshotsLocation = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), StringResolver.ResolveString(2108077222), StringResolver.ResolveString(2108077515));
 
-            RecLocation = MainWindow2.AppSettings.Instance.RecordingLocation;
-            PicturesLocation = MainWindow2.AppSettings.Instance.SnapshotsLocation;
+            RecLocation = MainWindow2.Settings.Instance.RecordingLocation;
+            PicturesLocation = MainWindow2.Settings.Instance.SnapshotsLocation;
         }
 
         private async void ChangeTheme(Theme theme)
@@ -444,14 +444,14 @@ namespace App.Player
                 // Use the application data folder as fallback
                 currentLoc = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "torvizo player");
                 this.ConfigLocation = currentLoc;
-                MainWindow2.AppSettings.RoamingDir = currentLoc;
+                MainWindow2.Settings.RoamingDir = currentLoc;
 
                 RegistryStore.WriteValue("ConfigLocation", currentLoc);
             }
 
             if (!Directory.Exists(currentLoc))
             {
-                MainWindow2.AppSettings.RoamingDir = currentLoc;
+                MainWindow2.Settings.RoamingDir = currentLoc;
                 Directory.CreateDirectory(currentLoc);
             }
 
@@ -466,7 +466,7 @@ namespace App.Player
             {
                 var selectedLoc = dlg.SelectedPath;
                 this.ConfigLocation = selectedLoc;
-                MainWindow2.AppSettings.RoamingDir = selectedLoc;
+                MainWindow2.Settings.RoamingDir = selectedLoc;
 
                 var oldSetting = System.IO.Path.Combine(currentLoc, "settings.json");
                 var newSetting = System.IO.Path.Combine(selectedLoc, "settings.json");
@@ -495,7 +495,7 @@ namespace App.Player
             {
                 if (!Directory.Exists(currentLoc))
                 {
-                    MainWindow2.AppSettings.Instance.RecordingLocation = currentLoc;
+                    MainWindow2.Settings.Instance.RecordingLocation = currentLoc;
                     Directory.CreateDirectory(currentLoc);
                 }
             }
@@ -516,7 +516,7 @@ namespace App.Player
                 var selectedLoc = dlg.SelectedPath;
 
                 this.RecLocation = selectedLoc;
-                MainWindow2.AppSettings.Instance.RecordingLocation = selectedLoc;
+                MainWindow2.Settings.Instance.RecordingLocation = selectedLoc;
             }
         }
 
@@ -531,7 +531,7 @@ namespace App.Player
             {
                 if (!Directory.Exists(currentLoc))
                 {
-                    MainWindow2.AppSettings.Instance.SnapshotsLocation = currentLoc;
+                    MainWindow2.Settings.Instance.SnapshotsLocation = currentLoc;
                     Directory.CreateDirectory(currentLoc);
                 }
             }
@@ -552,7 +552,7 @@ namespace App.Player
                 var selectedLoc = dlg.SelectedPath;
 
                 this.PicturesLocation = selectedLoc;
-                MainWindow2.AppSettings.Instance.SnapshotsLocation = selectedLoc;
+                MainWindow2.Settings.Instance.SnapshotsLocation = selectedLoc;
             }
         }
 

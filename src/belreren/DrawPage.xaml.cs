@@ -52,12 +52,12 @@ namespace App.Player
 
             try
             {
-                if (MainWindow2.AppSettings.Instance.SnapshotsLocation.IsNullOrEmpty())
+                if (MainWindow2.Settings.Instance.SnapshotsLocation.IsNullOrEmpty())
                 {
-                    MainWindow2.AppSettings.Instance.SnapshotsLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Snapshots", StringResolver.ResolveString(2108077515));
+                    MainWindow2.Settings.Instance.SnapshotsLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Snapshots", StringResolver.ResolveString(2108077515));
                 }
 
-                mediaPlayer.TakeSnapshot(TimestampedPathExtensions.CreateTimestampedPath(MainWindow2.AppSettings.Instance.SnapshotsLocation, StringResolver.ResolveString(2108092560), StringResolver.ResolveString(2108092577)));
+                mediaPlayer.TakeSnapshot(TimestampedPathExtensions.CreateTimestampedPath(MainWindow2.Settings.Instance.SnapshotsLocation, StringResolver.ResolveString(2108092560), StringResolver.ResolveString(2108092577)));
                 this.NotificationMessage = "Snapshot taken";
             }
             catch (Exception se)
@@ -128,28 +128,28 @@ namespace App.Player
         /// <param name="e">RoutedEventArgs</param>
         private void CycleRepeatMode(object sender, RoutedEventArgs e)
         {
-            switch (MainWindow2.AppSettings.Instance.RepeatMode)
+            switch (MainWindow2.Settings.Instance.RepeatMode)
             {
                 case 0:
                 SetPlaylistMode(RepeatMode.RepeatPlaylist);
-                MainWindow2.AppSettings.Instance.RepeatMode = 1;
+                MainWindow2.Settings.Instance.RepeatMode = 1;
                 this.RepeatIcon.Data = (Geometry)FindResource("PlaylistLoopData");
                 this.NotificationMessage = "Playlist looping is On";
-                MainWindow2.Announcer.LogMessage("RepeatHandler: Has toggled playlist looping ON");
+                MainWindow2.Log.WriteLog("RepeatHandler: Has toggled playlist looping ON");
                 break;
                 case 1:
                 SetPlaylistMode(RepeatMode.RepeatTrack);
-                MainWindow2.AppSettings.Instance.RepeatMode = 2;
+                MainWindow2.Settings.Instance.RepeatMode = 2;
                 this.RepeatIcon.Data = (Geometry)FindResource("LoopData");
                 this.NotificationMessage = "Track looping is On";
-                MainWindow2.Announcer.LogMessage("RepeatHandler: Has toggled track looping ON");
+                MainWindow2.Log.WriteLog("RepeatHandler: Has toggled track looping ON");
                 break;
                 default:
                 SetPlaylistMode(RepeatMode.NoRepeat);
-                MainWindow2.AppSettings.Instance.RepeatMode = 0;
+                MainWindow2.Settings.Instance.RepeatMode = 0;
                 this.RepeatIcon.Data = (Geometry)FindResource("PauseData");
                 this.NotificationMessage = "Playlist looping is Off";
-                MainWindow2.Announcer.LogMessage("RepeatHandler: Has toggled off playlist and track looping");
+                MainWindow2.Log.WriteLog("RepeatHandler: Has toggled off playlist and track looping");
                 break;
             }
         }
@@ -305,53 +305,53 @@ namespace App.Player
         private void OnContrastChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             mediaPlayer.Contrast = (long)e.NewValue;
-            MainWindow2.AppSettings.Instance.Contrast = e.NewValue;
+            MainWindow2.Settings.Instance.Contrast = e.NewValue;
         }
 
         private void OnBrightnessChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             mediaPlayer.Brightness = (long)e.NewValue;
-            MainWindow2.AppSettings.Instance.Brightness = e.NewValue;
+            MainWindow2.Settings.Instance.Brightness = e.NewValue;
         }
 
         private void OnSaturationChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             mediaPlayer.Saturation = (long)e.NewValue;
-            MainWindow2.AppSettings.Instance.Saturation = e.NewValue;
+            MainWindow2.Settings.Instance.Saturation = e.NewValue;
         }
 
         private void OnHueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             mediaPlayer.Hue = (long)e.NewValue;
-            MainWindow2.AppSettings.Instance.Hue = e.NewValue;
+            MainWindow2.Settings.Instance.Hue = e.NewValue;
         }
 
         private void ResetContrast(object sender, RoutedEventArgs e)
         {
             mediaPlayer.Contrast = 0;
             ContrastSlider.Value = 0;
-            MainWindow2.AppSettings.Instance.Contrast = 0;
+            MainWindow2.Settings.Instance.Contrast = 0;
         }
 
         private void ResetBrightness(object sender, RoutedEventArgs e)
         {
             mediaPlayer.Brightness = 0;
             BrightnessSlider.Value = 0;
-            MainWindow2.AppSettings.Instance.Brightness = 0;
+            MainWindow2.Settings.Instance.Brightness = 0;
         }
 
         private void ResetSaturation(object sender, RoutedEventArgs e)
         {
             mediaPlayer.Saturation = 0;
             SaturationSlider.Value = 0;
-            MainWindow2.AppSettings.Instance.Saturation = 0;
+            MainWindow2.Settings.Instance.Saturation = 0;
         }
 
         private void ResetHue(object sender, RoutedEventArgs e)
         {
             mediaPlayer.Hue = 0;
             HueSlider.Value = 0;
-            MainWindow2.AppSettings.Instance.Hue = 0;
+            MainWindow2.Settings.Instance.Hue = 0;
         }
 
         private void OnPanelMouseDown(object sender, MouseButtonEventArgs e)
@@ -397,9 +397,9 @@ namespace App.Player
 
         private void ToggleDigitalClock(object sender, RoutedEventArgs e)
         {
-            MainWindow2.AppSettings.Instance.IsDigitalClock = !MainWindow2.AppSettings.Instance.IsDigitalClock;
+            MainWindow2.Settings.Instance.IsDigitalClock = !MainWindow2.Settings.Instance.IsDigitalClock;
 
-            if (MainWindow2.AppSettings.Instance.IsDigitalClock)
+            if (MainWindow2.Settings.Instance.IsDigitalClock)
             {
                 if (ClockMenuItem.IsChecked)
                 {
@@ -428,7 +428,7 @@ namespace App.Player
             Storyboard sbClone = FindStoryboard(StringResolver.ResolveString(2108065432)).Clone();
             sbClone.Completed += new EventHandler(OnPlaylistHidden);
             sbClone.Begin(PlaylistGrid);
-            double right = -MainWindow2.AppSettings.Instance.PlaylistWidth;
+            double right = -MainWindow2.Settings.Instance.PlaylistWidth;
             var gridAnimation = new ThicknessAnimation(new Thickness(0, 0, right, 0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
             PlaylistGrid.BeginAnimation(FrameworkElement.MarginProperty, gridAnimation);
             this.NotificationMessage = StringResolver.ResolveString(2108095229);

@@ -1,4 +1,3 @@
-using libmpv;
 using libmpv.Extensions;
 using belreren;
 using belreren.Classes;
@@ -65,13 +64,13 @@ namespace App.Player
 		{
 			InitializeComponent();
 			_page = page;
-			SortState = MainWindow2.AppSettings.Instance.SortType;
+			SortState = MainWindow2.Settings.Instance.SortType;
 			if (SortState > 2 || SortState < 0)
 			{
 				SortState = 0;
-				MainWindow2.AppSettings.Instance.SortType = 0;
+				MainWindow2.Settings.Instance.SortType = 0;
 			}
-			IsAccountView = MainWindow2.AppSettings.Instance.AccountView;
+			IsAccountView = MainWindow2.Settings.Instance.AccountView;
 		}
 
 		private void OnSizeSliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -81,7 +80,7 @@ namespace App.Player
 
 		private void OnGridLoaded(object sender, RoutedEventArgs e)
 		{
-			SizeSlider.Value = MainWindow2.AppSettings.Instance.AccountSize;
+			SizeSlider.Value = MainWindow2.Settings.Instance.AccountSize;
 			SizeSlider.ValueChanged += OnSizeSliderValueChanged;
 		}
 
@@ -107,7 +106,7 @@ namespace App.Player
 
 		public void ApplySortState()
 		{
-			MainWindow2.AppSettings.Instance.SortType = SortState;
+			MainWindow2.Settings.Instance.SortType = SortState;
 			bool num2 = SortState == 1;
 			switch (SortState)
 			{
@@ -128,7 +127,7 @@ namespace App.Player
 
 		public async Task ToggleViewAsync()
 		{
-			MainWindow2.AppSettings.Instance.AccountView = IsAccountView;
+			MainWindow2.Settings.Instance.AccountView = IsAccountView;
 			_page.tileGrid.Opacity = 0.0;
 			_page.listPanel.Opacity = 0.0;
 			if (IsAccountView)

@@ -85,7 +85,7 @@ public sealed partial class PlaylistService
     httpWebRequest.Method = StringResolver.ResolveString(2108077079);
     httpWebRequest.Timeout = 5000;
     httpWebRequest.Referer = string.Format(StringResolver.ResolveString(2108067886), uri.Host, uri.Port);
-    httpWebRequest.UserAgent = App.Player.MainWindow2.AppSettings.Instance.StbUserAgent;
+    httpWebRequest.UserAgent = App.Player.MainWindow2.Settings.Instance.StbUserAgent;
     httpWebRequest.ReadWriteTimeout = 10000;
     httpWebRequest.KeepAlive = true;
     httpWebRequest.AllowAutoRedirect = true;

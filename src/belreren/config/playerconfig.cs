@@ -1,4 +1,3 @@
-using libmpv;
 using libmpv.Json;
 using System;
 using System.Windows;

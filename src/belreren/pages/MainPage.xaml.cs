@@ -1,25 +1,10 @@
-using libmpv;
 using libmpv.Extensions;
-using libmpv.Host;
-using libmpv.Host.Interactivity.Notifications;
-using libmpv.Host.Types;
 using libmpv.Player;
 using belreren;
-using belreren.Data;
-using belreren.Epg;
-using belreren.GlobalEvents;
-using belreren.Helpers;
-using belreren.Lang;
 using belreren.M3U;
 using belreren.M3U.Models;
 using belreren.M3U.Xtream;
 using belreren.M3U.Xtream.Entities;
-using belreren.Models;
-using belreren.Popups;
-using belreren.ProxyServer;
-using belreren.Segoe;
-using belreren.Services;
-using belreren.ViewModel;
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
@@ -648,7 +633,7 @@ namespace App.Player
 				EntryAdder entryAdder = new EntryAdder();
 				entryAdder.handler = cancelHandler;
 				entryAdder.fileName = entryAdder.handler.mediaState.firstValue.SafeFileName();
-				entryAdder.logoSize = MainWindow2.AppSettings.Instance.LogoSize;
+				entryAdder.logoSize = MainWindow2.Settings.Instance.LogoSize;
 				UiDispatcher.RunOnUi(new Action(entryAdder.AddEntry));
 			}
 		}
@@ -751,7 +736,7 @@ namespace App.Player
 		{
 			titleBlock.Text = string.Empty;
 			NotificationMessage = StringResolver.ResolveString(2108095478);
-			MainWindow2.Announcer.Write(StringResolver.ResolveString(2108094489));
+			MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108094489));
 			UnloadMedia();
 		}
 
@@ -794,7 +779,7 @@ namespace App.Player
 			}
 			mediaPlayer.LoopTimeOut = 200;
 			forwardMenuItem.IsEnabled = true;
-			MainWindow2.Announcer.Write(string.Format(StringResolver.ResolveString(2108094584), mediaPlayer.MediaTitle, mediaPlayer.CurrentUrl));
+			MainWindow2.Log.WriteLog(string.Format(StringResolver.ResolveString(2108094584), mediaPlayer.MediaTitle, mediaPlayer.CurrentUrl));
 		}
 
 		private void UpdateProgress()
@@ -859,7 +844,7 @@ namespace App.Player
 
 		private void OnStopClick()
 		{
-			MainWindow2.Announcer.Write(StringResolver.ResolveString(2108094696));
+			MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108094696));
 			HandleStopRecording(null, new RoutedEventArgs());
 		}
 	}

@@ -343,7 +343,7 @@ namespace App.Player
 
                 if (mediaPlayer.IsPlaying)
                 {
-                    MainWindow2.Log.Write(StringResolver.ResolveString(2108093491));
+                    MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108093491));
                     NotificationMessage = StringResolver.ResolveString(2108093556);
                 }
 
@@ -376,7 +376,7 @@ namespace App.Player
             {
                 autoHideTimer.Stop();
                 mediaPlayer.Stop();
-                MainWindow2.Log.Write(StringResolver.ResolveString(2108093491));
+                MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108093491));
             }
 
             SleepText.Visibility = Visibility.Collapsed;
@@ -571,7 +571,7 @@ namespace App.Player
             }
             else if (AsyncEnumerableExtensions.AnyEnumerable(AppAssets.MediaExtensions, state.Owner.Matches))
             {
-                var logoSize = MainWindow2.AppSettings.Instance.LogoSize;
+                var logoSize = MainWindow2.Settings.Instance.LogoSize;
                 var title = StringExtensions.SafeFileName(state.Owner.Url);
                 sourceEntries.Clear();
                 sourceEntries.Add(new M3UEntry(0, title, state.Owner.Url, null, logoSize, null, null, null, 0,
@@ -639,7 +639,7 @@ namespace App.Player
             else
             {
                 openState.entryName = StringExtensions.SafeFileName(openState.parent.clipboard.text);
-                openState.entryDuration = MainWindow2.AppSettings.Instance.LogoSize;
+                openState.entryDuration = MainWindow2.Settings.Instance.LogoSize;
                 UiDispatcher.RunOnUi(openState.AddEntry);
                 PlayEntryAsync(new M3UEntry(0, openState.entryName, openState.parent.clipboard.text, null,
                     openState.entryDuration, null, null, null, 0, default(ArcKind)));
@@ -666,7 +666,7 @@ namespace App.Player
             mediaPlayer.SetAspectRatio(ratio);
             SelectAspectRatio(ratio);
             NotificationMessage = string.Format(StringResolver.ResolveString(2108093664), ratio);
-            MainWindow2.Log.Write(string.Format(StringResolver.ResolveString(2108093704), ratio));
+            MainWindow2.Log.WriteLog(string.Format(StringResolver.ResolveString(2108093704), ratio));
         }
 
         private void CycleAspectRatio(object sender, RoutedEventArgs e)
@@ -688,7 +688,7 @@ namespace App.Player
                     mediaPlayer.SetAspectRatio(ratio);
                     nextItem.IsChecked = true;
                     NotificationMessage = string.Format(StringResolver.ResolveString(2108093664), ratio);
-                    MainWindow2.Log.Write(string.Format(StringResolver.ResolveString(2108093704), ratio));
+                    MainWindow2.Log.WriteLog(string.Format(StringResolver.ResolveString(2108093704), ratio));
                 }
             }
             else
@@ -704,7 +704,7 @@ namespace App.Player
                     mediaPlayer.SetAspectRatio(ratio);
                     SelectAspectRatio(ratio);
                     NotificationMessage = string.Format(StringResolver.ResolveString(2108093664), ratio);
-                    MainWindow2.Log.Write(string.Format(StringResolver.ResolveString(2108093704), ratio));
+                    MainWindow2.Log.WriteLog(string.Format(StringResolver.ResolveString(2108093704), ratio));
                 }
             }
         }
@@ -743,8 +743,8 @@ namespace App.Player
             epgTimer?.Stop();
             SetPlaylistMode(default(RepeatMode));
             SetCurrentEntry(null);
-            MainWindow2.AppSettings.SaveConfig();
-            MainWindow2.Log.Write(StringResolver.ResolveString(2108093747));
+            MainWindow2.Settings.SaveConfig();
+            MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108093747));
 
             try
             {

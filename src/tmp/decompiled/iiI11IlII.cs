@@ -62,7 +62,7 @@ namespace App.Player
 							{
 								closure.Name = "index.m3u8";
 							}
-							text = MainWindow2.AppSettings.Instance.Pin;
+							text = MainWindow2.Settings.Instance.Pin;
 							if (text.Any() && (closure.Name == "index.m3u8" || secondText.IndexOfAnyArray(new string[2] { "/live/", "/hls/" }, StringComparison.OrdinalIgnoreCase) != -1))
 							{
 								unlockAwaiter = UnlockPage.UnlockAsync(text, owner).GetAwaiter();
@@ -423,7 +423,7 @@ namespace App.Player
 							{
 								MpvPlayer mpvPlayer = new MpvPlayer(owner.playerConfigPath);
 								mpvPlayer.Loop = false;
-								mpvPlayer.Volume = (int)MainWindow2.AppSettings.Instance.Volume;
+								mpvPlayer.Volume = (int)MainWindow2.Settings.Instance.Volume;
 								mpvPlayer.AutoPlay = true;
 								mpvPlayer.KeepOpen = KeepOpen.Yes;
 								owner.mediaPlayer = mpvPlayer;
@@ -441,11 +441,11 @@ namespace App.Player
 							MainWindow2.SetWindowFlag();
 							MainWindow2.ShowLoadingOverlay();
 							owner.pageRoot.Focus();
-							playlistWidth = MainWindow2.AppSettings.Instance.PlaylistWidth;
+							playlistWidth = MainWindow2.Settings.Instance.PlaylistWidth;
 							owner.PlaylistGrid.Width = playlistWidth;
 							rightMargin = playlistWidth - playlistWidth * 2.0;
 							owner.PlaylistGrid.Margin = new Thickness(0.0, 0.0, rightMargin, 0.0);
-							switch (MainWindow2.AppSettings.Instance.RepeatMode)
+							switch (MainWindow2.Settings.Instance.RepeatMode)
 							{
 							case 0:
 								owner.SetPlaylistMode(RepeatMode.None);
@@ -480,7 +480,7 @@ namespace App.Player
 								IsEnabled = false
 							};
 							owner.clockTimer.Tick += owner.UpdateClock;
-							if (MainWindow2.AppSettings.Instance.IsDigitalClock)
+							if (MainWindow2.Settings.Instance.IsDigitalClock)
 							{
 								now = DateTime.Now;
 								owner.DigitalClock.Hours = now.Hour;
@@ -505,10 +505,10 @@ namespace App.Player
 							owner.channelGrid.DragEnter += owner.OnFileDragEnter;
 							owner.channelGrid.PreviewDragOver += owner.OnFileDragOver;
 							owner.channelGrid.DragLeave += owner.OnFileDragLeave;
-							owner.ContrastSlider.Value = MainWindow2.AppSettings.Instance.Contrast;
-							owner.BrightnessSlider.Value = MainWindow2.AppSettings.Instance.Brightness;
-							owner.SaturationSlider.Value = MainWindow2.AppSettings.Instance.Saturation;
-							owner.HueSlider.Value = MainWindow2.AppSettings.Instance.Hue;
+							owner.ContrastSlider.Value = MainWindow2.Settings.Instance.Contrast;
+							owner.BrightnessSlider.Value = MainWindow2.Settings.Instance.Brightness;
+							owner.SaturationSlider.Value = MainWindow2.Settings.Instance.Saturation;
+							owner.HueSlider.Value = MainWindow2.Settings.Instance.Hue;
 							owner.positionTimer = new DispatcherTimer(DispatcherPriority.Background)
 							{
 								Interval = TimeSpan.FromSeconds(2.0),

@@ -19,17 +19,13 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
-using libmpv;
 using libmpv.Extensions;
-using libmpv.Host;
-using libmpv.Host.Types;
 using libmpv.Player;
 using libmpv.Player.Keepopen;
 using belreren.Classes;
 using belreren.M3U;
 using belreren.M3U.Models;
 using belreren.M3U.Xtream.Entities;
-using belreren.ValueConverters;
 
 namespace App.Player
 {
@@ -83,7 +79,7 @@ namespace App.Player
         private double durationValue = 100;
         private string positionTextValue = "--:--:--";
         private string durationTextValue = "--:--:--";
-        private double volumeValue = MainWindow2.AppSettings.Instance.Volume;
+        private double volumeValue = MainWindow2.Settings.Instance.Volume;
         private double playlistFontValue = 13.667;
         private string notificationText = string.Empty;
         private bool isDropAccepted;
@@ -186,9 +182,9 @@ namespace App.Player
 
             InitializeComponent();
 
-            PlaylistFont = MainWindow2.AppSettings.Instance.PlaylistFontSize;
-            SetLogoShown(MainWindow2.AppSettings.Instance.IsLogo);
-            ChannelService.SetTimezone(MainWindow2.AppSettings.Instance.Timezone.IsNullOrEmpty() ? "UTC" : MainWindow2.AppSettings.Instance.Timezone.Replace(StringResolver.ResolveString(2108077297), StringResolver.ResolveString(2108077320)).Replace(StringResolver.ResolveString(2108077320), StringResolver.ResolveString(2108071055)));
+            PlaylistFont = MainWindow2.Settings.Instance.PlaylistFontSize;
+            SetLogoShown(MainWindow2.Settings.Instance.IsLogo);
+            ChannelService.SetTimezone(MainWindow2.Settings.Instance.Timezone.IsNullOrEmpty() ? "UTC" : MainWindow2.Settings.Instance.Timezone.Replace(StringResolver.ResolveString(2108077297), StringResolver.ResolveString(2108077320)).Replace(StringResolver.ResolveString(2108077320), StringResolver.ResolveString(2108071055)));
             if (d != null)
             {
                 string dsa = d.Address.SafeTrim();
@@ -329,7 +325,7 @@ namespace App.Player
                 mediaPlayer = new MpvPlayer(playerConfigPath)
                 {
                     Loop = false,
-                    Volume = (int)MainWindow2.AppSettings.Instance.Volume,
+                    Volume = (int)MainWindow2.Settings.Instance.Volume,
                     AutoPlay = true,
                     KeepOpen = KeepOpen.Yes
                 };
@@ -688,7 +684,7 @@ namespace App.Player
                 }
                 mediaPlayer.Volume = (int)volumeValue;
                 NotificationMessage = string.Format("Volume {0}%", (int)volumeValue);
-                MainWindow2.AppSettings.Instance.Volume = volumeValue;
+                MainWindow2.Settings.Instance.Volume = volumeValue;
                 OnPropertyChanged();
             }
         }
@@ -703,7 +699,7 @@ namespace App.Player
                 {
                     playlistFontValue = 12.667;
                 }
-                MainWindow2.AppSettings.Instance.PlaylistFontSize = playlistFontValue;
+                MainWindow2.Settings.Instance.PlaylistFontSize = playlistFontValue;
                 OnPropertyChanged();
             }
         }
@@ -723,7 +719,7 @@ namespace App.Player
             get { return notificationEpg; }
             set
             {
-                if (!MainWindow2.AppSettings.Instance.IsOsd)
+                if (!MainWindow2.Settings.Instance.IsOsd)
                 {
                     return;
                 }
