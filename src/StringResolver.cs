@@ -13,7 +13,7 @@ public static partial class StringResolver
     private static Dictionary<int, string> Build()
     {
         var table = new Dictionary<int, string>();
-        foreach (var part in new[] { Common, Window, Accounts, Playlists, Player, Subtitles })
+        foreach (var part in new[] { Common, Window, Accounts, Playlists, Player, PlayerView, Subtitles })
         {
             foreach (var pair in part)
             {

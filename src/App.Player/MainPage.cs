@@ -110,7 +110,7 @@ namespace App.Player
 
         private sealed class OpenFileState
         {
-            public LoadingDialog ArcsView;
+            public LoadingPage ArcsView;
 
             public OpenFileInfo Owner;
 
@@ -241,7 +241,7 @@ namespace App.Player
 
         private sealed class StopHandler
         {
-            public LoadingDialog ArcsView;
+            public LoadingPage ArcsView;
 
             public string Url;
 
@@ -329,7 +329,7 @@ namespace App.Player
 
         private sealed class SubtitleLoadState
         {
-            public LoadingDialog ArcsView;
+            public LoadingPage ArcsView;
 
             public ClipboardOpenState Source;
 

@@ -423,7 +423,7 @@ namespace App.Player
 
         private async void ChangeTheme(Theme theme)
         {
-            var busy = new LoadingPage() { Spinner = { Visibility = Visibility.Hidden } };
+            var busy = new LoadingPage() { ArcsHost = { Visibility = Visibility.Hidden } };
             MainWindow2.ShowPage(busy);
 
             // Update the application theme

@@ -611,7 +611,7 @@ namespace App.Player
 			if (extension == StringResolver.ResolveString(2108094270) || extension == StringResolver.ResolveString(2108094259))
 			{
 				epgCancellation = new CancellationTokenSource();
-				cancelHandler.loadingDialog = new LoadingDialog();
+				cancelHandler.loadingDialog = new LoadingPage();
 				cancelHandler.loadingDialog.CancelClick += new RoutedEventHandler(cancelHandler.OnCancelClick);
 				PushPage(cancelHandler.loadingDialog);
 				sourceEntries.Clear();

@@ -101,7 +101,7 @@ namespace App.Player
 							}
 							owner.epgCancellation = new CancellationTokenSource();
 							owner.loadCancellation = new CancellationTokenSource();
-							closure.LoadingPage = new LoadingDialog();
+							closure.LoadingPage = new LoadingPage();
 							closure.LoadingPage.CancelClick += closure.OnCancelClick;
 							owner.PushPage(closure.LoadingPage);
 							owner.channelColumn.Visibility = Visibility.Hidden;
@@ -146,7 +146,7 @@ namespace App.Player
 			public RoutedEventArgs args;
 			public MainPage owner;
 
-			private LoadingDialog loadingPage;
+			private LoadingPage loadingPage;
 
 			private Storyboard storyboard;
 
@@ -164,7 +164,7 @@ namespace App.Player
 					TaskAwaiter<string> awaiter;
 					if (num != 0)
 					{
-						loadingPage = new LoadingDialog();
+						loadingPage = new LoadingPage();
 						loadingPage.CancelButton.Visibility = Visibility.Hidden;
 						owner.PushPage(loadingPage);
 						storyboard = owner.FindStoryboard("hideControlsAnim");
@@ -235,7 +235,7 @@ namespace App.Player
 
 		private sealed class CancelPlaybackHandler
 		{
-			public LoadingDialog loadingPage;
+			public LoadingPage loadingPage;
 
 			public OpenMediaState media;
 

@@ -18,7 +18,7 @@ namespace App.Player {
             Storyboard storyboard = FindResource("ViLi17766p") as Storyboard;
             Storyboard animation = storyboard?.Clone();
             animation?.Begin(IconPath);
-            LoadingDialog loading = new LoadingDialog{dcy = {Visibility = Visibility.Collapsed}};
+            LoadingPage loading = new LoadingPage{ArcsHost = {Visibility = Visibility.Collapsed}};
             MainWindow2.ShowPage(loading);
             var ok = await MainWindow2.RunStartupChecksAsync();
             if (ok) {
