@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
@@ -78,12 +81,12 @@ namespace App.Player
 
             if ((bool)e.NewValue == false)
             {
-                VisualStateManager.GoToElementState(indicator.PartBorder, ResourceKeyExtension.GetAlternate().Name, false);
+                VisualStateManager.GoToElementState(indicator.PartBorder, StaticTextExtension.GetSecond().Name, false);
                 indicator.PartBorder.SetCurrentValue(VisibilityProperty, Visibility.Collapsed);
             }
             else
             {
-                VisualStateManager.GoToElementState(indicator.PartBorder, ResourceKeyExtension.GetDefault().Name, false);
+                VisualStateManager.GoToElementState(indicator.PartBorder, StaticTextExtension.GetFirst().Name, false);
                 indicator.PartBorder.SetCurrentValue(VisibilityProperty, Visibility.Visible);
                 SetSpeedRatio(indicator.PartBorder, indicator.SpeedRatio);
             }
@@ -108,11 +111,29 @@ namespace App.Player
                 return;
             }
 
-            VisualStateManager.GoToElementState(PartBorder, IsActive ? ResourceKeyExtension.GetDefault().Name : ResourceKeyExtension.GetAlternate().Name, false);
+            VisualStateManager.GoToElementState(PartBorder, IsActive ? StaticTextExtension.GetFirst().Name : StaticTextExtension.GetSecond().Name, false);
 
             SetSpeedRatio(PartBorder, SpeedRatio);
 
             PartBorder.SetCurrentValue(VisibilityProperty, IsActive ? Visibility.Visible : Visibility.Collapsed);
         }
+    }
+
+    internal static class VisualStateExtensions
+    {
+        // The visual states of the element's first VisualStateGroup.
+        public static IEnumerable<VisualState> GetDefaultStates(FrameworkElement element)
+        {
+            return ((VisualStateGroup)VisualStateManager.GetVisualStateGroups(element)[0]).States.Cast<VisualState>();
+        }
+    }
+}
+
+namespace belreren.Controls.Loaders
+{
+    public enum LoadingIndicatorMode
+    {
+        [Description("LoadingIndicatorArcsStyle")]
+        Arcs
     }
 }

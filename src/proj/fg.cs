@@ -9,6 +9,7 @@ using System.IO;
 using System.Net;
 using System.Net.Security;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -102,10 +103,55 @@ public sealed partial class PlaylistService
   private sealed partial class StreamSource
   {
     public Stream Stream;
+
+    public List<M3UEntry> Parse()
+    {
+      List<M3UEntry> entries = new List<M3UEntry>();
+      using (StreamReader reader = new StreamReader(this.Stream, StringExtensions.UTF8))
+      {
+        string info = null;
+        string line;
+        while ((line = reader.ReadLine()) != null)
+        {
+          line = line.Trim();
+          if (line.StartsWith("#EXTINF", StringComparison.OrdinalIgnoreCase))
+            info = line;
+          else if (info != null && line.Length > 0 && line[0] != '#')
+          {
+            // the logo size is 0: M3U lists are shown without logos (MainPage turns them off for 'P')
+            entries.Add(new M3UEntry(entries.Count + 1, StreamSource.Read(info, "^[^,\"]*(?:\"[^\"]*\"[^,\"]*)*,(.*)$")?.Trim() ?? line, line, StreamSource.Read(info, "tvg-logo=\"([^\"]*)\""), 0, StreamSource.Read(info, "tvg-id=\"([^\"]*)\""), null, null, 0, ArcKind.Live));
+            info = null;
+          }
+        }
+      }
+      return entries;
+    }
+
+    private static string Read(string info, string pattern)
+    {
+      Match match = Regex.Match(info, pattern, RegexOptions.IgnoreCase);
+      return match.Success ? match.Groups[1].Value : null;
+    }
   }
 
   private sealed partial class TextSource
   {
     public string Text;
+
+    public string Download()
+    {
+      try
+      {
+        using (HttpWebResponse response = PlaylistService.CreateRequest(this.Text).GetResponse() as HttpWebResponse)
+        using (StreamReader reader = new StreamReader(response.GetResponseStream(), StringExtensions.UTF8))
+        {
+          return reader.ReadToEnd();
+        }
+      }
+      catch
+      {
+        return null;
+      }
+    }
   }
 }

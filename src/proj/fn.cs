@@ -1,5 +1,7 @@
 using libmpv.Extensions;
 using System;
+using System.IO;
+using System.Net.Http;
 using System.Net.Security;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -31,5 +33,30 @@ internal static partial class ImageExtensions
   private sealed partial class ImageUrlSource
   {
     public string Url;
+
+    public BitmapImage Download()
+    {
+      try
+      {
+        using (HttpClient client = new HttpClient())
+        using (Stream stream = client.GetStreamAsync(this.Url).Result)
+        {
+          MemoryStream memory = new MemoryStream();
+          stream.CopyTo(memory, ImageExtensions.BufferSize);
+          memory.Position = 0;
+          BitmapImage image = new BitmapImage();
+          image.BeginInit();
+          image.CacheOption = BitmapCacheOption.OnLoad;
+          image.StreamSource = memory;
+          image.EndInit();
+          image.Freeze();
+          return image;
+        }
+      }
+      catch
+      {
+        return ImageExtensions.FallbackImage;
+      }
+    }
   }
 }

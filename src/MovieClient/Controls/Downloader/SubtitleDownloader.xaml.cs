@@ -256,6 +256,21 @@ namespace App.Player
             SubtitleList.Clear();
         }
 
+        private async void OnSubtitleSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.AddedItems.Count > 0 && e.AddedItems[0] is SubtitleEntry entry)
+            {
+                try
+                {
+                    RaiseDownloadFinished(await this.mSupplier.DownloadAsync(entry.SubtitleData, System.IO.Path.GetTempPath()));
+                }
+                catch (Exception ex)
+                {
+                    this.StatusText = ex.Message;
+                }
+            }
+        }
+
         private void ClearSubtitles()
         {
             SubtitleList.Clear();

@@ -9,6 +9,7 @@ namespace App.Player
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Diagnostics;
+    using System.Linq;
     using System.Net.NetworkInformation;
     using System.Reflection;
     using System.Text;
@@ -32,6 +33,8 @@ namespace App.Player
         public MainWindow2(string[] args)
         {
             this.InitializeComponent();
+            Storyboard.SetTarget((Storyboard)this.FindResource(StringResolver.ResolveString(2108065746)), this.backgroundBlur);
+            Storyboard.SetTarget((Storyboard)this.FindResource(StringResolver.ResolveString(2108065785)), this.backgroundBlur);
             Settings = new SettingsMng();
             Settings.LoadConfig();
             this.RootWindow.Height = Settings.Instance.Height;
@@ -69,6 +72,7 @@ namespace App.Player
                 UiDispatcher.InvokeBlocking(delegate ()
                 {
                     ExceptionMessageBoxView.Show(StringResolver.ResolveString(2108065819), StringResolver.ResolveString(2108065846), null);
+                    MainWindow2.ShowPage(new SplashPage());
                 });
                 return;
             }
@@ -283,6 +287,7 @@ namespace App.Player
             Storyboard storyboard2 = storyboard3.Clone();
             storyboard2.Completed += delegate (object sender, EventArgs e)
             {
+                this.pageFrame.BeginAnimation(UIElement.OpacityProperty, null);
                 this.pageFrame.Opacity = 1.0;
                 element.Opacity = 1.0;
                 this.pageFrame.Content = element;
@@ -435,7 +440,14 @@ namespace App.Player
                 int timeout = 120;
                 options.DontFragment = true;
 
-                return ping.Send(StringResolver.ResolveString(2108065813), timeout, buffer, options).Status == IPStatus.Success;
+                try
+                {
+                    return ping.Send(StringResolver.ResolveString(2108065813), timeout, buffer, options).Status == IPStatus.Success;
+                }
+                catch (PingException)
+                {
+                    return false;
+                }
             });
 
             return ret;
@@ -526,7 +538,7 @@ namespace App.Player
 
         void OnSideLinkAreaMouseDown(object sender, MouseButtonEventArgs e)
         {
-            Process.Start(StringResolver.ResolveString(2108064774));
+            Process.Start(new ProcessStartInfo(StringResolver.ResolveString(2108064774)) { UseShellExecute = true });
         }
 
         void OnAccountsButtonMouseUp(object sender, MouseButtonEventArgs e)
@@ -759,6 +771,15 @@ namespace App.Player
         internal System.Windows.Controls.Grid searchFlyout;
         internal System.Windows.Controls.Grid searchItemsHost;
         bool contentLoaded;
+        public enum ConfigKey
+        {
+            PictureInPicture = 0,
+            FullScreen = 1,
+            Normal = 2,
+            Toggled = FullScreen,
+            NotToggled = PictureInPicture
+        }
+
         internal sealed class WindowSnapshot
         {
             public WindowSnapshot()
