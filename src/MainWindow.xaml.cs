@@ -8,12 +8,25 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using libmpv.Extensions;
+using belreren.M3U.Models;
 using belreren.M3U.Xtream.Entities;
 
 namespace App.Player
 {
     public sealed partial class MainPage
     {
+        private void PlayChannelAsync(string id, string name)
+        {
+            ChannelPlayer stateMachine = new ChannelPlayer { builder = AsyncVoidMethodBuilder.Create(), owner = this, firstText = id, secondText = name, state = -1 };
+            stateMachine.builder.Start(ref stateMachine);
+        }
+
+        private void OnPreviewKeyDownAsync(object sender, KeyEventArgs e)
+        {
+            KeyDownState stateMachine = new KeyDownState { Builder = AsyncVoidMethodBuilder.Create(), Owner = this, Sender = sender, Args = e, State = -1 };
+            stateMachine.Builder.Start(ref stateMachine);
+        }
+
         private sealed partial class ChannelPlayer : IAsyncStateMachine
         {
             public int state;
@@ -26,7 +39,7 @@ namespace App.Player
 
             public MainPage owner;
 
-            private kz closure;
+            private ChannelLoadClosure closure;
 
             private string text;
 
@@ -331,8 +344,8 @@ namespace App.Player
                                         catch (Exception ex)
                                         {
                                             ProcessingState = new ErrorMessageFormatter();
-                                            ProcessingState.cyo = Owner;
-                                            ProcessingState.cyn = ex;
+                                            ProcessingState.owner = Owner;
+                                            ProcessingState.error = ex;
                                             UiDispatcher.InvokeBlocking(ProcessingState.FormatError);
                                         }
                                         finally
@@ -422,6 +435,18 @@ namespace App.Player
             public MagGenre genre;
 
             public MainPage owner;
+
+            internal void Apply()
+            {
+                ComboBoxItem comboBoxItem = new ComboBoxItem
+                {
+                    Content = genre.title,
+                    Tag = genre.id,
+                    Focusable = true
+                };
+                comboBoxItem.PreviewMouseDown += owner.OnChannelItemMouseDown;
+                owner.channelGroupBox.Items.Add(comboBoxItem);
+            }
         }
 
         private sealed class SeriesItemContext
@@ -482,14 +507,14 @@ namespace App.Player
 
             internal async Task StopAndRefreshAsync()
             {
-                RefreshCompletion completion = new RefreshCompletion { czl = this };
+                RefreshCompletion completion = new RefreshCompletion { session = this };
                 if (owner.accountType == 'X')
                 {
-                    completion.czk = await XtreamApi.LoadSeriesPlaylistAsync(owner.GetServerHost(), owner.GetServerPort(), owner.GetUsername(), owner.GetPassword(), sourceUrl, owner.epgCancellation.Token);
+                    completion.request = await XtreamApi.LoadSeriesPlaylistAsync(owner.GetServerHost(), owner.GetServerPort(), owner.GetUsername(), owner.GetPassword(), sourceUrl, owner.epgCancellation.Token);
                 }
                 else
                 {
-                    completion.czk = await ChannelService.qn(sourceUrl, owner.GetMacAddress(), owner.GetPortalAddress(), owner.epgCancellation.Token);
+                    completion.request = await ChannelService.qn(sourceUrl, owner.GetMacAddress(), owner.GetPortalAddress(), owner.epgCancellation.Token);
                 }
                 await UiDispatcher.PostWithPriority(completion.Refresh, DispatcherPriority.Send);
                 if (owner.epgCancellation != null && !owner.epgCancellation.IsCancellationRequested)
@@ -530,6 +555,27 @@ namespace App.Player
             }
         }
 
+        private sealed class ClipboardTextState
+        {
+            public ClipboardState clipboard;
+
+            public string extension;
+        }
+
+        private sealed class nn
+        {
+            public System.Collections.IList dcc;
+
+            public ClipboardOpenState dcd;
+
+            internal void dce()
+            {
+                dcd.parent.clipboard.owner.sourceEntries.ReplaceAll((System.Collections.Generic.List<M3UEntry>)dcc, dcd.parent.clipboard.owner.epgCancellation.Token);
+                dcd.parent.clipboard.owner.vodTab.IsEnabled = false;
+                dcd.parent.clipboard.owner.channelGroupBox.Visibility = Visibility.Hidden;
+            }
+        }
+
         private sealed class ClipboardOpenState
         {
             public LoadingPage arcsPanel;
@@ -542,14 +588,14 @@ namespace App.Player
 
             internal void HandleClick(object sender, RoutedEventArgs e)
             {
-                if (parent.cpj.czs.epgCancellation != null && !parent.cpj.czs.epgCancellation.IsCancellationRequested) parent.cpj.czs.epgCancellation.Cancel();
+                if (parent.clipboard.owner.epgCancellation != null && !parent.clipboard.owner.epgCancellation.IsCancellationRequested) parent.clipboard.owner.epgCancellation.Cancel();
                 UiDispatcher.RunOnUi(FinishClick);
             }
 
             internal void FinishClick()
             {
                 arcsPanel.IsArcsActive = false;
-                parent.cpj.czs.PopPage();
+                parent.clipboard.owner.PopPage();
             }
 
             internal async Task LoadEntriesAsync()
@@ -558,13 +604,13 @@ namespace App.Player
                 {
                     dcd = this
                 };
-                if (parent.cpj.czq == 1)
+                if (parent.clipboard.index == 1)
                 {
-                    holder.dcc = await PlaylistService.LoadFromFileAsync(parent.cpj.czr, parent.cpj.czs.epgCancellation.Token);
+                    holder.dcc = await PlaylistService.LoadFromFileAsync(parent.clipboard.text, parent.clipboard.owner.epgCancellation.Token);
                 }
                 else
                 {
-                    holder.dcc = await PlaylistService.LoadFromUrlAsync(parent.cpj.czr, parent.cpj.czs.epgCancellation.Token);
+                    holder.dcc = await PlaylistService.LoadFromUrlAsync(parent.clipboard.text, parent.clipboard.owner.epgCancellation.Token);
                 }
                 if (holder.dcc != null && holder.dcc.Count > 0)
                 {
@@ -576,12 +622,12 @@ namespace App.Player
             internal void Complete()
             {
                 arcsPanel.IsArcsActive = false;
-                parent.cpj.czs.PopPage();
+                parent.clipboard.owner.PopPage();
             }
 
             internal void AddEntry()
             {
-                parent.cpj.czs.sourceEntries.Add(new belreren.M3U.Models.M3UEntry(parent.cpj.czs.sourceEntries.Count + 1, entryName, parent.cpj.czr, null, entryDuration));
+                parent.clipboard.owner.sourceEntries.Add(new belreren.M3U.Models.M3UEntry(parent.clipboard.owner.sourceEntries.Count + 1, entryName, parent.clipboard.text, null, entryDuration));
             }
         }
     }

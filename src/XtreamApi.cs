@@ -42,7 +42,7 @@ public sealed partial class XtreamApi
         {
             var portal = await GetAuthenticatedPlayerApiAsync(host, username, password, categoryId, token);
 
-            if (portal is null)
+            if (portal?.server_info is null)
             {
                 return new PlaylistRequest(null, null, null, null, '0', null, null, null, null);
             }
@@ -61,7 +61,7 @@ public sealed partial class XtreamApi
             var live = await GetLiveCategoriesAsync(host, username, password, categoryId, token);
             var series = await GetSeriesAsync(host, username, password, categoryId, token);
 
-            return new PlaylistRequest(null, vod, live, series, 'X', null,
+            return new PlaylistRequest(null, live, vod, series, 'X', null,
                 portal.server_info.url, portal.server_info.port, userInfo);
         }, token).ConfigureAwait(false);
     }
@@ -96,11 +96,11 @@ public sealed partial class XtreamApi
 
             if (streamId.Any())
             {
-                channels = await GetVodStreamsByCategoryAsync(host, username, password, categoryId, streamId, token);
+                channels = await GetLiveStreamsByCategoryAsync(host, username, password, categoryId, streamId, token);
             }
             else
             {
-                channels = await GetVodStreamsAsync(host, username, password, categoryId, token);
+                channels = await GetLiveStreamsAsync(host, username, password, categoryId, token);
             }
 
             if (channels != null && channels.Count > 0)
@@ -145,11 +145,11 @@ public sealed partial class XtreamApi
 
             if (streamId.Any())
             {
-                channels = await GetLiveStreamsByCategoryAsync(host, username, password, categoryId, streamId, token);
+                channels = await GetVodStreamsByCategoryAsync(host, username, password, categoryId, streamId, token);
             }
             else
             {
-                channels = await GetLiveStreamsAsync(host, username, password, categoryId, token);
+                channels = await GetVodStreamsAsync(host, username, password, categoryId, token);
             }
 
             if (channels != null && channels.Count > 0)
@@ -210,6 +210,19 @@ public sealed partial class XtreamApi
 
             return new PlaylistRequest(null, entries, null, null, 'S', null, null, null, null);
         }, token).ConfigureAwait(false);
+    }
+
+    /// <summary>
+    /// Create a live entry
+    /// </summary>
+    /// <param name="channel">Channel</param>
+    /// <param name="index">Channel number</param>
+    /// <param name="logoSize">Logo size</param>
+    /// <returns>Live entry</returns>
+    private static M3UEntry CreateLiveEntry(XtreamChannels channel, int index, double logoSize)
+    {
+        return new M3UEntry(index, channel.name, channel.stream_id.ToString(), channel.stream_icon, logoSize,
+            channel.stream_id.ToString(), channel.MediaType, null, 0, ArcKind.Live);
     }
 
     #endregion
@@ -777,7 +790,7 @@ public sealed partial class XtreamApi
             using (var stream = response.Content.ReadAsStreamAsync().Result)
             using (var reader = new StreamReader(stream))
             {
-                var ss = reader.ReadToEnd();
+                var ss = response.IsSuccessStatusCode ? reader.ReadToEnd() : StringExtensions.Empty;
 
                 return ss;
             }

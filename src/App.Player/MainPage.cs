@@ -19,6 +19,10 @@ namespace App.Player
     {
         private sealed partial class CategoryItemFactory
         {
+            public MagCategory Category;
+
+            public MainPage Owner;
+
             internal void BuildCategoryItem()
             {
                 ComboBoxItem item = new ComboBoxItem { Content = Category.title, Tag = Category.id, Focusable = true };
@@ -43,15 +47,15 @@ namespace App.Player
         {
             public PlaylistRequest Playlist;
 
-            public kz Host;
+            public ChannelLoadClosure Host;
 
             internal async Task LoadCategoriesAsync()
             {
-                MainPage page = Host.con;
+                MainPage page = Host.Owner;
                 if (Playlist.GetFirstList() != null && Playlist.GetFirstList().Count > 0)
                 {
                     page.channelColumn.Visibility = page.GetLogoShown() ? Visibility.Visible : Visibility.Collapsed;
-                    page.sourceEntries.bcp((List<M3UEntry>)(object)Playlist.GetFirstList(), page.epgCancellation.Token);
+                    page.sourceEntries.ReplaceAll((List<M3UEntry>)(object)Playlist.GetFirstList(), page.epgCancellation.Token);
                 }
                 else
                 {
@@ -63,29 +67,110 @@ namespace App.Player
                     page.epgCancellation = new CancellationTokenSource();
                     if (page.accountType != 'X')
                     {
-                        if (Host.com == StringResolver.ResolveString(2108067232))
+                        if (Host.Name == StringResolver.ResolveString(2108067232))
                         {
-                            Playlist = await ChannelService.ql(Host.com, page.GetMacAddress(), StringExtensions.Empty, page.epgCancellation.Token);
+                            Playlist = await ChannelService.ql(Host.Name, page.GetMacAddress(), StringExtensions.Empty, page.epgCancellation.Token);
                         }
                         else
                         {
-                            Playlist = await ChannelService.qo(Host.com, page.GetMacAddress(), StringExtensions.Empty, page.epgCancellation.Token);
+                            Playlist = await ChannelService.qo(Host.Name, page.GetMacAddress(), StringExtensions.Empty, page.epgCancellation.Token);
                         }
 
                         if (Playlist.GetFirstList() != null && Playlist.GetFirstList().Count > 0)
                         {
                             page.SetPortalAddress(Playlist.GetSuffix());
                             page.channelColumn.Visibility = page.GetLogoShown() ? Visibility.Visible : Visibility.Collapsed;
-                            page.sourceEntries.bcp((List<M3UEntry>)(object)Playlist.GetFirstList(), page.epgCancellation.Token);
+                            page.sourceEntries.ReplaceAll((List<M3UEntry>)(object)Playlist.GetFirstList(), page.epgCancellation.Token);
                         }
                     }
                 }
 
-                Host.col.IsArcsActive = false;
+                Host.LoadingPage.IsArcsActive = false;
                 page.PopPage();
                 if (page.PlaylistGrid.Visibility != Visibility.Visible)
                 {
                     page.SlidePlaylist();
+                }
+            }
+        }
+
+        private sealed class ChannelLoadClosure
+        {
+            public LoadingPage LoadingPage;
+
+            public string Name;
+
+            public MainPage Owner;
+
+            internal void OnCancelClick(object sender, RoutedEventArgs e)
+            {
+                if (Owner.epgCancellation != null && !Owner.epgCancellation.IsCancellationRequested)
+                {
+                    Owner.epgCancellation.Cancel();
+                }
+                if (Owner.loadCancellation != null && !Owner.loadCancellation.IsCancellationRequested)
+                {
+                    Owner.loadCancellation.Cancel();
+                }
+                UiDispatcher.RunOnUi(new Action(ResetLoading));
+            }
+
+            internal void ResetLoading()
+            {
+                LoadingPage.IsArcsActive = false;
+                Owner.PopPage();
+            }
+
+            internal async Task LoadAsync()
+            {
+                CategoryLoader loader = new CategoryLoader();
+                loader.Host = this;
+                if (Owner.accountType == 'X')
+                {
+                    loader.Playlist = await XtreamApi.LoadLivePlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), Name, Owner.epgCancellation.Token);
+                }
+                else if (Name == StringResolver.ResolveString(2108067232))
+                {
+                    loader.Playlist = await ChannelService.ql(Name, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
+                }
+                else
+                {
+                    loader.Playlist = await ChannelService.qo(Name, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
+                }
+
+                await UiDispatcher.InvokeForResult<Task>(new Func<Task>(loader.LoadCategoriesAsync), DispatcherPriority.Send);
+                if (Owner.epgCancellation != null && !Owner.epgCancellation.IsCancellationRequested)
+                {
+                    Owner.epgCancellation.Cancel();
+                    Owner.epgCancellation = null;
+                }
+
+                if (Owner.GetLogoShown())
+                {
+                    await Owner.LoadSourceAsync(ArcKind.Live, Owner.loadCancellation.Token);
+                }
+                else if (Owner.loadCancellation != null)
+                {
+                    Owner.loadCancellation.Cancel();
+                    Owner.loadCancellation = null;
+                }
+            }
+        }
+
+        private sealed class VideoTrackState
+        {
+            public string Selected;
+
+            public MainPage Owner;
+
+            internal void AddVideoItem(KeyValuePair<string, string> pair)
+            {
+                if (StringExtensions.Any(pair.Key))
+                {
+                    MenuItem item = new MenuItem { Header = pair.Key };
+                    if (Selected == pair.Value) item.IsChecked = true;
+                    item.Click += new RoutedEventHandler(Owner.OnAudioTrackClick);
+                    Owner.nextMenuItem.Items.Add(item);
                 }
             }
         }
@@ -132,9 +217,9 @@ namespace App.Player
             internal async Task StopAsync()
             {
                 ApplyEntriesHandler handler = new ApplyEntriesHandler();
-                handler.cyl = this;
-                handler.cyk = await PlaylistService.LoadFromFileAsync(Owner.Url, Owner.Owner.epgCancellation.Token);
-                if (handler.cyk != null && handler.cyk.Count > 0)
+                handler.openFile = this;
+                handler.entries = await PlaylistService.LoadFromFileAsync(Owner.Url, Owner.Owner.epgCancellation.Token);
+                if (handler.entries != null && handler.entries.Count > 0)
                 {
                     await UiDispatcher.PostWithSendPriority(new Action(handler.ApplyEntries));
                 }
@@ -156,11 +241,17 @@ namespace App.Player
 
             internal void ApplySubtitle()
             {
-                MainPage page = Context.Source.parent.cpj.czs;
+                MainPage page = Context.Source.parent.clipboard.owner;
                 page.mediaPlayer.RemoveSubtitle();
                 page.mediaPlayer.AddSubtitle(SubtitlePath);
-                page.NotificationMessage = string.Concat(StringResolver.ResolveString(2108067307), StringExtensions.SafeFileName(Context.Source.parent.cpj.czr));
+                page.NotificationMessage = string.Concat(StringResolver.ResolveString(2108067307), StringExtensions.SafeFileName(Context.Source.parent.clipboard.text));
             }
+        }
+
+        private void OnSelectionChangedAsync(object sender, EventArgs e)
+        {
+            ReloadStateMachine stateMachine = new ReloadStateMachine { Builder = AsyncVoidMethodBuilder.Create(), Owner = this, Sender = sender, Args = e, State = -1 };
+            stateMachine.Builder.Start(ref stateMachine);
         }
 
         private sealed class ReloadStateMachine : IAsyncStateMachine
@@ -184,7 +275,7 @@ namespace App.Player
                     TaskAwaiter awaiter;
                     if (State != 0)
                     {
-                        Owner.StopPlaybackAsync();
+                        Owner.PostClearTrackMenus();
                         awaiter = UiDispatcher.PostWithSendPriority(new Action(Owner.LoadTrackMenus)).GetAwaiter();
                         if (!awaiter.IsCompleted)
                         {
@@ -223,6 +314,39 @@ namespace App.Player
             public IList Items;
 
             public MainPage Owner;
+
+            internal void Run()
+            {
+                if (Owner.accountType == 'X')
+                {
+                    Items.ForEachEnumerable<XtreamCategory>(Owner.OnXtreamCategoryLoaded, default(CancellationToken));
+                }
+                else
+                {
+                    Items.ForEachEnumerable<MagGenre>(Owner.OnMagGenreLoaded, default(CancellationToken));
+                }
+                UiDispatcher.InvokeWithPriority(new Action(Owner.EnableSearchKeyHandling), DispatcherPriority.Send);
+            }
+        }
+
+        private sealed class ItemsHolder
+        {
+            public IList Items;
+
+            public MainPage Owner;
+
+            internal void Run()
+            {
+                if (Owner.accountType == 'X')
+                {
+                    Items.ForEachEnumerable<XtreamCategory>(Owner.OnXtreamCategoryListed, default(CancellationToken));
+                }
+                else
+                {
+                    Items.ForEachEnumerable<MagCategory>(Owner.OnMagCategoryLoaded, default(CancellationToken));
+                }
+                UiDispatcher.InvokeWithPriority(new Action(Owner.EnableSubtitleSearch), DispatcherPriority.Send);
+            }
         }
 
         private sealed class ComboItemMatcher
@@ -269,14 +393,14 @@ namespace App.Player
             internal async Task StopAsync()
             {
                 ReloadEntriesHandler handler = new ReloadEntriesHandler();
-                handler.cxx = this;
+                handler.stop = this;
                 if (Owner.accountType == 'X')
                 {
-                    handler.cxw = await XtreamApi.LoadVodPlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), Url, Owner.epgCancellation.Token);
+                    handler.request = await XtreamApi.LoadVodPlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), Url, Owner.epgCancellation.Token);
                 }
                 else
                 {
-                    handler.cxw = await ChannelService.qm(Url, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
+                    handler.request = await ChannelService.LoadPortalPlaylistAsync(Url, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
                 }
 
                 await UiDispatcher.InvokeForResult<Task>(new Func<Task>(handler.ReloadEntries), DispatcherPriority.Send);
@@ -335,15 +459,15 @@ namespace App.Player
 
             internal void ProcessSubtitle()
             {
-                string text = Source.parent.cpj.czq == 1 ? Source.parent.cpj.czr : UpdateChecker.DownloadText(Source.parent.cpj.czr);
+                string text = Source.parent.clipboard.index == 1 ? Source.parent.clipboard.text : UpdateChecker.DownloadText(Source.parent.clipboard.text);
                 if (StringExtensions.Any(text))
                 {
                     SubtitleApplier applier = new SubtitleApplier();
                     applier.Context = this;
                     applier.SubtitlePath = null;
-                    if (Source.parent.cpj.czq != 1)
+                    if (Source.parent.clipboard.index != 1)
                     {
-                        applier.SubtitlePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringResolver.ResolveString(2108067322) + Source.parent.cpi);
+                        applier.SubtitlePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringResolver.ResolveString(2108067322) + Source.parent.extension);
                         File.WriteAllText(applier.SubtitlePath, text);
                     }
                     else if (File.Exists(text))
@@ -362,7 +486,7 @@ namespace App.Player
             internal void FinishProcessing()
             {
                 ArcsView.IsArcsActive = false;
-                Source.parent.cpj.czs.PopPage();
+                Source.parent.clipboard.owner.PopPage();
             }
         }
 

@@ -187,11 +187,11 @@ namespace App.Player
                             RepeatIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108093127));
                             break;
                         case 1:
-                            SetPlaylistMode(RepeatMode.One);
+                            SetPlaylistMode(RepeatMode.All);
                             RepeatIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108093164));
                             break;
                         default:
-                            SetPlaylistMode(RepeatMode.All);
+                            SetPlaylistMode(RepeatMode.One);
                             RepeatIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108093173));
                             break;
                     }
@@ -274,6 +274,28 @@ namespace App.Player
         }
 
 
+        private async Task LoadSourceAsync(ArcKind kind, CancellationToken cp)
+        {
+            switch (kind)
+            {
+                case ArcKind.Live:
+                    await RunChannelsAsync(cp);
+                    break;
+                case ArcKind.Vod:
+                    await RunFavoritesAsync(cp);
+                    break;
+                default:
+                    await RunAllAsync(cp);
+                    break;
+            }
+        }
+
+        private Func<M3UEntry, Task> GetChannelWorker()
+        {
+            CancellationToken token = loadCancellation.Token;
+            return async (M3UEntry entry) => entry.Logo = await ImageExtensions.LoadImageAsync(entry.LogoUrl, token);
+        }
+
         private async Task RunChannelsAsync(CancellationToken cp)
         {
             await Task.Run(async () =>
@@ -291,7 +313,7 @@ namespace App.Player
             {
                 if (vodEntries != null && vodEntries.Count > 0)
                 {
-                    await vodEntries.ParallelForEachAsync(GetVodWorker(), 4, cp).ConfigureAwait(false);
+                    await vodEntries.ParallelForEachAsync(GetChannelWorker(), 4, cp).ConfigureAwait(false);
                 }
             });
         }
@@ -300,9 +322,9 @@ namespace App.Player
         {
             await Task.Run(async () =>
             {
-                if (seriesPlaylist != null && seriesPlaylist.Count > 0)
+                if (seriesEntries != null && seriesEntries.Count > 0)
                 {
-                    await seriesPlaylist.ParallelForEachAsync(GetSeriesWorker(), 4, cp).ConfigureAwait(false);
+                    await seriesEntries.ParallelForEachAsync(GetChannelWorker(), 4, cp).ConfigureAwait(false);
                 }
             });
         }

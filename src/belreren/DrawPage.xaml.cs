@@ -122,6 +122,39 @@ namespace App.Player
         }
 
         /// <summary>
+        /// Starts the scheduled recording of the playing stream
+        /// </summary>
+        private void OnScheduledAlarm()
+        {
+            if (MainWindow2.Settings.Instance.RecordingLocation.IsNullOrEmpty())
+            {
+                MainWindow2.Settings.Instance.RecordingLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), StringResolver.ResolveString(2108077222), StringResolver.ResolveString(2108077477));
+            }
+
+            mediaPlayer.Api.SetPropertyString(StringResolver.ResolveString(2108093019), TimestampedPathExtensions.CreateTimestampedPath(MainWindow2.Settings.Instance.RecordingLocation, "record_", ".mkv"));
+            ClockMenuItem.IsChecked = true;
+            OverlayPanel.IsActive = true;
+            RecordIcon.Fill = Brushes.Red;
+            this.NotificationMessage = "Recording started";
+        }
+
+        /// <summary>
+        /// Stops the scheduled recording
+        /// </summary>
+        private void OnScheduledClock()
+        {
+            HandleStopRecording(null, new RoutedEventArgs());
+        }
+
+        /// <summary>
+        /// Shows the next scheduled event while none is due
+        /// </summary>
+        private void OnScheduledEvent()
+        {
+            SleepText.Text = EventScheduler.PeekNext()?.ToString();
+        }
+
+        /// <summary>
         /// Handles repeat on/off and track looping, repeat playlist
         /// </summary>
         /// <param name="sender">Sender</param>
@@ -372,7 +405,7 @@ namespace App.Player
                 Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108065432));
                 var sbClone = sb1.Clone();
                 sbClone.Begin(PanelBorder);
-                sbClone.Completed += new EventHandler(OnPanelBorderHidden);
+                sbClone.Completed += new EventHandler(HideInfoBar);
                 var borderAnimation = new ThicknessAnimation(new Thickness(0, 0, -40, 0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
                 PanelBorder.BeginAnimation(FrameworkElement.MarginProperty, borderAnimation);
                 PlaylistGrid.Visibility = Visibility.Visible;
@@ -432,6 +465,12 @@ namespace App.Player
             var gridAnimation = new ThicknessAnimation(new Thickness(0, 0, right, 0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
             PlaylistGrid.BeginAnimation(FrameworkElement.MarginProperty, gridAnimation);
             this.NotificationMessage = StringResolver.ResolveString(2108095229);
+        }
+
+        private void OnPlaylistHidden(object sender, EventArgs e)
+        {
+            PlaylistGrid.Visibility = Visibility.Hidden;
+            this.TogglePlaylist = false;
         }
 
         private void LayoutControls(object sender, SizeChangedEventArgs e)
@@ -506,7 +545,7 @@ namespace App.Player
         /// Fires property changed event
         /// </summary>
         /// <param name="propName">Property name</param>
-        protected void NotifyPropertyChanged(string propName)
+        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propName = null)
         {
             if (this.propertyChangedHandler != null)
             {

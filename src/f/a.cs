@@ -99,6 +99,7 @@ namespace App.Player
 			}
 			clone.Completed += delegate
 			{
+				((Storyboard)FindResource(StringResolver.ResolveString(2108065401))).Begin(ViewToggleGrid);
 				ApplySortState();
 			};
 			clone.Begin(ViewToggleGrid);
@@ -127,7 +128,6 @@ namespace App.Player
 
 		public async Task ToggleViewAsync()
 		{
-			MainWindow2.Settings.Instance.AccountView = IsAccountView;
 			_page.tileGrid.Opacity = 0.0;
 			_page.listPanel.Opacity = 0.0;
 			if (IsAccountView)
@@ -142,6 +142,7 @@ namespace App.Player
 				await _page.ReloadAsync();
 				IsAccountView = true;
 			}
+			MainWindow2.Settings.Instance.AccountView = IsAccountView;
 			ApplySortState();
 		}
 
@@ -182,6 +183,7 @@ namespace App.Player
 						new Account
 						{
 							Name = tx.Name,
+							Poster = tx.GetHost(),
 							Address = tx.GetUser(),
 							Mac = tx.GetPath(),
 							Username = StringExtensions.Empty,
@@ -202,13 +204,14 @@ namespace App.Player
 			AccountProfile tx = await AccountEditPage3.ShowAccountDialogAsync(null);
 			if (tx.GetProvider() == default(AccountEditAction))
 			{
-				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Mac == tx.Mac && x.Name == tx.Name && x.Address == tx.GetUser() && x.Username == tx.GetToken() && x.Password == tx.Password))
+				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Mac == (tx.GetPath() ?? StringExtensions.Empty) && x.Name == tx.Name && x.Address == tx.GetUser() && x.Username == tx.GetToken() && x.Password == tx.Password))
 				{
 					await MainWindow2.SyncAccountsAsync(new List<Account>
 					{
 						new Account
 						{
 							Name = tx.Name,
+							Poster = tx.GetHost(),
 							Mac = StringExtensions.Empty,
 							Address = tx.GetUser(),
 							Username = tx.GetToken(),
@@ -236,6 +239,7 @@ namespace App.Player
 						new Account
 						{
 							Name = tx.Name,
+							Poster = tx.GetHost(),
 							Mac = StringExtensions.Empty,
 							Address = tx.GetUser(),
 							Username = StringExtensions.Empty,

@@ -13,6 +13,12 @@ internal static partial class ImageExtensions
   public static readonly BitmapImage FallbackImage = new BitmapImage(new Uri(StringResolver.ResolveString(2108075563), UriKind.Absolute));
   private static readonly int BufferSize = 81920;
 
+  // frozen, so the fallback made on a download thread can be shown on the UI thread
+  static ImageExtensions()
+  {
+    ImageExtensions.FallbackImage.Freeze();
+  }
+
   [MethodImpl(MethodImplOptions.AggressiveInlining)]
   public static async Task<BitmapImage> LoadImageAsync(this string url, CancellationToken token)
   {

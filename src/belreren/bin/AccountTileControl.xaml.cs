@@ -25,6 +25,14 @@ namespace App.Player
             NameText.Text = account.Name;
             HoverGrid.MouseEnter += MainGridMouseEnter;
             HoverGrid.MouseLeave += MainGridMouseLeave;
+            LoadPosterAsync(account.Poster);
+        }
+        private async void LoadPosterAsync(string path)
+        {
+            var image = await AccountStore.LoadImageAsync(path);
+            if (image == null) return;
+            LogoImage.Source = image;
+            IconPath.Visibility = Visibility.Collapsed;
         }
         public Account GetAccount() => _account;
         public void SetAccount(Account account) => _account = account;

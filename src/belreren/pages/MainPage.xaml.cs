@@ -34,6 +34,21 @@ namespace App.Player
 {
 	public sealed partial class MainPage : Page, INotifyPropertyChanged, IComponentConnector
 	{
+		private bool isInitialized;
+
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		public void InitializeComponent()
+		{
+			if (isInitialized)
+			{
+				return;
+			}
+			isInitialized = true;
+			Uri resourceLocator = new Uri("/belreren;component/belreren/pages/MainPage.xaml", UriKind.Relative);
+			Application.LoadComponent(this, resourceLocator);
+		}
+
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		[DebuggerNonUserCode]
 		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
@@ -369,18 +384,24 @@ namespace App.Player
 				return;
 			case 99:
 				sidebarPanel = (ChannelLogoPanel)target;
+				sidebarPanel.CloseClick += new RoutedEventHandler(FadeOutInfo);
 				return;
 			case 100:
 				infoPanel = (EpgGuideControl)target;
+				infoPanel.CancelEpgClick += new RoutedEventHandler(FadeOutEpg);
 				return;
 			case 101:
 				subtitlePanel = (EpgItemControl)target;
 				return;
 			case 102:
 				SleepTimerControl = (SearchPanel)target;
+				SleepTimerControl.OkClick += new RoutedEventHandler(ShowSleepSchedule);
+				SleepTimerControl.CancelClick += new RoutedEventHandler(HideSleepPanel);
 				return;
 			case 103:
 				SideFlyout = (SubtitleSearchControl)target;
+				SideFlyout.CancelSubDownloaderClick += new RoutedEventHandler(HideSideFlyout);
+				SideFlyout.DownloadFinished += new DownloadedSubEventHandler(OnFileDropped);
 				return;
 			default:
 				isInitialized = true;
@@ -492,8 +513,8 @@ namespace App.Player
 		private void OnMagCategoryListed(belreren.M3U.Xtream.Entities.MagCategory category)
 		{
 			MagCategoryItemBuilder builder = new MagCategoryItemBuilder();
-			builder.Owner = this;
-			builder.Category = category;
+			builder.owner = this;
+			builder.category = category;
 			UiDispatcher.InvokeWithPriority(new Action(builder.BuildCategoryItem), DispatcherPriority.Send);
 		}
 
@@ -606,14 +627,14 @@ namespace App.Player
 			openMediaState.matchIndex = index;
 			openMediaState.targetValue = openMediaState.firstValue.SafeExtension().FastToUpper();
 			CancelPlaybackHandler cancelHandler = new CancelPlaybackHandler();
-			cancelHandler.mediaState = openMediaState;
-			string extension = cancelHandler.mediaState.targetValue;
+			cancelHandler.media = openMediaState;
+			string extension = cancelHandler.media.targetValue;
 			if (extension == StringResolver.ResolveString(2108094270) || extension == StringResolver.ResolveString(2108094259))
 			{
 				epgCancellation = new CancellationTokenSource();
-				cancelHandler.loadingDialog = new LoadingPage();
-				cancelHandler.loadingDialog.CancelClick += new RoutedEventHandler(cancelHandler.OnCancelClick);
-				PushPage(cancelHandler.loadingDialog);
+				cancelHandler.loadingPage = new LoadingPage();
+				cancelHandler.loadingPage.CancelClick += new RoutedEventHandler(cancelHandler.OnCancelClick);
+				PushPage(cancelHandler.loadingPage);
 				sourceEntries.Clear();
 				Task.Run(new Func<Task>(cancelHandler.RunCancelAsync), epgCancellation.Token);
 				return;
@@ -623,16 +644,16 @@ namespace App.Player
 				if (mediaPlayer.IsMediaLoaded)
 				{
 					mediaPlayer.RemoveSubtitle();
-					mediaPlayer.AddSubtitle(cancelHandler.mediaState.firstValue);
-					NotificationMessage = StringResolver.ResolveString(2108067307) + cancelHandler.mediaState.firstValue.SafeFileName();
+					mediaPlayer.AddSubtitle(cancelHandler.media.firstValue);
+					NotificationMessage = StringResolver.ResolveString(2108067307) + cancelHandler.media.firstValue.SafeFileName();
 				}
 				return;
 			}
-			if (AppAssets.ImageExtensions.AnyEnumerable(new Func<string, bool>(cancelHandler.mediaState.Matches)))
+			if (AppAssets.ImageExtensions.AnyEnumerable(new Func<string, bool>(cancelHandler.media.Matches)))
 			{
 				EntryAdder entryAdder = new EntryAdder();
 				entryAdder.handler = cancelHandler;
-				entryAdder.fileName = entryAdder.handler.mediaState.firstValue.SafeFileName();
+				entryAdder.fileName = entryAdder.handler.media.firstValue.SafeFileName();
 				entryAdder.logoSize = MainWindow2.Settings.Instance.LogoSize;
 				UiDispatcher.RunOnUi(new Action(entryAdder.AddEntry));
 			}

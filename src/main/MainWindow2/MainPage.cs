@@ -84,6 +84,50 @@ namespace App.Player
             Task.Run(() => session.StopAndRefreshAsync(), epgCancellation.Token);
         }
 
+        private void RunStatusAsync(string url, string name)
+        {
+            var handler = new StopHandler();
+            handler.Owner = this;
+            handler.Url = url;
+
+            if (loadCancellation != null &&
+                !loadCancellation.IsCancellationRequested)
+            {
+                loadCancellation.Cancel();
+                loadCancellation = null;
+            }
+
+            if (StringExtensions.IsNullOrEmpty(handler.Url))
+            {
+                return;
+            }
+
+            if (!StringExtensions.IsNullOrEmpty(name))
+            {
+                NotificationMessage = StringResolver.ResolveString(2108092750) +
+                                      name;
+            }
+
+            if (epgCancellation != null &&
+                !epgCancellation.IsCancellationRequested)
+            {
+                epgCancellation.Cancel();
+                epgCancellation = null;
+            }
+
+            epgCancellation = new CancellationTokenSource();
+            loadCancellation = new CancellationTokenSource();
+
+            handler.ArcsView = new LoadingPage();
+            handler.ArcsView.CancelClick += handler.HandleStopClick;
+
+            PushPage(handler.ArcsView);
+
+            vodColumn.Visibility = Visibility.Collapsed;
+            vodEntries.Clear();
+            Task.Run(() => handler.StopAsync(), epgCancellation.Token);
+        }
+
         private void OnAudioTrackClick(object sender, RoutedEventArgs e)
         {
             var state = new AudioMenuState();
@@ -94,7 +138,7 @@ namespace App.Player
                 return;
             }
 
-            state.trackName = (string) item.Header;
+            state.track = (string) item.Header;
             AsyncEnumerableExtensions.ForEachEnumerable(nextMenuItem.Items, state.CheckVideoTrackItem,
                 default(CancellationToken));
             UiDispatcher.RunOnUi(state.ApplyVideoTrack);
@@ -126,7 +170,7 @@ namespace App.Player
                 return;
             }
 
-            state.trackName = (string) item.Header;
+            state.track = (string) item.Header;
             AsyncEnumerableExtensions.ForEachEnumerable(rewindMenuItem.Items, state.CheckSubtitleItem,
                 default(CancellationToken));
             UiDispatcher.RunOnUi(state.ApplySubtitleTrack);
@@ -213,7 +257,7 @@ namespace App.Player
 
         private void OnSeekStart(object sender, MouseButtonEventArgs e)
         {
-            autoHideTimer.Stop();
+            autoHideTimer?.Stop();
             refreshTimer.Stop();
             refreshTimer = new DispatcherTimer
             {
@@ -229,7 +273,7 @@ namespace App.Player
             mediaPlayer.Position = PositionPlayer;
             refreshTimer.Stop();
             mediaPlayer.Resume();
-            autoHideTimer.Start();
+            autoHideTimer?.Start();
         }
 
         private void ToggleMute(object sender, RoutedEventArgs e)
@@ -347,16 +391,16 @@ namespace App.Player
                     NotificationMessage = StringResolver.ResolveString(2108093556);
                 }
 
-                autoHideTimer.Stop();
+                autoHideTimer?.Stop();
                 mediaPlayer.Stop();
                 UnloadMedia();
                 titleBlock.Text = StringExtensions.Empty;
             }
 
             logoImage.Visibility = Visibility.Collapsed;
-            subtitlePanel.PosterImage.Visibility = Visibility.Collapsed;
+            subtitlePanel.ChannelLogo.Visibility = Visibility.Collapsed;
             logoImage.Source = null;
-            subtitlePanel.PosterImage.Source = null;
+            subtitlePanel.ChannelLogo.Source = null;
             infoPanel.ChannelLogo.Source = null;
             infoPanel.ChannelLogo.Visibility = Visibility.Collapsed;
             SetCurrentEntry(null);
@@ -372,7 +416,7 @@ namespace App.Player
             }
 
             forwardMenuItem.IsEnabled = false;
-            if (autoHideTimer.IsEnabled)
+            if (autoHideTimer != null && autoHideTimer.IsEnabled)
             {
                 autoHideTimer.Stop();
                 mediaPlayer.Stop();
@@ -380,7 +424,7 @@ namespace App.Player
             }
 
             SleepText.Visibility = Visibility.Collapsed;
-            StopPlaybackAsync();
+            PostClearTrackMenus();
             ToggleIsPlaying = false;
             seekSlider.Value = 0d;
             seekSlider.Maximum = 100d;
@@ -427,6 +471,27 @@ namespace App.Player
         {
             autoHideTimer?.Stop();
             UiDispatcher.RunOnUi(PauseMedia);
+        }
+
+        private async void OnMediaErrorAsync(object sender, EventArgs e)
+        {
+            await UiDispatcher.PostWithSendPriority(ClearChannelText);
+        }
+
+        private void OnMediaFinished(object sender, EventArgs e)
+        {
+            switch (GetPlaylistMode())
+            {
+                case RepeatMode.One:
+                    UiDispatcher.RunOnUi(PlayPreviousEntry);
+                    break;
+                case RepeatMode.All:
+                    UiDispatcher.RunOnUi(HideInfoBarFromButton);
+                    break;
+                default:
+                    UiDispatcher.RunOnUi(ClearSearchText);
+                    break;
+            }
         }
 
         private void EnterFullscreen()
@@ -538,7 +603,7 @@ namespace App.Player
             }
 
             var info = new OpenFileInfo();
-            info.owner = this;
+            info.Owner = this;
             info.Url = dialog.FileName;
             info.Expected = StringExtensions.FastToUpper(StringExtensions.SafeExtension(info.Url));
 

@@ -135,6 +135,12 @@ namespace App.Player
 			}
 		}
 
+		private void HandleAsyncCommand(object sender, RoutedEventArgs e)
+		{
+			AsyncHandlerState stateMachine = new AsyncHandlerState { builder = AsyncVoidMethodBuilder.Create(), owner = this, sender = sender, args = e, state = -1 };
+			stateMachine.builder.Start(ref stateMachine);
+		}
+
 		private sealed class AsyncHandlerState : IAsyncStateMachine
 		{
 			public int state;
@@ -212,6 +218,36 @@ namespace App.Player
 		{
 			public XtreamCategory Category;
 			public MainPage Page;
+
+			internal void Apply()
+			{
+				ComboBoxItem item = new ComboBoxItem
+				{
+					Content = Category.category_name,
+					Tag = Category.category_id,
+					Focusable = true
+				};
+				item.PreviewMouseDown += Page.OnChannelItemMouseDown;
+				Page.channelGroupBox.Items.Add(item);
+			}
+		}
+
+		private sealed class XtreamCategoryState
+		{
+			public XtreamCategory Category;
+			public MainPage Owner;
+
+			internal void Apply()
+			{
+				ComboBoxItem item = new ComboBoxItem
+				{
+					Content = Category.category_name,
+					Tag = Category.category_id,
+					Focusable = true
+				};
+				item.PreviewMouseDown += Owner.OnVodItemMouseDown;
+				Owner.vodGroupBox.Items.Add(item);
+			}
 		}
 
 		private sealed class SeriesListFiller
@@ -344,9 +380,9 @@ namespace App.Player
 
 			internal void ApplyEntries()
 			{
-				openFile.Owner.Page.sourceEntries.ReplaceAll((List<M3UEntry>)entries, openFile.Owner.Page.epgCancellation.Token);
-				openFile.Owner.Page.vodTab.IsEnabled = false;
-				openFile.Owner.Page.channelGroupBox.Visibility = Visibility.Hidden;
+				openFile.Owner.Owner.sourceEntries.ReplaceAll((List<M3UEntry>)entries, openFile.Owner.Owner.epgCancellation.Token);
+				openFile.Owner.Owner.vodTab.IsEnabled = false;
+				openFile.Owner.Owner.channelGroupBox.Visibility = Visibility.Hidden;
 			}
 		}
 
@@ -358,6 +394,35 @@ namespace App.Player
 			internal void FormatError()
 			{
 				owner.NotificationMessage = $"[{error.GetType()}]-{error.Message}";
+			}
+		}
+
+		private async Task LoadPlaylistAsync()
+		{
+			await DetailPage.LoadEpgWithSourceAsync(this, "libmpv-2.dll file not found...", StringResolver.ResolveString(2108077222));
+		}
+
+		private void OnControlClickAsync(object sender, RoutedEventArgs e)
+		{
+			ControlClickHandler stateMachine = new ControlClickHandler { builder = AsyncVoidMethodBuilder.Create(), owner = this, sender = sender, args = e, state = -1 };
+			stateMachine.builder.Start(ref stateMachine);
+		}
+
+		private sealed class ControlClickClosure
+		{
+			public object Sender;
+			public MainPage Owner;
+
+			internal void OnVideoMouseUp(object sender, MouseStateEventArgs e)
+			{
+				if (e.Button == MouseInput.Right)
+				{
+					Owner.OpenContextMenu();
+				}
+				else if (e.Button == MouseInput.Left)
+				{
+					Owner.isDraggingSlider = false;
+				}
 			}
 		}
 
@@ -544,7 +609,9 @@ namespace App.Player
 
 		private sealed class ChannelGroupKeyHandler
 		{
-			public string text;
+			public string Expected;
+
+			internal bool MatchesItem(ComboBoxItem item) => item != null && StringExtensions.EqualsFast((string)item.Content, Expected);
 		}
 
 		private sealed class MagCategoryItemBuilder
@@ -575,6 +642,18 @@ namespace App.Player
 				handler.media.owner.sourceEntries.ReplaceAll((List<M3UEntry>)entries, handler.media.owner.epgCancellation.Token);
 				handler.media.owner.vodTab.IsEnabled = false;
 				handler.media.owner.channelGroupBox.Visibility = Visibility.Hidden;
+			}
+		}
+
+		private sealed class EntryAdder
+		{
+			public string fileName;
+			public double logoSize;
+			public CancelPlaybackHandler handler;
+
+			internal void AddEntry()
+			{
+				handler.media.owner.sourceEntries.Add(new M3UEntry(handler.media.matchIndex, fileName, handler.media.firstValue, null, logoSize));
 			}
 		}
 
@@ -620,7 +699,7 @@ namespace App.Player
 
 		private sealed class ClipboardState
 		{
-			public int mode;
+			public int index;
 			public string text;
 			public MainPage owner;
 		}

@@ -790,7 +790,7 @@ namespace App.Player
 
         public void LoadSeriesAsync(IList d)
         {
-            SeriesListFiller dsa = new SeriesListFiller { Owner = this, Items = d };
+            SeriesListFiller dsa = new SeriesListFiller { owner = this, items = d };
             Task.Run(new Action(dsa.FillSeriesList));
         }
 
@@ -803,7 +803,7 @@ namespace App.Player
         {
             if (e.Key == Key.Return)
             {
-                ComboBoxItemMatcher dsa = new ComboBoxItemMatcher { Expected = seriesGroupBox.Text.TrimFast() };
+                ComboItemMatcher dsa = new ComboItemMatcher { Expected = seriesGroupBox.Text.TrimFast() };
 
                 if (seriesGroupBox.Items.FirstOrDefaultEnumerable<ComboBoxItem>(dsa.MatchesItem) is ComboBoxItem dsb)
                 {
