@@ -121,10 +121,10 @@ namespace App.Player
 					e.Handled = true;
 					await EditAccountAsync(account);
 				};
-				tile.SecondSlotGrid.MouseLeftButtonUp += async delegate (object sender, MouseButtonEventArgs e)
+				tile.SecondSlotGrid.MouseLeftButtonUp += delegate (object sender, MouseButtonEventArgs e)
 				{
 					e.Handled = true;
-					await DeleteAccountAsync(account);
+					DeleteAccount(account);
 				};
 				tileGrid.Children.Add(tile);
 			}
@@ -155,9 +155,9 @@ namespace App.Player
 			await EditAccountAsync((Account)((FrameworkElement)sender).DataContext);
 		}
 
-		private async void OnListDeleteClick(object sender, RoutedEventArgs e)
+		private void OnListDeleteClick(object sender, RoutedEventArgs e)
 		{
-			await DeleteAccountAsync((Account)((FrameworkElement)sender).DataContext);
+			DeleteAccount((Account)((FrameworkElement)sender).DataContext);
 		}
 
 		private static async Task OpenAccountAsync(Account account)
@@ -239,13 +239,10 @@ namespace App.Player
 			MainWindow2.ShowElement(new AccountsPage(false));
 		}
 
-		private static async Task DeleteAccountAsync(Account account)
+		private static void DeleteAccount(Account account)
 		{
-			if (await DetailPage.OpenDetailAsync(null, account.Name, "Delete account?", PanelMode.Fixed) == LoginResult.Ok)
-			{
-				AccountStore.DeleteAccount(account);
-				MainWindow2.ShowElement(new AccountsPage(false));
-			}
+			AccountStore.DeleteAccount(account);
+			MainWindow2.ShowElement(new AccountsPage(false));
 		}
 	}
 }

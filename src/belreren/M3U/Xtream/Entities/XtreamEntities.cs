@@ -8,24 +8,9 @@ namespace belreren.M3U.Xtream.Entities
     /// </summary>
     public sealed class XtreamPlayerApi
     {
-        public XtreamUserInfo user_info { get; set; }
+        public MagUserInfo user_info { get; set; }
 
         public XtreamServerInfo server_info { get; set; }
-    }
-
-    public sealed class XtreamUserInfo
-    {
-        public string username { get; set; }
-
-        public string password { get; set; }
-
-        public string status { get; set; }
-
-        public string exp_date { get; set; }
-
-        public string active_cons { get; set; }
-
-        public string max_connections { get; set; }
     }
 
     public sealed class XtreamServerInfo
@@ -40,7 +25,7 @@ namespace belreren.M3U.Xtream.Entities
     /// </summary>
     public sealed class XtreamPanel
     {
-        public XtreamUserInfo user_info { get; set; }
+        public MagUserInfo user_info { get; set; }
 
         public XtreamServerInfo server_info { get; set; }
     }
