@@ -210,7 +210,7 @@ namespace belreren.Stubs
         // subtitles/<release>.<lang>.srt whose release contains the phrase
         private (int, byte[]) Search(HttpListenerRequest request)
         {
-            var phrase = request.QueryString["query"] ?? "";
+            var phrase = (request.QueryString["query"] ?? "").Trim().Replace(' ', '.'); // release names separate words with dots
             var results = new JsonArray();
             foreach (var file in Directory.GetFiles(Path.Combine(data, "subtitles"), "*.srt").OrderBy(file => file))
             {
