@@ -204,10 +204,8 @@ namespace libmpv.Player
     {
         public MpvPlayer(string dllPath)
         {
-            DllPath = dllPath;
+            // the stand-in loads no native library
         }
-
-        public string DllPath { get; }
 
         public bool Loop { get; set; }
 
