@@ -63,9 +63,12 @@ namespace libmpv.Player
         public double Duration { get; private set; }
         public int Volume { get; set; }
         public int LoopTimeOut { get; set; }
-        public string VideoTrack { get; set; }
-        public string AudioTrack { get; set; }
-        public string SubtitleTrack { get; set; }
+        private string videoTrack, audioTrack, subtitleTrack;
+
+        // The track menus hand over a track's title; the player keeps its id from TrackList (an id stays an id).
+        public string VideoTrack { get => videoTrack; set => videoTrack = TrackId("video", value); }
+        public string AudioTrack { get => audioTrack; set => audioTrack = TrackId("audio", value); }
+        public string SubtitleTrack { get => subtitleTrack; set => subtitleTrack = TrackId("sub", value); }
         public long Contrast { get; set; }
         public long Brightness { get; set; }
         public long Saturation { get; set; }
@@ -112,6 +115,9 @@ namespace libmpv.Player
                 return tracks;
             }
         }
+
+        private string TrackId(string kind, string track) =>
+            track != null && TrackList.TryGetValue(kind, out var tracks) && tracks.TryGetValue(track, out string id) ? id : track;
 
         public void Load(string url, string title, bool replace)
         {

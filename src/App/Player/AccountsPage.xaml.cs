@@ -31,6 +31,10 @@ namespace App.Player
 			TextBindingState item = new TextBindingState();
 			item.SetText("Accounts");
 			item.SetOwner(toolbar);
+			item.SetTextChangedHandler(delegate
+			{
+				toolbar.ApplySortState();
+			});
 			MainWindow2.ShowSearchItem(item);
 			if (_isStartup)
 			{
@@ -100,10 +104,19 @@ namespace App.Player
 			return ascending ? _accounts.OrderBy(x => x.Name) : _accounts.OrderByDescending(x => x.Name);
 		}
 
+		// only the accounts whose name holds the window's search text; the window shows their count
+		private List<Account> Search(IEnumerable<Account> accounts)
+		{
+			string text = MainWindow2.GetSearchText() ?? StringExtensions.Empty;
+			List<Account> shown = accounts.Where(x => (x.Name ?? StringExtensions.Empty).IndexOf(text, StringComparison.OrdinalIgnoreCase) != -1).ToList();
+			MainWindow2.SetCount(shown.Count);
+			return shown;
+		}
+
 		private void ShowTiles(IEnumerable<Account> accounts)
 		{
 			tileGrid.Children.Clear();
-			foreach (Account account in accounts)
+			foreach (Account account in Search(accounts))
 			{
 				AccountTileControl tile = new AccountTileControl
 				{
@@ -133,7 +146,7 @@ namespace App.Player
 
 		private void ShowList(IEnumerable<Account> accounts)
 		{
-			listPanel.ItemsSource = accounts.ToList();
+			listPanel.ItemsSource = Search(accounts);
 			FadeIn(listPanel);
 		}
 

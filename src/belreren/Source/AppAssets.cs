@@ -3,7 +3,7 @@ using System.Linq;
 //Holds the file types the player opens and the blank cursor it shows over the video.
 public static class AppAssets
 {
-    public static readonly string[] MediaExtensions = { ".MP4", ".MKV", ".AVI", ".MOV", ".WMV", ".FLV", ".WEBM", ".MPG", ".MPEG", ".M4V", ".TS", ".M2TS", ".VOB", ".3GP", ".OGV", ".MP3", ".AAC", ".FLAC", ".WAV", ".OGG", ".M4A", ".WMA", ".OPUS" };
+    public static readonly string[] MediaExtensions = { ".MP4", ".MKV", ".AVI", ".MOV", ".WMV", ".FLV", ".WEBM", ".MPG", ".MPEG", ".M4V", ".TS", ".M2TS", ".VOB", ".3GP", ".OGV", ".MP3", ".AAC", ".FLAC", ".WAV", ".OGG", ".M4A", ".WMA", ".OPUS", ".SRT", ".ASS", ".SUB", ".SSA" };
     public static readonly string[] ImageExtensions = MediaExtensions.Concat(new[] { ".JPG", ".JPEG", ".PNG", ".BMP", ".GIF" }).ToArray();
     public static readonly string FileDialogFilter = "Media files|" + string.Join(";", MediaExtensions.Select(e => "*" + e.ToLowerInvariant())) + "|Playlists|*.m3u;*.m3u8|Subtitles|*.srt;*.ass;*.sub;*.ssa|All files|*.*";
     public static byte[] HiddenCursor => CreateBlankCursor();

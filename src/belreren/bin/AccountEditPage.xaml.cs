@@ -91,7 +91,7 @@ namespace App.Player
                 Multiselect = false,
                 Title = "SelectPosterImageFile",
                 RestoreDirectory = true,
-                Filter = "ImageFilesFilter"
+                Filter = Translation.All_supported_formats + @" (*.jpg;*.png)|*.jpg;*.png"
             };
 
             if (dlg.ShowDialog(Application.Current.MainWindow) == true)
