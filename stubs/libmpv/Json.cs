@@ -8,7 +8,6 @@ namespace libmpv.Json
     {
         private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
         {
-            MissingMemberHandling = MissingMemberHandling.Ignore,
             NullValueHandling = NullValueHandling.Ignore,
             Error = (sender, args) => args.ErrorContext.Handled = args.CurrentObject != null,
         };
@@ -18,7 +17,7 @@ namespace libmpv.Json
     }
 
     /// <summary>Default value of a settings property, as text.</summary>
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+    [AttributeUsage(AttributeTargets.Property)]
     public sealed class JsonDefaultValueAttribute : Attribute
     {
         public JsonDefaultValueAttribute(string value)

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
+using libmpv.Json;
 
 namespace libmpv.OSDB
 {
@@ -21,10 +21,6 @@ namespace libmpv.OSDB
         string SubLanguageID { get; }
 
         string MovieReleaseName { get; }
-
-        string SubFileName { get; }
-
-        string SubDownloadLink { get; }
     }
 
     public sealed class OpenSubtitles : ISubtitleSupplier
@@ -36,13 +32,14 @@ namespace libmpv.OSDB
         public async Task<IList<ISubtitleResultItem>> SearchAsync(string phrase)
         {
             string json = await Client.GetStringAsync(this.server + "/subtitles/search?query=" + Uri.EscapeDataString(phrase)).ConfigureAwait(false);
-            return JsonConvert.DeserializeObject<List<SubtitleResultItem>>(json).ToList<ISubtitleResultItem>();
+            return JsonParser.FromJson<List<SubtitleResultItem>>(json).ToList<ISubtitleResultItem>();
         }
 
         public async Task<string> DownloadAsync(ISubtitleResultItem item, string folder)
         {
-            string path = Path.Combine(folder, Path.GetFileName(item.SubFileName));
-            File.WriteAllBytes(path, await Client.GetByteArrayAsync(item.SubDownloadLink).ConfigureAwait(false));
+            var result = (SubtitleResultItem)item;
+            string path = Path.Combine(folder, Path.GetFileName(result.SubFileName));
+            File.WriteAllBytes(path, await Client.GetByteArrayAsync(result.SubDownloadLink).ConfigureAwait(false));
             return path;
         }
 

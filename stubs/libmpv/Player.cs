@@ -80,9 +80,6 @@ namespace libmpv.Player
         public string HeaderFields { get; set; }
         public string Referrer { get; set; }
         public long NetworkTimeout { get; set; }
-        public string UserAgent { get; private set; }
-        public string AspectRatio { get; private set; }
-        public string OsdText { get; private set; }
 
         private double position;
 
@@ -166,9 +163,14 @@ namespace libmpv.Player
             MediaUnloaded?.Invoke(this, EventArgs.Empty);
         }
 
-        public void SetAspectRatio(string ratio) => AspectRatio = ratio;
+        // No video is shown, so there is no picture, request or on-screen text to change.
+        public void SetAspectRatio(string ratio)
+        {
+        }
 
-        public void SetUserAgent(string userAgent) => UserAgent = userAgent;
+        public void SetUserAgent(string userAgent)
+        {
+        }
 
         public void AddSubtitle(string path)
         {
@@ -186,9 +188,13 @@ namespace libmpv.Player
             MediaTracksChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        public void ShowInfo() => OsdText = IsMediaLoaded ? MediaTitle + Environment.NewLine + CurrentUrl : string.Empty;
+        public void ShowInfo()
+        {
+        }
 
-        public void ShowText(string text, string duration) => OsdText = text;
+        public void ShowText(string text, string duration)
+        {
+        }
 
         public void TakeSnapshot(string path)
         {
@@ -224,7 +230,6 @@ namespace libmpv.Player
     {
         None,
         Left,
-        Middle,
         Right
     }
 
@@ -294,7 +299,6 @@ namespace libmpv.Player
         private static MouseInput ToInput(MouseButton button) => button switch
         {
             MouseButton.Left => MouseInput.Left,
-            MouseButton.Middle => MouseInput.Middle,
             MouseButton.Right => MouseInput.Right,
             _ => MouseInput.None
         };

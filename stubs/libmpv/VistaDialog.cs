@@ -27,7 +27,7 @@ namespace libmpv.VistaDialog
                 Filter = Filter,
                 FileName = FileName ?? string.Empty
             };
-            bool? result = owner == null ? dialog.ShowDialog() : dialog.ShowDialog(owner);
+            bool? result = dialog.ShowDialog(owner);
             if (result == true)
             {
                 FileName = dialog.FileName;

@@ -98,7 +98,7 @@ namespace belreren.Stubs
         private string Text(string name, HttpListenerRequest request) =>
             File.ReadAllText(Path.Combine(data, name)).Replace("{host}", request.Url.Authority);
 
-        private static (int, byte[]) Json(JsonNode node, int status = 200) => (status, Encoding.UTF8.GetBytes(node?.ToJsonString() ?? ""));
+        private static (int, byte[]) Json(JsonNode node) => (200, Encoding.UTF8.GetBytes(node?.ToJsonString() ?? ""));
 
         private static JsonArray Select(JsonNode items, Func<JsonNode, bool> match) =>
             new JsonArray(items.AsArray().Where(match).Select(item => item.DeepClone()).ToArray());
@@ -130,7 +130,6 @@ namespace belreren.Stubs
                     var series = xtream["series_info"][query["series_id"] ?? ""];
                     return series == null ? (404, Array.Empty<byte>()) : Json(series);
                 case "get_simple_data_table":
-                case "get_short_epg":
                     return Json(xtream["epg"][query["stream_id"] ?? ""] ?? new JsonArray());
             }
             var list = action.StartsWith("get_") ? xtream[action.Substring(4)] as JsonArray : null;
@@ -171,9 +170,9 @@ namespace belreren.Stubs
             switch (action)
             {
                 case "get_profile":
-                    return Js(new JsonObject { ["mac"] = mac, ["status"] = account["status"]?.DeepClone(), ["stb_type"] = query["stb_type"], ["sn"] = query["sn"] });
+                    return Js(new JsonObject { ["status"] = account["status"]?.DeepClone() });
                 case "get_main_info":
-                    return Js(new JsonObject { ["mac"] = mac, ["phone"] = account["phone"]?.DeepClone() });
+                    return Js(new JsonObject { ["phone"] = account["phone"]?.DeepClone() });
                 case "get_genres":
                     return Js(portal["genres"].DeepClone());
                 case "get_categories":
@@ -182,7 +181,7 @@ namespace belreren.Stubs
                     return Page(Select(items, item => true), 1, 0);
                 case "get_ordered_list":
                     var id = query["genre"] ?? query["category"];
-                    return Page(Select(items, item => id == "*" || (string)item[filter] == id), int.Parse(query["p"] ?? "1"), (int)portal["page_size"]);
+                    return Page(Select(items, item => (string)item[filter] == id), int.Parse(query["p"] ?? "1"), (int)portal["page_size"]);
                 case "create_link":
                     var entry = items.AsArray().FirstOrDefault(item => (string)item["cmd"] == query["cmd"]);
                     return entry == null ? (404, Array.Empty<byte>()) : Js(new JsonObject { ["cmd"] = "ffmpeg " + (string)entry["link"] + "?play_token=" + Guid.NewGuid().ToString("N") });
@@ -231,7 +230,7 @@ namespace belreren.Stubs
             return Json(results);
         }
 
-        // playlists, logos, subtitles, update.json: files under data/ ({host} replaced in playlists and JSON)
+        // playlists, logos, subtitles, update.json: files under data/ ({host} replaced in playlists)
         private (int, byte[]) StaticFile(HttpListenerRequest request)
         {
             var name = Uri.UnescapeDataString(request.Url.AbsolutePath).TrimStart('/');
@@ -240,7 +239,7 @@ namespace belreren.Stubs
             {
                 return (404, Array.Empty<byte>());
             }
-            return Path.GetExtension(path) is ".m3u" or ".json" ? (200, Encoding.UTF8.GetBytes(Text(name, request))) : (200, File.ReadAllBytes(path));
+            return Path.GetExtension(path) == ".m3u" ? (200, Encoding.UTF8.GetBytes(Text(name, request))) : (200, File.ReadAllBytes(path));
         }
     }
 }

@@ -609,9 +609,7 @@ namespace App.Player
 
 		private sealed class ChannelGroupKeyHandler
 		{
-			public string Expected;
-
-			internal bool MatchesItem(ComboBoxItem item) => item != null && StringExtensions.EqualsFast((string)item.Content, Expected);
+			public string text;
 		}
 
 		private sealed class MagCategoryItemBuilder

@@ -753,7 +753,7 @@ namespace App.Player
         {
             if (e.Key == Key.Return)
             {
-                ChannelGroupKeyHandler dsa = new ChannelGroupKeyHandler { Expected = channelGroupBox.Text.TrimFast() };
+                ComboItemMatcher dsa = new ComboItemMatcher { Expected = channelGroupBox.Text.TrimFast() };
 
                 if (channelGroupBox.Items.FirstOrDefaultEnumerable<ComboBoxItem>(dsa.MatchesItem) is ComboBoxItem dsb)
                 {

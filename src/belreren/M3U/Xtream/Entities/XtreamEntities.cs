@@ -25,9 +25,6 @@ namespace belreren.M3U.Xtream.Entities
     /// </summary>
     public sealed class XtreamPanel
     {
-        public MagUserInfo user_info { get; set; }
-
-        public XtreamServerInfo server_info { get; set; }
     }
 
     public sealed class XtreamCategory
