@@ -207,7 +207,13 @@ public static class ChannelService
         for (var page = 1; ; page++)
         {
             var items = await GetJsAsync<PortalData>(query + "&p=" + page, mac, token, cancellationToken);
-            if (items?.data is null || items.data.Count == 0)
+            if (items is null)
+            {
+                // the request failed or was cancelled: no partial list
+                return new PlaylistRequest(null, null, null, null, '0', null, null, null, null);
+            }
+
+            if (items.data is null || items.data.Count == 0)
             {
                 break;
             }

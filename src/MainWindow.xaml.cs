@@ -184,6 +184,7 @@ namespace App.Player
                                             {
                                                 State = num = 0;
                                                 Awaiter = awaiter;
+                                                Args.Handled = true;
                                                 KeyDownState stateMachine = this;
                                                 Builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
                                                 return;

@@ -637,6 +637,7 @@ public sealed partial class XtreamApi
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
     /// <param name="categoryId">Category id</param>
+    /// <param name="streamId">Channel id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>The short EPG</returns>
     public static async Task<List<XtreamEpgListings>> GetShortEpgAsync(
@@ -644,9 +645,10 @@ public sealed partial class XtreamApi
         string username,
         string password,
         string categoryId,
+        string streamId,
         CancellationToken token)
     {
-        return await GetJsonAsync<List<XtreamEpgListings>>(host, username, password, categoryId, null,
+        return await GetJsonAsync<List<XtreamEpgListings>>(host, username, password, categoryId, streamId,
             RequestKind.ShortEpg, token);
     }
 
@@ -732,6 +734,10 @@ public sealed partial class XtreamApi
         string streamId,
         RequestKind kind)
     {
+        // the callers pass host, port, user and password: user and password go into the query escaped
+        password = Uri.EscapeDataString(password ?? StringExtensions.Empty);
+        categoryId = Uri.EscapeDataString(categoryId ?? StringExtensions.Empty);
+
         switch (kind)
         {
             case RequestKind.Authenticate:
@@ -783,11 +789,11 @@ public sealed partial class XtreamApi
     /// <returns>Json string</returns>
     private static async Task<string> DownloadStringAsync(Uri requestUri, CancellationToken cancellationToken)
     {
-        var content = await Task.Run(() =>
+        var content = await Task.Run(async () =>
         {
             using (var client = new HttpClient())
-            using (var response = client.GetAsync(requestUri, cancellationToken).Result)
-            using (var stream = response.Content.ReadAsStreamAsync().Result)
+            using (var response = await client.GetAsync(requestUri, cancellationToken))
+            using (var stream = await response.Content.ReadAsStreamAsync())
             using (var reader = new StreamReader(stream))
             {
                 var ss = response.IsSuccessStatusCode ? reader.ReadToEnd() : StringExtensions.Empty;

@@ -125,17 +125,25 @@ namespace App.Player
             {
                 CategoryLoader loader = new CategoryLoader();
                 loader.Host = this;
-                if (Owner.accountType == 'X')
+                try
                 {
-                    loader.Playlist = await XtreamApi.LoadLivePlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), Name, Owner.epgCancellation.Token);
+                    if (Owner.accountType == 'X')
+                    {
+                        loader.Playlist = await XtreamApi.LoadLivePlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), Name, Owner.epgCancellation.Token);
+                    }
+                    else if (Name == StringResolver.ResolveString(2108067232))
+                    {
+                        loader.Playlist = await ChannelService.ql(Name, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
+                    }
+                    else
+                    {
+                        loader.Playlist = await ChannelService.qo(Name, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
+                    }
                 }
-                else if (Name == StringResolver.ResolveString(2108067232))
+                catch (Exception)
                 {
-                    loader.Playlist = await ChannelService.ql(Name, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
-                }
-                else
-                {
-                    loader.Playlist = await ChannelService.qo(Name, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
+                    // the server request failed or was cancelled: no list, the loading page's Cancel closes it
+                    return;
                 }
 
                 await UiDispatcher.InvokeForResult<Task>(new Func<Task>(loader.LoadCategoriesAsync), DispatcherPriority.Send);

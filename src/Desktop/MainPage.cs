@@ -88,9 +88,9 @@ namespace App.Player
                 streamCancellation = new CancellationTokenSource();
                 PlayEntry epgEntry = null;
                 string lnk = null;
-                if (string.IsNullOrEmpty(GetMacAddress()))
+                if (string.IsNullOrEmpty(GetMacAddress()) || System.IO.File.Exists(me.Url))
                 {
-                    if (accountType == 'X')
+                    if (accountType == 'X' && !me.Url.IsHttp() && !System.IO.File.Exists(me.Url))
                     {
                         lnk = XtreamApi.BuildStreamUrl(GetServerHost(), GetServerPort(), GetUsername(), GetPassword(), me.Url, me.UrlType, me.StreamType, me.UrlType == ArcKind.online ? StringResolver.ResolveString(2108093048) : me.Id, StringResolver.ResolveString(2108093043));
                     }
@@ -255,7 +255,7 @@ namespace App.Player
                 if (sv.Length > 70)
                 {
                     string oData = sv.UnsafeSubstring(0, 70);
-                    var io = oData.IndexOf(' ');
+                    var io = oData.LastIndexOf(' ');
                     if (io != -1)
                         sv = sv.UnsafeSubstring(0, io) + StringResolver.ResolveString(2108066772) + sv.UnsafeSubstring(io + 1, sv.Length - (io + 1));
                 }

@@ -474,10 +474,10 @@ namespace App.Player
                 var oldInfo = System.IO.Path.Combine(currentLoc, "info.txt");
                 var newInfo = System.IO.Path.Combine(selectedLoc, "info.txt");
 
-                if (File.Exists(oldSetting))
+                if (File.Exists(oldSetting) && !File.Exists(newSetting))
                     File.Move(oldSetting, newSetting);
 
-                if (File.Exists(oldInfo))
+                if (File.Exists(oldInfo) && !File.Exists(newInfo))
                     File.Move(oldInfo, newInfo);
 
                 RegistryStore.WriteValue("ConfigLocation", selectedLoc);

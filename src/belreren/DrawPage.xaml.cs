@@ -239,14 +239,14 @@ namespace App.Player
             DateTime tmp_now = DateTime.Now;
             DateTime? tmp2 = null;
 
-            if (SleepTimerControl.IsClockEnabled() && (SleepTimerControl.GetClockHour() > tmp_now.Hour || SleepTimerControl.GetClockMinute() > tmp_now.Minute))
+            if (SleepTimerControl.IsClockEnabled() && clockDate.Date + new TimeSpan(SleepTimerControl.GetClockHour(), SleepTimerControl.GetClockMinute(), 0) > tmp_now)
             {
                 tmp2 = new DateTime(clockDate.Year, clockDate.Month, clockDate.Day, SleepTimerControl.GetClockHour(), SleepTimerControl.GetClockMinute(), 0);
             }
 
             if (SleepTimerControl.IsAlarmEnabled())
             {
-                if (SleepTimerControl.GetAlarmHour() >= tmp_now.Hour || SleepTimerControl.GetAlarmMinute() >= tmp_now.Minute)
+                if (current.Date + new TimeSpan(SleepTimerControl.GetAlarmHour(), SleepTimerControl.GetAlarmMinute(), 0) >= tmp_now.Date + new TimeSpan(tmp_now.Hour, tmp_now.Minute, 0))
                 {
                     DateTime tmp = new DateTime(current.Year, current.Month, current.Day, SleepTimerControl.GetAlarmHour(), SleepTimerControl.GetAlarmMinute(), 0);
                     EventScheduler.Schedule(tmp, tmp2);
@@ -404,8 +404,8 @@ namespace App.Player
             {
                 Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108065432));
                 var sbClone = sb1.Clone();
-                sbClone.Begin(PanelBorder);
                 sbClone.Completed += new EventHandler(HideInfoBar);
+                sbClone.Begin(PanelBorder);
                 var borderAnimation = new ThicknessAnimation(new Thickness(0, 0, -40, 0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
                 PanelBorder.BeginAnimation(FrameworkElement.MarginProperty, borderAnimation);
                 PlaylistGrid.Visibility = Visibility.Visible;

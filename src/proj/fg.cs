@@ -17,7 +17,8 @@ public sealed partial class PlaylistService
 {
   public static async Task<IList> LoadFromFileAsync(string path, CancellationToken token)
   {
-    return await PlaylistService.ParseStreamAsync(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.Asynchronous), token);
+    using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.Asynchronous))
+      return await PlaylistService.ParseStreamAsync(stream, token);
   }
 
   public static async Task<IList> LoadFromUrlAsync(string url, CancellationToken token)
@@ -25,7 +26,8 @@ public sealed partial class PlaylistService
     try
     {
       HttpWebRequest request = PlaylistService.CreateRequest(url);
-      using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+      using (token.Register(request.Abort))
+      using (HttpWebResponse response = await request.GetResponseAsync().ConfigureAwait(false) as HttpWebResponse)
       {
         if (response != null && response.StatusCode == HttpStatusCode.OK)
         {

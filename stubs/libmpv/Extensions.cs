@@ -126,9 +126,18 @@ namespace libmpv.Extensions
             return -1;
         }
 
-        public static Task ParallelForEachAsync<T>(this IEnumerable<T> items, Func<T, Task> worker, int degree, CancellationToken token) =>
-            Parallel.ForEachAsync(items.ToList(), new ParallelOptions { MaxDegreeOfParallelism = degree, CancellationToken = token },
-                async (item, _) => await worker(item).ConfigureAwait(false));
+        // a cancelled run stops quietly: the callers cancel it to start another and catch nothing
+        public static async Task ParallelForEachAsync<T>(this IEnumerable<T> items, Func<T, Task> worker, int degree, CancellationToken token)
+        {
+            try
+            {
+                await Parallel.ForEachAsync(items.ToList(), new ParallelOptions { MaxDegreeOfParallelism = degree, CancellationToken = token },
+                    async (item, _) => await worker(item).ConfigureAwait(false)).ConfigureAwait(false);
+            }
+            catch (OperationCanceledException) when (token.IsCancellationRequested)
+            {
+            }
+        }
 
         public static async Task ForEachAsync<T>(this IEnumerable<T> items, Func<T, Task> worker)
         {

@@ -130,6 +130,7 @@ namespace belreren.Stubs
                     var series = xtream["series_info"][query["series_id"] ?? ""];
                     return series == null ? (404, Array.Empty<byte>()) : Json(series);
                 case "get_simple_data_table":
+                case "get_short_epg":
                     return Json(xtream["epg"][query["stream_id"] ?? ""] ?? new JsonArray());
             }
             var list = action.StartsWith("get_") ? xtream[action.Substring(4)] as JsonArray : null;

@@ -65,6 +65,7 @@ namespace belreren.Tests
                 var news = await ChannelService.qo("1", Mac, string.Empty, CancellationToken.None);
                 var films = await ChannelService.LoadPortalPlaylistAsync("10", Mac, news.GetSuffix(), CancellationToken.None);
                 var series = await ChannelService.qn("20", Mac, news.GetSuffix(), CancellationToken.None);
+                var cancelled = await ChannelService.qo("1", Mac, news.GetSuffix(), new CancellationToken(true));
 
                 Assert.Equal(4, all.GetFirstList().Count);
                 var channels = news.GetFirstList().Cast<M3UEntry>().ToList();
@@ -82,6 +83,7 @@ namespace belreren.Tests
                 var show = series.GetFirstList().Cast<M3UEntry>().Single();
                 Assert.Equal(("Harbour Lights", ArcKind.Series), (show.Title, show.UrlType));
                 Assert.Equal(news.GetSuffix(), series.GetSuffix());
+                Assert.Equal('0', cancelled.GetSeparator());
             }
         }
 

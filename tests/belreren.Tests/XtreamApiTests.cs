@@ -91,11 +91,13 @@ namespace belreren.Tests
 
                 var listings = await XtreamApi.GetEpgListingsAsync(Host, port, "demo", "secret", "1001", CancellationToken.None);
                 var none = await XtreamApi.GetEpgListingsAsync(Host, port, "demo", "secret", "1003", CancellationToken.None);
+                var shortEpg = await XtreamApi.GetShortEpgAsync(Host, port, "demo", "secret", "1001", CancellationToken.None);
 
                 Assert.Equal(new[] { "Morning News", "Weather" }, listings.Select(listing => listing.title));
                 Assert.Equal(1735718400, listings[0].start_timestamp);
                 Assert.Equal("2025-01-01 09:00:00", listings[0].end);
                 Assert.Empty(none);
+                Assert.Equal("Morning News", shortEpg[0].title);
             }
         }
 

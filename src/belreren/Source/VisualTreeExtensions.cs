@@ -5,7 +5,7 @@ using System.Windows.Media;
 //Extension methods for walking the element tree.
 public static class VisualTreeExtensions
 {
-    public static IEnumerable<DependencyObject> Children(this DependencyObject element) { 
+    public static IEnumerable<DependencyObject> Ancestors(this DependencyObject element) { 
         for (var parent = element.GetParentObject(); parent != null; parent = parent.GetParentObject()) { yield return parent; } 
     }
     internal static IEnumerable<T> Children<T>(this DependencyObject element) where T : class

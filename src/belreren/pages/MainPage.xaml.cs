@@ -578,10 +578,10 @@ namespace App.Player
 					videoView.VideoCursor = blankCursor;
 					Storyboard storyboard = FindStoryboard(StringResolver.ResolveString(2108065432));
 					Storyboard clone = storyboard.Clone();
+					clone.Completed += new EventHandler(HideInfoBar);
 					clone.Begin(overlayGrid);
 					clone.Begin(playerGrid);
 					clone.Begin(PanelBorder);
-					clone.Completed += new EventHandler(HideInfoBar);
 					ThicknessAnimation animation = new ThicknessAnimation(new Thickness(0.0, 0.0, -40.0, 0.0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
 					PanelBorder.BeginAnimation(FrameworkElement.MarginProperty, animation);
 					return;

@@ -504,7 +504,7 @@ namespace App.Player
 								scriptsPath = null;
 							}
 							MainWindow2.SetWindowFlag();
-							MainWindow2.ShowLoadingOverlay();
+							MainWindow2.HideLoadingOverlay();
 							owner.pageRoot.Focus();
 							playlistWidth = MainWindow2.Settings.Instance.PlaylistWidth;
 							owner.PlaylistGrid.Width = playlistWidth;

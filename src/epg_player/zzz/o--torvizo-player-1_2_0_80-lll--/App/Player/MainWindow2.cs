@@ -210,7 +210,7 @@ namespace App.Player
         {
             if (System.Windows.Application.Current.MainWindow is MainWindow2 window)
             {
-                window.loadingOverlay.Visibility = Visibility.Collapsed;
+                window.loadingOverlay.Visibility = Visibility.Visible;
             }
         }
 
@@ -218,7 +218,7 @@ namespace App.Player
         {
             if (System.Windows.Application.Current.MainWindow is MainWindow2 window)
             {
-                window.loadingOverlay.Visibility = Visibility.Visible;
+                window.loadingOverlay.Visibility = Visibility.Collapsed;
             }
         }
 
@@ -434,7 +434,7 @@ namespace App.Player
         {
             bool ret = await Task.Run(() =>
             {
-                Ping ping = new Ping();
+                using Ping ping = new Ping();
                 byte[] buffer = Encoding.ASCII.GetBytes(StringResolver.ResolveString(2108065746));
                 PingOptions options = new PingOptions();
                 int timeout = 120;
@@ -527,8 +527,8 @@ namespace App.Player
                 this.searchOpen = false;
                 return;
             }
-            int num;
-            double value = (this.searchItemsHost.Children.Count == 1 && int.TryParse(this.searchItemsHost.Children[0].GetValue(FrameworkElement.ActualWidthProperty).ToString(), out num)) ? ((double)num + 40.0) : 40.0;
+            double num;
+            double value = (this.searchItemsHost.Children.Count == 1 && double.TryParse(this.searchItemsHost.Children[0].GetValue(FrameworkElement.ActualWidthProperty).ToString(), out num)) ? ((double)num + 40.0) : 40.0;
             ThicknessAnimation animation = new ThicknessAnimation(new Thickness(0.0, 0.0, value, 0.0), new TimeSpan(0, 0, 0, 0, 250));
             this.searchPanel.BeginAnimation(FrameworkElement.MarginProperty, animation);
             this.searchFlyout.Visibility = Visibility.Visible;
