@@ -528,7 +528,7 @@ namespace App.Player
                 return;
             }
             double num;
-            double value = (this.searchItemsHost.Children.Count == 1 && double.TryParse(this.searchItemsHost.Children[0].GetValue(FrameworkElement.ActualWidthProperty).ToString(), out num)) ? ((double)num + 40.0) : 40.0;
+            double value = (this.searchItemsHost.Children.Count == 1 && double.TryParse(this.searchItemsHost.Children[0].GetValue(FrameworkElement.ActualWidthProperty).ToString(), out num)) ? (num + 40.0) : 40.0;
             ThicknessAnimation animation = new ThicknessAnimation(new Thickness(0.0, 0.0, value, 0.0), new TimeSpan(0, 0, 0, 0, 250));
             this.searchPanel.BeginAnimation(FrameworkElement.MarginProperty, animation);
             this.searchFlyout.Visibility = Visibility.Visible;
