@@ -17,7 +17,7 @@ public static class StringResolver
         // window
         // MainWindow2
         [2108064774] = "https://torvizo.com",
-        [2108064806] = "/belreren;component/epg_player/zzz/o--torvizo-player-1_2_0_80-lll--/app/player/mainwindow2.xaml",
+        [2108064806] = "/belreren;component/App/Player/MainWindow2.xaml",
         [2108065417] = "HideSearchOverlay",
         [2108065450] = "CollapseSearchBox",
         [2108065519] = "{0}.{1}.{2}.{3}",
@@ -110,7 +110,7 @@ public static class StringResolver
         [2108065986] = "ListGeometry",
         [2108066028] = "TileGeometry",
         [2108066040] = "SortState",
-        [2108066056] = "/belreren;component/f/AccountListView.xaml",
+        [2108066056] = "/belreren;component/App/Player/AccountListView.xaml",
         [2108079345] = "Edit playlist",
         [2108079398] = "Playlists (*.m3u;*.m3u8)|*.m3u;*.m3u8|All files (*.*)|*.*",
         [2108079485] = "Please enter a playlist URL or choose a file.",

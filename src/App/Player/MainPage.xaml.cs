@@ -45,7 +45,7 @@ namespace App.Player
 				return;
 			}
 			isInitialized = true;
-			Uri resourceLocator = new Uri("/belreren;component/belreren/pages/MainPage.xaml", UriKind.Relative);
+			Uri resourceLocator = new Uri("/belreren;component/App/Player/MainPage.xaml", UriKind.Relative);
 			Application.LoadComponent(this, resourceLocator);
 		}
 

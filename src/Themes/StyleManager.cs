@@ -15,7 +15,7 @@ namespace belreren.Themes
         /// </summary>
         public static void SetAppTheme(ResourceDictionary resources, Theme theme)
         {
-            resources.MergedDictionaries[0] = new ResourceDictionary { Source = new Uri("/belreren;component/CustomUI/Themes/" + theme.Name + ".xaml", UriKind.Relative) };
+            resources.MergedDictionaries[0] = new ResourceDictionary { Source = new Uri("/belreren;component/Themes/" + theme.Name + ".xaml", UriKind.Relative) };
         }
     }
 }
