@@ -60,7 +60,7 @@ public static class ChannelService
     public static async Task<PlaylistRequest> LoadPortalAsync(string portalUrl, string mac, CancellationToken cancellationToken)
     {
         portal = new Uri(new Uri(portalUrl.SafeTrim()), "../portal.php").ToString();
-        var token = await GetPortalAddressAsync(mac, cancellationToken);
+        var token = await HandshakeAsync(mac, cancellationToken);
         var profile = await GetJsAsync<PortalData>("type=stb&action=get_profile&hd=1&sn=" + Settings.SerialNumber
             + "&stb_type=" + Settings.StbModel, mac, token, cancellationToken);
 
@@ -84,7 +84,7 @@ public static class ChannelService
     /// <param name="mac">MAC address</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Session token</returns>
-    public static async Task<string> GetPortalAddressAsync(string mac, CancellationToken cancellationToken)
+    public static async Task<string> HandshakeAsync(string mac, CancellationToken cancellationToken)
     {
         var handshake = await GetJsAsync<PortalData>("type=stb&action=handshake&token=", mac, null, cancellationToken);
 
@@ -94,7 +94,7 @@ public static class ChannelService
     /// <summary>
     /// All live channels
     /// </summary>
-    public static Task<PlaylistRequest> ql(string id, string mac, string token, CancellationToken cancellationToken)
+    public static Task<PlaylistRequest> LoadAllChannelsAsync(string genreId, string mac, string token, CancellationToken cancellationToken)
     {
         return LoadEntriesAsync("type=itv&action=get_all_channels", ArcKind.Live, 'L', mac, token, cancellationToken);
     }
@@ -102,28 +102,28 @@ public static class ChannelService
     /// <summary>
     /// Live channels of a genre
     /// </summary>
-    public static Task<PlaylistRequest> qo(string id, string mac, string token, CancellationToken cancellationToken)
+    public static Task<PlaylistRequest> LoadGenreChannelsAsync(string genreId, string mac, string token, CancellationToken cancellationToken)
     {
-        return LoadEntriesAsync("type=itv&action=get_ordered_list&genre=" + id, ArcKind.Live, 'L', mac, token,
+        return LoadEntriesAsync("type=itv&action=get_ordered_list&genre=" + genreId, ArcKind.Live, 'L', mac, token,
             cancellationToken);
     }
 
     /// <summary>
     /// VOD items of a category
     /// </summary>
-    public static Task<PlaylistRequest> LoadPortalPlaylistAsync(string id, string mac, string token,
+    public static Task<PlaylistRequest> LoadVodCategoryAsync(string categoryId, string mac, string token,
         CancellationToken cancellationToken)
     {
-        return LoadEntriesAsync("type=vod&action=get_ordered_list&category=" + id, ArcKind.Vod, 'V', mac, token,
+        return LoadEntriesAsync("type=vod&action=get_ordered_list&category=" + categoryId, ArcKind.Vod, 'V', mac, token,
             cancellationToken);
     }
 
     /// <summary>
     /// Series of a category
     /// </summary>
-    public static Task<PlaylistRequest> qn(string id, string mac, string token, CancellationToken cancellationToken)
+    public static Task<PlaylistRequest> LoadSeriesCategoryAsync(string categoryId, string mac, string token, CancellationToken cancellationToken)
     {
-        return LoadEntriesAsync("type=series&action=get_ordered_list&category=" + id, ArcKind.Series, 'S', mac, token,
+        return LoadEntriesAsync("type=series&action=get_ordered_list&category=" + categoryId, ArcKind.Series, 'S', mac, token,
             cancellationToken);
     }
 
@@ -142,7 +142,7 @@ public static class ChannelService
     {
         if (token.IsNullOrEmpty())
         {
-            token = await GetPortalAddressAsync(mac, cancellationToken);
+            token = await HandshakeAsync(mac, cancellationToken);
         }
 
         var link = await GetJsAsync<PortalData>((kind == ArcKind.Live ? "type=itv" : "type=vod")
@@ -166,12 +166,12 @@ public static class ChannelService
     /// <summary>
     /// User info of the playing stream (http://host:port/live/user/pass/id.ts or http://host:port/user/pass/id)
     /// </summary>
-    /// <param name="url">Stream url</param>
+    /// <param name="streamUrl">Stream url</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>User info, or null</returns>
-    public static async Task<MagUserInfo> dmw(string url, CancellationToken cancellationToken)
+    public static async Task<MagUserInfo> GetStreamUserInfoAsync(string streamUrl, CancellationToken cancellationToken)
     {
-        if (!Uri.TryCreate(url, UriKind.Absolute, out var uri))
+        if (!Uri.TryCreate(streamUrl, UriKind.Absolute, out var uri))
         {
             return null;
         }
@@ -193,12 +193,12 @@ public static class ChannelService
     /// <summary>
     /// Load every page of a list
     /// </summary>
-    private static async Task<PlaylistRequest> LoadEntriesAsync(string query, ArcKind kind, char separator, string mac,
+    private static async Task<PlaylistRequest> LoadEntriesAsync(string query, ArcKind kind, char kindCode, string mac,
         string token, CancellationToken cancellationToken)
     {
         if (token.IsNullOrEmpty())
         {
-            token = await GetPortalAddressAsync(mac, cancellationToken);
+            token = await HandshakeAsync(mac, cancellationToken);
         }
 
         var entries = new List<M3UEntry>();
@@ -230,7 +230,7 @@ public static class ChannelService
             }
         }
 
-        return new PlaylistRequest(null, entries, null, null, separator, token, null, null, null);
+        return new PlaylistRequest(null, entries, null, null, kindCode, token, null, null, null);
     }
 
     /// <summary>

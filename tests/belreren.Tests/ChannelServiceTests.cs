@@ -35,7 +35,7 @@ namespace belreren.Tests
                 Assert.Equal("2030-01-01", request.GetUserInfo().exp_date);
                 Assert.Equal(Mac, request.GetUserInfo().username);
 
-                var token = await ChannelService.GetPortalAddressAsync(Mac, CancellationToken.None);
+                var token = await ChannelService.HandshakeAsync(Mac, CancellationToken.None);
 
                 Assert.False(string.IsNullOrEmpty(token));
                 Assert.NotEqual(request.GetSuffix(), token);
@@ -50,7 +50,7 @@ namespace belreren.Tests
                 var request = await ChannelService.LoadPortalAsync(server.Address + "/c/", "00:1A:79:FF:FF:FF", CancellationToken.None);
 
                 Assert.Equal('0', request.GetSeparator());
-                Assert.Null(await ChannelService.GetPortalAddressAsync("00:1A:79:FF:FF:FF", CancellationToken.None));
+                Assert.Null(await ChannelService.HandshakeAsync("00:1A:79:FF:FF:FF", CancellationToken.None));
             }
         }
 
@@ -61,11 +61,11 @@ namespace belreren.Tests
             {
                 await ChannelService.LoadPortalAsync(server.Address + "/c/", Mac, CancellationToken.None);
 
-                var all = await ChannelService.ql("*", Mac, string.Empty, CancellationToken.None);
-                var news = await ChannelService.qo("1", Mac, string.Empty, CancellationToken.None);
-                var films = await ChannelService.LoadPortalPlaylistAsync("10", Mac, news.GetSuffix(), CancellationToken.None);
-                var series = await ChannelService.qn("20", Mac, news.GetSuffix(), CancellationToken.None);
-                var cancelled = await ChannelService.qo("1", Mac, news.GetSuffix(), new CancellationToken(true));
+                var all = await ChannelService.LoadAllChannelsAsync("*", Mac, string.Empty, CancellationToken.None);
+                var news = await ChannelService.LoadGenreChannelsAsync("1", Mac, string.Empty, CancellationToken.None);
+                var films = await ChannelService.LoadVodCategoryAsync("10", Mac, news.GetSuffix(), CancellationToken.None);
+                var series = await ChannelService.LoadSeriesCategoryAsync("20", Mac, news.GetSuffix(), CancellationToken.None);
+                var cancelled = await ChannelService.LoadGenreChannelsAsync("1", Mac, news.GetSuffix(), new CancellationToken(true));
 
                 Assert.Equal(4, all.GetFirstList().Count);
                 var channels = news.GetFirstList().Cast<M3UEntry>().ToList();

@@ -69,11 +69,11 @@ namespace App.Player
                     {
                         if (Host.Name == StringResolver.ResolveString(2108067232))
                         {
-                            Playlist = await ChannelService.ql(Host.Name, page.GetMacAddress(), StringExtensions.Empty, page.epgCancellation.Token);
+                            Playlist = await ChannelService.LoadAllChannelsAsync(Host.Name, page.GetMacAddress(), StringExtensions.Empty, page.epgCancellation.Token);
                         }
                         else
                         {
-                            Playlist = await ChannelService.qo(Host.Name, page.GetMacAddress(), StringExtensions.Empty, page.epgCancellation.Token);
+                            Playlist = await ChannelService.LoadGenreChannelsAsync(Host.Name, page.GetMacAddress(), StringExtensions.Empty, page.epgCancellation.Token);
                         }
 
                         if (Playlist.GetFirstList() != null && Playlist.GetFirstList().Count > 0)
@@ -133,11 +133,11 @@ namespace App.Player
                     }
                     else if (Name == StringResolver.ResolveString(2108067232))
                     {
-                        loader.Playlist = await ChannelService.ql(Name, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
+                        loader.Playlist = await ChannelService.LoadAllChannelsAsync(Name, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
                     }
                     else
                     {
-                        loader.Playlist = await ChannelService.qo(Name, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
+                        loader.Playlist = await ChannelService.LoadGenreChannelsAsync(Name, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
                     }
                 }
                 catch (Exception)
@@ -408,7 +408,7 @@ namespace App.Player
                 }
                 else
                 {
-                    handler.request = await ChannelService.LoadPortalPlaylistAsync(Url, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
+                    handler.request = await ChannelService.LoadVodCategoryAsync(Url, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
                 }
 
                 await UiDispatcher.InvokeForResult<Task>(new Func<Task>(handler.ReloadEntries), DispatcherPriority.Send);

@@ -179,7 +179,7 @@ namespace App.Player
                                         Owner.SetSeriesLoading(true);
                                         if (StringExtensions.Any(Owner.mediaPlayer.CurrentUrl))
                                         {
-                                            awaiter = ChannelService.dmw(Owner.mediaPlayer.CurrentUrl, default(CancellationToken)).GetAwaiter();
+                                            awaiter = ChannelService.GetStreamUserInfoAsync(Owner.mediaPlayer.CurrentUrl, default(CancellationToken)).GetAwaiter();
                                             if (!awaiter.IsCompleted)
                                             {
                                                 State = num = 0;
@@ -515,7 +515,7 @@ namespace App.Player
                 }
                 else
                 {
-                    completion.request = await ChannelService.qn(sourceUrl, owner.GetMacAddress(), owner.GetPortalAddress(), owner.epgCancellation.Token);
+                    completion.request = await ChannelService.LoadSeriesCategoryAsync(sourceUrl, owner.GetMacAddress(), owner.GetPortalAddress(), owner.epgCancellation.Token);
                 }
                 await UiDispatcher.PostWithPriority(completion.Refresh, DispatcherPriority.Send);
                 if (owner.epgCancellation != null && !owner.epgCancellation.IsCancellationRequested)

@@ -176,7 +176,7 @@ namespace App.Player
 						storyboard = owner.FindStoryboard("hideControlsAnim");
 						storyboardCopy = storyboard.Clone();
 						storyboardCopy?.Begin(owner.accountIcon);
-						awaiter = ChannelService.GetPortalAddressAsync(owner.GetMacAddress(), default(CancellationToken)).GetAwaiter();
+						awaiter = ChannelService.HandshakeAsync(owner.GetMacAddress(), default(CancellationToken)).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
 							state = num = 0;
@@ -336,7 +336,7 @@ namespace App.Player
 					}
 					else
 					{
-						request = await ChannelService.LoadPortalPlaylistAsync(stop.Url, stop.Owner.GetMacAddress(), StringExtensions.Empty, stop.Owner.epgCancellation.Token);
+						request = await ChannelService.LoadVodCategoryAsync(stop.Url, stop.Owner.GetMacAddress(), StringExtensions.Empty, stop.Owner.epgCancellation.Token);
 					}
 					if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
 					{
