@@ -56,7 +56,7 @@ public static class ChannelService
     /// <param name="portalUrl">Portal url</param>
     /// <param name="mac">MAC address</param>
     /// <param name="cancellationToken">Cancellation token</param>
-    /// <returns>Portal playlist, separator '0' when the MAC is refused</returns>
+    /// <returns>Portal playlist, kind code '0' when the MAC is refused</returns>
     public static async Task<PlaylistRequest> LoadPortalAsync(string portalUrl, string mac, CancellationToken cancellationToken)
     {
         portal = new Uri(new Uri(portalUrl.SafeTrim()), "../portal.php").ToString();

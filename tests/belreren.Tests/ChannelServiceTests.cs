@@ -27,8 +27,8 @@ namespace belreren.Tests
             {
                 var request = await ChannelService.LoadPortalAsync(server.Address + "/c/", Mac, CancellationToken.None);
 
-                Assert.Equal('M', request.GetSeparator());
-                Assert.False(string.IsNullOrEmpty(request.GetSuffix()));
+                Assert.Equal('M', request.GetKindCode());
+                Assert.False(string.IsNullOrEmpty(request.GetSessionToken()));
                 Assert.Equal(new[] { "*", "1", "2" }, request.GetFirstList().Cast<MagGenre>().Select(genre => genre.id));
                 Assert.Equal("Films", request.GetSecondList().Cast<MagCategory>().Single().title);
                 Assert.Equal("Drama", request.GetThirdList().Cast<MagCategory>().Single().title);
@@ -38,7 +38,7 @@ namespace belreren.Tests
                 var token = await ChannelService.HandshakeAsync(Mac, CancellationToken.None);
 
                 Assert.False(string.IsNullOrEmpty(token));
-                Assert.NotEqual(request.GetSuffix(), token);
+                Assert.NotEqual(request.GetSessionToken(), token);
             }
         }
 
@@ -49,7 +49,7 @@ namespace belreren.Tests
             {
                 var request = await ChannelService.LoadPortalAsync(server.Address + "/c/", "00:1A:79:FF:FF:FF", CancellationToken.None);
 
-                Assert.Equal('0', request.GetSeparator());
+                Assert.Equal('0', request.GetKindCode());
                 Assert.Null(await ChannelService.HandshakeAsync("00:1A:79:FF:FF:FF", CancellationToken.None));
             }
         }
@@ -63,9 +63,9 @@ namespace belreren.Tests
 
                 var all = await ChannelService.LoadAllChannelsAsync("*", Mac, string.Empty, CancellationToken.None);
                 var news = await ChannelService.LoadGenreChannelsAsync("1", Mac, string.Empty, CancellationToken.None);
-                var films = await ChannelService.LoadVodCategoryAsync("10", Mac, news.GetSuffix(), CancellationToken.None);
-                var series = await ChannelService.LoadSeriesCategoryAsync("20", Mac, news.GetSuffix(), CancellationToken.None);
-                var cancelled = await ChannelService.LoadGenreChannelsAsync("1", Mac, news.GetSuffix(), new CancellationToken(true));
+                var films = await ChannelService.LoadVodCategoryAsync("10", Mac, news.GetSessionToken(), CancellationToken.None);
+                var series = await ChannelService.LoadSeriesCategoryAsync("20", Mac, news.GetSessionToken(), CancellationToken.None);
+                var cancelled = await ChannelService.LoadGenreChannelsAsync("1", Mac, news.GetSessionToken(), new CancellationToken(true));
 
                 Assert.Equal(4, all.GetFirstList().Count);
                 var channels = news.GetFirstList().Cast<M3UEntry>().ToList();
@@ -76,14 +76,14 @@ namespace belreren.Tests
                 Assert.Equal(1, channels[0].UseHttpTmpLink);
                 Assert.Equal(server.Address + "/logos/news.png", channels[0].LogoUrl);
                 Assert.Equal(ArcKind.Live, channels[0].UrlType);
-                Assert.False(string.IsNullOrEmpty(news.GetSuffix()));
+                Assert.False(string.IsNullOrEmpty(news.GetSessionToken()));
                 var film = films.GetFirstList().Cast<M3UEntry>().Single();
                 Assert.Equal(("Night Train", "/media/2001.mpg", ArcKind.Vod, "A journey by night."), (film.Title, film.Url, film.UrlType, film.Description));
                 Assert.Equal(server.Address + "/logos/film.png", film.LogoUrl);
                 var show = series.GetFirstList().Cast<M3UEntry>().Single();
                 Assert.Equal(("Harbour Lights", ArcKind.Series), (show.Title, show.UrlType));
-                Assert.Equal(news.GetSuffix(), series.GetSuffix());
-                Assert.Equal('0', cancelled.GetSeparator());
+                Assert.Equal(news.GetSessionToken(), series.GetSessionToken());
+                Assert.Equal('0', cancelled.GetKindCode());
             }
         }
 
@@ -92,7 +92,7 @@ namespace belreren.Tests
         {
             using (var server = new StubServer())
             {
-                var token = (await ChannelService.LoadPortalAsync(server.Address + "/c/", Mac, CancellationToken.None)).GetSuffix();
+                var token = (await ChannelService.LoadPortalAsync(server.Address + "/c/", Mac, CancellationToken.None)).GetSessionToken();
 
                 var channel = await ChannelService.GetPlayEntryAsync(ArcKind.Live, Mac, "ffmpeg http://localhost/ch/1001_", "1001", token, CancellationToken.None);
                 var film = await ChannelService.GetPlayEntryAsync(ArcKind.Vod, Mac, "/media/2001.mpg", "2001", null, CancellationToken.None);

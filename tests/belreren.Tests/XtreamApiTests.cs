@@ -20,12 +20,12 @@ namespace belreren.Tests
             {
                 var request = await XtreamApi.LoadXtreamPlaylistAsync(Host, server.Port.ToString(), "demo", "secret", CancellationToken.None);
 
-                Assert.Equal('X', request.GetSeparator());
+                Assert.Equal('X', request.GetKindCode());
                 Assert.Equal(new[] { "News", "Sports" }, request.GetFirstList().Cast<XtreamCategory>().Select(category => category.category_name));
                 Assert.Equal(new[] { "Films", "Documentaries" }, request.GetSecondList().Cast<XtreamCategory>().Select(category => category.category_name));
                 Assert.Equal(3001, request.GetThirdList().Cast<XtreamSeries>().Single().series_id);
-                Assert.Equal(Host, request.GetIdentifier());
-                Assert.Equal(server.Port.ToString(), request.GetLabel());
+                Assert.Equal(Host, request.GetServerUrl());
+                Assert.Equal(server.Port.ToString(), request.GetServerPort());
                 Assert.Equal("Active", request.GetUserInfo().status);
                 Assert.Equal("1893456000", request.GetUserInfo().exp_date);
                 Assert.Equal("2", request.GetUserInfo().max_connections);
@@ -41,7 +41,7 @@ namespace belreren.Tests
             {
                 var request = await XtreamApi.LoadXtreamPlaylistAsync(Host, server.Port.ToString(), user, password, CancellationToken.None);
 
-                Assert.Equal('0', request.GetSeparator());
+                Assert.Equal('0', request.GetKindCode());
                 Assert.Null(request.GetFirstList());
             }
         }

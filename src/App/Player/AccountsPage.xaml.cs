@@ -188,7 +188,7 @@ namespace App.Player
 			}
 			loadingPage.IsArcsActive = false;
 			MainWindow2.RemoveLastPage();
-			if (request == null || request.GetSeparator() == '0' || (request.GetSeparator() == 'P' && (request.GetFirstList() == null || request.GetFirstList().Count == 0)))
+			if (request == null || request.GetKindCode() == '0' || (request.GetKindCode() == 'P' && (request.GetFirstList() == null || request.GetFirstList().Count == 0)))
 			{
 				await DetailPage.LoadEpgWithSourceAsync(null, "Unable to open " + account.Name, StringResolver.ResolveString(2108080015));
 			}

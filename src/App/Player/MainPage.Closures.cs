@@ -78,7 +78,7 @@ namespace App.Player
 
                         if (Playlist.GetFirstList() != null && Playlist.GetFirstList().Count > 0)
                         {
-                            page.SetPortalAddress(Playlist.GetSuffix());
+                            page.SetPortalAddress(Playlist.GetSessionToken());
                             page.channelColumn.Visibility = page.GetLogoShown() ? Visibility.Visible : Visibility.Collapsed;
                             page.sourceEntries.ReplaceAll((List<M3UEntry>)(object)Playlist.GetFirstList(), page.epgCancellation.Token);
                         }

@@ -340,7 +340,7 @@ namespace App.Player
 					}
 					if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
 					{
-						stop.Owner.SetPortalAddress(request.GetSuffix());
+						stop.Owner.SetPortalAddress(request.GetSessionToken());
 						stop.Owner.vodColumn.Visibility = ((!stop.Owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
 						stop.Owner.vodEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), stop.Owner.epgCancellation.Token);
 					}

@@ -191,13 +191,13 @@ namespace App.Player
                 SetMacAddress(d.Mac.SafeTrim());
                 SetUsername(d.Username.SafeTrim());
                 SetPassword(d.Password.SafeTrim());
-                SetPortalAddress(e.GetSuffix().SafeTrim());
+                SetPortalAddress(e.GetSessionToken().SafeTrim());
 
                 Uri dsb = new Uri(dsa);
                 SetServerHost(dsb.Host);
                 SetServerPort(dsb.Port.ToString());
                 SetUserInfo(e.GetUserInfo());
-                accountType = e.GetSeparator();
+                accountType = e.GetKindCode();
 
                 if (GetUserInfo() != null && libmpv.Extensions.StringExtensions.Any(GetUserInfo().exp_date))
                 {
@@ -207,7 +207,7 @@ namespace App.Player
                     }
                 }
 
-                if (e.GetSeparator() == 'P')
+                if (e.GetKindCode() == 'P')
                 {
                     sourceEntries = new BulkObservableCollection<M3UEntry>((List<M3UEntry>)e.GetFirstList());
                     SourceCollectionView = new ListCollectionView(sourceEntries);
@@ -220,7 +220,7 @@ namespace App.Player
                     accountButton.Visibility = Visibility.Hidden;
                     SetLogoShown(false);
                 }
-                else if (e.GetSeparator() == 'X')
+                else if (e.GetKindCode() == 'X')
                 {
                     if (e.GetFirstList() != null && e.GetFirstList().Count > 0)
                     {
