@@ -123,7 +123,7 @@ public static class StringResolver
         [2108067886] = "http://{0}:{1}/",
         // ImageExtensions
         [2108075563] = "pack://application:,,,/belreren;component/Images/blank.png",
-        // XtreamApi: {0} host, {1} port, {2} user, {3} password, {4} id
+        // XtreamApi streams: {0} scheme, {1} host, {2} port, [stream type,] user, password, stream id[.extension]; api: {0} host, {1} port, {2} user, {3} password, {4} id
         [2108071041] = "series",
         [2108071060] = "{0}://{1}:{2}/live/{3}/{4}/{5}.ts",
         [2108071092] = "{0}://{1}:{2}/{3}/{4}/{5}/{6}.{7}",

@@ -21,16 +21,16 @@ public sealed partial class XtreamApi
     /// Load the account, categories and series of an xtream server
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>Server playlist</returns>
     public static async Task<PlaylistRequest> LoadXtreamPlaylistAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         CancellationToken token)
     {
         if (host.IsNullOrEmpty())
@@ -40,29 +40,29 @@ public sealed partial class XtreamApi
 
         return await Task.Run(async () =>
         {
-            var portal = await GetAuthenticatedPlayerApiAsync(host, username, password, categoryId, token);
+            var playerApi = await GetAuthenticatedPlayerApiAsync(host, port, username, password, token);
 
-            if (portal?.server_info is null)
+            if (playerApi?.server_info is null)
             {
                 return new PlaylistRequest(null, null, null, null, '0', null, null, null, null);
             }
 
             var userInfo = new MagUserInfo
             {
-                status = portal.user_info.status,
-                active_cons = portal.user_info.active_cons,
-                max_connections = portal.user_info.max_connections,
-                exp_date = portal.user_info.exp_date,
-                username = portal.user_info.username,
-                password = portal.user_info.password
+                status = playerApi.user_info.status,
+                active_cons = playerApi.user_info.active_cons,
+                max_connections = playerApi.user_info.max_connections,
+                exp_date = playerApi.user_info.exp_date,
+                username = playerApi.user_info.username,
+                password = playerApi.user_info.password
             };
 
-            var vod = await GetVodCategoriesAsync(host, username, password, categoryId, token);
-            var live = await GetLiveCategoriesAsync(host, username, password, categoryId, token);
-            var series = await GetSeriesAsync(host, username, password, categoryId, token);
+            var vod = await GetVodCategoriesAsync(host, port, username, password, token);
+            var live = await GetLiveCategoriesAsync(host, port, username, password, token);
+            var series = await GetSeriesAsync(host, port, username, password, token);
 
             return new PlaylistRequest(null, live, vod, series, 'X', null,
-                portal.server_info.url, portal.server_info.port, userInfo);
+                playerApi.server_info.url, playerApi.server_info.port, userInfo);
         }, token).ConfigureAwait(false);
     }
 
@@ -70,18 +70,18 @@ public sealed partial class XtreamApi
     /// Load the live playlist
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
-    /// <param name="streamId">Selected category</param>
+    /// <param name="categoryId">Selected category</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>Live playlist</returns>
     public static async Task<PlaylistRequest> LoadLivePlaylistAsync(
         string host,
+        string port,
         string username,
         string password,
         string categoryId,
-        string streamId,
         CancellationToken token)
     {
         if (host.IsNullOrEmpty())
@@ -94,13 +94,13 @@ public sealed partial class XtreamApi
             List<M3UEntry> entries = null;
             List<XtreamChannels> channels;
 
-            if (streamId.Any())
+            if (categoryId.Any())
             {
-                channels = await GetLiveStreamsByCategoryAsync(host, username, password, categoryId, streamId, token);
+                channels = await GetLiveStreamsByCategoryAsync(host, port, username, password, categoryId, token);
             }
             else
             {
-                channels = await GetLiveStreamsAsync(host, username, password, categoryId, token);
+                channels = await GetLiveStreamsAsync(host, port, username, password, token);
             }
 
             if (channels != null && channels.Count > 0)
@@ -119,18 +119,18 @@ public sealed partial class XtreamApi
     /// Load the VOD playlist
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
-    /// <param name="streamId">Selected category</param>
+    /// <param name="categoryId">Selected category</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>VOD playlist</returns>
     public static async Task<PlaylistRequest> LoadVodPlaylistAsync(
         string host,
+        string port,
         string username,
         string password,
         string categoryId,
-        string streamId,
         CancellationToken token)
     {
         if (host.IsNullOrEmpty())
@@ -143,13 +143,13 @@ public sealed partial class XtreamApi
             List<M3UEntry> entries = null;
             List<XtreamChannels> channels;
 
-            if (streamId.Any())
+            if (categoryId.Any())
             {
-                channels = await GetVodStreamsByCategoryAsync(host, username, password, categoryId, streamId, token);
+                channels = await GetVodStreamsByCategoryAsync(host, port, username, password, categoryId, token);
             }
             else
             {
-                channels = await GetVodStreamsAsync(host, username, password, categoryId, token);
+                channels = await GetVodStreamsAsync(host, port, username, password, token);
             }
 
             if (channels != null && channels.Count > 0)
@@ -170,21 +170,21 @@ public sealed partial class XtreamApi
     /// Load the episodes of a series
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
-    /// <param name="streamId">Series id</param>
+    /// <param name="seriesId">Series id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>Series playlist</returns>
     public static async Task<PlaylistRequest> LoadSeriesPlaylistAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
-        string streamId,
+        string seriesId,
         CancellationToken token)
     {
-        if (host.IsNullOrEmpty() || streamId.IsNullOrEmpty())
+        if (host.IsNullOrEmpty() || seriesId.IsNullOrEmpty())
         {
             return new PlaylistRequest(null, null, null, null, '0', null, null, null, null); // 错误但返回非空对象
         }
@@ -192,7 +192,7 @@ public sealed partial class XtreamApi
         return await Task.Run(async () =>
         {
             List<M3UEntry> entries = null;
-            var seriesInfo = await GetSeriesInfoAsync(host, username, password, categoryId, streamId, token);
+            var seriesInfo = await GetSeriesInfoAsync(host, port, username, password, seriesId, token);
 
             if (seriesInfo?.episodes != null && seriesInfo.episodes.Count > 0)
             {
@@ -255,16 +255,16 @@ public sealed partial class XtreamApi
     /// Get the authenticated player api, falling back to the panel request
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>Player api</returns>
     public static async Task<XtreamPlayerApi> GetAuthenticatedPlayerApiAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         CancellationToken token)
     {
         if (host.IsNullOrEmpty())
@@ -274,11 +274,11 @@ public sealed partial class XtreamApi
 
         return await Task.Run(async () =>
         {
-            var playerApi = await AuthenticateAsync(host, username, password, categoryId, token);
+            var playerApi = await AuthenticateAsync(host, port, username, password, token);
 
             if (playerApi == null)
             {
-                playerApi = await AuthenticateFallbackAsync(host, username, password, categoryId, token);
+                playerApi = await AuthenticateFallbackAsync(host, port, username, password, token);
             }
 
             return playerApi;
@@ -289,17 +289,17 @@ public sealed partial class XtreamApi
     /// Get the EPG listings of a channel
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="streamId">Channel id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>EPG listings</returns>
     public static async Task<List<XtreamEpgListings>> GetEpgListingsAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         string streamId,
         CancellationToken token)
     {
@@ -309,72 +309,72 @@ public sealed partial class XtreamApi
         }
 
         return await Task.Run(async () =>
-            await GetEpgByStreamAsync(host, username, password, categoryId, streamId, token), token)
+            await GetEpgByStreamAsync(host, port, username, password, streamId, token), token)
             .ConfigureAwait(false);
     }
 
     /// <summary>
     /// Stream url
     /// </summary>
-    /// <param name="url">Server url</param>
+    /// <param name="host">Server url</param>
     /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="token">Token</param>
-    /// <param name="kind">Stream kind</param>
     /// <param name="streamId">Stream id</param>
-    /// <param name="action">Action</param>
+    /// <param name="kind">Stream kind</param>
     /// <param name="streamType">Stream type</param>
+    /// <param name="extension">File extension</param>
+    /// <param name="scheme">Scheme</param>
     /// <returns>stream url</returns>
     public static string BuildStreamUrl(
-        string url,
+        string host,
         string port,
         string username,
         string password,
-        string token,
-        ArcKind kind,
         string streamId,
-        string action,
-        string streamType)
+        ArcKind kind,
+        string streamType,
+        string extension,
+        string scheme)
     {
-        if (url.IsNullOrEmpty())
+        if (host.IsNullOrEmpty())
             return StringExtensions.Empty;
 
         if (kind == ArcKind.Live)
         {
-            if (action.IsNullOrEmpty())
+            if (extension.IsNullOrEmpty())
                 return string.Format(StringResolver.ResolveString(2108071060),
-                    streamType, url, port, username, password, token);
+                    scheme, host, port, username, password, streamId);
 
             return string.Format(StringResolver.ResolveString(2108071092),
-                streamType, url, port, streamId, username, password, token, action);
+                scheme, host, port, streamType, username, password, streamId, extension);
         }
 
-        if (action.IsNullOrEmpty())
+        if (extension.IsNullOrEmpty())
             return string.Format(StringResolver.ResolveString(2108071148),
-                streamType, url, port, streamId, username, password, token);
+                scheme, host, port, streamType, username, password, streamId);
 
         return string.Format(StringResolver.ResolveString(2108071092),
-            streamType, url, port, streamId, username, password, token, action);
+            scheme, host, port, streamType, username, password, streamId, extension);
     }
 
     /// <summary>
     /// Authenticate with the player api
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>Player api</returns>
     public static async Task<XtreamPlayerApi> AuthenticateAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         CancellationToken token)
     {
-        return await GetJsonAsync<XtreamPlayerApi>(host, username, password, categoryId, null,
+        return await GetJsonAsync<XtreamPlayerApi>(host, port, username, password, null,
             RequestKind.Authenticate, token);
     }
 
@@ -382,19 +382,19 @@ public sealed partial class XtreamApi
     /// Authenticate with the panel request
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>Player api</returns>
     public static async Task<XtreamPlayerApi> AuthenticateFallbackAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         CancellationToken token)
     {
-        return await GetJsonAsync<XtreamPlayerApi>(host, username, password, categoryId, null,
+        return await GetJsonAsync<XtreamPlayerApi>(host, port, username, password, null,
             RequestKind.Panel, token);
     }
 
@@ -402,19 +402,19 @@ public sealed partial class XtreamApi
     /// Get panel info
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>Panel info</returns>
     public static async Task<XtreamPanel> GetPanelInfoAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         CancellationToken token)
     {
-        return await GetJsonAsync<XtreamPanel>(host, username, password, categoryId, null,
+        return await GetJsonAsync<XtreamPanel>(host, port, username, password, null,
             RequestKind.Panel, token);
     }
 
@@ -426,19 +426,19 @@ public sealed partial class XtreamApi
     /// Get live categories
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>Live categories</returns>
     public static async Task<List<XtreamCategory>> GetLiveCategoriesAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         CancellationToken token)
     {
-        return await GetJsonAsync<List<XtreamCategory>>(host, username, password, categoryId, null,
+        return await GetJsonAsync<List<XtreamCategory>>(host, port, username, password, null,
             RequestKind.LiveCategories, token);
     }
 
@@ -446,19 +446,19 @@ public sealed partial class XtreamApi
     /// Get all live streams
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>All live streams</returns>
     public static async Task<List<XtreamChannels>> GetLiveStreamsAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         CancellationToken token)
     {
-        return await GetJsonAsync<List<XtreamChannels>>(host, username, password, categoryId, null,
+        return await GetJsonAsync<List<XtreamChannels>>(host, port, username, password, null,
             RequestKind.LiveStreams, token);
     }
 
@@ -466,21 +466,21 @@ public sealed partial class XtreamApi
     /// Get live streams of a category
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
-    /// <param name="streamId">Selected category</param>
+    /// <param name="categoryId">Selected category</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>Live streams</returns>
     public static async Task<List<XtreamChannels>> GetLiveStreamsByCategoryAsync(
         string host,
+        string port,
         string username,
         string password,
         string categoryId,
-        string streamId,
         CancellationToken token)
     {
-        return await GetJsonAsync<List<XtreamChannels>>(host, username, password, categoryId, streamId,
+        return await GetJsonAsync<List<XtreamChannels>>(host, port, username, password, categoryId,
             RequestKind.LiveStreamsByCategory, token);
     }
 
@@ -488,19 +488,19 @@ public sealed partial class XtreamApi
     /// Get series categories
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>Series categories</returns>
     public static async Task<List<XtreamCategory>> GetSeriesCategoriesAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         CancellationToken token)
     {
-        return await GetJsonAsync<List<XtreamCategory>>(host, username, password, categoryId, null,
+        return await GetJsonAsync<List<XtreamCategory>>(host, port, username, password, null,
             RequestKind.SeriesCategories, token);
     }
 
@@ -508,19 +508,19 @@ public sealed partial class XtreamApi
     /// Get all series
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>All series</returns>
     public static async Task<List<XtreamSeries>> GetSeriesAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         CancellationToken token)
     {
-        return await GetJsonAsync<List<XtreamSeries>>(host, username, password, categoryId, null,
+        return await GetJsonAsync<List<XtreamSeries>>(host, port, username, password, null,
             RequestKind.Series, token);
     }
 
@@ -528,21 +528,21 @@ public sealed partial class XtreamApi
     /// Get series category
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
-    /// <param name="streamId">Selected category</param>
+    /// <param name="categoryId">Selected category</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>Series category</returns>
     public static async Task<List<XtreamSeries>> GetSeriesByCategoryAsync(
         string host,
+        string port,
         string username,
         string password,
         string categoryId,
-        string streamId,
         CancellationToken token)
     {
-        return await GetJsonAsync<List<XtreamSeries>>(host, username, password, categoryId, streamId,
+        return await GetJsonAsync<List<XtreamSeries>>(host, port, username, password, categoryId,
             RequestKind.SeriesByCategory, token);
     }
 
@@ -550,21 +550,21 @@ public sealed partial class XtreamApi
     /// Get series info
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
-    /// <param name="streamId">Series id</param>
+    /// <param name="seriesId">Series id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>Series info</returns>
     public static async Task<XtreamSeriesInfo> GetSeriesInfoAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
-        string streamId,
+        string seriesId,
         CancellationToken token)
     {
-        return await GetJsonAsync<XtreamSeriesInfo>(host, username, password, categoryId, streamId,
+        return await GetJsonAsync<XtreamSeriesInfo>(host, port, username, password, seriesId,
             RequestKind.SeriesInfo, token);
     }
 
@@ -572,19 +572,19 @@ public sealed partial class XtreamApi
     /// Get all VOD
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>All VOD</returns>
     public static async Task<List<XtreamChannels>> GetVodStreamsAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         CancellationToken token)
     {
-        return await GetJsonAsync<List<XtreamChannels>>(host, username, password, categoryId, null,
+        return await GetJsonAsync<List<XtreamChannels>>(host, port, username, password, null,
             RequestKind.VodStreams, token);
     }
 
@@ -592,21 +592,21 @@ public sealed partial class XtreamApi
     /// Get VOD category
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
-    /// <param name="streamId">Selected category</param>
+    /// <param name="categoryId">Selected category</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>VOD category</returns>
     public static async Task<List<XtreamChannels>> GetVodStreamsByCategoryAsync(
         string host,
+        string port,
         string username,
         string password,
         string categoryId,
-        string streamId,
         CancellationToken token)
     {
-        return await GetJsonAsync<List<XtreamChannels>>(host, username, password, categoryId, streamId,
+        return await GetJsonAsync<List<XtreamChannels>>(host, port, username, password, categoryId,
             RequestKind.VodStreamsByCategory, token);
     }
 
@@ -614,19 +614,19 @@ public sealed partial class XtreamApi
     /// Get VOD categories
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>VOD categories</returns>
     public static async Task<List<XtreamCategory>> GetVodCategoriesAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         CancellationToken token)
     {
-        return await GetJsonAsync<List<XtreamCategory>>(host, username, password, categoryId, null,
+        return await GetJsonAsync<List<XtreamCategory>>(host, port, username, password, null,
             RequestKind.VodCategories, token);
     }
 
@@ -634,21 +634,21 @@ public sealed partial class XtreamApi
     /// Get the short epg
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="streamId">Channel id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>The short EPG</returns>
     public static async Task<List<XtreamEpgListings>> GetShortEpgAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         string streamId,
         CancellationToken token)
     {
-        return await GetJsonAsync<List<XtreamEpgListings>>(host, username, password, categoryId, streamId,
+        return await GetJsonAsync<List<XtreamEpgListings>>(host, port, username, password, streamId,
             RequestKind.ShortEpg, token);
     }
 
@@ -656,21 +656,21 @@ public sealed partial class XtreamApi
     /// Get play channel epg
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="streamId">Channel id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>The full EPG</returns>
     public static async Task<List<XtreamEpgListings>> GetEpgByStreamAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         string streamId,
         CancellationToken token)
     {
-        return await GetJsonAsync<List<XtreamEpgListings>>(host, username, password, categoryId, streamId,
+        return await GetJsonAsync<List<XtreamEpgListings>>(host, port, username, password, streamId,
             RequestKind.EpgByStream, token);
     }
 
@@ -678,19 +678,19 @@ public sealed partial class XtreamApi
     /// Get portal info
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
     /// <param name="token">Cancellation token</param>
     /// <returns>Portal info</returns>
     public static async Task<XtreamPlayerApi> GetPortalInfoAsync(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
         CancellationToken token)
     {
-        return await GetJsonAsync<XtreamPlayerApi>(host, username, password, categoryId, null,
+        return await GetJsonAsync<XtreamPlayerApi>(host, port, username, password, null,
             RequestKind.PortalInfo, token);
     }
 
@@ -702,24 +702,24 @@ public sealed partial class XtreamApi
     /// request player api
     /// </summary>
     /// <param name="host">Server url</param>
+    /// <param name="port">Server port</param>
     /// <param name="username">Username</param>
     /// <param name="password">Password</param>
-    /// <param name="categoryId">Category id</param>
-    /// <param name="streamId">Stream id</param>
+    /// <param name="id">Category, series or stream id</param>
     /// <param name="kind">Request kind</param>
     /// <param name="token">Cancellation token</param>
     /// <typeparam name="T">Result type</typeparam>
     /// <returns>Parsed json, or default when the response is empty</returns>
     private static async Task<T> GetJsonAsync<T>(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
-        string streamId,
+        string id,
         RequestKind kind,
         CancellationToken token)
     {
-        var request = new Uri(BuildRequestUrl(host, username, password, categoryId, streamId, kind));
+        var request = new Uri(BuildRequestUrl(host, port, username, password, id, kind));
 
         var json = await DownloadStringAsync(request, token);
 
@@ -728,54 +728,53 @@ public sealed partial class XtreamApi
 
     private static string BuildRequestUrl(
         string host,
+        string port,
         string username,
         string password,
-        string categoryId,
-        string streamId,
+        string id,
         RequestKind kind)
     {
-        // the callers pass host, port, user and password: user and password go into the query escaped
+        username = Uri.EscapeDataString(username ?? StringExtensions.Empty);
         password = Uri.EscapeDataString(password ?? StringExtensions.Empty);
-        categoryId = Uri.EscapeDataString(categoryId ?? StringExtensions.Empty);
 
         switch (kind)
         {
             case RequestKind.Authenticate:
-                return string.Format(StringResolver.ResolveString(2108071176), host, username, password, categoryId);
+                return string.Format(StringResolver.ResolveString(2108071176), host, port, username, password);
             case RequestKind.VodCategories:
-                return string.Format(StringResolver.ResolveString(2108071246), host, username, password, categoryId);
+                return string.Format(StringResolver.ResolveString(2108071246), host, port, username, password);
             case RequestKind.VodStreams:
-                return string.Format(StringResolver.ResolveString(2108071313), host, username, password, categoryId);
+                return string.Format(StringResolver.ResolveString(2108071313), host, port, username, password);
             case RequestKind.VodStreamsByCategory:
-                return string.Format(StringResolver.ResolveString(2108071423), host, username, password, categoryId,
-                    streamId);
+                return string.Format(StringResolver.ResolveString(2108071423), host, port, username, password,
+                    id);
             case RequestKind.Panel:
-                return string.Format(StringResolver.ResolveString(2108064341), host, username, password, categoryId);
+                return string.Format(StringResolver.ResolveString(2108064341), host, port, username, password);
             case RequestKind.LiveCategories:
-                return string.Format(StringResolver.ResolveString(2108064408), host, username, password, categoryId);
+                return string.Format(StringResolver.ResolveString(2108064408), host, port, username, password);
             case RequestKind.LiveStreams:
-                return string.Format(StringResolver.ResolveString(2108064480), host, username, password, categoryId);
+                return string.Format(StringResolver.ResolveString(2108064480), host, port, username, password);
             case RequestKind.LiveStreamsByCategory:
-                return string.Format(StringResolver.ResolveString(2108064591), host, username, password, categoryId,
-                    streamId);
+                return string.Format(StringResolver.ResolveString(2108064591), host, port, username, password,
+                    id);
             case RequestKind.SeriesCategories:
-                return string.Format(StringResolver.ResolveString(2108064682), host, username, password, categoryId);
+                return string.Format(StringResolver.ResolveString(2108064682), host, port, username, password);
             case RequestKind.Series:
-                return string.Format(StringResolver.ResolveString(2108063759), host, username, password, categoryId);
+                return string.Format(StringResolver.ResolveString(2108063759), host, port, username, password);
             case RequestKind.SeriesByCategory:
-                return string.Format(StringResolver.ResolveString(2108063839), host, username, password, categoryId,
-                    streamId);
+                return string.Format(StringResolver.ResolveString(2108063839), host, port, username, password,
+                    id);
             case RequestKind.SeriesInfo:
-                return string.Format(StringResolver.ResolveString(2108063935), host, username, password, categoryId,
-                    streamId);
+                return string.Format(StringResolver.ResolveString(2108063935), host, port, username, password,
+                    id);
             case RequestKind.EpgByStream:
-                return string.Format(StringResolver.ResolveString(2108064024), host, username, password, categoryId,
-                    streamId);
+                return string.Format(StringResolver.ResolveString(2108064024), host, port, username, password,
+                    id);
             case RequestKind.ShortEpg:
-                return string.Format(StringResolver.ResolveString(2108064123), host, username, password, categoryId,
-                    streamId);
+                return string.Format(StringResolver.ResolveString(2108064123), host, port, username, password,
+                    id);
             case RequestKind.PortalInfo:
-                return string.Format(StringResolver.ResolveString(2108064210), host, username, password, categoryId);
+                return string.Format(StringResolver.ResolveString(2108064210), host, port, username, password);
             default:
                 return StringExtensions.Empty;
         }

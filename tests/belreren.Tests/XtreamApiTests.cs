@@ -8,7 +8,6 @@ using Xunit;
 
 namespace belreren.Tests
 {
-    // The callers pass host, port, user and password (MainPage.GetServerHost/GetServerPort/GetUsername/GetPassword).
     public class XtreamApiTests
     {
         private const string Host = "127.0.0.1";
@@ -104,7 +103,7 @@ namespace belreren.Tests
         [Fact]
         public void StreamUrlsOfLiveAndVod()
         {
-            // as the player page passes them: the entry's Url (stream id), kind, StreamType, "ts" or the extension, "http"
+            // as the player page passes them: host, port, user, password, the entry's Url as streamId, kind, StreamType as streamType, "ts" or the extension, "http" as scheme
             Assert.Equal("http://127.0.0.1:8090/live/demo/secret/1001.ts",
                 XtreamApi.BuildStreamUrl(Host, "8090", "demo", "secret", "1001", ArcKind.Live, "live", "ts", "http"));
             Assert.Equal("http://127.0.0.1:8090/live/demo/secret/1001.ts",
