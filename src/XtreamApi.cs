@@ -719,9 +719,7 @@ public sealed partial class XtreamApi
         RequestKind kind,
         CancellationToken token)
     {
-        var request = new Uri(BuildRequestUrl(host, port, username, password, id, kind));
-
-        var json = await DownloadStringAsync(request, token);
+        var json = await DownloadStringAsync(new Uri(BuildRequestUrl(host, port, username, password, id, kind)), token);
 
         return json.Any() ? JsonParser.FromJson<T>(json) : default(T);
     }
@@ -788,20 +786,16 @@ public sealed partial class XtreamApi
     /// <returns>Json string</returns>
     private static async Task<string> DownloadStringAsync(Uri requestUri, CancellationToken cancellationToken)
     {
-        var content = await Task.Run(async () =>
+        return await Task.Run(async () =>
         {
             using (var client = new HttpClient())
             using (var response = await client.GetAsync(requestUri, cancellationToken))
             using (var stream = await response.Content.ReadAsStreamAsync())
             using (var reader = new StreamReader(stream))
             {
-                var ss = response.IsSuccessStatusCode ? reader.ReadToEnd() : StringExtensions.Empty;
-
-                return ss;
+                return response.IsSuccessStatusCode ? reader.ReadToEnd() : StringExtensions.Empty;
             }
         }, cancellationToken).ConfigureAwait(false);
-
-        return content;
     }
 
     #endregion
