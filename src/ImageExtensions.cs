@@ -26,7 +26,7 @@ internal static partial class ImageExtensions
     source.Url = url;
     if (!source.Url.IsHttp())
       return ImageExtensions.FallbackImage;
-    return await Task.Run<BitmapImage>(new Func<BitmapImage>(source.Download), token);
+    return await Task.Run(source.Download, token);
   }
 
   [Serializable]

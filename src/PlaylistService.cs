@@ -51,7 +51,7 @@ public sealed partial class PlaylistService
   {
     StreamSource source = new StreamSource();
     source.Stream = stream;
-    return await Task.Run<List<M3UEntry>>(new Func<List<M3UEntry>>(source.Parse), token).ConfigureAwait(false);
+    return await Task.Run(source.Parse, token).ConfigureAwait(false);
   }
 
   public static async Task<MagUserInfo> GetUserInfoAsync(string url, CancellationToken token)
@@ -77,8 +77,8 @@ public sealed partial class PlaylistService
   private static async Task<string> ReadTextAsync(string url, CancellationToken token)
   {
     TextSource source = new TextSource();
-    source.Text = url;
-    return await Task.Run<string>(new Func<string>(source.Download), token).ConfigureAwait(false);
+    source.Url = url;
+    return await Task.Run(source.Download, token).ConfigureAwait(false);
   }
 
   private static HttpWebRequest CreateRequest(string url)
@@ -138,13 +138,13 @@ public sealed partial class PlaylistService
 
   private sealed partial class TextSource
   {
-    public string Text;
+    public string Url;
 
     public string Download()
     {
       try
       {
-        using (HttpWebResponse response = PlaylistService.CreateRequest(this.Text).GetResponse() as HttpWebResponse)
+        using (HttpWebResponse response = PlaylistService.CreateRequest(this.Url).GetResponse() as HttpWebResponse)
         using (StreamReader reader = new StreamReader(response.GetResponseStream(), StringExtensions.UTF8))
         {
           return reader.ReadToEnd();
