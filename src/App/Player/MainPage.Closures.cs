@@ -420,7 +420,7 @@ namespace App.Player
 
                 if (Owner.GetLogoShown())
                 {
-                    await Owner.LoadSourceAsync(ArcKind.Epg, Owner.loadCancellation.Token);
+                    await Owner.LoadSourceAsync(ArcKind.Vod, Owner.loadCancellation.Token);
                 }
                 else if (Owner.loadCancellation != null)
                 {

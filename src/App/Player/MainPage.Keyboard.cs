@@ -525,7 +525,7 @@ namespace App.Player
                 }
                 if (owner.GetLogoShown())
                 {
-                    await owner.LoadSourceAsync((ArcKind)2, owner.loadCancellation.Token);
+                    await owner.LoadSourceAsync(ArcKind.Series, owner.loadCancellation.Token);
                 }
                 else if (owner.loadCancellation != null)
                 {

@@ -92,14 +92,14 @@ namespace App.Player
                 {
                     if (accountType == 'X' && !me.Url.IsHttp() && !System.IO.File.Exists(me.Url))
                     {
-                        lnk = XtreamApi.BuildStreamUrl(GetServerHost(), GetServerPort(), GetUsername(), GetPassword(), me.Url, me.UrlType, me.StreamType, me.UrlType == ArcKind.online ? StringResolver.ResolveString(2108093048) : me.Id, StringResolver.ResolveString(2108093043));
+                        lnk = XtreamApi.BuildStreamUrl(GetServerHost(), GetServerPort(), GetUsername(), GetPassword(), me.Url, me.UrlType, me.StreamType, me.UrlType == ArcKind.Live ? StringResolver.ResolveString(2108093048) : me.Id, StringResolver.ResolveString(2108093043));
                     }
                     else
                     {
                         lnk = me.Url.SafeTrim();
                     }
                 }
-                else if (me.UrlType == ArcKind.online)
+                else if (me.UrlType == ArcKind.Live)
                 {
                     if (GetPortalAddress() == null)
                         SetPortalAddress(string.Empty);
@@ -108,7 +108,7 @@ namespace App.Player
                         selectHttpStreamTmpVisible = me.Url.IndexOfAnyArray(new[] { StringResolver.ResolveString(2108093060), StringResolver.ResolveString(2108093076), StringResolver.ResolveString(2108093092) }, StringComparison.CurrentCulture) != -1;
                     if (selectHttpStreamTmpVisible)
                     {
-                        epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.online, GetMacAddress(), me.Url, me.Id, GetPortalAddress(), streamCancellation.Token);
+                        epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Live, GetMacAddress(), me.Url, me.Id, GetPortalAddress(), streamCancellation.Token);
                         if (epgEntry != null)
                         {
                             lnk = epgEntry.Link;
@@ -122,7 +122,7 @@ namespace App.Player
                                 streamCancellation = null;
                             }
                             streamCancellation = new CancellationTokenSource();
-                            epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.online, GetMacAddress(), me.Url, me.Id, null, streamCancellation.Token);
+                            epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Live, GetMacAddress(), me.Url, me.Id, null, streamCancellation.Token);
                             if (epgEntry != null)
                             {
                                 lnk = epgEntry.Link;
@@ -135,9 +135,9 @@ namespace App.Player
                     else
                         lnk = StripLeadingToken(me.Url);
                 }
-                else if (me.UrlType == ArcKind.file && !me.Url.IsHttp())
+                else if (me.UrlType == ArcKind.Vod && !me.Url.IsHttp())
                 {
-                    epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.file, GetMacAddress(), me.Url, me.Id, GetPortalAddress(), streamCancellation.Token);
+                    epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Vod, GetMacAddress(), me.Url, me.Id, GetPortalAddress(), streamCancellation.Token);
                     if (epgEntry != null)
                     {
                         lnk = epgEntry.Link;
@@ -145,7 +145,7 @@ namespace App.Player
                     }
                     else
                     {
-                        epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.file, GetMacAddress(), me.Url, me.Id, null, streamCancellation.Token);
+                        epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Vod, GetMacAddress(), me.Url, me.Id, null, streamCancellation.Token);
                         if (epgEntry != null)
                         {
                             lnk = epgEntry.Link;
@@ -210,7 +210,7 @@ namespace App.Player
                     titleBlock.Text = me.Title;
                     NotificationMessage = StringResolver.ResolveString(2108093200) + me.Title;
                     MediaLoadedVisibility = Visibility.Visible;
-                    if (me.UrlType == ArcKind.online)
+                    if (me.UrlType == ArcKind.Live)
                     {
                         if (epgEntry?.Epg != null && epgEntry.Epg.Count > 0)
                         {

@@ -8,10 +8,7 @@ namespace belreren.M3U.Models
     public enum ArcKind
     {
         Live = 0,
-        online = Live,
         Vod = 1,
-        file = Vod,
-        Epg = Vod,
         Series = 2
     }
 
