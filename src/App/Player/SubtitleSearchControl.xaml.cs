@@ -13,7 +13,7 @@ using System.Windows.Input;
 namespace App.Player
 {
     /// <summary>
-    /// Interaction logic for SubtitleDownloader.xaml
+    /// Interaction logic for SubtitleSearchControl.xaml
     /// </summary>
     public sealed partial class SubtitleSearchControl : UserControl, INotifyPropertyChanged
     {
@@ -94,7 +94,7 @@ namespace App.Player
         );
 
         private SubtitleLanguage mSelectedLanguage;
-        private string mSearchPharse = string.Empty;
+        private string mSearchPhrase = string.Empty;
         private ISubtitleSupplier mSupplier = new OpenSubtitles();
 
         public SubtitleSearchControl()
@@ -153,10 +153,10 @@ namespace App.Player
 
         public string SubSearchText
         {
-            get { return mSearchPharse; }
+            get { return mSearchPhrase; }
             set
             {
-                mSearchPharse = value;
+                mSearchPhrase = value;
                 OnPropertyChanged(StringResolver.ResolveString(2108074715));
             }
         }
@@ -176,22 +176,22 @@ namespace App.Player
             this.SubSearchText = StringExtensions.Empty;
         }
 
-        public async void SearchSubtitles(string pharse)
+        public async void SearchSubtitles(string phrase)
         {
-            if (pharse.Any())
+            if (phrase.Any())
             {
-                await Task.Run(() => RunSearch(pharse));
+                await Task.Run(() => RunSearch(phrase));
             }
         }
 
-        private async void RunSearch(string pharse)
+        private async void RunSearch(string phrase)
         {
             try
             {
                 this.StatusText = StringResolver.ResolveString(2108072918);
                 global::UiDispatcher.InvokeBlocking(ClearSubtitles);
 
-                List<SubtitleEntry> subs = await SearchEntries(pharse);
+                List<SubtitleEntry> subs = await SearchEntries(phrase);
 
                 if (subs == null)
                 {
@@ -203,7 +203,7 @@ namespace App.Player
                 }
                 else
                 {
-                    await subs.ForEachAsync(DownloadSubtitle);
+                    await subs.ForEachAsync(AddSubtitleEntry);
                     this.StatusText = this.SubtitleList.Count > 0 ? string.Empty : StringResolver.ResolveString(2108071953);
                 }
             }
@@ -245,9 +245,9 @@ namespace App.Player
                 comboBox.IsDropDownOpen = true;
         }
 
-        private void RaiseDownloadFinished(string subName)
+        private void RaiseDownloadFinished(string subtitlePath)
         {
-            this.RaiseEvent(new StringRoutedEventArgs(DownloadFinishedEvent, subName));
+            this.RaiseEvent(new StringRoutedEventArgs(DownloadFinishedEvent, subtitlePath));
         }
 
         private void OnOverlayMouseLeftButtonUp(object sender, System.Windows.RoutedEventArgs e)
@@ -276,7 +276,7 @@ namespace App.Player
             SubtitleList.Clear();
         }
 
-        private async Task DownloadSubtitle(SubtitleEntry entry)
+        private async Task AddSubtitleEntry(SubtitleEntry entry)
         {
             global::UiDispatcher.InvokeBlocking(() => SubtitleList.Add(entry));
             await Task.Run(() => { });
@@ -284,9 +284,9 @@ namespace App.Player
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        protected void OnPropertyChanged(string str)
+        protected void OnPropertyChanged(string propertyName)
         {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(str));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }
