@@ -19,7 +19,7 @@ namespace belreren.Stubs
         // session token -> MAC, issued by the portal handshake
         private readonly ConcurrentDictionary<string, string> tokens = new ConcurrentDictionary<string, string>();
 
-        private readonly string data;
+        private readonly string dataFolder;
 
         /// <summary>Starts listening on 127.0.0.1 (port 0 = a free port), answering from dataFolder (default: data/ beside the program).</summary>
         public StubServer(int port = 0, string dataFolder = null)
@@ -32,7 +32,7 @@ namespace belreren.Stubs
                 probe.Stop();
             }
             Port = port;
-            data = Path.GetFullPath(dataFolder ?? Path.Combine(AppContext.BaseDirectory, "data"));
+            this.dataFolder = Path.GetFullPath(dataFolder ?? Path.Combine(AppContext.BaseDirectory, "data"));
             listener.Prefixes.Add(Address + "/");
             listener.Start();
             Task.Run(ListenAsync);
@@ -46,7 +46,7 @@ namespace belreren.Stubs
         {
             using (var server = new StubServer(args.Length > 0 ? int.Parse(args[0]) : 8090, args.Length > 1 ? args[1] : null))
             {
-                Console.WriteLine("Stub server on " + server.Address + " answering from " + server.data + " (Ctrl+C stops)");
+                Console.WriteLine("Stub server on " + server.Address + " answering from " + server.dataFolder + " (Ctrl+C stops)");
                 Thread.Sleep(Timeout.Infinite);
             }
         }
@@ -96,7 +96,7 @@ namespace belreren.Stubs
 
         // data file, with {host} replaced by the host:port the request was sent to
         private string Text(string name, HttpListenerRequest request) =>
-            File.ReadAllText(Path.Combine(data, name)).Replace("{host}", request.Url.Authority);
+            File.ReadAllText(Path.Combine(dataFolder, name)).Replace("{host}", request.Url.Authority);
 
         private static (int, byte[]) Json(JsonNode node) => (200, Encoding.UTF8.GetBytes(node?.ToJsonString() ?? ""));
 
@@ -212,7 +212,7 @@ namespace belreren.Stubs
         {
             var phrase = (request.QueryString["query"] ?? "").Trim().Replace(' ', '.'); // release names separate words with dots
             var results = new JsonArray();
-            foreach (var file in Directory.GetFiles(Path.Combine(data, "subtitles"), "*.srt").OrderBy(file => file))
+            foreach (var file in Directory.GetFiles(Path.Combine(dataFolder, "subtitles"), "*.srt").OrderBy(file => file))
             {
                 var name = Path.GetFileName(file);
                 var stem = Path.GetFileNameWithoutExtension(name);
@@ -235,8 +235,8 @@ namespace belreren.Stubs
         private (int, byte[]) StaticFile(HttpListenerRequest request)
         {
             var name = Uri.UnescapeDataString(request.Url.AbsolutePath).TrimStart('/');
-            var path = Path.GetFullPath(Path.Combine(data, name));
-            if (!path.StartsWith(data + Path.DirectorySeparatorChar) || !File.Exists(path))
+            var path = Path.GetFullPath(Path.Combine(dataFolder, name));
+            if (!path.StartsWith(dataFolder + Path.DirectorySeparatorChar) || !File.Exists(path))
             {
                 return (404, Array.Empty<byte>());
             }
