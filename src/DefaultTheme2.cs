@@ -1,7 +1,7 @@
 using belreren.Themes;
 
 /// <summary>
-/// Defines the DefaultTheme2 theme.
+/// Defines the Dark theme.
 /// 
 /// </summary>
 public sealed class DefaultTheme2 : Theme {

@@ -1,7 +1,7 @@
 using belreren.Themes;
 
 /// <summary>
-/// Defines the DefaultTheme3 theme.
+/// Defines the Blue theme.
 /// 
 /// </summary>
 public sealed class DefaultTheme3 : Theme {

@@ -12,6 +12,6 @@ namespace belreren.Themes
         /// <summary>
         /// Returns the built-in theme with the given name, or null when there is none.
         /// </summary>
-        public static Theme FromName(string name) => new[] { ThemeProvider.GetFirstTheme(), ThemeProvider.GetSecondTheme(), ThemeProvider.GetThirdTheme(), ThemeProvider.GetFourthTheme() }.FirstOrDefault(theme => theme.Name == name);
+        public static Theme FromName(string name) => new[] { ThemeProvider.GetDarkTheme(), ThemeProvider.GetBlackTheme(), ThemeProvider.GetBlueTheme(), ThemeProvider.GetGrayTheme() }.FirstOrDefault(theme => theme.Name == name);
     }
 }

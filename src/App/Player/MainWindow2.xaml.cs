@@ -383,19 +383,19 @@ namespace App.Player
             {
                 case 'D':
                     themeName = StringResolver.ResolveString(2108065456);
-                    selectedTheme = ThemeProvider.GetSecondTheme();
+                    selectedTheme = ThemeProvider.GetBlackTheme();
                     break;
                 case 'O':
                     themeName = StringResolver.ResolveString(2108065479);
-                    selectedTheme = ThemeProvider.GetThirdTheme();
+                    selectedTheme = ThemeProvider.GetBlueTheme();
                     break;
                 case 'L':
                     themeName = StringResolver.ResolveString(2108065499);
-                    selectedTheme = ThemeProvider.GetFourthTheme();
+                    selectedTheme = ThemeProvider.GetGrayTheme();
                     break;
                 default:
                     themeName = StringResolver.ResolveString(2108077277);
-                    selectedTheme = ThemeProvider.GetFirstTheme();
+                    selectedTheme = ThemeProvider.GetDarkTheme();
                     break;
             }
 
