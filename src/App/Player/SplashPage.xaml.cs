@@ -14,8 +14,8 @@ namespace App.Player {
             MainWindow2.RemoveLastPage();
             MainWindow2.ShowElement(new AccountsPage(true));
         }
-        private async void OnStartMouseUp(object sender, MouseButtonEventArgs e) {
-            Storyboard storyboard = FindResource("ViLi17766p") as Storyboard;
+        private async void OnRetryMouseUp(object sender, MouseButtonEventArgs e) {
+            Storyboard storyboard = FindResource("RetryIconFadeIn") as Storyboard;
             Storyboard animation = storyboard?.Clone();
             animation?.Begin(IconPath);
             LoadingPage loading = new LoadingPage{ArcsHost = {Visibility = Visibility.Collapsed}};
