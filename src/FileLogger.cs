@@ -5,11 +5,11 @@ using System.IO;
 
 public sealed class FileLogger
 {
-	private readonly string logFile;
+	private readonly string pathPrefix;
 
-	public FileLogger(string file)
+	public FileLogger(string pathPrefix)
 	{
-		logFile = file;
+		this.pathPrefix = pathPrefix;
 	}
 
 	public void WriteLog(string message)
@@ -22,33 +22,33 @@ public sealed class FileLogger
 			bool exists = false;
 
 			DateTime time = DateTime.Now;
-			string filename = logFile + StringResolver.ResolveString(2108075462) + time.ToString(StringResolver.ResolveString(2108075483)) + StringResolver.ResolveString(2108075498);
+			string filename = pathPrefix + StringResolver.ResolveString(2108075462) + time.ToString(StringResolver.ResolveString(2108075483)) + StringResolver.ResolveString(2108075498);
 
-			FileStream fs;
+			FileStream stream;
 
 			if (!File.Exists(filename))
 			{
-				fs = new FileStream(filename, FileMode.Create);
+				stream = new FileStream(filename, FileMode.Create);
 			}
 			else
 			{
 				exists = true;
-				fs = new FileStream(filename, FileMode.Append);
+				stream = new FileStream(filename, FileMode.Append);
 			}
 
-			using (StreamWriter w = new StreamWriter(fs))
+			using (StreamWriter writer = new StreamWriter(stream))
 			{
 				if (!exists)
 				{
 					//New - add header
-					w.Write(StringResolver.ResolveString(2108075519));
-					w.WriteLine(time.ToString(StringResolver.ResolveString(2108068362)));
-					w.WriteLine(StringResolver.ResolveString(2108068373));
+					writer.Write(StringResolver.ResolveString(2108075519));
+					writer.WriteLine(time.ToString(StringResolver.ResolveString(2108068362)));
+					writer.WriteLine(StringResolver.ResolveString(2108068373));
 				}
 
-				w.WriteLine(StringResolver.ResolveString(2108068429), time.ToString(StringResolver.ResolveString(2108068419)));
-				w.WriteLine(message);
-				w.WriteLine(StringResolver.ResolveString(2108068432));
+				writer.WriteLine(StringResolver.ResolveString(2108068429), time.ToString(StringResolver.ResolveString(2108068419)));
+				writer.WriteLine(message);
+				writer.WriteLine(StringResolver.ResolveString(2108068432));
 			}
 		}
 		catch
