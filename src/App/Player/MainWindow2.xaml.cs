@@ -492,7 +492,7 @@ namespace App.Player
             }).ConfigureAwait(false);
         }
 
-        void OnOverlayCloseAreaMouseUp(object sender, MouseButtonEventArgs e)
+        void OnMenuButtonMouseUp(object sender, MouseButtonEventArgs e)
         {
             this.overlayPanel.Visibility = Visibility.Visible;
             this.PlayStoryboard(StringResolver.ResolveString(2108065566), this.sidePanel as FrameworkElement);
@@ -541,13 +541,13 @@ namespace App.Player
             Process.Start(new ProcessStartInfo(StringResolver.ResolveString(2108064774)) { UseShellExecute = true });
         }
 
-        void OnAccountsButtonMouseUp(object sender, MouseButtonEventArgs e)
+        void OnAboutButtonMouseUp(object sender, MouseButtonEventArgs e)
         {
             ShowElement(new InfoPage(this.GetVersionText()));
             this.CloseSidePanel();
             this.libraryIndicator.Opacity = 0.0;
             this.settingsIndicator.Opacity = 0.0;
-            this.accountsIndicator.Opacity = 1.0;
+            this.aboutIndicator.Opacity = 1.0;
         }
 
         void OnSettingsButtonMouseUp(object sender, MouseButtonEventArgs e)
@@ -555,7 +555,7 @@ namespace App.Player
             ShowElement(new SettingsPage());
             this.CloseSidePanel();
             this.libraryIndicator.Opacity = 0.0;
-            this.accountsIndicator.Opacity = 0.0;
+            this.aboutIndicator.Opacity = 0.0;
             this.settingsIndicator.Opacity = 1.0;
         }
 
@@ -564,7 +564,7 @@ namespace App.Player
             ShowElement(new AccountsPage(false));
             this.CloseSidePanel();
             this.libraryIndicator.Opacity = 1.0;
-            this.accountsIndicator.Opacity = 0.0;
+            this.aboutIndicator.Opacity = 0.0;
             this.settingsIndicator.Opacity = 0.0;
         }
 
@@ -573,7 +573,7 @@ namespace App.Player
             this.OpenLibraryPage();
         }
 
-        void OnHomeButtonMouseUp(object sender, MouseButtonEventArgs e)
+        void OnPlayerButtonMouseUp(object sender, MouseButtonEventArgs e)
         {
             if (this.libraryIndicator.Opacity < 1.0)
             {
@@ -581,7 +581,7 @@ namespace App.Player
             }
             this.CloseSidePanel();
             this.libraryIndicator.Opacity = 1.0;
-            this.accountsIndicator.Opacity = 0.0;
+            this.aboutIndicator.Opacity = 0.0;
             this.settingsIndicator.Opacity = 0.0;
             GC.Collect(GC.MaxGeneration, GCCollectionMode.Forced);
             ShowPage(new MainPage(null, null));
@@ -674,11 +674,11 @@ namespace App.Player
                     this.libraryIndicator = (System.Windows.Controls.Grid)target;
                     return;
                 case 10:
-                    this.homeButton = (System.Windows.Controls.Grid)target;
-                    this.homeButton.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(this.OnHomeButtonMouseUp);
+                    this.playerButton = (System.Windows.Controls.Grid)target;
+                    this.playerButton.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(this.OnPlayerButtonMouseUp);
                     return;
                 case 11:
-                    this.homeIndicator = (System.Windows.Controls.Grid)target;
+                    this.playerIndicator = (System.Windows.Controls.Grid)target;
                     return;
                 case 12:
                     this.settingsButton = (System.Windows.Controls.Grid)target;
@@ -688,11 +688,11 @@ namespace App.Player
                     this.settingsIndicator = (System.Windows.Controls.Grid)target;
                     return;
                 case 14:
-                    this.accountsButton = (System.Windows.Controls.Grid)target;
-                    this.accountsButton.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(this.OnAccountsButtonMouseUp);
+                    this.aboutButton = (System.Windows.Controls.Grid)target;
+                    this.aboutButton.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(this.OnAboutButtonMouseUp);
                     return;
                 case 15:
-                    this.accountsIndicator = (System.Windows.Controls.Grid)target;
+                    this.aboutIndicator = (System.Windows.Controls.Grid)target;
                     return;
                 case 16:
                     this.overlayPanel = (System.Windows.Controls.Grid)target;
@@ -702,8 +702,8 @@ namespace App.Player
                     this.overlayBackground = (System.Windows.Controls.Grid)target;
                     return;
                 case 18:
-                    this.overlayCloseArea = (System.Windows.Controls.Grid)target;
-                    this.overlayCloseArea.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(this.OnOverlayCloseAreaMouseUp);
+                    this.menuButton = (System.Windows.Controls.Grid)target;
+                    this.menuButton.MouseLeftButtonUp += new System.Windows.Input.MouseButtonEventHandler(this.OnMenuButtonMouseUp);
                     return;
                 case 19:
                     this.countLabel = (System.Windows.Controls.TextBlock)target;
@@ -753,15 +753,15 @@ namespace App.Player
         internal System.Windows.Controls.Grid sideLinkArea;
         internal System.Windows.Controls.Grid libraryButton;
         internal System.Windows.Controls.Grid libraryIndicator;
-        internal System.Windows.Controls.Grid homeButton;
-        internal System.Windows.Controls.Grid homeIndicator;
+        internal System.Windows.Controls.Grid playerButton;
+        internal System.Windows.Controls.Grid playerIndicator;
         internal System.Windows.Controls.Grid settingsButton;
         internal System.Windows.Controls.Grid settingsIndicator;
-        internal System.Windows.Controls.Grid accountsButton;
-        internal System.Windows.Controls.Grid accountsIndicator;
+        internal System.Windows.Controls.Grid aboutButton;
+        internal System.Windows.Controls.Grid aboutIndicator;
         internal System.Windows.Controls.Grid overlayPanel;
         internal System.Windows.Controls.Grid overlayBackground;
-        internal System.Windows.Controls.Grid overlayCloseArea;
+        internal System.Windows.Controls.Grid menuButton;
         internal System.Windows.Controls.TextBlock countLabel;
         internal System.Windows.Controls.Grid searchPanel;
         internal System.Windows.Controls.Grid searchToggleArea;
