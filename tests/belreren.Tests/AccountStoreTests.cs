@@ -40,7 +40,7 @@ namespace belreren.Tests
         [Fact]
         public async Task AccountsSavedAtOnceAreAllReadBackFromInfoTxt()
         {
-            // MainWindow2.SyncAccountsAsync saves each account in its own task
+            // MainWindow2.SaveAccountsAsync saves each account in its own task
             await Task.WhenAll(new[] { Mag, Xtream, M3u }.Select(account => Task.Run(() => AccountStore.SaveAccount(account))));
 
             Assert.True(File.Exists(Path.Combine(folder, "info.txt")));

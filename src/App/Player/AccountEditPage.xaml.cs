@@ -194,7 +194,7 @@ namespace App.Player
         private async Task ShowWarningMessage(string msg)
         {
             await DetailPage.LoadEpgWithSourceAsync(null, msg, "Warning");
-            MainWindow2.StartSpinnerStatic();
+            MainWindow2.BlurBackground();
         }
     }
 }

@@ -135,7 +135,7 @@ namespace App.Player
 				base.Dispatcher?.Invoke<Task>(async () =>
 				{
 					await DetailPage.LoadEpgWithSourceAsync(null, errorMessage, StringResolver.ResolveString(2108080015));
-					MainWindow2.StartSpinnerStatic();
+					MainWindow2.BlurBackground();
 				}, DispatcherPriority.Send);
 			}
 			else

@@ -178,7 +178,7 @@ namespace App.Player
 			{
 				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Mac == tx.GetPath() && x.Name == tx.Name && x.Address == tx.GetUser()))
 				{
-					await MainWindow2.SyncAccountsAsync(new List<Account>
+					await MainWindow2.SaveAccountsAsync(new List<Account>
 					{
 						new Account
 						{
@@ -206,7 +206,7 @@ namespace App.Player
 			{
 				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Mac == (tx.GetPath() ?? StringExtensions.Empty) && x.Name == tx.Name && x.Address == tx.GetUser() && x.Username == tx.GetToken() && x.Password == tx.Password))
 				{
-					await MainWindow2.SyncAccountsAsync(new List<Account>
+					await MainWindow2.SaveAccountsAsync(new List<Account>
 					{
 						new Account
 						{
@@ -234,7 +234,7 @@ namespace App.Player
 			{
 				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Name == tx.Name && x.Address == tx.GetUser()))
 				{
-					await MainWindow2.SyncAccountsAsync(new List<Account>
+					await MainWindow2.SaveAccountsAsync(new List<Account>
 					{
 						new Account
 						{

@@ -35,7 +35,7 @@ namespace App.Player
 			{
 				toolbar.ApplySortState();
 			});
-			MainWindow2.ShowSearchItem(item);
+			MainWindow2.ShowTitleBar(item);
 			if (_isStartup)
 			{
 				FadeIn(this);

@@ -16,7 +16,7 @@ namespace App.Player
         {
             var item = new TextBindingState();
             item.SetText(belreren.Properties.Resources.SELECT_SAVE_LOCATION_TO_SAVE_SCAN_RESULT);
-            MainWindow2.ShowSearchItem(item);
+            MainWindow2.ShowTitleBar(item);
         }
         private void TextBoxMouse(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {

@@ -500,7 +500,7 @@ namespace App.Player
             NotificationMessage = !ToggleFullscreenState
                 ? StringResolver.ResolveString(2108094414)
                 : StringResolver.ResolveString(2108094368);
-            cursorState = (int) MainWindow2.SetPipMode(MainWindow2.ConfigKey.Toggled);
+            cursorState = (int) MainWindow2.ToggleWindowMode(MainWindow2.ConfigKey.FullScreen);
 
             ToggleFullscreenState = cursorState == 1;
 
@@ -515,7 +515,7 @@ namespace App.Player
 
         private void ToggleFullscreenOverlay(object sender, RoutedEventArgs e)
         {
-            cursorState = (int) MainWindow2.SetPipMode(MainWindow2.ConfigKey.NotToggled);
+            cursorState = (int) MainWindow2.ToggleWindowMode(MainWindow2.ConfigKey.PictureInPicture);
             bottomBarGrid.Visibility =
                 cursorState != 0
                     ? Visibility.Collapsed
@@ -851,7 +851,7 @@ namespace App.Player
                 channelGrid.DragEnter -= OnFileDragEnter;
                 channelGrid.PreviewDragOver -= OnFileDragOver;
                 channelGrid.DragLeave -= OnFileDragLeave;
-                MainWindow2.ClearWindowFlag();
+                MainWindow2.AllowSleep();
                 UiDispatcher.InvokeOnUi(DelegateCache.Instance.AfterRelease);
             }
             catch

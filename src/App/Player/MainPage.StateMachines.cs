@@ -503,7 +503,7 @@ namespace App.Player
 								configPath = null;
 								scriptsPath = null;
 							}
-							MainWindow2.SetWindowFlag();
+							MainWindow2.PreventSleep();
 							MainWindow2.HideLoadingOverlay();
 							owner.pageRoot.Focus();
 							playlistWidth = MainWindow2.Settings.Instance.PlaylistWidth;

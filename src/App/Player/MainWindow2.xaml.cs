@@ -66,7 +66,7 @@ namespace App.Player
 
         static async Task CheckAndNotifyAsync()
         {
-            bool online = await RunStartupChecksAsync();
+            bool online = await IsInternetReachableAsync();
             if (!online)
             {
                 UiDispatcher.InvokeBlocking(delegate ()
@@ -89,7 +89,7 @@ namespace App.Player
             MainWindow2.ShowElement(new AccountsPage(true));
         }
 
-        public static MainWindow2.ConfigKey SetPipMode(MainWindow2.ConfigKey mode)
+        public static MainWindow2.ConfigKey ToggleWindowMode(MainWindow2.ConfigKey mode)
         {
             MainWindow2 window = System.Windows.Application.Current?.MainWindow as MainWindow2;
             window?.ApplyWindowMode(mode);
@@ -185,9 +185,9 @@ namespace App.Player
             (System.Windows.Application.Current.MainWindow as MainWindow2)?.PushPage(page);
         }
 
-        public static void StartSpinnerStatic()
+        public static void BlurBackground()
         {
-            (System.Windows.Application.Current.MainWindow as MainWindow2)?.StartSpinner();
+            (System.Windows.Application.Current.MainWindow as MainWindow2)?.BeginBackgroundBlur();
         }
 
         public static void RemoveLastPage()
@@ -203,7 +203,7 @@ namespace App.Player
         public static void ShowElement(FrameworkElement element)
         {
             (System.Windows.Application.Current.MainWindow as MainWindow2)?.ReplaceContent(element);
-            MainWindow2.ShowSearchItem(new TextBindingState());
+            MainWindow2.ShowTitleBar(new TextBindingState());
         }
 
         public static void ShowLoadingOverlay()
@@ -222,9 +222,9 @@ namespace App.Player
             }
         }
 
-        public static void ShowSearchItem(TextBindingState item)
+        public static void ShowTitleBar(TextBindingState item)
         {
-            (System.Windows.Application.Current.MainWindow as MainWindow2)?.ApplySearchItem(item);
+            (System.Windows.Application.Current.MainWindow as MainWindow2)?.ApplyTitleBar(item);
         }
 
         public static void SetCount(int count)
@@ -246,7 +246,7 @@ namespace App.Player
             }
         }
 
-        void ApplySearchItem(TextBindingState item)
+        void ApplyTitleBar(TextBindingState item)
         {
             this.PlayStoryboard(StringResolver.ResolveString(2108065618), this.searchPanel);
             Storyboard storyboard3 = (Storyboard)this.FindResource(StringResolver.ResolveString(2108065432));
@@ -334,7 +334,7 @@ namespace App.Player
             storyboard2?.Begin(frame1);
         }
 
-        void StartSpinner()
+        void BeginBackgroundBlur()
         {
             Storyboard storyboard = (Storyboard)this.FindResource(StringResolver.ResolveString(2108065746));
             storyboard?.Begin();
@@ -430,7 +430,7 @@ namespace App.Player
             this.InvalidateVisual();
         }
 
-        public static async Task<bool> RunStartupChecksAsync()
+        public static async Task<bool> IsInternetReachableAsync()
         {
             bool ret = await Task.Run(() =>
             {
@@ -453,16 +453,16 @@ namespace App.Player
             return ret;
         }
 
-        public static async Task SyncAccountsAsync(IList<Account> accounts)
+        public static async Task SaveAccountsAsync(IList<Account> accounts)
         {
             MainWindow2 window = System.Windows.Application.Current.MainWindow as MainWindow2;
             if (window != null)
             {
-                await MainWindow2.LoadAccountPagesAsync(accounts);
+                await MainWindow2.SaveAccountsWithProgressAsync(accounts);
             }
         }
 
-        static async Task LoadAccountPagesAsync(ICollection<Account> accounts)
+        static async Task SaveAccountsWithProgressAsync(ICollection<Account> accounts)
         {
             AccountsLoadingPage loadingPage = new AccountsLoadingPage(accounts.Count);
             int processed = 0;
@@ -594,12 +594,12 @@ namespace App.Player
             this.overlayPanel.Visibility = Visibility.Hidden;
         }
 
-        public static void SetWindowFlag()
+        public static void PreventSleep()
         {
             WindowFlags.SetThreadExecutionState(WindowFlag.ES_CONTINUOUS | WindowFlag.ES_SYSTEM_REQUIRED | WindowFlag.ES_DISPLAY_REQUIRED);
         }
 
-        public static void ClearWindowFlag()
+        public static void AllowSleep()
         {
             WindowFlags.SetThreadExecutionState(WindowFlag.ES_CONTINUOUS);
         }
@@ -776,8 +776,6 @@ namespace App.Player
             PictureInPicture = 0,
             FullScreen = 1,
             Normal = 2,
-            Toggled = FullScreen,
-            NotToggled = PictureInPicture
         }
 
         internal sealed class WindowSnapshot

@@ -381,7 +381,7 @@ namespace App.Player
             item.SetText(StringResolver.ResolveString(2108067006));
 
             var searchItem = item;
-            MainWindow2.ShowSearchItem(searchItem);
+            MainWindow2.ShowTitleBar(searchItem);
         }
 
         #endregion

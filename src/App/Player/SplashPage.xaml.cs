@@ -20,7 +20,7 @@ namespace App.Player {
             animation?.Begin(IconPath);
             LoadingPage loading = new LoadingPage{ArcsHost = {Visibility = Visibility.Collapsed}};
             MainWindow2.ShowPage(loading);
-            var ok = await MainWindow2.RunStartupChecksAsync();
+            var ok = await MainWindow2.IsInternetReachableAsync();
             if (ok) {
                 MainWindow2.ClearAllPages();
                 MainWindow2.ShowElement(new AccountsPage(true));
