@@ -249,10 +249,9 @@ namespace App.Player
         void ApplyTitleBar(TextBindingState item)
         {
             this.PlayStoryboard(StringResolver.ResolveString(2108065618), this.searchPanel);
-            Storyboard storyboard3 = (Storyboard)this.FindResource(StringResolver.ResolveString(2108065432));
-            Storyboard storyboard2 = storyboard3.Clone();
-            storyboard2.Completed += this.OnSearchFlyoutClosed;
-            storyboard2.Begin(this.searchFlyout);
+            Storyboard fadeOut = ((Storyboard)this.FindResource(StringResolver.ResolveString(2108065432))).Clone();
+            fadeOut.Completed += this.OnSearchFlyoutClosed;
+            fadeOut.Begin(this.searchFlyout);
             this.searchOpen = false;
             this.countLabel.Text = item.GetText();
             if (this.searchTextChangedHandler != null)
@@ -283,16 +282,15 @@ namespace App.Player
 
         void ReplaceContent(FrameworkElement element)
         {
-            Storyboard storyboard3 = (Storyboard)this.FindResource(StringResolver.ResolveString(2108065432));
-            Storyboard storyboard2 = storyboard3.Clone();
-            storyboard2.Completed += delegate (object sender, EventArgs e)
+            Storyboard fadeOut = ((Storyboard)this.FindResource(StringResolver.ResolveString(2108065432))).Clone();
+            fadeOut.Completed += delegate (object sender, EventArgs e)
             {
                 this.pageFrame.BeginAnimation(UIElement.OpacityProperty, null);
                 this.pageFrame.Opacity = 1.0;
                 element.Opacity = 1.0;
                 this.pageFrame.Content = element;
             };
-            storyboard2.Begin(this.pageFrame);
+            fadeOut.Begin(this.pageFrame);
         }
 
         void OnRootWindowClosing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -321,23 +319,23 @@ namespace App.Player
 
         void PushPage(Page page)
         {
-            Frame frame1 = new Frame();
-            Grid.SetRowSpan(frame1, 2);
-            frame1.Opacity = 0.0;
-            frame1.Content = page;
-            Storyboard storyboard2 = this.FindResource(StringResolver.ResolveString(2108065401)) as Storyboard;
-            Storyboard storyboard = (Storyboard)this.FindResource(StringResolver.ResolveString(2108065746));
-            storyboard?.Begin();
+            Frame frame = new Frame();
+            Grid.SetRowSpan(frame, 2);
+            frame.Opacity = 0.0;
+            frame.Content = page;
+            Storyboard fadeIn = this.FindResource(StringResolver.ResolveString(2108065401)) as Storyboard;
+            Storyboard blurIn = (Storyboard)this.FindResource(StringResolver.ResolveString(2108065746));
+            blurIn.Begin();
             this.overlayPanel.Visibility = Visibility.Visible;
             this.PlayStoryboard(StringResolver.ResolveString(2108065401), this.overlayPanel);
-            this.contentHost.Children.Add(frame1);
-            storyboard2?.Begin(frame1);
+            this.contentHost.Children.Add(frame);
+            fadeIn?.Begin(frame);
         }
 
         void BeginBackgroundBlur()
         {
-            Storyboard storyboard = (Storyboard)this.FindResource(StringResolver.ResolveString(2108065746));
-            storyboard?.Begin();
+            Storyboard blurIn = (Storyboard)this.FindResource(StringResolver.ResolveString(2108065746));
+            blurIn.Begin();
         }
 
         void RemoveAllPages()
@@ -353,19 +351,18 @@ namespace App.Player
         {
             FrameworkElement page =
                 this.contentHost.Children[this.contentHost.Children.Count - 1] as FrameworkElement;
-            Storyboard storyboard2 = this.FindResource(StringResolver.ResolveString(2108065432)) as Storyboard;
+            Storyboard fadeOut = this.FindResource(StringResolver.ResolveString(2108065432)) as Storyboard;
             this.overlayPanel.Visibility = Visibility.Hidden;
             this.PlayStoryboard(StringResolver.ResolveString(2108065432), this.overlayPanel);
-            if (page != null && storyboard2 != null)
+            if (page != null && fadeOut != null)
             {
-                Storyboard storyboard3 = storyboard2.Clone();
-                Storyboard storyboard;
-                (storyboard = (Storyboard)this.FindResource(StringResolver.ResolveString(2108065785))).Begin();
-                storyboard3.Completed += delegate (object sender, EventArgs e)
+                Storyboard pageFadeOut = fadeOut.Clone();
+                ((Storyboard)this.FindResource(StringResolver.ResolveString(2108065785))).Begin();
+                pageFadeOut.Completed += delegate (object sender, EventArgs e)
                 {
                     this.RemoveChild(page);
                 };
-                storyboard3.Begin(page);
+                pageFadeOut.Begin(page);
             }
         }
 
@@ -376,35 +373,35 @@ namespace App.Player
 
         async void OnThemeToggleMouseDown(object sender, MouseButtonEventArgs e)
         {
-            char theme = Settings.Instance.Theme.FirstOrDefault();
-            string themeName;
-            Theme selectedTheme;
-            switch (theme)
+            char themeInitial = Settings.Instance.Theme.FirstOrDefault();
+            string nextThemeName;
+            Theme nextTheme;
+            switch (themeInitial)
             {
                 case 'D':
-                    themeName = StringResolver.ResolveString(2108065456);
-                    selectedTheme = ThemeProvider.GetBlackTheme();
+                    nextThemeName = StringResolver.ResolveString(2108065456);
+                    nextTheme = ThemeProvider.GetBlackTheme();
                     break;
                 case 'O':
-                    themeName = StringResolver.ResolveString(2108065479);
-                    selectedTheme = ThemeProvider.GetBlueTheme();
+                    nextThemeName = StringResolver.ResolveString(2108065479);
+                    nextTheme = ThemeProvider.GetBlueTheme();
                     break;
                 case 'L':
-                    themeName = StringResolver.ResolveString(2108065499);
-                    selectedTheme = ThemeProvider.GetGrayTheme();
+                    nextThemeName = StringResolver.ResolveString(2108065499);
+                    nextTheme = ThemeProvider.GetGrayTheme();
                     break;
                 default:
-                    themeName = StringResolver.ResolveString(2108077277);
-                    selectedTheme = ThemeProvider.GetDarkTheme();
+                    nextThemeName = StringResolver.ResolveString(2108077277);
+                    nextTheme = ThemeProvider.GetDarkTheme();
                     break;
             }
 
             SettingsPage settingsPage =
                 this.pageFrame.Content as SettingsPage;
-            if (settingsPage != null) settingsPage.ThemeSelectedItem = themeName;
+            if (settingsPage != null) settingsPage.ThemeSelectedItem = nextThemeName;
             else
             {
-                Settings.Instance.Theme = themeName;
+                Settings.Instance.Theme = nextThemeName;
                 LoadingPage loadingPage = new LoadingPage()
                 {
                     ArcsHost =
@@ -414,7 +411,7 @@ namespace App.Player
                 };
                 MainWindow2.ShowPage(loadingPage);
 
-                StyleManager.SetAppTheme(selectedTheme);
+                StyleManager.SetAppTheme(nextTheme);
 
                 await Task.Run(() =>
                 {
@@ -425,14 +422,13 @@ namespace App.Player
 
                 loadingPage.IsArcsActive = false;
                 MainWindow2.RemoveLastPage();
-                loadingPage = null;
             }
             this.InvalidateVisual();
         }
 
         public static async Task<bool> IsInternetReachableAsync()
         {
-            bool ret = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 using Ping ping = new Ping();
                 byte[] buffer = Encoding.ASCII.GetBytes(StringResolver.ResolveString(2108065746));
@@ -449,8 +445,6 @@ namespace App.Player
                     return false;
                 }
             });
-
-            return ret;
         }
 
         public static async Task SaveAccountsAsync(IList<Account> accounts)
@@ -495,7 +489,7 @@ namespace App.Player
         void OnMenuButtonMouseUp(object sender, MouseButtonEventArgs e)
         {
             this.overlayPanel.Visibility = Visibility.Visible;
-            this.PlayStoryboard(StringResolver.ResolveString(2108065566), this.sidePanel as FrameworkElement);
+            this.PlayStoryboard(StringResolver.ResolveString(2108065566), this.sidePanel);
             this.PlayStoryboard(StringResolver.ResolveString(2108065401), this.overlayPanel);
         }
 
@@ -503,7 +497,7 @@ namespace App.Player
         {
             this.PlayStoryboard(StringResolver.ResolveString(2108065588), this.searchOverlay);
             this.PlayStoryboard(StringResolver.ResolveString(2108065401), this.searchOverlay);
-            this.PlayStoryboard(StringResolver.ResolveString(2108065607), this.searchBoxArea as FrameworkElement);
+            this.PlayStoryboard(StringResolver.ResolveString(2108065607), this.searchBoxArea);
             this.searchBox.Focus();
         }
 
@@ -520,16 +514,15 @@ namespace App.Player
             if (this.searchOpen)
             {
                 this.PlayStoryboard(StringResolver.ResolveString(2108065618), this.searchPanel);
-                Storyboard storyboard = (Storyboard)this.FindResource(StringResolver.ResolveString(2108065432));
-                Storyboard storyboard2 = storyboard.Clone();
-                storyboard2.Completed += this.OnSearchFlyoutHidden;
-                storyboard2.Begin(this.searchFlyout);
+                Storyboard fadeOut = ((Storyboard)this.FindResource(StringResolver.ResolveString(2108065432))).Clone();
+                fadeOut.Completed += this.OnSearchFlyoutHidden;
+                fadeOut.Begin(this.searchFlyout);
                 this.searchOpen = false;
                 return;
             }
-            double num;
-            double value = (this.searchItemsHost.Children.Count == 1 && double.TryParse(this.searchItemsHost.Children[0].GetValue(FrameworkElement.ActualWidthProperty).ToString(), out num)) ? (num + 40.0) : 40.0;
-            ThicknessAnimation animation = new ThicknessAnimation(new Thickness(0.0, 0.0, value, 0.0), new TimeSpan(0, 0, 0, 0, 250));
+            double toolbarWidth;
+            double rightMargin = (this.searchItemsHost.Children.Count == 1 && double.TryParse(this.searchItemsHost.Children[0].GetValue(FrameworkElement.ActualWidthProperty).ToString(), out toolbarWidth)) ? (toolbarWidth + 40.0) : 40.0;
+            ThicknessAnimation animation = new ThicknessAnimation(new Thickness(0.0, 0.0, rightMargin, 0.0), new TimeSpan(0, 0, 0, 0, 250));
             this.searchPanel.BeginAnimation(FrameworkElement.MarginProperty, animation);
             this.searchFlyout.Visibility = Visibility.Visible;
             this.PlayStoryboard(StringResolver.ResolveString(2108065659), this.searchFlyout);
