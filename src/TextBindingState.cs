@@ -3,10 +3,10 @@ using System.Windows.Controls;
 //Holds a text value together with its change handler and owning element.
 public sealed class TextBindingState
 {
-    private string text; 
+    private string title; 
     private TextChangedEventHandler textChangedHandler;
-    private UIElement owner;
-    public string GetText() => text; public void SetText(string value) => text = value;
-    public TextChangedEventHandler GetTextChangedHandler() => textChangedHandler; public void SetTextChangedHandler(TextChangedEventHandler value) => textChangedHandler = value;
-    public UIElement GetOwner() => owner; public void SetOwner(UIElement value) => owner = value;
+    private UIElement toolbar;
+    public string GetTitle() => title; public void SetTitle(string value) => title = value;
+    public TextChangedEventHandler GetSearchHandler() => textChangedHandler; public void SetSearchHandler(TextChangedEventHandler value) => textChangedHandler = value;
+    public UIElement GetToolbar() => toolbar; public void SetToolbar(UIElement value) => toolbar = value;
 }

@@ -29,9 +29,9 @@ namespace App.Player
 		{
 			AccountListView toolbar = new AccountListView(this);
 			TextBindingState item = new TextBindingState();
-			item.SetText("Accounts");
-			item.SetOwner(toolbar);
-			item.SetTextChangedHandler(delegate
+			item.SetTitle("Accounts");
+			item.SetToolbar(toolbar);
+			item.SetSearchHandler(delegate
 			{
 				toolbar.ApplySortState();
 			});

@@ -15,7 +15,7 @@ namespace App.Player
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
             var item = new TextBindingState();
-            item.SetText(belreren.Properties.Resources.SELECT_SAVE_LOCATION_TO_SAVE_SCAN_RESULT);
+            item.SetTitle(belreren.Properties.Resources.SELECT_SAVE_LOCATION_TO_SAVE_SCAN_RESULT);
             MainWindow2.ShowTitleBar(item);
         }
         private void TextBoxMouse(object sender, System.Windows.Input.MouseButtonEventArgs e)

@@ -253,26 +253,26 @@ namespace App.Player
             fadeOut.Completed += this.OnSearchFlyoutClosed;
             fadeOut.Begin(this.searchFlyout);
             this.searchOpen = false;
-            this.countLabel.Text = item.GetText();
+            this.countLabel.Text = item.GetTitle();
             if (this.searchTextChangedHandler != null)
             {
                 this.searchBox.TextChanged -= this.searchTextChangedHandler;
             }
-            if (item.GetTextChangedHandler() != null)
+            if (item.GetSearchHandler() != null)
             {
                 this.searchBoxArea.Visibility = Visibility.Visible;
-                this.searchTextChangedHandler = item.GetTextChangedHandler();
-                this.searchBox.TextChanged += item.GetTextChangedHandler();
+                this.searchTextChangedHandler = item.GetSearchHandler();
+                this.searchBox.TextChanged += item.GetSearchHandler();
             }
             else
             {
                 this.searchBoxArea.Visibility = Visibility.Collapsed;
             }
-            if (item.GetOwner() != null)
+            if (item.GetToolbar() != null)
             {
                 this.searchItemsHost.Children.RemoveRange(0, this.searchItemsHost.Children.Count);
-                this.searchItemsHost.Width = ((FrameworkElement)item.GetOwner()).Width;
-                this.searchItemsHost.Children.Add(item.GetOwner());
+                this.searchItemsHost.Width = ((FrameworkElement)item.GetToolbar()).Width;
+                this.searchItemsHost.Children.Add(item.GetToolbar());
             }
             else
             {

@@ -378,7 +378,7 @@ namespace App.Player
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
             var item = new TextBindingState();
-            item.SetText(StringResolver.ResolveString(2108067006));
+            item.SetTitle(StringResolver.ResolveString(2108067006));
 
             var searchItem = item;
             MainWindow2.ShowTitleBar(searchItem);
