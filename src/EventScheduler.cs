@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 
 /// <summary>
-/// Manages scheduled shutdown and startup tasks
+/// Manages scheduled recording start and stop events
 /// </summary>
 public static class EventScheduler
 {
@@ -18,27 +18,27 @@ public static class EventScheduler
 	}
 
 	/// <summary>
-	/// Adds a shutdown and optionally a startup task
+	/// Adds a recording start and optionally a stop event
 	/// </summary>
-	public static void Schedule(DateTime shutdownOptional, DateTime? startupOptional)
+	public static void Schedule(DateTime start, DateTime? stop)
 	{
-		Guid identifier = Guid.NewGuid();
+		Guid id = Guid.NewGuid();
 
-		SessionRecord shutdownTask = new SessionRecord();
-		shutdownTask.SetId(identifier);
-		shutdownTask.SetStatus(EventKind.Shutdown);
-		shutdownTask.SetCreatedAt(shutdownOptional);
-		shutdownTask.SetName(shutdownOptional.ToString(CultureInfo.InvariantCulture));
-		tasks.Add(shutdownTask);
+		SessionRecord startEvent = new SessionRecord();
+		startEvent.SetId(id);
+		startEvent.SetKind(EventKind.Alarm);
+		startEvent.SetDueTime(start);
+		startEvent.SetName(start.ToString(CultureInfo.InvariantCulture));
+		tasks.Add(startEvent);
 
-		if (startupOptional.HasValue)
+		if (stop.HasValue)
 		{
-			SessionRecord startupTask = new SessionRecord();
-			startupTask.SetId(identifier);
-			startupTask.SetStatus(EventKind.Startup);
-			startupTask.SetCreatedAt(startupOptional.Value);
-			startupTask.SetDescription(startupOptional.Value.ToString(CultureInfo.InvariantCulture));
-			tasks.Add(startupTask);
+			SessionRecord stopEvent = new SessionRecord();
+			stopEvent.SetId(id);
+			stopEvent.SetKind(EventKind.Clock);
+			stopEvent.SetDueTime(stop.Value);
+			stopEvent.SetDescription(stop.Value.ToString(CultureInfo.InvariantCulture));
+			tasks.Add(stopEvent);
 		}
 	}
 
@@ -48,7 +48,7 @@ public static class EventScheduler
 	/// <returns>Number of removed Tasks</returns>
 	public static int RemoveById(Guid id)
 	{
-		return tasks.RemoveAll(identifier => identifier.GetId() == id);
+		return tasks.RemoveAll(task => task.GetId() == id);
 	}
 
 	/// <summary>
@@ -57,7 +57,7 @@ public static class EventScheduler
 	/// <returns>Number of removed Tasks</returns>
 	public static int RemoveByKind(EventKind kind)
 	{
-		return tasks.RemoveAll(type => type.GetStatus() == kind);
+		return tasks.RemoveAll(task => task.GetKind() == kind);
 	}
 
 	/// <summary>
@@ -65,10 +65,10 @@ public static class EventScheduler
 	/// </summary>
 	public static List<SessionRecord> GetSortedEvents()
 	{
-		List<SessionRecord> resultedList = new List<SessionRecord>();
-		resultedList.AddRange(tasks);
-		resultedList.Sort((task1, task2) => task1.GetCreatedAt().CompareTo(task2.GetCreatedAt()));
-		return resultedList;
+		List<SessionRecord> sorted = new List<SessionRecord>();
+		sorted.AddRange(tasks);
+		sorted.Sort((task1, task2) => task1.GetDueTime().CompareTo(task2.GetDueTime()));
+		return sorted;
 	}
 
 	/// <summary>
@@ -89,10 +89,10 @@ public static class EventScheduler
 		SessionRecord task = PeekNext();
 
 		// Check if they exist...
-		if (task != null && task.GetCreatedAt() <= DateTime.Now)
+		if (task != null && task.GetDueTime() <= DateTime.Now)
 		{
 			tasks.Remove(task);
-			return task.GetStatus();
+			return task.GetKind();
 		}
 
 		return EventKind.None;
@@ -110,7 +110,7 @@ public static class EventScheduler
 		{
 			if (count > 1)
 			{
-				tasks.Sort((task1, task2) => task1.GetCreatedAt().CompareTo(task2.GetCreatedAt()));
+				tasks.Sort((task1, task2) => task1.GetDueTime().CompareTo(task2.GetDueTime()));
 			}
 
 			return tasks[0];

@@ -22,8 +22,8 @@ namespace belreren.Tests
 
             var sorted = EventScheduler.GetSortedEvents();
 
-            Assert.Equal(new[] { now.AddHours(1), now.AddHours(2), now.AddHours(3) }, sorted.Select(task => task.GetCreatedAt()));
-            Assert.Equal(new[] { EventKind.Alarm, EventKind.Alarm, EventKind.Clock }, sorted.Select(task => task.GetStatus()));
+            Assert.Equal(new[] { now.AddHours(1), now.AddHours(2), now.AddHours(3) }, sorted.Select(task => task.GetDueTime()));
+            Assert.Equal(new[] { EventKind.Alarm, EventKind.Alarm, EventKind.Clock }, sorted.Select(task => task.GetKind()));
             Assert.Same(sorted[0], EventScheduler.PeekNext());
             Assert.True(EventScheduler.HasEvents());
         }
@@ -36,7 +36,7 @@ namespace belreren.Tests
 
             Assert.Equal(EventKind.Alarm, EventScheduler.TakeDue());
             Assert.Equal(EventKind.None, EventScheduler.TakeDue());
-            Assert.Equal(EventKind.Clock, EventScheduler.PeekNext().GetStatus());
+            Assert.Equal(EventKind.Clock, EventScheduler.PeekNext().GetKind());
         }
 
         [Fact]
@@ -48,7 +48,7 @@ namespace belreren.Tests
             Guid first = EventScheduler.PeekNext().GetId();
 
             Assert.Equal(2, EventScheduler.RemoveById(first));
-            Assert.Equal(now.AddHours(3), EventScheduler.PeekNext().GetCreatedAt());
+            Assert.Equal(now.AddHours(3), EventScheduler.PeekNext().GetDueTime());
         }
 
         [Fact]
@@ -59,7 +59,7 @@ namespace belreren.Tests
             EventScheduler.Schedule(now.AddHours(3), now.AddHours(4));
 
             Assert.Equal(2, EventScheduler.RemoveByKind(EventKind.Alarm));
-            Assert.All(EventScheduler.GetSortedEvents(), task => Assert.Equal(EventKind.Clock, task.GetStatus()));
+            Assert.All(EventScheduler.GetSortedEvents(), task => Assert.Equal(EventKind.Clock, task.GetKind()));
             Assert.Equal(0, EventScheduler.RemoveByKind(EventKind.Alarm));
         }
 
