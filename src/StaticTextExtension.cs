@@ -3,8 +3,8 @@ using System.Windows.Markup;
 
 internal sealed class StaticTextExtension : MarkupExtension
 {
-	private static StaticTextExtension first;
-	private static StaticTextExtension second;
+	private static StaticTextExtension active;
+	private static StaticTextExtension inactive;
 
 	public string Name => name;
 
@@ -23,9 +23,9 @@ internal sealed class StaticTextExtension : MarkupExtension
 		name = value;
 	}
 
-	public static StaticTextExtension GetFirst() => first ?? (first = new StaticTextExtension(StringResolver.ResolveString(2108078926)));
+	public static StaticTextExtension GetActive() => active ?? (active = new StaticTextExtension(StringResolver.ResolveString(2108078926)));
 
-	public static StaticTextExtension GetSecond() => second ?? (second = new StaticTextExtension(StringResolver.ResolveString(2108078939)));
+	public static StaticTextExtension GetInactive() => inactive ?? (inactive = new StaticTextExtension(StringResolver.ResolveString(2108078939)));
 
 	public override object ProvideValue(IServiceProvider serviceProvider)
 	{

@@ -81,12 +81,12 @@ namespace App.Player
 
             if ((bool)e.NewValue == false)
             {
-                VisualStateManager.GoToElementState(indicator.PartBorder, StaticTextExtension.GetSecond().Name, false);
+                VisualStateManager.GoToElementState(indicator.PartBorder, StaticTextExtension.GetInactive().Name, false);
                 indicator.PartBorder.SetCurrentValue(VisibilityProperty, Visibility.Collapsed);
             }
             else
             {
-                VisualStateManager.GoToElementState(indicator.PartBorder, StaticTextExtension.GetFirst().Name, false);
+                VisualStateManager.GoToElementState(indicator.PartBorder, StaticTextExtension.GetActive().Name, false);
                 indicator.PartBorder.SetCurrentValue(VisibilityProperty, Visibility.Visible);
                 SetSpeedRatio(indicator.PartBorder, indicator.SpeedRatio);
             }
@@ -111,7 +111,7 @@ namespace App.Player
                 return;
             }
 
-            VisualStateManager.GoToElementState(PartBorder, IsActive ? StaticTextExtension.GetFirst().Name : StaticTextExtension.GetSecond().Name, false);
+            VisualStateManager.GoToElementState(PartBorder, IsActive ? StaticTextExtension.GetActive().Name : StaticTextExtension.GetInactive().Name, false);
 
             SetSpeedRatio(PartBorder, SpeedRatio);
 
