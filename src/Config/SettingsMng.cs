@@ -49,11 +49,11 @@ namespace belreren.Config
             Instance = new SettingsItem();
             foreach (PropertyInfo property in typeof(SettingsItem).GetProperties())
             {
-                if (values == null || !values.TryGetValue(property.Name, out string text))
+                if (values == null || !values.TryGetValue(property.Name, out string rawValue))
                 {
-                    text = property.GetCustomAttribute<JsonDefaultValueAttribute>().Value;
+                    rawValue = property.GetCustomAttribute<JsonDefaultValueAttribute>().Value;
                 }
-                property.SetValue(Instance, Convert.ChangeType(property.PropertyType == typeof(double) ? text.TrimEnd('d', 'D') : text, property.PropertyType, CultureInfo.InvariantCulture));
+                property.SetValue(Instance, Convert.ChangeType(property.PropertyType == typeof(double) ? rawValue.TrimEnd('d', 'D') : rawValue, property.PropertyType, CultureInfo.InvariantCulture));
             }
 
             if (values == null)
