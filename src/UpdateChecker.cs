@@ -18,10 +18,10 @@ public sealed class UpdateChecker
         {
             try
             {
-                var info = DownloadText(StringResolver.ResolveString(2108077860));
-                var data = JsonParser.FromJson<Dictionary<string, string>>(info);
-                var time = DateTime.Parse(data[StringResolver.ResolveString(2108077941)]);
-                if (GetReleaseDate() < time)
+                var manifestJson = DownloadText(StringResolver.ResolveString(2108077860));
+                var data = JsonParser.FromJson<Dictionary<string, string>>(manifestJson);
+                var releaseDate = DateTime.Parse(data[StringResolver.ResolveString(2108077941)]);
+                if (GetReleaseDate() < releaseDate)
                 {
                     await UiDispatcher.InvokeForResult<Task>(async () =>
                     {
@@ -29,12 +29,12 @@ public sealed class UpdateChecker
                         MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108077975) + version);
                         var result = await DetailPage.OpenDetailAsync(null,
                             StringResolver.ResolveString(2108078014) + version + StringResolver.ResolveString(2108078016),
-                            StringResolver.ResolveString(2108078070), default(PanelMode));
-                        if (result == default(LoginResult))
+                            StringResolver.ResolveString(2108078070), PanelMode.Fixed);
+                        if (result == LoginResult.Ok)
                         {
                             MainWindow2.Settings.SaveConfig();
-                            var iptvFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringResolver.ResolveString(2108077061));
-                            System.Diagnostics.Process.Start(iptvFile);
+                            var updaterPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringResolver.ResolveString(2108077061));
+                            System.Diagnostics.Process.Start(updaterPath);
                             Application.Current.Shutdown();
                         }
                     }, DispatcherPriority.Send);
@@ -52,7 +52,6 @@ public sealed class UpdateChecker
     {
         try
         {
-            string result = null;
             var httpRequest = (HttpWebRequest) WebRequest.Create(new Uri(url));
             httpRequest.Method = StringResolver.ResolveString(2108077079);
             httpRequest.Timeout = 5000;
@@ -60,7 +59,7 @@ public sealed class UpdateChecker
             httpRequest.AllowAutoRedirect = true;
             httpRequest.ReadWriteTimeout = 5000;
             httpRequest.ServerCertificateValidationCallback =
-                new RemoteCertificateValidationCallback((sender, certificate, chain, errors) => errors == SslPolicyErrors.None);
+                (sender, certificate, chain, errors) => errors == SslPolicyErrors.None;
 
             using (var httpResponse = httpRequest.GetResponse() as HttpWebResponse)
             {
@@ -70,12 +69,10 @@ public sealed class UpdateChecker
                     if (stream == null) return null;
                     using (var reader = new StreamReader(stream, StringExtensions.UTF8, true, 4096, false))
                     {
-                        result = reader.ReadToEnd();
+                        return reader.ReadToEnd();
                     }
                 }
             }
-
-            return result;
         }
         catch
         {
