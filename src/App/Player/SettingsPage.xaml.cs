@@ -14,7 +14,7 @@ using System.Windows.Controls;
 namespace App.Player
 {
     /// <summary>
-    /// Interaction logic for Settings.xaml
+    /// Interaction logic for SettingsPage.xaml
     /// </summary>
     public sealed partial class SettingsPage : Page, INotifyPropertyChanged
     {
@@ -380,8 +380,7 @@ namespace App.Player
             var item = new TextBindingState();
             item.SetTitle(StringResolver.ResolveString(2108067006));
 
-            var searchItem = item;
-            MainWindow2.ShowTitleBar(searchItem);
+            MainWindow2.ShowTitleBar(item);
         }
 
         #endregion
@@ -462,7 +461,7 @@ namespace App.Player
                 SelectedPath = currentLoc
             };
 
-            if (((Microsoft.Win32.CommonDialog)dlg).ShowDialog(Application.Current.MainWindow).Value)
+            if (dlg.ShowDialog(Application.Current.MainWindow).Value)
             {
                 var selectedLoc = dlg.SelectedPath;
                 this.ConfigLocation = selectedLoc;
@@ -511,7 +510,7 @@ namespace App.Player
                 SelectedPath = currentLoc
             };
 
-            if (((Microsoft.Win32.CommonDialog)dlg).ShowDialog(Application.Current.MainWindow).Value)
+            if (dlg.ShowDialog(Application.Current.MainWindow).Value)
             {
                 var selectedLoc = dlg.SelectedPath;
 
@@ -547,7 +546,7 @@ namespace App.Player
                 SelectedPath = currentLoc
             };
 
-            if (((Microsoft.Win32.CommonDialog)dlg).ShowDialog(Application.Current.MainWindow).Value)
+            if (dlg.ShowDialog(Application.Current.MainWindow).Value)
             {
                 var selectedLoc = dlg.SelectedPath;
 
