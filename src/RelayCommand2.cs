@@ -6,7 +6,7 @@ public sealed class RelayCommand2 : ICommand
   private readonly Action execute;
   private readonly Func<bool> canExecute;
 
-  public RelayCommand2(Action execute) : this(execute, (Func<bool>) null)
+  public RelayCommand2(Action execute) : this(execute, null)
   {
   }
 
