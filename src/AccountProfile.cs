@@ -1,42 +1,42 @@
 public sealed class AccountProfile
 {
-	private readonly AccountEditAction provider;
+	private readonly AccountEditAction action;
 	private readonly string name;
-	private string host;
-	private readonly string user;
-	private readonly string path;
-	private string token;
+	private string poster;
+	private readonly string address;
+	private readonly string mac;
+	private string username;
 	private string password;
 
 	/// <summary>
 	/// Creates a new account profile
 	/// </summary>
-	public AccountProfile(AccountEditAction owner, string name, string host, string user, string path, string token, string password)
+	public AccountProfile(AccountEditAction action, string name, string poster, string address, string mac, string username, string password)
 	{
-		provider = owner;
+		this.action = action;
 		this.name = name;
-		SetHost(host);
-		this.user = user;
-		this.path = path;
-		SetToken(token);
+		SetPoster(poster);
+		this.address = address;
+		this.mac = mac;
+		SetUsername(username);
 		Password = password;
 	}
 
-	public AccountEditAction GetProvider() => provider;
+	public AccountEditAction GetAction() => action;
 
 	/// <summary>
 	/// Display Name
 	/// </summary>
 	public string Name => name;
 
-	public string GetHost() => host;
-	public void SetHost(string value) => host = value;
+	public string GetPoster() => poster;
+	public void SetPoster(string value) => poster = value;
 
-	public string GetUser() => user;
-	public string GetPath() => path;
+	public string GetAddress() => address;
+	public string GetMac() => mac;
 
-	public string GetToken() => token;
-	public void SetToken(string value) => token = value;
+	public string GetUsername() => username;
+	public void SetUsername(string value) => username = value;
 
 	/// <summary>
 	/// Gets or sets the Password

@@ -174,18 +174,18 @@ namespace App.Player
 		private async void OnAddLoadedAccountClick(object sender, RoutedEventArgs e)
 		{
 			AccountProfile tx = await AccountEditPage.OpenAsync(null);
-			if (tx.GetProvider() == default(AccountEditAction))
+			if (tx.GetAction() == AccountEditAction.Save)
 			{
-				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Mac == tx.GetPath() && x.Name == tx.Name && x.Address == tx.GetUser()))
+				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Mac == tx.GetMac() && x.Name == tx.Name && x.Address == tx.GetAddress()))
 				{
 					await MainWindow2.SaveAccountsAsync(new List<Account>
 					{
 						new Account
 						{
 							Name = tx.Name,
-							Poster = tx.GetHost(),
-							Address = tx.GetUser(),
-							Mac = tx.GetPath(),
+							Poster = tx.GetPoster(),
+							Address = tx.GetAddress(),
+							Mac = tx.GetMac(),
 							Username = StringExtensions.Empty,
 							Password = StringExtensions.Empty
 						}
@@ -202,19 +202,19 @@ namespace App.Player
 		private async void OnAddMenuAccountClick(object sender, RoutedEventArgs e)
 		{
 			AccountProfile tx = await AccountEditPage3.ShowAccountDialogAsync(null);
-			if (tx.GetProvider() == default(AccountEditAction))
+			if (tx.GetAction() == AccountEditAction.Save)
 			{
-				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Mac == (tx.GetPath() ?? StringExtensions.Empty) && x.Name == tx.Name && x.Address == tx.GetUser() && x.Username == tx.GetToken() && x.Password == tx.Password))
+				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Mac == (tx.GetMac() ?? StringExtensions.Empty) && x.Name == tx.Name && x.Address == tx.GetAddress() && x.Username == tx.GetUsername() && x.Password == tx.Password))
 				{
 					await MainWindow2.SaveAccountsAsync(new List<Account>
 					{
 						new Account
 						{
 							Name = tx.Name,
-							Poster = tx.GetHost(),
+							Poster = tx.GetPoster(),
 							Mac = StringExtensions.Empty,
-							Address = tx.GetUser(),
-							Username = tx.GetToken(),
+							Address = tx.GetAddress(),
+							Username = tx.GetUsername(),
 							Password = tx.Password
 						}
 					});
@@ -230,18 +230,18 @@ namespace App.Player
 		private async void OnAddClickedAccountClick(object sender, RoutedEventArgs e)
 		{
 			AccountProfile tx = await AccountEditPage2.OpenAccountAsync(null);
-			if (tx.GetProvider() == default(AccountEditAction))
+			if (tx.GetAction() == AccountEditAction.Save)
 			{
-				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Name == tx.Name && x.Address == tx.GetUser()))
+				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Name == tx.Name && x.Address == tx.GetAddress()))
 				{
 					await MainWindow2.SaveAccountsAsync(new List<Account>
 					{
 						new Account
 						{
 							Name = tx.Name,
-							Poster = tx.GetHost(),
+							Poster = tx.GetPoster(),
 							Mac = StringExtensions.Empty,
-							Address = tx.GetUser(),
+							Address = tx.GetAddress(),
 							Username = StringExtensions.Empty,
 							Password = StringExtensions.Empty
 						}

@@ -229,19 +229,19 @@ namespace App.Player
 			{
 				profile = await AccountEditPage2.OpenAccountAsync(account);
 			}
-			if (profile.GetProvider() == AccountEditAction.Delete)
+			if (profile.GetAction() == AccountEditAction.Delete)
 			{
 				AccountStore.DeleteAccount(account);
 			}
-			else if (profile.GetProvider() == default(AccountEditAction))
+			else if (profile.GetAction() == AccountEditAction.Save)
 			{
 				AccountStore.UpdateAccount(account, new Account
 				{
 					Name = profile.Name,
-					Poster = profile.GetHost(),
-					Address = profile.GetUser(),
-					Mac = profile.GetPath() ?? StringExtensions.Empty,
-					Username = profile.GetToken() ?? StringExtensions.Empty,
+					Poster = profile.GetPoster(),
+					Address = profile.GetAddress(),
+					Mac = profile.GetMac() ?? StringExtensions.Empty,
+					Username = profile.GetUsername() ?? StringExtensions.Empty,
 					Password = profile.Password ?? StringExtensions.Empty
 				});
 			}
