@@ -27,7 +27,7 @@ public sealed class UpdateChecker
                     {
                         var version = data[StringResolver.ResolveString(2108077958)];
                         MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108077975) + version);
-                        var result = await DetailPage.OpenDetailAsync(null,
+                        var result = await DetailPage.ShowMessageAsync(null,
                             StringResolver.ResolveString(2108078014) + version + StringResolver.ResolveString(2108078016),
                             StringResolver.ResolveString(2108078070), PanelMode.Fixed);
                         if (result == LoginResult.Ok)

@@ -193,7 +193,7 @@ namespace App.Player
 
         private async Task ShowWarningMessage(string msg)
         {
-            await DetailPage.LoadEpgWithSourceAsync(null, msg, "Warning");
+            await DetailPage.ShowMessageAsync(null, msg, "Warning");
             MainWindow2.BlurBackground();
         }
     }

@@ -134,7 +134,7 @@ namespace App.Player
 			{
 				base.Dispatcher?.Invoke<Task>(async () =>
 				{
-					await DetailPage.LoadEpgWithSourceAsync(null, errorMessage, StringResolver.ResolveString(2108080015));
+					await DetailPage.ShowMessageAsync(null, errorMessage, StringResolver.ResolveString(2108080015));
 					MainWindow2.BlurBackground();
 				}, DispatcherPriority.Send);
 			}

@@ -154,7 +154,7 @@ namespace App.Player
             {
                 this.Dispatcher?.Invoke<Task>(async () =>
                 {
-                    await DetailPage.LoadEpgWithSourceAsync(null, message, StringResolver.ResolveString(2108080015));
+                    await DetailPage.ShowMessageAsync(null, message, StringResolver.ResolveString(2108080015));
                     MainWindow2.BlurBackground();
                 }, DispatcherPriority.Send);
             }

@@ -194,7 +194,7 @@ namespace App.Player
 				}
 				else
 				{
-					await DetailPage.LoadEpgWithSourceAsync(null, base.Name + StringResolver.ResolveString(2108065980), StringResolver.ResolveString(2108080015));
+					await DetailPage.ShowMessageAsync(null, base.Name + StringResolver.ResolveString(2108065980), StringResolver.ResolveString(2108080015));
 				}
 			}
 		}
@@ -222,7 +222,7 @@ namespace App.Player
 				}
 				else
 				{
-					await DetailPage.LoadEpgWithSourceAsync(null, base.Name + StringResolver.ResolveString(2108065980), StringResolver.ResolveString(2108080015));
+					await DetailPage.ShowMessageAsync(null, base.Name + StringResolver.ResolveString(2108065980), StringResolver.ResolveString(2108080015));
 				}
 			}
 		}
@@ -250,7 +250,7 @@ namespace App.Player
 				}
 				else
 				{
-					await DetailPage.LoadEpgWithSourceAsync(null, base.Name + StringResolver.ResolveString(2108065980), StringResolver.ResolveString(2108080015));
+					await DetailPage.ShowMessageAsync(null, base.Name + StringResolver.ResolveString(2108065980), StringResolver.ResolveString(2108080015));
 				}
 			}
 		}

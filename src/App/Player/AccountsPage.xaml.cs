@@ -190,7 +190,7 @@ namespace App.Player
 			MainWindow2.RemoveLastPage();
 			if (request == null || request.GetKindCode() == '0' || (request.GetKindCode() == 'P' && (request.GetFirstList() == null || request.GetFirstList().Count == 0)))
 			{
-				await DetailPage.LoadEpgWithSourceAsync(null, "Unable to open " + account.Name, StringResolver.ResolveString(2108080015));
+				await DetailPage.ShowMessageAsync(null, "Unable to open " + account.Name, StringResolver.ResolveString(2108080015));
 			}
 			else
 			{

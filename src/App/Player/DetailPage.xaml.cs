@@ -9,40 +9,40 @@ namespace App.Player
 {
     public sealed partial class DetailPage : Page
     {
-        private readonly string _SubText;
-        private readonly string _TextButton;
-        private readonly PanelMode? _IsFixed;
+        private readonly string _message;
+        private readonly string _title;
+        private readonly PanelMode? _mode;
         private static LoginResult? _Result;
 
-        private DetailPage(string subtext, string textbutton, PanelMode? isFixed)
+        private DetailPage(string message, string title, PanelMode? mode)
         {
             InitializeComponent();
-            _SubText = subtext;
-            _TextButton = textbutton;
-            _IsFixed = isFixed;
+            _message = message;
+            _title = title;
+            _mode = mode;
         }
 
-        public static async Task<LoginResult> LoadEpgAsync(string subtext)
+        public static async Task<LoginResult> ShowMessageAsync(string message)
         {
-            return await OpenDetailAsync(null, subtext, null, null);
+            return await ShowMessageAsync(null, message, null, null);
         }
 
-        public static async Task<LoginResult> LoadEpgWithSourceAsync(MainPage window,
-            string subtext,
-            string textButton)
+        public static async Task<LoginResult> ShowMessageAsync(MainPage owner,
+            string message,
+            string title)
         {
-            return await OpenDetailAsync(window, subtext, textButton, null);
+            return await ShowMessageAsync(owner, message, title, null);
         }
 
-        public static async Task<LoginResult> OpenDetailAsync(MainPage window,
-            string subtext,
-            string textButton,
-            PanelMode? isFixed)
+        public static async Task<LoginResult> ShowMessageAsync(MainPage owner,
+            string message,
+            string title,
+            PanelMode? mode)
         {
-            if (window != null)
-                window.PushPage(new DetailPage(subtext, textButton, isFixed));
+            if (owner != null)
+                owner.PushPage(new DetailPage(message, title, mode));
             else
-                MainWindow2.ShowPage(new DetailPage(subtext, textButton, isFixed));
+                MainWindow2.ShowPage(new DetailPage(message, title, mode));
 
             await Task.Run(async () =>
               {
@@ -50,8 +50,8 @@ namespace App.Player
                       await Task.Delay(100);
               });
 
-            if (window != null)
-                window.PopPage();
+            if (owner != null)
+                owner.PopPage();
             else
                 MainWindow2.RemoveLastPage();
             var result = _Result ?? LoginResult.Cancel;
@@ -59,34 +59,34 @@ namespace App.Player
             return result;
         }
 
-        private void mygrid_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        private void OnCloseMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             _Result = LoginResult.Cancel;
         }
 
-        private void Page1_Loaded(object sender, RoutedEventArgs e)
+        private void OnLoaded(object sender, RoutedEventArgs e)
         {
             this.Focus();
-            ChannelText.Text = _SubText;
-            TitleText.Text = _TextButton.IsNullOrEmpty() ? String.Empty : _TextButton;
-            if (_IsFixed != null && _IsFixed == PanelMode.Fixed)
+            MessageText.Text = _message;
+            TitleText.Text = _title.IsNullOrEmpty() ? String.Empty : _title;
+            if (_mode == PanelMode.Fixed)
             {
-                DetailPanel.Visibility = Visibility.Visible;
-                ListPanel.Visibility = Visibility.Collapsed;
+                OkCancelPanel.Visibility = Visibility.Visible;
+                OkPanel.Visibility = Visibility.Collapsed;
             }
             else
             {
-                DetailPanel.Visibility = Visibility.Collapsed;
-                ListPanel.Visibility = Visibility.Visible;
+                OkCancelPanel.Visibility = Visibility.Collapsed;
+                OkPanel.Visibility = Visibility.Visible;
             }
         }
 
-        private void btnOk_Click(object sender, RoutedEventArgs e)
+        private void OnOkButtonClick(object sender, RoutedEventArgs e)
         {
             _Result = LoginResult.Ok;
         }
 
-        private void buttonNoChange_Click(object sender, RoutedEventArgs e)
+        private void OnCancelButtonClick(object sender, RoutedEventArgs e)
         {
             _Result = LoginResult.NoChange;
         }

@@ -399,7 +399,7 @@ namespace App.Player
 
 		private async Task LoadPlaylistAsync()
 		{
-			await DetailPage.LoadEpgWithSourceAsync(this, "libmpv-2.dll file not found...", StringResolver.ResolveString(2108077222));
+			await DetailPage.ShowMessageAsync(this, "libmpv-2.dll file not found...", StringResolver.ResolveString(2108077222));
 		}
 
 		private void OnControlClickAsync(object sender, RoutedEventArgs e)

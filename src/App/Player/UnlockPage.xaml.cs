@@ -43,7 +43,7 @@ namespace App.Player
             {
                 UiDispatcher.InvokeWithPriority(async () =>
                 {
-                    await DetailPage.LoadEpgWithSourceAsync(_Window,
+                    await DetailPage.ShowMessageAsync(_Window,
                         belreren.Properties.Resources.Incorrect_Password,
                         belreren.Properties.Resources.InComplete);
                     _Result = LoginResult.NoChange;
