@@ -8,42 +8,42 @@ namespace App.Player
 {
     public sealed partial class UnlockPage : Page
     {
-        private readonly string _PassWord;
+        private readonly string _pin;
         private static LoginResult? _Result;
-        private static MainPage _Window;
-        public UnlockPage(string key)
+        private static MainPage _owner;
+        public UnlockPage(string pin)
         {
             InitializeComponent();
-            _PassWord = key;
+            _pin = pin;
         }
 
-        public static async Task<LoginResult> UnlockAsync(string key, MainPage window)
+        public static async Task<LoginResult> UnlockAsync(string pin, MainPage owner)
         {
-            _Window = window;
-            window.PushPage(new UnlockPage(key));
+            _owner = owner;
+            owner.PushPage(new UnlockPage(pin));
             await Task.Run(async () =>
             {
                 while (_Result == null)
                     await Task.Delay(100);
             });
-            window.PopPage();
+            owner.PopPage();
 
             var result = _Result;
             _Result = null;
-            _Window = null;
+            _owner = null;
             return result ?? LoginResult.Cancel;
         }
 
-        private void passwordBox1_passwordCompletter(object sender, RoutedEventArgs e)
+        private void OnOkClick(object sender, RoutedEventArgs e)
         {
             var password = PasswordInput.Password;
-            if (password.Any() && password == _PassWord)
+            if (password.Any() && password == _pin)
                 _Result = LoginResult.Ok;
             else
             {
                 UiDispatcher.InvokeWithPriority(async () =>
                 {
-                    await DetailPage.ShowMessageAsync(_Window,
+                    await DetailPage.ShowMessageAsync(_owner,
                         belreren.Properties.Resources.Incorrect_Password,
                         belreren.Properties.Resources.InComplete);
                     _Result = LoginResult.NoChange;
@@ -51,7 +51,7 @@ namespace App.Player
             }
         }
 
-        private void BtnCloseApp(object sender, RoutedEventArgs e)
+        private void OnCloseClick(object sender, RoutedEventArgs e)
         {
             _Result = LoginResult.Cancel;
         }
