@@ -18,12 +18,12 @@ namespace App.Player
             item.SetTitle(belreren.Properties.Resources.SELECT_SAVE_LOCATION_TO_SAVE_SCAN_RESULT);
             MainWindow2.ShowTitleBar(item);
         }
-        private void TextBoxMouse(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void OnTextBoxPreviewMouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            var tboxindex = sender as TextBox;
+            var textBox = sender as TextBox;
 
-            tboxindex.Select(0, tboxindex.Text.Length);
-            System.Windows.Clipboard.SetText(tboxindex.Text);
+            textBox.Select(0, textBox.Text.Length);
+            System.Windows.Clipboard.SetText(textBox.Text);
         }
     }
 }
