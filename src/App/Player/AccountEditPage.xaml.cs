@@ -20,7 +20,7 @@ namespace App.Player
         private readonly ICommand _clearNameCommand;
         private readonly ICommand _clearAddressCommand;
         private string _posterPath;
-        private static AccountProfile _userQuery;
+        private static AccountProfile _result;
         public ICommand ClearNameCommand => _clearNameCommand;
         public ICommand ClearAddressCommand => _clearAddressCommand;
         private string GetPosterPath() => _posterPath;
@@ -62,11 +62,11 @@ namespace App.Player
             MainWindow2.ShowPage(new AccountEditPage(account));
             await Task.Run(async () =>
             {
-                while (_userQuery == null) await Task.Delay(100);
+                while (_result == null) await Task.Delay(100);
             });
             MainWindow2.RemoveLastPage();
-            var result = _userQuery;
-            _userQuery = null;
+            var result = _result;
+            _result = null;
             return result;
         }
 
@@ -107,9 +107,9 @@ namespace App.Player
             }
         }
 
-        private void OnCancelButtonClick(object sender, MouseButtonEventArgs e)
+        private void OnOverlayMouseUp(object sender, MouseButtonEventArgs e)
         {
-            _userQuery = new AccountProfile(AccountEditAction.Cancel, null, null, null, null, null, null);
+            _result = new AccountProfile(AccountEditAction.Cancel, null, null, null, null, null, null);
         }
 
         private void OnAcceptButtonClick(object sender, RoutedEventArgs e)
@@ -119,48 +119,48 @@ namespace App.Player
                 MacTextBox.Text = MacPasswordBox.Password;
             }
 
-            string processedQuery = null;
+            string errorMessage = null;
             if (string.IsNullOrEmpty(NameTextBox.Text))
             {
-                processedQuery = "NameValueMissing";
+                errorMessage = "NameValueMissing";
             }
             else
             {
                 if (AddressTextBox.Text.IsValidPortal() == false)
                 {
-                    processedQuery = "InvalidServerAddress";
+                    errorMessage = "InvalidServerAddress";
                 }
                 else if (MacTextBox.Text.IsValidMac() == false)
                 {
-                    processedQuery = "InvalidMacAddress";
+                    errorMessage = "InvalidMacAddress";
                 }
             }
 
-            if (String.IsNullOrEmpty(processedQuery) == false)
+            if (String.IsNullOrEmpty(errorMessage) == false)
             {
-                Dispatcher?.Invoke(async () => await ShowWarningMessage(processedQuery),
+                Dispatcher?.Invoke(async () => await ShowWarningMessage(errorMessage),
                     System.Windows.Threading.DispatcherPriority.Send);
             }
             else
             {
-                _userQuery = new AccountProfile(AccountEditAction.OK, NameTextBox.Text, GetPosterPath(),
+                _result = new AccountProfile(AccountEditAction.OK, NameTextBox.Text, GetPosterPath(),
                     AddressTextBox.Text, MacTextBox.Text, null, null);
             }
         }
 
-        private void OnShowBigTestButtonClick(object sender, RoutedEventArgs e)
+        private void OnBackButtonClick(object sender, RoutedEventArgs e)
         {
-            _userQuery = new AccountProfile(AccountEditAction.ShowBigTest, null, null, null, null, null, null);
+            _result = new AccountProfile(AccountEditAction.ShowBigTest, null, null, null, null, null, null);
         }
 
-        private void OnMacChangeGridMouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void OnPasswordToggleGridMouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             if (MacPasswordBox.Visibility != Visibility.Visible)
             {
                 MacPasswordBox.Password = MacTextBox.Text;
                 MacPasswordBox.Visibility = Visibility.Visible;
                 MacTextBox.Visibility = Visibility.Hidden;
-                PasswordToggleIcon.Data = (Geometry)FindResource("Eye");
+                PasswordToggleIcon.Data = (Geometry)FindResource("EyeClosedGeometry");
                 PasswordToggleGrid.Height = 16;
             }
             else
@@ -168,16 +168,16 @@ namespace App.Player
                 MacTextBox.Text = MacPasswordBox.Password;
                 MacTextBox.Visibility = Visibility.Visible;
                 MacPasswordBox.Visibility = Visibility.Hidden;
-                PasswordToggleIcon.Data = (Geometry)FindResource("Eye2");
+                PasswordToggleIcon.Data = (Geometry)FindResource("EyeOpenGeometry");
                 PasswordToggleGrid.Height = 12;
             }
         }
 
-        private void OnMacChangeGridMouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
+        private void OnPasswordToggleGridMouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
             PasswordToggleGrid.Background = (System.Windows.Media.SolidColorBrush)FindResource("LogoColor");
         }
-        private void OnMacChangeGridMouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
+        private void OnPasswordToggleGridMouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
         {
             PasswordToggleGrid.Background = (System.Windows.Media.Brush)FindResource("ButtonGrayGradientColor");
         }
