@@ -13,7 +13,7 @@ namespace App.Player
 {
 	public sealed partial class AccountEditPage2 : Page
 	{
-		private readonly ICommand _clearCommand;
+		private readonly ICommand _clearNameCommand;
 
 		private string _posterPath;
 
@@ -22,7 +22,7 @@ namespace App.Player
 		public AccountEditPage2(Account account)
 		{
 			InitializeComponent();
-			_clearCommand = new RelayCommand2(ClearNameBox);
+			_clearNameCommand = new RelayCommand2(ClearNameBox);
 			if (account != null)
 			{
 				TitleText.Text = StringResolver.ResolveString(2108079345);
@@ -48,9 +48,9 @@ namespace App.Player
 			}
 		}
 
-		public ICommand GetClearCommand()
+		public ICommand GetClearNameCommand()
 		{
-			return _clearCommand;
+			return _clearNameCommand;
 		}
 
 		private string GetPosterPath()
