@@ -18,7 +18,7 @@ namespace App.Player
 {
     public sealed partial class AccountEditPage3 : Page
     {
-        private string poster;
+        private string posterPath;
 
         private static AccountProfile profileResult;
 
@@ -38,7 +38,7 @@ namespace App.Player
                 UsernameBox.Text = account.Username;
                 PasswordBox.Password = account.Password;
                 PasswordTextBox.Text = account.Password;
-                this.setposter(account.Poster);
+                this.SetPosterPath(account.Poster);
                 if (!account.Poster.IsNullOrEmpty())
                 {
                     Task.Run(async () =>
@@ -76,9 +76,9 @@ namespace App.Player
             private set;
         }
 
-        private string getposter() => this.poster;
+        private string GetPosterPath() => this.posterPath;
 
-        private void setposter(string s) => this.poster = s;
+        private void SetPosterPath(string path) => this.posterPath = path;
 
         public static async Task<AccountProfile> ShowAccountDialogAsync(Account account)
         {
@@ -94,9 +94,9 @@ namespace App.Player
 
             MainWindow2.RemoveLastPage();
 
-            AccountProfile Account_Result = profileResult;
+            AccountProfile result = profileResult;
             profileResult = null;
-            return Account_Result;
+            return result;
         }
         public void ClearName()
         {
@@ -114,7 +114,7 @@ namespace App.Player
             UsernameBox.Text = string.Empty;
         }
 
-        private void Page_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void OnOverlayMouseUp(object sender, MouseButtonEventArgs e)
         {
             profileResult = new AccountProfile(AccountEditAction.Close, null, null, null, null, null, null);
         }
@@ -124,7 +124,7 @@ namespace App.Player
             this.Focus();
         }
 
-        private void cmdAdd_Click(object sender, RoutedEventArgs e)
+        private void OnSaveClick(object sender, RoutedEventArgs e)
         {
             if (PasswordBox.Visibility == Visibility.Visible)
             {
@@ -160,49 +160,49 @@ namespace App.Player
             }
             else
             {
-                profileResult = new AccountProfile(AccountEditAction.Save, NameBox.Text, this.getposter(), AddressBox.Text, null, UsernameBox.Text, PasswordTextBox.Text);
+                profileResult = new AccountProfile(AccountEditAction.Save, NameBox.Text, this.GetPosterPath(), AddressBox.Text, null, UsernameBox.Text, PasswordTextBox.Text);
             }
         }
 
-        private void cmdCancel_Click(object sender, RoutedEventArgs e)
+        private void OnCancelClick(object sender, RoutedEventArgs e)
         {
             profileResult = new AccountProfile(AccountEditAction.Cancel, null, null, null, null, null, null);
         }
 
-        private void imgPoster_MouseLeftButtonUp(object sender, RoutedEventArgs e)
+        private void OnClearPosterClick(object sender, RoutedEventArgs e)
         {
-            this.setposter(string.Empty);
+            this.SetPosterPath(string.Empty);
             PosterImage.Source = null;
             PosterImage.Visibility = Visibility.Collapsed;
             PosterPlaceholder.Visibility = Visibility.Visible;
         }
 
-        private async void btnPoster_Click(object sender, RoutedEventArgs e)
+        private async void OnChoosePosterClick(object sender, RoutedEventArgs e)
         {
-    		var file = new VistaOpenFileDialog
+    		var dialog = new VistaOpenFileDialog
             {
                 Multiselect = false,
             };
 
-            file.Title = Translation.login_poster;
-            file.RestoreDirectory = true;
-            file.Filter = Translation.All_supported_formats + @" (*.jpg;*.png)|*.jpg;*.png";
+            dialog.Title = Translation.login_poster;
+            dialog.RestoreDirectory = true;
+            dialog.Filter = Translation.All_supported_formats + @" (*.jpg;*.png)|*.jpg;*.png";
 	
 	        //only single selection is possible
-            if (file.ShowDialog(System.Windows.Application.Current.MainWindow).Value)
+            if (dialog.ShowDialog(System.Windows.Application.Current.MainWindow).Value)
             {
-            	this.setposter(file.FileName);
-            	BitmapImage logo = await AccountStore.LoadImageAsync(this.getposter());
-                if (logo!=null)
+            	this.SetPosterPath(dialog.FileName);
+            	BitmapImage image = await AccountStore.LoadImageAsync(this.GetPosterPath());
+                if (image!=null)
             	{
             		PosterPlaceholder.Visibility=Visibility.Collapsed;
-            		PosterImage.Source=logo;
+            		PosterImage.Source=image;
             		PosterImage.Visibility=Visibility.Visible;	
             	}
             }
         }
 
-        private void btnEye_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void OnPasswordToggleMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             if (PasswordBox.Visibility != Visibility.Visible)
             {
@@ -211,7 +211,7 @@ namespace App.Player
                 PasswordBox.Visibility = Visibility.Visible;
                 PasswordTextBox.Visibility = Visibility.Hidden;
 
-                EyeIcon.Data = (System.Windows.Media.Geometry)this.FindResource("ic_ctrl_eyeclose_Geometry3");
+                EyeIcon.Data = (System.Windows.Media.Geometry)this.FindResource("EyeClosedGeometry");
 
                 PasswordToggle.Height = 16;
             }
@@ -222,18 +222,18 @@ namespace App.Player
                 PasswordTextBox.Visibility = Visibility.Visible;
                 PasswordBox.Visibility = Visibility.Hidden;
 
-                EyeIcon.Data = (System.Windows.Media.Geometry)this.FindResource("ic_ctrl_eyeview_Geometry2");
+                EyeIcon.Data = (System.Windows.Media.Geometry)this.FindResource("EyeOpenGeometry");
 
                 PasswordToggle.Height = 12;
             }
         }
 
-        private void border_eye_MouseEnter(object sender, MouseEventArgs e)
+        private void OnPasswordToggleMouseEnter(object sender, MouseEventArgs e)
         {
             PasswordToggle.Background = (SolidColorBrush)this.FindResource("SolidColorBrush.Background.MouseOver");
         }
 
-        private void border_eye_MouseLeave(object sender, MouseEventArgs e)
+        private void OnPasswordToggleMouseLeave(object sender, MouseEventArgs e)
         {
             PasswordToggle.Background = (Brush)this.FindResource("SolidColorBrush.TextBox.Background");
         }
