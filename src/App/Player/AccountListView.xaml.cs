@@ -26,25 +26,25 @@ namespace App.Player
 
 		private int _sortState;
 
-		public bool IsAccountView;
+		public bool IsListView;
 
 		internal Slider SizeSlider;
-
-		internal Grid AccountGrid;
-
-		internal Path AccountIcon;
 
 		internal Grid ViewToggleGrid;
 
 		internal Path ViewToggleIcon;
 
-		internal Grid SortGrid;
+		internal Grid SortToggleGrid;
 
-		internal MenuItem OnSortByNameClicked;
+		internal Path SortToggleIcon;
 
-		internal MenuItem SortByDateItem;
+		internal Grid AddGrid;
 
-		internal MenuItem SortByStatusItem;
+		internal MenuItem AddPortalItem;
+
+		internal MenuItem AddXtreamItem;
+
+		internal MenuItem AddPlaylistItem;
 
 		private bool _contentLoaded;
 		public int SortState
@@ -70,7 +70,7 @@ namespace App.Player
 				SortState = 0;
 				MainWindow2.Settings.Instance.SortType = 0;
 			}
-			IsAccountView = MainWindow2.Settings.Instance.AccountView;
+			IsListView = MainWindow2.Settings.Instance.AccountView;
 		}
 
 		private void OnSizeSliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -99,16 +99,16 @@ namespace App.Player
 			}
 			clone.Completed += delegate
 			{
-				((Storyboard)FindResource(StringResolver.ResolveString(2108065401))).Begin(ViewToggleGrid);
+				((Storyboard)FindResource(StringResolver.ResolveString(2108065401))).Begin(SortToggleGrid);
 				ApplySortState();
 			};
-			clone.Begin(ViewToggleGrid);
+			clone.Begin(SortToggleGrid);
 		}
 
 		public void ApplySortState()
 		{
 			MainWindow2.Settings.Instance.SortType = SortState;
-			bool num2 = SortState == 1;
+			bool ascending = SortState == 1;
 			switch (SortState)
 			{
 			case 0:
@@ -116,12 +116,12 @@ namespace App.Player
 				_page.AnimateListReload();
 				break;
 			case 1:
-				_page.AnimateTiles(num2);
-				_page.AnimateListSort(num2);
+				_page.AnimateTiles(ascending);
+				_page.AnimateListSort(ascending);
 				break;
 			case 2:
-				_page.AnimateTiles(num2);
-				_page.AnimateListSort(num2);
+				_page.AnimateTiles(ascending);
+				_page.AnimateListSort(ascending);
 				break;
 			}
 		}
@@ -130,36 +130,36 @@ namespace App.Player
 		{
 			_page.tileGrid.Opacity = 0.0;
 			_page.listPanel.Opacity = 0.0;
-			if (IsAccountView)
+			if (IsListView)
 			{
-				AccountIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108065986));
+				ViewToggleIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108065986));
 				await _page.RefreshAsync();
-				IsAccountView = false;
+				IsListView = false;
 			}
 			else
 			{
-				AccountIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108066028));
+				ViewToggleIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108066028));
 				await _page.ReloadAsync();
-				IsAccountView = true;
+				IsListView = true;
 			}
-			MainWindow2.Settings.Instance.AccountView = IsAccountView;
+			MainWindow2.Settings.Instance.AccountView = IsListView;
 			ApplySortState();
 		}
 
-		private void OnAccountGridMouseUp(object sender, MouseButtonEventArgs e)
+		private void OnViewToggleMouseUp(object sender, MouseButtonEventArgs e)
 		{
 			Storyboard storyboard = (Storyboard)FindResource(StringResolver.ResolveString(2108065432));
 			Storyboard clone = storyboard.Clone();
 			clone.Completed += async delegate
 			{
 				Storyboard storyboard2 = (Storyboard)FindResource(StringResolver.ResolveString(2108065401));
-				storyboard2.Begin(AccountIcon);
+				storyboard2.Begin(ViewToggleIcon);
 				await ToggleViewAsync();
 			};
-			clone.Begin(AccountIcon);
+			clone.Begin(ViewToggleIcon);
 		}
 
-		private void OnSortGridMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+		private void OnAddGridMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
 			Grid grid = sender as Grid;
 			if (grid != null && grid.ContextMenu != null)
@@ -171,21 +171,21 @@ namespace App.Player
 			}
 		}
 
-		private async void OnAddLoadedAccountClick(object sender, RoutedEventArgs e)
+		private async void OnAddPortalClick(object sender, RoutedEventArgs e)
 		{
-			AccountProfile tx = await AccountEditPage.OpenAsync(null);
-			if (tx.GetAction() == AccountEditAction.Save)
+			AccountProfile profile = await AccountEditPage.OpenAsync(null);
+			if (profile.GetAction() == AccountEditAction.Save)
 			{
-				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Mac == tx.GetMac() && x.Name == tx.Name && x.Address == tx.GetAddress()))
+				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Mac == profile.GetMac() && x.Name == profile.Name && x.Address == profile.GetAddress()))
 				{
 					await MainWindow2.SaveAccountsAsync(new List<Account>
 					{
 						new Account
 						{
-							Name = tx.Name,
-							Poster = tx.GetPoster(),
-							Address = tx.GetAddress(),
-							Mac = tx.GetMac(),
+							Name = profile.Name,
+							Poster = profile.GetPoster(),
+							Address = profile.GetAddress(),
+							Mac = profile.GetMac(),
 							Username = StringExtensions.Empty,
 							Password = StringExtensions.Empty
 						}
@@ -199,23 +199,23 @@ namespace App.Player
 			}
 		}
 
-		private async void OnAddMenuAccountClick(object sender, RoutedEventArgs e)
+		private async void OnAddXtreamClick(object sender, RoutedEventArgs e)
 		{
-			AccountProfile tx = await AccountEditPage3.ShowAccountDialogAsync(null);
-			if (tx.GetAction() == AccountEditAction.Save)
+			AccountProfile profile = await AccountEditPage3.ShowAccountDialogAsync(null);
+			if (profile.GetAction() == AccountEditAction.Save)
 			{
-				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Mac == (tx.GetMac() ?? StringExtensions.Empty) && x.Name == tx.Name && x.Address == tx.GetAddress() && x.Username == tx.GetUsername() && x.Password == tx.Password))
+				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Mac == (profile.GetMac() ?? StringExtensions.Empty) && x.Name == profile.Name && x.Address == profile.GetAddress() && x.Username == profile.GetUsername() && x.Password == profile.Password))
 				{
 					await MainWindow2.SaveAccountsAsync(new List<Account>
 					{
 						new Account
 						{
-							Name = tx.Name,
-							Poster = tx.GetPoster(),
+							Name = profile.Name,
+							Poster = profile.GetPoster(),
 							Mac = StringExtensions.Empty,
-							Address = tx.GetAddress(),
-							Username = tx.GetUsername(),
-							Password = tx.Password
+							Address = profile.GetAddress(),
+							Username = profile.GetUsername(),
+							Password = profile.Password
 						}
 					});
 					MainWindow2.ShowElement(new AccountsPage(false));
@@ -227,21 +227,21 @@ namespace App.Player
 			}
 		}
 
-		private async void OnAddClickedAccountClick(object sender, RoutedEventArgs e)
+		private async void OnAddPlaylistClick(object sender, RoutedEventArgs e)
 		{
-			AccountProfile tx = await AccountEditPage2.OpenAccountAsync(null);
-			if (tx.GetAction() == AccountEditAction.Save)
+			AccountProfile profile = await AccountEditPage2.OpenAccountAsync(null);
+			if (profile.GetAction() == AccountEditAction.Save)
 			{
-				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Name == tx.Name && x.Address == tx.GetAddress()))
+				if (!AccountStore.GetAccounts().AnyEnumerable((Account x) => x.Name == profile.Name && x.Address == profile.GetAddress()))
 				{
 					await MainWindow2.SaveAccountsAsync(new List<Account>
 					{
 						new Account
 						{
-							Name = tx.Name,
-							Poster = tx.GetPoster(),
+							Name = profile.Name,
+							Poster = profile.GetPoster(),
 							Mac = StringExtensions.Empty,
-							Address = tx.GetAddress(),
+							Address = profile.GetAddress(),
 							Username = StringExtensions.Empty,
 							Password = StringExtensions.Empty
 						}
@@ -301,34 +301,34 @@ namespace App.Player
 				SizeSlider.MouseWheel += OnSizeSliderMouseWheel;
 				break;
 			case 3:
-				AccountGrid = (Grid)target;
-				AccountGrid.MouseUp += OnAccountGridMouseUp;
+				ViewToggleGrid = (Grid)target;
+				ViewToggleGrid.MouseUp += OnViewToggleMouseUp;
 				break;
 			case 4:
-				AccountIcon = (Path)target;
-				break;
-			case 5:
-				ViewToggleGrid = (Grid)target;
-				ViewToggleGrid.MouseUp += OnSortToggleMouseUp;
-				break;
-			case 6:
 				ViewToggleIcon = (Path)target;
 				break;
+			case 5:
+				SortToggleGrid = (Grid)target;
+				SortToggleGrid.MouseUp += OnSortToggleMouseUp;
+				break;
+			case 6:
+				SortToggleIcon = (Path)target;
+				break;
 			case 7:
-				SortGrid = (Grid)target;
-				SortGrid.MouseLeftButtonDown += OnSortGridMouseLeftButtonDown;
+				AddGrid = (Grid)target;
+				AddGrid.MouseLeftButtonDown += OnAddGridMouseLeftButtonDown;
 				break;
 			case 8:
-				OnSortByNameClicked = (MenuItem)target;
-				OnSortByNameClicked.Click += OnAddLoadedAccountClick;
+				AddPortalItem = (MenuItem)target;
+				AddPortalItem.Click += OnAddPortalClick;
 				break;
 			case 9:
-				SortByDateItem = (MenuItem)target;
-				SortByDateItem.Click += OnAddMenuAccountClick;
+				AddXtreamItem = (MenuItem)target;
+				AddXtreamItem.Click += OnAddXtreamClick;
 				break;
 			case 10:
-				SortByStatusItem = (MenuItem)target;
-				SortByStatusItem.Click += OnAddClickedAccountClick;
+				AddPlaylistItem = (MenuItem)target;
+				AddPlaylistItem.Click += OnAddPlaylistClick;
 				break;
 			default:
 				_contentLoaded = true;
