@@ -86,12 +86,10 @@ namespace App.Player
 
 		private void OnSortToggleMouseUp(object sender, MouseButtonEventArgs e)
 		{
-			Storyboard storyboard = (Storyboard)FindResource(StringResolver.ResolveString(2108065432));
-			Storyboard clone = storyboard.Clone();
+			Storyboard clone = ((Storyboard)FindResource(StringResolver.ResolveString(2108065432))).Clone();
 			if (SortState < 2)
 			{
-				int num = SortState + 1;
-				SortState = num;
+				SortState++;
 			}
 			else
 			{
@@ -148,12 +146,10 @@ namespace App.Player
 
 		private void OnViewToggleMouseUp(object sender, MouseButtonEventArgs e)
 		{
-			Storyboard storyboard = (Storyboard)FindResource(StringResolver.ResolveString(2108065432));
-			Storyboard clone = storyboard.Clone();
+			Storyboard clone = ((Storyboard)FindResource(StringResolver.ResolveString(2108065432))).Clone();
 			clone.Completed += async delegate
 			{
-				Storyboard storyboard2 = (Storyboard)FindResource(StringResolver.ResolveString(2108065401));
-				storyboard2.Begin(ViewToggleIcon);
+				((Storyboard)FindResource(StringResolver.ResolveString(2108065401))).Begin(ViewToggleIcon);
 				await ToggleViewAsync();
 			};
 			clone.Begin(ViewToggleIcon);
