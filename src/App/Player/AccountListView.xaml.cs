@@ -110,16 +110,16 @@ namespace App.Player
 			switch (SortState)
 			{
 			case 0:
-				_page.AnimateListOut();
-				_page.AnimateListReload();
+				_page.ShowTilesUnsorted();
+				_page.ShowListUnsorted();
 				break;
 			case 1:
-				_page.AnimateTiles(ascending);
-				_page.AnimateListSort(ascending);
+				_page.ShowTilesByName(ascending);
+				_page.ShowListByName(ascending);
 				break;
 			case 2:
-				_page.AnimateTiles(ascending);
-				_page.AnimateListSort(ascending);
+				_page.ShowTilesByName(ascending);
+				_page.ShowListByName(ascending);
 				break;
 			}
 		}
@@ -131,13 +131,13 @@ namespace App.Player
 			if (IsListView)
 			{
 				ViewToggleIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108065986));
-				await _page.RefreshAsync();
+				await _page.ShowTileViewAsync();
 				IsListView = false;
 			}
 			else
 			{
 				ViewToggleIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108066028));
-				await _page.ReloadAsync();
+				await _page.ShowListViewAsync();
 				IsListView = true;
 			}
 			MainWindow2.Settings.Instance.AccountView = IsListView;

@@ -42,11 +42,11 @@ namespace App.Player
 			}
 			if (MainWindow2.Settings.Instance.AccountView)
 			{
-				await ReloadAsync();
+				await ShowListViewAsync();
 			}
 			else
 			{
-				await RefreshAsync();
+				await ShowTileViewAsync();
 			}
 			toolbar.ApplySortState();
 		}
@@ -62,7 +62,7 @@ namespace App.Player
 		}
 
 		// tile view
-		public async Task RefreshAsync()
+		public async Task ShowTileViewAsync()
 		{
 			_accounts = await Task.Run(() => AccountStore.GetAccounts());
 			listPanel.Visibility = Visibility.Collapsed;
@@ -70,7 +70,7 @@ namespace App.Player
 		}
 
 		// list view
-		public async Task ReloadAsync()
+		public async Task ShowListViewAsync()
 		{
 			_accounts = await Task.Run(() => AccountStore.GetAccounts());
 			tileScroller.Visibility = Visibility.Collapsed;
@@ -78,23 +78,23 @@ namespace App.Player
 		}
 
 		// sort state 0: the order the accounts were added
-		public void AnimateListOut()
+		public void ShowTilesUnsorted()
 		{
 			ShowTiles(_accounts);
 		}
 
-		public void AnimateListReload()
+		public void ShowListUnsorted()
 		{
 			ShowList(_accounts);
 		}
 
 		// sort state 1: by name, 2: by name descending
-		public void AnimateTiles(bool ascending)
+		public void ShowTilesByName(bool ascending)
 		{
 			ShowTiles(SortByName(ascending));
 		}
 
-		public void AnimateListSort(bool ascending)
+		public void ShowListByName(bool ascending)
 		{
 			ShowList(SortByName(ascending));
 		}
