@@ -23,15 +23,15 @@ namespace App.Player
         {
             SetAccount(account);
             NameText.Text = account.Name;
-            HoverGrid.MouseEnter += MainGridMouseEnter;
-            HoverGrid.MouseLeave += MainGridMouseLeave;
+            HoverGrid.MouseEnter += OnHoverGridMouseEnter;
+            HoverGrid.MouseLeave += OnHoverGridMouseLeave;
             LoadPosterAsync(account.Poster);
         }
         private async void LoadPosterAsync(string path)
         {
             var image = await AccountStore.LoadImageAsync(path);
             if (image == null) return;
-            LogoImage.Source = image;
+            PosterImage.Source = image;
             IconPath.Visibility = Visibility.Collapsed;
         }
         public Account GetAccount() => _account;
@@ -43,7 +43,7 @@ namespace App.Player
             animation.AccelerationRatio = animation.DecelerationRatio = 0.5;
             ExpandBorder.BeginAnimation(Border.HeightProperty, animation);
         }
-        private void DropBorder()
+        private void CollapseInfoBorder()
         {
             var animation = new DoubleAnimation(default, new TimeSpan(0, 0, 0, 0, 200));
             animation.AccelerationRatio = animation.DecelerationRatio = 0.5;
@@ -51,34 +51,34 @@ namespace App.Player
         }
 
         // use some heuristic values to automatically resize the icon
-        private void ControlLargeSizeChanged(object sender, SizeChangedEventArgs e)
+        private void OnTileSizeChanged(object sender, SizeChangedEventArgs e)
         {
             var size = e.NewSize;
             IconPath.Width = size.Width - 45;       // left, right
             IconPath.Height = size.Height - 50;     // top, bottom
             NameText.FontSize = size.Width / 10;  // name font size            
-            FirstSlotGrid.Height = size.Height / 6;
-            SecondSlotGrid.Height = size.Height / 6;
-            SecondSlotGrid.Margin = new Thickness(0, 0, size.Width / 4, 0);
-            FirstSlotIcon.Height = size.Height / 10;
-            FirstSlotIcon.Width = size.Width / 7;
+            EditGrid.Height = size.Height / 6;
+            DeleteGrid.Height = size.Height / 6;
+            DeleteGrid.Margin = new Thickness(0, 0, size.Width / 4, 0);
+            EditIcon.Height = size.Height / 10;
+            EditIcon.Width = size.Width / 7;
 
-            SecondSlotIcon.Height = size.Height / 10;
-            SecondSlotIcon.Width = size.Width / 9;
+            DeleteIcon.Height = size.Height / 10;
+            DeleteIcon.Width = size.Width / 9;
         }
 
 
-        private void MainGridMouseEnter(object sender, MouseEventArgs e)
+        private void OnHoverGridMouseEnter(object sender, MouseEventArgs e)
         {
             ExpandInfoBorder();
-            Storyboard storyboard = (Storyboard)FindResource("NameTransform1");
+            Storyboard storyboard = (Storyboard)FindResource("ZoomInStoryboard");
             storyboard.Begin(AnimatedGrid);
         }
 
-        private void MainGridMouseLeave(object sender, MouseEventArgs e)
+        private void OnHoverGridMouseLeave(object sender, MouseEventArgs e)
         {
-            DropBorder();
-            Storyboard storyboard = (Storyboard)FindResource("NameTransform2");
+            CollapseInfoBorder();
+            Storyboard storyboard = (Storyboard)FindResource("ZoomOutStoryboard");
             storyboard.Begin(AnimatedGrid);
         }
 

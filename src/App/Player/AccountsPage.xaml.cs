@@ -129,12 +129,12 @@ namespace App.Player
 				{
 					await OpenAccountAsync(account);
 				};
-				tile.FirstSlotGrid.MouseLeftButtonUp += async delegate (object sender, MouseButtonEventArgs e)
+				tile.EditGrid.MouseLeftButtonUp += async delegate (object sender, MouseButtonEventArgs e)
 				{
 					e.Handled = true;
 					await EditAccountAsync(account);
 				};
-				tile.SecondSlotGrid.MouseLeftButtonUp += delegate (object sender, MouseButtonEventArgs e)
+				tile.DeleteGrid.MouseLeftButtonUp += delegate (object sender, MouseButtonEventArgs e)
 				{
 					e.Handled = true;
 					DeleteAccount(account);
