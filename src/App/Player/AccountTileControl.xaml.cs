@@ -71,15 +71,13 @@ namespace App.Player
         private void OnHoverGridMouseEnter(object sender, MouseEventArgs e)
         {
             ExpandInfoBorder();
-            Storyboard storyboard = (Storyboard)FindResource("ZoomInStoryboard");
-            storyboard.Begin(AnimatedGrid);
+            ((Storyboard)FindResource("ZoomInStoryboard")).Begin(AnimatedGrid);
         }
 
         private void OnHoverGridMouseLeave(object sender, MouseEventArgs e)
         {
             CollapseInfoBorder();
-            Storyboard storyboard = (Storyboard)FindResource("ZoomOutStoryboard");
-            storyboard.Begin(AnimatedGrid);
+            ((Storyboard)FindResource("ZoomOutStoryboard")).Begin(AnimatedGrid);
         }
 
     }
