@@ -92,12 +92,12 @@ namespace App.Player
             }
         }
 
-        private static void SetSpeedRatio(FrameworkElement d, double e)
+        private static void SetSpeedRatio(FrameworkElement element, double speedRatio)
         {
-            var visualStates = VisualStateExtensions.GetDefaultStates(d);
+            var visualStates = VisualStateExtensions.GetDefaultStates(element);
             foreach (var visualState in visualStates)
             {
-                visualState.Storyboard.SetSpeedRatio(d, e);
+                visualState.Storyboard.SetSpeedRatio(element, speedRatio);
             }
         }
 
