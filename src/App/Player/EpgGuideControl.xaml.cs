@@ -35,7 +35,7 @@ namespace App.Player
         }
 
         public static readonly RoutedEvent CancelEpgClickEvent = System.Windows.EventManager.RegisterRoutedEvent("CancelEpgClick", System.Windows.RoutingStrategy.Bubble, typeof(System.Windows.RoutedEventHandler), typeof(EpgGuideControl));
-        private void Btncancelepg_Click(object sender, RoutedEventArgs e)
+        private void OnCloseButtonClick(object sender, RoutedEventArgs e)
         {
             RaiseEvent(new System.Windows.RoutedEventArgs(CancelEpgClickEvent, this));
         }

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 namespace App.Player
 {
     /// <summary>
-    /// Interaction logic for MagEpgViewer.xaml
+    /// Interaction logic for EpgItemControl.xaml
     /// </summary>
     public sealed partial class EpgItemControl : UserControl
     {
