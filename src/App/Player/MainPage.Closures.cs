@@ -54,7 +54,7 @@ namespace App.Player
                 MainPage page = Host.Owner;
                 if (Playlist.GetFirstList() != null && Playlist.GetFirstList().Count > 0)
                 {
-                    page.channelColumn.Visibility = page.GetLogoShown() ? Visibility.Visible : Visibility.Collapsed;
+                    page.channelLogoColumn.Visibility = page.GetLogoShown() ? Visibility.Visible : Visibility.Collapsed;
                     page.sourceEntries.ReplaceAll((List<M3UEntry>)(object)Playlist.GetFirstList(), page.epgCancellation.Token);
                 }
                 else
@@ -79,7 +79,7 @@ namespace App.Player
                         if (Playlist.GetFirstList() != null && Playlist.GetFirstList().Count > 0)
                         {
                             page.SetPortalAddress(Playlist.GetSessionToken());
-                            page.channelColumn.Visibility = page.GetLogoShown() ? Visibility.Visible : Visibility.Collapsed;
+                            page.channelLogoColumn.Visibility = page.GetLogoShown() ? Visibility.Visible : Visibility.Collapsed;
                             page.sourceEntries.ReplaceAll((List<M3UEntry>)(object)Playlist.GetFirstList(), page.epgCancellation.Token);
                         }
                     }
@@ -178,7 +178,7 @@ namespace App.Player
                     MenuItem item = new MenuItem { Header = pair.Key };
                     if (Selected == pair.Value) item.IsChecked = true;
                     item.Click += new RoutedEventHandler(Owner.OnAudioTrackClick);
-                    Owner.nextMenuItem.Items.Add(item);
+                    Owner.videoMenuItem.Items.Add(item);
                 }
             }
         }
@@ -196,7 +196,7 @@ namespace App.Player
                     MenuItem item = new MenuItem { Header = pair.Key };
                     if (Selected == pair.Value) item.IsChecked = true;
                     item.Click += new RoutedEventHandler(Owner.OnSubtitleClick);
-                    Owner.previousMenuItem.Items.Add(item);
+                    Owner.audioMenuItem.Items.Add(item);
                 }
             }
         }
@@ -443,7 +443,7 @@ namespace App.Player
                     MenuItem item = new MenuItem { Header = pair.Key };
                     if (Expected == pair.Value) item.IsChecked = true;
                     item.Click += new RoutedEventHandler(Owner.OnVideoClick);
-                    Owner.rewindMenuItem.Items.Add(item);
+                    Owner.subtitlesMenuItem.Items.Add(item);
                 }
             }
         }

@@ -79,7 +79,7 @@ namespace App.Player
 
             PushPage(session.arcsPanel);
 
-            seriesColumn.Visibility = Visibility.Collapsed;
+            seriesLogoColumn.Visibility = Visibility.Collapsed;
             seriesEntries.Clear();
             Task.Run(() => session.StopAndRefreshAsync(), epgCancellation.Token);
         }
@@ -123,7 +123,7 @@ namespace App.Player
 
             PushPage(handler.ArcsView);
 
-            vodColumn.Visibility = Visibility.Collapsed;
+            vodLogoColumn.Visibility = Visibility.Collapsed;
             vodEntries.Clear();
             Task.Run(() => handler.StopAsync(), epgCancellation.Token);
         }
@@ -139,7 +139,7 @@ namespace App.Player
             }
 
             state.track = (string) item.Header;
-            AsyncEnumerableExtensions.ForEachEnumerable(nextMenuItem.Items, state.CheckVideoTrackItem,
+            AsyncEnumerableExtensions.ForEachEnumerable(videoMenuItem.Items, state.CheckVideoTrackItem,
                 default(CancellationToken));
             UiDispatcher.RunOnUi(state.ApplyVideoTrack);
         }
@@ -155,7 +155,7 @@ namespace App.Player
             }
 
             state.trackName = (string) item.Header;
-            AsyncEnumerableExtensions.ForEachEnumerable(previousMenuItem.Items, state.UpdateMenuChecked,
+            AsyncEnumerableExtensions.ForEachEnumerable(audioMenuItem.Items, state.UpdateMenuChecked,
                 default(CancellationToken));
             UiDispatcher.RunOnUi(state.ApplyAudioTrack);
         }
@@ -171,7 +171,7 @@ namespace App.Player
             }
 
             state.track = (string) item.Header;
-            AsyncEnumerableExtensions.ForEachEnumerable(rewindMenuItem.Items, state.CheckSubtitleItem,
+            AsyncEnumerableExtensions.ForEachEnumerable(subtitlesMenuItem.Items, state.CheckSubtitleItem,
                 default(CancellationToken));
             UiDispatcher.RunOnUi(state.ApplySubtitleTrack);
         }
@@ -179,14 +179,14 @@ namespace App.Player
         private void ToggleEpgPanel(object sender, RoutedEventArgs e)
         {
             if (EpgListItems != null &&
-                infoPanel.Visibility != Visibility.Visible &&
+                epgGuidePanel.Visibility != Visibility.Visible &&
                 EpgListItems.Count > 0)
             {
-                infoPanel.EpgChannelName = StringResolver.ResolveString(2108094460) + mediaPlayer.MediaTitle;
+                epgGuidePanel.EpgChannelName = StringResolver.ResolveString(2108094460) + mediaPlayer.MediaTitle;
                 var storyboard = FindStoryboard(StringResolver.ResolveString(2108094451));
-                storyboard.Begin(infoPanel);
+                storyboard.Begin(epgGuidePanel);
             }
-            else if (infoPanel.Visibility == Visibility.Visible)
+            else if (epgGuidePanel.Visibility == Visibility.Visible)
             {
                 FadeOutEpg(sender, new RoutedEventArgs());
             }
@@ -195,23 +195,23 @@ namespace App.Player
         private void FadeOutEpg(object sender, RoutedEventArgs e)
         {
             var storyboard = FindStoryboard(StringResolver.ResolveString(2108094424));
-            storyboard.Begin(infoPanel);
+            storyboard.Begin(epgGuidePanel);
         }
 
         private void FadeOutInfo(object sender, RoutedEventArgs e)
         {
             var storyboard = FindStoryboard(StringResolver.ResolveString(2108094424));
-            storyboard.Begin(sidebarPanel);
+            storyboard.Begin(channelInfoPanel);
         }
 
         private void ToggleInfoPanel(object sender, RoutedEventArgs e)
         {
-            if (sidebarPanel.Visibility != Visibility.Visible)
+            if (channelInfoPanel.Visibility != Visibility.Visible)
             {
                 var storyboard = FindStoryboard(StringResolver.ResolveString(2108094451));
-                storyboard.Begin(sidebarPanel);
+                storyboard.Begin(channelInfoPanel);
             }
-            else if (sidebarPanel.Visibility == Visibility.Visible)
+            else if (channelInfoPanel.Visibility == Visibility.Visible)
             {
                 FadeOutInfo(sender, new RoutedEventArgs());
             }
@@ -398,11 +398,11 @@ namespace App.Player
             }
 
             logoImage.Visibility = Visibility.Collapsed;
-            subtitlePanel.ChannelLogo.Visibility = Visibility.Collapsed;
+            epgNotificationPanel.ChannelLogo.Visibility = Visibility.Collapsed;
             logoImage.Source = null;
-            subtitlePanel.ChannelLogo.Source = null;
-            infoPanel.ChannelLogo.Source = null;
-            infoPanel.ChannelLogo.Visibility = Visibility.Collapsed;
+            epgNotificationPanel.ChannelLogo.Source = null;
+            epgGuidePanel.ChannelLogo.Source = null;
+            epgGuidePanel.ChannelLogo.Visibility = Visibility.Collapsed;
             SetCurrentEntry(null);
             EpgListItems?.Clear();
         }
@@ -415,7 +415,7 @@ namespace App.Player
                 mediaPlayer.ShowText(StringExtensions.Empty, StringResolver.ResolveString(2108093497));
             }
 
-            forwardMenuItem.IsEnabled = false;
+            downloadSubtitlesMenuItem.IsEnabled = false;
             if (autoHideTimer != null && autoHideTimer.IsEnabled)
             {
                 autoHideTimer.Stop();
@@ -423,14 +423,14 @@ namespace App.Player
                 MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108093491));
             }
 
-            SleepText.Visibility = Visibility.Collapsed;
+            recordScheduleText.Visibility = Visibility.Collapsed;
             PostClearTrackMenus();
             ToggleIsPlaying = false;
             seekSlider.Value = 0d;
             seekSlider.Maximum = 100d;
             MediaLoadedVisibility = Visibility.Collapsed;
-            openUrlMenuItem.IsEnabled = false;
-            ClockMenuItem.IsChecked = false;
+            recordMenuItem.IsEnabled = false;
+            scheduleRecordingMenuItem.IsChecked = false;
             RecordIcon.Fill = (Brush) FindResource(StringResolver.ResolveString(2108079258));
             DurationTime = StringResolver.ResolveString(2108092761);
             PositionTime = StringResolver.ResolveString(2108092761);
@@ -496,7 +496,7 @@ namespace App.Player
 
         private void EnterFullscreen()
         {
-            bottomBarGrid.Visibility = Visibility.Collapsed;
+            resizeGrip.Visibility = Visibility.Collapsed;
             NotificationMessage = !ToggleFullscreenState
                 ? StringResolver.ResolveString(2108094414)
                 : StringResolver.ResolveString(2108094368);
@@ -516,7 +516,7 @@ namespace App.Player
         private void ToggleFullscreenOverlay(object sender, RoutedEventArgs e)
         {
             cursorState = (int) MainWindow2.ToggleWindowMode(MainWindow2.ConfigKey.PictureInPicture);
-            bottomBarGrid.Visibility =
+            resizeGrip.Visibility =
                 cursorState != 0
                     ? Visibility.Collapsed
                     : Visibility.Visible;
@@ -736,13 +736,13 @@ namespace App.Player
 
         private void CycleAspectRatio(object sender, RoutedEventArgs e)
         {
-            var index = AsyncEnumerableExtensions.IndexOfEnumerable<object>(openFileMenuItem.Items,
+            var index = AsyncEnumerableExtensions.IndexOfEnumerable<object>(aspectRatioMenuItem.Items,
                 DelegateCache.Instance.IsCheckedItem);
             if (index != -1 &&
-                index < openFileMenuItem.Items.Count - 3)
+                index < aspectRatioMenuItem.Items.Count - 3)
             {
-                ((MenuItem) openFileMenuItem.Items[index]).IsChecked = false;
-                if (openFileMenuItem.Items[index + 1] is MenuItem nextItem)
+                ((MenuItem) aspectRatioMenuItem.Items[index]).IsChecked = false;
+                if (aspectRatioMenuItem.Items[index + 1] is MenuItem nextItem)
                 {
                     var ratio = nextItem.Header.ToString();
                     if (StringExtensions.IsNullOrEmpty(ratio))
@@ -758,7 +758,7 @@ namespace App.Player
             }
             else
             {
-                if (openFileMenuItem.Items[0] is MenuItem firstItem)
+                if (aspectRatioMenuItem.Items[0] is MenuItem firstItem)
                 {
                     var ratio = firstItem.Header.ToString();
                     if (StringExtensions.IsNullOrEmpty(ratio))
@@ -777,10 +777,10 @@ namespace App.Player
         private void SelectAspectRatio(string ratio)
         {
             for (var i = 0;
-                i < openFileMenuItem.Items.Count;
+                i < aspectRatioMenuItem.Items.Count;
                 i++)
             {
-                if (openFileMenuItem.Items[i] is MenuItem item)
+                if (aspectRatioMenuItem.Items[i] is MenuItem item)
                 {
                     var header = item.Header.ToString();
                     item.IsChecked = header == ratio;

@@ -78,7 +78,7 @@ namespace App.Player
                             switch (Args.Key)
                             {
                                 case Key.A:
-                                    if (Owner.nextMenuItem.IsEnabled)
+                                    if (Owner.videoMenuItem.IsEnabled)
                                     {
                                         Owner.CycleAspectRatio(null, new RoutedEventArgs());
                                     }
@@ -195,7 +195,7 @@ namespace App.Player
                                         {
                                             if (Owner.GetUserInfo() != null && StringExtensions.Any(Owner.GetUserInfo().exp_date))
                                             {
-                                                Path = Owner.accountButton.Visibility != Visibility.Visible
+                                                Path = Owner.reconnectButton.Visibility != Visibility.Visible
                                                     ? string.Format(StringResolver.ResolveString(2108093367), Owner.GetUserInfo().status, Owner.GetUserInfo().exp_date, Owner.GetUserInfo().max_connections, Owner.GetUserInfo().active_cons)
                                                     : string.Format(StringResolver.ResolveString(2108092423), Owner.GetUserInfo().exp_date);
                                                 Owner.NotificationMessage = Path;
@@ -416,7 +416,7 @@ namespace App.Player
                 }
                 else if (Owner.GetUserInfo() != null && StringExtensions.Any(Owner.GetUserInfo().exp_date))
                 {
-                    Name = Owner.accountButton.Visibility != Visibility.Visible
+                    Name = Owner.reconnectButton.Visibility != Visibility.Visible
                         ? string.Format(StringResolver.ResolveString(2108093367), Owner.GetUserInfo().status, Owner.GetUserInfo().exp_date, Owner.GetUserInfo().max_connections, Owner.GetUserInfo().active_cons)
                         : string.Format(StringResolver.ResolveString(2108092423), Owner.GetUserInfo().exp_date);
                     Owner.NotificationMessage = Name;

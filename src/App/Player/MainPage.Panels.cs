@@ -132,8 +132,8 @@ namespace App.Player
             }
 
             mediaPlayer.Api.SetPropertyString(StringResolver.ResolveString(2108093019), TimestampedPathExtensions.CreateTimestampedPath(MainWindow2.Settings.Instance.RecordingLocation, "record_", ".mkv"));
-            ClockMenuItem.IsChecked = true;
-            OverlayPanel.IsActive = true;
+            scheduleRecordingMenuItem.IsChecked = true;
+            recordingIndicator.IsActive = true;
             RecordIcon.Fill = Brushes.Red;
             this.NotificationMessage = "Recording started";
         }
@@ -151,7 +151,7 @@ namespace App.Player
         /// </summary>
         private void OnScheduledEvent()
         {
-            SleepText.Text = EventScheduler.PeekNext()?.ToString();
+            recordScheduleText.Text = EventScheduler.PeekNext()?.ToString();
         }
 
         /// <summary>
@@ -208,16 +208,16 @@ namespace App.Player
         {
             Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108094424));
             var sbClone = sb1.Clone();
-            sbClone.Begin(SleepTimerControl);
+            sbClone.Begin(recordSchedulePanel);
 
-            if (!SleepTimerControl.IsAlarmEnabled())
+            if (!recordSchedulePanel.IsAlarmEnabled())
             {
                 positionTimer.Stop();
-                SleepText.Visibility = Visibility.Collapsed;
+                recordScheduleText.Visibility = Visibility.Collapsed;
                 EventScheduler.Clear();
             }
 
-            if (!SleepTimerControl.IsClockEnabled())
+            if (!recordSchedulePanel.IsClockEnabled())
                 EventScheduler.RemoveByKind(EventKind.Clock);
         }
 
@@ -225,39 +225,39 @@ namespace App.Player
         {
             Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108094424));
             var sbClone = sb1.Clone();
-            sbClone.Begin(SleepTimerControl);
-            DateTime current = SleepTimerControl.GetAlarmDate();
-            DateTime clockDate = SleepTimerControl.GetClockDate();
+            sbClone.Begin(recordSchedulePanel);
+            DateTime current = recordSchedulePanel.GetAlarmDate();
+            DateTime clockDate = recordSchedulePanel.GetClockDate();
 
             if (positionTimer.IsEnabled)
             {
                 positionTimer.Stop();
-                SleepText.Visibility = Visibility.Collapsed;
+                recordScheduleText.Visibility = Visibility.Collapsed;
                 EventScheduler.Clear();
             }
 
             DateTime tmp_now = DateTime.Now;
             DateTime? tmp2 = null;
 
-            if (SleepTimerControl.IsClockEnabled() && clockDate.Date + new TimeSpan(SleepTimerControl.GetClockHour(), SleepTimerControl.GetClockMinute(), 0) > tmp_now)
+            if (recordSchedulePanel.IsClockEnabled() && clockDate.Date + new TimeSpan(recordSchedulePanel.GetClockHour(), recordSchedulePanel.GetClockMinute(), 0) > tmp_now)
             {
-                tmp2 = new DateTime(clockDate.Year, clockDate.Month, clockDate.Day, SleepTimerControl.GetClockHour(), SleepTimerControl.GetClockMinute(), 0);
+                tmp2 = new DateTime(clockDate.Year, clockDate.Month, clockDate.Day, recordSchedulePanel.GetClockHour(), recordSchedulePanel.GetClockMinute(), 0);
             }
 
-            if (SleepTimerControl.IsAlarmEnabled())
+            if (recordSchedulePanel.IsAlarmEnabled())
             {
-                if (current.Date + new TimeSpan(SleepTimerControl.GetAlarmHour(), SleepTimerControl.GetAlarmMinute(), 0) >= tmp_now.Date + new TimeSpan(tmp_now.Hour, tmp_now.Minute, 0))
+                if (current.Date + new TimeSpan(recordSchedulePanel.GetAlarmHour(), recordSchedulePanel.GetAlarmMinute(), 0) >= tmp_now.Date + new TimeSpan(tmp_now.Hour, tmp_now.Minute, 0))
                 {
-                    DateTime tmp = new DateTime(current.Year, current.Month, current.Day, SleepTimerControl.GetAlarmHour(), SleepTimerControl.GetAlarmMinute(), 0);
+                    DateTime tmp = new DateTime(current.Year, current.Month, current.Day, recordSchedulePanel.GetAlarmHour(), recordSchedulePanel.GetAlarmMinute(), 0);
                     EventScheduler.Schedule(tmp, tmp2);
-                    SleepText.Text = string.Format("\t\t\t30 sec before alarm: {0}  ", tmp.ToString(CultureInfo.InvariantCulture));
+                    recordScheduleText.Text = string.Format("\t\t\t30 sec before alarm: {0}  ", tmp.ToString(CultureInfo.InvariantCulture));
                     positionTimer.Start();
-                    SleepText.Visibility = Visibility.Visible;
+                    recordScheduleText.Visibility = Visibility.Visible;
                 }
                 else if(tmp2 != null)
                 {
                     EventScheduler.Schedule(tmp_now, tmp2);
-                    SleepText.Visibility = Visibility.Visible;
+                    recordScheduleText.Visibility = Visibility.Visible;
                     positionTimer.Start();
                 }
             }
@@ -269,13 +269,13 @@ namespace App.Player
             {
                 if (!positionTimer.IsEnabled)
                 {
-                    SleepTimerControl.Reset();
+                    recordSchedulePanel.Reset();
                     EventScheduler.Clear();
                 }
                 
                 Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108095106));
                 var sbClone = sb1.Clone();
-                sbClone.Begin(SleepTimerControl);
+                sbClone.Begin(recordSchedulePanel);
             }
         }
 
@@ -285,7 +285,7 @@ namespace App.Player
             {
                 Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108095106));
                 var sbClone = sb1.Clone();
-                sbClone.Begin(SideFlyout);
+                sbClone.Begin(subtitleSearchPanel);
             }
         }
 
@@ -293,7 +293,7 @@ namespace App.Player
         {
             Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108094424));
             var sbClone = sb1.Clone();
-            sbClone.Begin(SideFlyout);
+            sbClone.Begin(subtitleSearchPanel);
         }
 
         /// <summary>
@@ -313,9 +313,9 @@ namespace App.Player
         /// </summary>
         private void HandleStopRecording(object sender, RoutedEventArgs e)
         {
-            ClockMenuItem.IsChecked = false;
-            OverlayPanel.IsActive = false;
-            SleepText.Visibility = Visibility.Collapsed;
+            scheduleRecordingMenuItem.IsChecked = false;
+            recordingIndicator.IsActive = false;
+            recordScheduleText.Visibility = Visibility.Collapsed;
 
             if (mediaPlayer.IsPlaying && mediaPlayer.IsRecording)
             {
@@ -405,9 +405,9 @@ namespace App.Player
                 Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108065432));
                 var sbClone = sb1.Clone();
                 sbClone.Completed += new EventHandler(HideInfoBar);
-                sbClone.Begin(PanelBorder);
+                sbClone.Begin(playlistHandle);
                 var borderAnimation = new ThicknessAnimation(new Thickness(0, 0, -40, 0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
-                PanelBorder.BeginAnimation(FrameworkElement.MarginProperty, borderAnimation);
+                playlistHandle.BeginAnimation(FrameworkElement.MarginProperty, borderAnimation);
                 PlaylistGrid.Visibility = Visibility.Visible;
                 Storyboard showStoryboard = FindStoryboard(StringResolver.ResolveString(2108095176));
                 showStoryboard.Begin(PlaylistGrid);
@@ -434,10 +434,10 @@ namespace App.Player
 
             if (MainWindow2.Settings.Instance.IsDigitalClock)
             {
-                if (ClockMenuItem.IsChecked)
+                if (scheduleRecordingMenuItem.IsChecked)
                 {
-                    OverlayPanel.Margin = new Thickness(0, 95, 30, 0);
-                    SleepText.Margin = new Thickness(0, 160, 30, 0);
+                    recordingIndicator.Margin = new Thickness(0, 95, 30, 0);
+                    recordScheduleText.Margin = new Thickness(0, 160, 30, 0);
                 }
 
                 DateTime now = DateTime.Now;
@@ -451,8 +451,8 @@ namespace App.Player
             {
                 clockTimer.Stop();
                 DigitalClock.Visibility = Visibility.Collapsed;
-                OverlayPanel.Margin = new Thickness(0, 55, 30, 0);
-                SleepText.Margin = new Thickness(0, 120, 30, 0);
+                recordingIndicator.Margin = new Thickness(0, 55, 30, 0);
+                recordScheduleText.Margin = new Thickness(0, 120, 30, 0);
             }
         }
 
@@ -477,13 +477,13 @@ namespace App.Player
         {
             double width = e.NewSize.Width;
             ControlPanel.Margin = width < 770 ? new Thickness(0, 0, width / 10, 10) : new Thickness(0, 0, 0, 10);
-            SubtitleButton.Visibility = width < 640 ? Visibility.Collapsed : Visibility.Visible;
-            RepeatButton.Visibility = width < 555 ? Visibility.Collapsed : Visibility.Visible;
-            RecordButton.Visibility = width < 475 ? Visibility.Collapsed : Visibility.Visible;
-            StopButton.Visibility = width < 395 ? Visibility.Collapsed : Visibility.Visible;
-            MuteButton.Visibility = width < 305 ? Visibility.Collapsed : Visibility.Visible;
-            FullscreenButton.Visibility = width < 580 ? Visibility.Collapsed : Visibility.Visible;
-            ProgressSlider.Visibility = width < 480 ? Visibility.Collapsed : Visibility.Visible;
+            repeatButton.Visibility = width < 640 ? Visibility.Collapsed : Visibility.Visible;
+            recordButton.Visibility = width < 555 ? Visibility.Collapsed : Visibility.Visible;
+            pictureButton.Visibility = width < 475 ? Visibility.Collapsed : Visibility.Visible;
+            pipButton.Visibility = width < 395 ? Visibility.Collapsed : Visibility.Visible;
+            fullscreenButton.Visibility = width < 305 ? Visibility.Collapsed : Visibility.Visible;
+            muteButton.Visibility = width < 580 ? Visibility.Collapsed : Visibility.Visible;
+            volumeSlider.Visibility = width < 480 ? Visibility.Collapsed : Visibility.Visible;
         }
 
         private void OnResizeGripDown(object sender, MouseButtonEventArgs e)

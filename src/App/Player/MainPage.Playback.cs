@@ -33,7 +33,7 @@ namespace App.Player
         {
             if (GetVodLoading()) return;
             SetVodLoading(true);
-            forwardMenuItem.IsEnabled = false;
+            downloadSubtitlesMenuItem.IsEnabled = false;
             if (!GetSyncing())
             {
                 autoHideTimer = new DispatcherTimer(DispatcherPriority.Background) { Interval = new System.TimeSpan(0, 0, 0, 0, 500), IsEnabled = false };
@@ -48,11 +48,11 @@ namespace App.Player
                 SetSyncing(true);
             }
             logoImage.Visibility = Visibility.Hidden;
-            subtitlePanel.ChannelLogo.Visibility = Visibility.Hidden;
+            epgNotificationPanel.ChannelLogo.Visibility = Visibility.Hidden;
             logoImage.Source = null;
-            subtitlePanel.ChannelLogo.Source = null;
-            infoPanel.ChannelLogo.Source = null;
-            infoPanel.ChannelLogo.Visibility = Visibility.Hidden;
+            epgNotificationPanel.ChannelLogo.Source = null;
+            epgGuidePanel.ChannelLogo.Source = null;
+            epgGuidePanel.ChannelLogo.Visibility = Visibility.Hidden;
             SetPlaylistMode(RepeatMode.Off);
             SetCurrentEntry(null);
             mediaPlayer.LoopTimeOut = 50;
@@ -202,10 +202,10 @@ namespace App.Player
                     {
                         logoImage.Visibility = Visibility.Visible;
                         logoImage.Source = await ImageExtensions.LoadImageAsync(me.LogoUrl, streamCancellation.Token);
-                        subtitlePanel.ChannelLogo.Source = logoImage.Source;
-                        subtitlePanel.ChannelLogo.Visibility = Visibility.Visible;
-                        infoPanel.ChannelLogo.Source = logoImage.Source;
-                        infoPanel.ChannelLogo.Visibility = Visibility.Visible;
+                        epgNotificationPanel.ChannelLogo.Source = logoImage.Source;
+                        epgNotificationPanel.ChannelLogo.Visibility = Visibility.Visible;
+                        epgGuidePanel.ChannelLogo.Source = logoImage.Source;
+                        epgGuidePanel.ChannelLogo.Visibility = Visibility.Visible;
                     }
                     titleBlock.Text = me.Title;
                     NotificationMessage = StringResolver.ResolveString(2108093200) + me.Title;

@@ -104,7 +104,7 @@ namespace App.Player
 							closure.LoadingPage = new LoadingPage();
 							closure.LoadingPage.CancelClick += closure.OnCancelClick;
 							owner.PushPage(closure.LoadingPage);
-							owner.channelColumn.Visibility = Visibility.Hidden;
+							owner.channelLogoColumn.Visibility = Visibility.Hidden;
 							owner.sourceEntries.Clear();
 							TaskAwaiter loadAwaiter = Task.Run(new Func<Task>(closure.LoadAsync), owner.epgCancellation.Token).GetAwaiter();
 							if (!loadAwaiter.IsCompleted)
@@ -175,7 +175,7 @@ namespace App.Player
 						owner.PushPage(loadingPage);
 						storyboard = owner.FindStoryboard("hideControlsAnim");
 						storyboardCopy = storyboard.Clone();
-						storyboardCopy?.Begin(owner.accountIcon);
+						storyboardCopy?.Begin(owner.reconnectIcon);
 						awaiter = ChannelService.HandshakeAsync(owner.GetMacAddress(), default(CancellationToken)).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
@@ -319,7 +319,7 @@ namespace App.Player
 			{
 				if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
 				{
-					stop.Owner.vodColumn.Visibility = ((!stop.Owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
+					stop.Owner.vodLogoColumn.Visibility = ((!stop.Owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
 					stop.Owner.vodEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), stop.Owner.epgCancellation.Token);
 				}
 				else
@@ -341,7 +341,7 @@ namespace App.Player
 					if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
 					{
 						stop.Owner.SetPortalAddress(request.GetSessionToken());
-						stop.Owner.vodColumn.Visibility = ((!stop.Owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
+						stop.Owner.vodLogoColumn.Visibility = ((!stop.Owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
 						stop.Owner.vodEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), stop.Owner.epgCancellation.Token);
 					}
 				}
@@ -557,7 +557,7 @@ namespace App.Player
 							((UIElement)owner.videoView).Visibility = Visibility.Visible;
 							owner.PlaylistGrid.Visibility = Visibility.Hidden;
 							owner.SlidePlaylist();
-							owner.playlistPanel.Visibility = Visibility.Visible;
+							owner.notificationPanel.Visibility = Visibility.Visible;
 							owner.channelGrid.MouseDoubleClick += owner.OnGridDoubleClick;
 							owner.vodGrid.MouseDoubleClick += owner.OnGridDoubleClick;
 							owner.seriesGrid.MouseDoubleClick += owner.OnGridDoubleClick;
@@ -664,7 +664,7 @@ namespace App.Player
 			{
 				if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
 				{
-					session.owner.seriesColumn.Visibility = ((!session.owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
+					session.owner.seriesLogoColumn.Visibility = ((!session.owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
 					session.owner.seriesEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), session.owner.epgCancellation.Token);
 				}
 				session.arcsPanel.IsArcsActive = false;

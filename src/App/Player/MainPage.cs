@@ -111,70 +111,70 @@ namespace App.Player
         internal Grid mainGrid;
         internal VideoView videoView;
         internal ContextMenu videoContextMenu;
-        internal MenuItem openFileMenuItem;
-        internal MenuItem openUrlMenuItem;
-        internal MenuItem ClockMenuItem;
-        internal MenuItem previousMenuItem;
-        internal MenuItem nextMenuItem;
-        internal MenuItem rewindMenuItem;
-        internal MenuItem forwardMenuItem;
+        internal MenuItem aspectRatioMenuItem;
+        internal MenuItem recordMenuItem;
+        internal MenuItem scheduleRecordingMenuItem;
+        internal MenuItem audioMenuItem;
+        internal MenuItem videoMenuItem;
+        internal MenuItem subtitlesMenuItem;
+        internal MenuItem downloadSubtitlesMenuItem;
         internal Grid pageHost;
         internal Grid overlayGrid;
-        internal Grid controlsGrid;
+        internal Grid backArea;
         internal Image logoImage;
         internal TextBlock titleBlock;
-        internal Button backButton;
-        internal Border PanelBorder;
-        internal System.Windows.Shapes.Path searchIcon;
+        internal Button epgButton;
+        internal Border playlistHandle;
+        internal System.Windows.Shapes.Path playlistHandleIcon;
         internal Grid PlaylistGrid;
-        internal Button logoutButton;
+        internal Button closePlaylistButton;
         internal TextBlock accountLabel;
         internal TextBlock accountNameBlock;
-        internal Button accountButton;
-        internal System.Windows.Shapes.Path accountIcon;
+        internal Button reconnectButton;
+        internal System.Windows.Shapes.Path reconnectIcon;
         internal TabItem liveTab;
         internal ComboBox channelGroupBox;
         internal DataGrid channelGrid;
-        internal DataGridTemplateColumn channelColumn;
+        internal DataGridTemplateColumn channelLogoColumn;
         internal TabItem vodTab;
         internal ComboBox vodGroupBox;
         internal DataGrid vodGrid;
-        internal DataGridTemplateColumn vodColumn;
+        internal DataGridTemplateColumn vodLogoColumn;
         internal TabItem seriesTab;
         internal ComboBox seriesGroupBox;
         internal DataGrid seriesGrid;
-        internal DataGridTemplateColumn seriesColumn;
-        internal LoadingIndicator OverlayPanel;
-        internal TextBlock SleepText;
+        internal DataGridTemplateColumn seriesLogoColumn;
+        internal LoadingIndicator recordingIndicator;
+        internal TextBlock recordScheduleText;
         internal Grid playerGrid;
         internal Slider seekSlider;
-        internal Slider ProgressSlider;
-        internal Button FullscreenButton;
+        internal Slider volumeSlider;
+        internal Button muteButton;
         internal StackPanel ControlPanel;
-        internal Button stopButton;
         internal Button previousButton;
+        internal Button playPauseButton;
         internal Button nextButton;
-        internal Button fullscreenButton;
-        internal Button SubtitleButton;
+        internal Button stopButton;
+        internal Button repeatButton;
         internal System.Windows.Shapes.Path RepeatIcon;
-        internal Button RepeatButton;
+        internal Button recordButton;
         internal System.Windows.Shapes.Path RecordIcon;
-        internal Button RecordButton;
+        internal Button pictureButton;
         internal Popup SettingsPopup;
         internal Slider ContrastSlider;
         internal Slider BrightnessSlider;
         internal Slider SaturationSlider;
         internal Slider HueSlider;
-        internal Button StopButton;
-        internal Button MuteButton;
-        internal Grid bottomBarGrid;
+        internal Button pipButton;
+        internal Button fullscreenButton;
+        internal Grid resizeGrip;
         internal ClockControl DigitalClock;
-        internal OverlayPanel playlistPanel;
-        internal ChannelLogoPanel sidebarPanel;
-        internal EpgGuideControl infoPanel;
-        internal EpgItemControl subtitlePanel;
-        internal SearchPanel SleepTimerControl;
-        internal SubtitleSearchControl SideFlyout;
+        internal OverlayPanel notificationPanel;
+        internal ChannelLogoPanel channelInfoPanel;
+        internal EpgGuideControl epgGuidePanel;
+        internal EpgItemControl epgNotificationPanel;
+        internal SearchPanel recordSchedulePanel;
+        internal SubtitleSearchControl subtitleSearchPanel;
 
         public MainPage(belreren.Classes.Account d, PlaylistRequest e)
         {
@@ -216,8 +216,8 @@ namespace App.Player
                     seriesGroupBox.Visibility = Visibility.Collapsed;
                     vodGroupBox.Visibility = Visibility.Collapsed;
                     channelGroupBox.Visibility = Visibility.Collapsed;
-                    backButton.Visibility = Visibility.Collapsed;
-                    accountButton.Visibility = Visibility.Hidden;
+                    epgButton.Visibility = Visibility.Collapsed;
+                    reconnectButton.Visibility = Visibility.Hidden;
                     SetLogoShown(false);
                 }
                 else if (e.GetKindCode() == 'X')
@@ -277,7 +277,7 @@ namespace App.Player
                         seriesTab.Visibility = Visibility.Collapsed;
                         seriesGroupBox.Visibility = Visibility.Collapsed;
                     }
-                    accountButton.Visibility = Visibility.Visible;
+                    reconnectButton.Visibility = Visibility.Visible;
                 }
                 accountNameBlock.Text = d.Name;
             }
@@ -285,12 +285,12 @@ namespace App.Player
             {
                 accountLabel.Visibility = Visibility.Collapsed;
                 accountNameBlock.Visibility = Visibility.Collapsed;
-                accountButton.Visibility = Visibility.Collapsed;
+                reconnectButton.Visibility = Visibility.Collapsed;
                 channelGroupBox.Visibility = Visibility.Collapsed;
                 vodTab.Visibility = Visibility.Collapsed;
                 seriesTab.Visibility = Visibility.Collapsed;
                 seriesGroupBox.Visibility = Visibility.Collapsed;
-                backButton.Visibility = Visibility.Collapsed;
+                epgButton.Visibility = Visibility.Collapsed;
                 vodGroupBox.Visibility = Visibility.Collapsed;
                 SetLogoShown(false);
             }
@@ -303,10 +303,10 @@ namespace App.Player
             cursorState = 2;
             clearSearchCommand = new RelayCommand2(ClearFilter);
 
-            nextMenuItem.IsEnabled = false;
-            previousMenuItem.IsEnabled = false;
-            rewindMenuItem.IsEnabled = false;
-            forwardMenuItem.IsEnabled = false;
+            videoMenuItem.IsEnabled = false;
+            audioMenuItem.IsEnabled = false;
+            subtitlesMenuItem.IsEnabled = false;
+            downloadSubtitlesMenuItem.IsEnabled = false;
 
             if (sourceEntries == null)
             {
@@ -821,8 +821,8 @@ namespace App.Player
         private void OnMouseWheelVolume(object d, MouseWheelDeltaEventArgs e)
         {
             if (!PlaylistGrid.IsMouseOver
-                && !SideFlyout.IsMouseOver
-                && !sidebarPanel.IsMouseOver)
+                && !subtitleSearchPanel.IsMouseOver
+                && !channelInfoPanel.IsMouseOver)
             {
                 VolumePlayer = e.Delta > 0 ? VolumePlayer + 5 : VolumePlayer - 5;
             }

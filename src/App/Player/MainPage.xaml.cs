@@ -93,7 +93,7 @@ namespace App.Player
 				((MenuItem)target).Click += new RoutedEventHandler(TakeSnapshot);
 				return;
 			case 12:
-				openFileMenuItem = (MenuItem)target;
+				aspectRatioMenuItem = (MenuItem)target;
 				return;
 			case 13:
 				((MenuItem)target).Click += new RoutedEventHandler(SetAspectRatioFromMenu);
@@ -129,23 +129,23 @@ namespace App.Player
 				((MenuItem)target).Click += new RoutedEventHandler(CycleAspectRatio);
 				return;
 			case 24:
-				openUrlMenuItem = (MenuItem)target;
+				recordMenuItem = (MenuItem)target;
 				return;
 			case 25:
-				ClockMenuItem = (MenuItem)target;
-				ClockMenuItem.Click += new RoutedEventHandler(ShowControls);
+				scheduleRecordingMenuItem = (MenuItem)target;
+				scheduleRecordingMenuItem.Click += new RoutedEventHandler(ShowControls);
 				return;
 			case 26:
 				((MenuItem)target).Click += new RoutedEventHandler(HandleStopRecording);
 				return;
 			case 27:
-				previousMenuItem = (MenuItem)target;
+				audioMenuItem = (MenuItem)target;
 				return;
 			case 28:
-				nextMenuItem = (MenuItem)target;
+				videoMenuItem = (MenuItem)target;
 				return;
 			case 29:
-				rewindMenuItem = (MenuItem)target;
+				subtitlesMenuItem = (MenuItem)target;
 				return;
 			case 30:
 				((MenuItem)target).Click += new RoutedEventHandler(ToggleInfoOverlay);
@@ -157,8 +157,8 @@ namespace App.Player
 				((MenuItem)target).Click += new RoutedEventHandler(ToggleDigitalClock);
 				return;
 			case 33:
-				forwardMenuItem = (MenuItem)target;
-				forwardMenuItem.Click += new RoutedEventHandler(ShowSideFlyout);
+				downloadSubtitlesMenuItem = (MenuItem)target;
+				downloadSubtitlesMenuItem.Click += new RoutedEventHandler(ShowSideFlyout);
 				return;
 			case 34:
 				((MenuItem)target).Click += new RoutedEventHandler(ToggleInfoPanel);
@@ -173,8 +173,8 @@ namespace App.Player
 				overlayGrid = (Grid)target;
 				return;
 			case 38:
-				controlsGrid = (Grid)target;
-				controlsGrid.MouseLeftButtonDown += new MouseButtonEventHandler(OnExitRequested);
+				backArea = (Grid)target;
+				backArea.MouseLeftButtonDown += new MouseButtonEventHandler(OnExitRequested);
 				return;
 			case 39:
 				logoImage = (Image)target;
@@ -183,22 +183,22 @@ namespace App.Player
 				titleBlock = (TextBlock)target;
 				return;
 			case 41:
-				backButton = (Button)target;
-				backButton.Click += new RoutedEventHandler(ToggleEpgPanel);
+				epgButton = (Button)target;
+				epgButton.Click += new RoutedEventHandler(ToggleEpgPanel);
 				return;
 			case 42:
-				PanelBorder = (Border)target;
-				PanelBorder.MouseLeftButtonDown += new MouseButtonEventHandler(OnPanelMouseDown);
+				playlistHandle = (Border)target;
+				playlistHandle.MouseLeftButtonDown += new MouseButtonEventHandler(OnPanelMouseDown);
 				return;
 			case 43:
-				searchIcon = (Path)target;
+				playlistHandleIcon = (Path)target;
 				return;
 			case 44:
 				PlaylistGrid = (Grid)target;
 				return;
 			case 45:
-				logoutButton = (Button)target;
-				logoutButton.Click += new RoutedEventHandler(HidePlaylist);
+				closePlaylistButton = (Button)target;
+				closePlaylistButton.Click += new RoutedEventHandler(HidePlaylist);
 				return;
 			case 46:
 				accountLabel = (TextBlock)target;
@@ -207,11 +207,11 @@ namespace App.Player
 				accountNameBlock = (TextBlock)target;
 				return;
 			case 48:
-				accountButton = (Button)target;
-				accountButton.Click += new RoutedEventHandler(HandleAsyncCommand);
+				reconnectButton = (Button)target;
+				reconnectButton.Click += new RoutedEventHandler(HandleAsyncCommand);
 				return;
 			case 49:
-				accountIcon = (Path)target;
+				reconnectIcon = (Path)target;
 				return;
 			case 50:
 				liveTab = (TabItem)target;
@@ -233,7 +233,7 @@ namespace App.Player
 				((MenuItem)target).Click += new RoutedEventHandler(ClearChannels);
 				return;
 			case 56:
-				channelColumn = (DataGridTemplateColumn)target;
+				channelLogoColumn = (DataGridTemplateColumn)target;
 				return;
 			case 57:
 				vodTab = (TabItem)target;
@@ -252,7 +252,7 @@ namespace App.Player
 				((MenuItem)target).Click += new RoutedEventHandler(ClearVod);
 				return;
 			case 62:
-				vodColumn = (DataGridTemplateColumn)target;
+				vodLogoColumn = (DataGridTemplateColumn)target;
 				return;
 			case 63:
 				seriesTab = (TabItem)target;
@@ -271,13 +271,13 @@ namespace App.Player
 				((MenuItem)target).Click += new RoutedEventHandler(ClearSeries);
 				return;
 			case 68:
-				seriesColumn = (DataGridTemplateColumn)target;
+				seriesLogoColumn = (DataGridTemplateColumn)target;
 				return;
 			case 69:
-				OverlayPanel = (LoadingIndicator)target;
+				recordingIndicator = (LoadingIndicator)target;
 				return;
 			case 70:
-				SleepText = (TextBlock)target;
+				recordScheduleText = (TextBlock)target;
 				return;
 			case 71:
 				playerGrid = (Grid)target;
@@ -288,48 +288,48 @@ namespace App.Player
 				seekSlider.PreviewMouseUp += new MouseButtonEventHandler(OnSeekEnd);
 				return;
 			case 73:
-				ProgressSlider = (Slider)target;
+				volumeSlider = (Slider)target;
 				return;
 			case 74:
-				FullscreenButton = (Button)target;
-				FullscreenButton.Click += new RoutedEventHandler(ToggleMute);
+				muteButton = (Button)target;
+				muteButton.Click += new RoutedEventHandler(ToggleMute);
 				return;
 			case 75:
 				ControlPanel = (StackPanel)target;
 				return;
 			case 76:
-				stopButton = (Button)target;
-				stopButton.Click += new RoutedEventHandler(PlayPrevious);
+				previousButton = (Button)target;
+				previousButton.Click += new RoutedEventHandler(PlayPrevious);
 				return;
 			case 77:
-				previousButton = (Button)target;
-				previousButton.Click += new RoutedEventHandler(TogglePlayPause);
+				playPauseButton = (Button)target;
+				playPauseButton.Click += new RoutedEventHandler(TogglePlayPause);
 				return;
 			case 78:
 				nextButton = (Button)target;
 				nextButton.Click += new RoutedEventHandler(PlayNext);
 				return;
 			case 79:
-				fullscreenButton = (Button)target;
-				fullscreenButton.Click += new RoutedEventHandler(ResetPlayback);
+				stopButton = (Button)target;
+				stopButton.Click += new RoutedEventHandler(ResetPlayback);
 				return;
 			case 80:
-				SubtitleButton = (Button)target;
-				SubtitleButton.Click += new RoutedEventHandler(CycleRepeatMode);
+				repeatButton = (Button)target;
+				repeatButton.Click += new RoutedEventHandler(CycleRepeatMode);
 				return;
 			case 81:
 				RepeatIcon = (Path)target;
 				return;
 			case 82:
-				RepeatButton = (Button)target;
-				RepeatButton.Click += new RoutedEventHandler(ToggleRecording);
+				recordButton = (Button)target;
+				recordButton.Click += new RoutedEventHandler(ToggleRecording);
 				return;
 			case 83:
 				RecordIcon = (Path)target;
 				return;
 			case 84:
-				RecordButton = (Button)target;
-				RecordButton.Click += new RoutedEventHandler(ToggleSettingsPopup);
+				pictureButton = (Button)target;
+				pictureButton.Click += new RoutedEventHandler(ToggleSettingsPopup);
 				return;
 			case 85:
 				SettingsPopup = (Popup)target;
@@ -363,45 +363,45 @@ namespace App.Player
 				((Button)target).Click += new RoutedEventHandler(ResetHue);
 				return;
 			case 94:
-				StopButton = (Button)target;
-				StopButton.Click += new RoutedEventHandler(ToggleFullscreenOverlay);
+				pipButton = (Button)target;
+				pipButton.Click += new RoutedEventHandler(ToggleFullscreenOverlay);
 				return;
 			case 95:
-				MuteButton = (Button)target;
-				MuteButton.Click += new RoutedEventHandler(OnFullscreenClick);
+				fullscreenButton = (Button)target;
+				fullscreenButton.Click += new RoutedEventHandler(OnFullscreenClick);
 				return;
 			case 96:
-				bottomBarGrid = (Grid)target;
-				bottomBarGrid.MouseLeftButtonDown += new MouseButtonEventHandler(OnResizeGripDown);
-				bottomBarGrid.MouseLeftButtonUp += new MouseButtonEventHandler(OnResizeGripUp);
-				bottomBarGrid.MouseMove += new MouseEventHandler(OnResizeDrag);
+				resizeGrip = (Grid)target;
+				resizeGrip.MouseLeftButtonDown += new MouseButtonEventHandler(OnResizeGripDown);
+				resizeGrip.MouseLeftButtonUp += new MouseButtonEventHandler(OnResizeGripUp);
+				resizeGrip.MouseMove += new MouseEventHandler(OnResizeDrag);
 				return;
 			case 97:
 				DigitalClock = (ClockControl)target;
 				return;
 			case 98:
-				playlistPanel = (global::App.Player.OverlayPanel)target;
+				notificationPanel = (OverlayPanel)target;
 				return;
 			case 99:
-				sidebarPanel = (ChannelLogoPanel)target;
-				sidebarPanel.CloseClick += new RoutedEventHandler(FadeOutInfo);
+				channelInfoPanel = (ChannelLogoPanel)target;
+				channelInfoPanel.CloseClick += new RoutedEventHandler(FadeOutInfo);
 				return;
 			case 100:
-				infoPanel = (EpgGuideControl)target;
-				infoPanel.CancelEpgClick += new RoutedEventHandler(FadeOutEpg);
+				epgGuidePanel = (EpgGuideControl)target;
+				epgGuidePanel.CancelEpgClick += new RoutedEventHandler(FadeOutEpg);
 				return;
 			case 101:
-				subtitlePanel = (EpgItemControl)target;
+				epgNotificationPanel = (EpgItemControl)target;
 				return;
 			case 102:
-				SleepTimerControl = (SearchPanel)target;
-				SleepTimerControl.OkClick += new RoutedEventHandler(ShowSleepSchedule);
-				SleepTimerControl.CancelClick += new RoutedEventHandler(HideSleepPanel);
+				recordSchedulePanel = (SearchPanel)target;
+				recordSchedulePanel.OkClick += new RoutedEventHandler(ShowSleepSchedule);
+				recordSchedulePanel.CancelClick += new RoutedEventHandler(HideSleepPanel);
 				return;
 			case 103:
-				SideFlyout = (SubtitleSearchControl)target;
-				SideFlyout.CancelSubDownloaderClick += new RoutedEventHandler(HideSideFlyout);
-				SideFlyout.DownloadFinished += new DownloadedSubEventHandler(OnFileDropped);
+				subtitleSearchPanel = (SubtitleSearchControl)target;
+				subtitleSearchPanel.CancelSubDownloaderClick += new RoutedEventHandler(HideSideFlyout);
+				subtitleSearchPanel.DownloadFinished += new DownloadedSubEventHandler(OnFileDropped);
 				return;
 			default:
 				isInitialized = true;
@@ -428,19 +428,19 @@ namespace App.Player
 		{
 			if (notificationText.IsNullOrEmpty())
 			{
-				playlistPanel.Opacity = 0.0;
+				notificationPanel.Opacity = 0.0;
 			}
 			else
 			{
 				if (GetSeriesLoading())
 				{
 					Storyboard storyboard = FindStoryboard(StringResolver.ResolveString(2108095304));
-					storyboard.Begin(playlistPanel);
+					storyboard.Begin(notificationPanel);
 				}
 				else
 				{
 					Storyboard storyboard2 = FindStoryboard(StringResolver.ResolveString(2108095315));
-					storyboard2.Begin(playlistPanel);
+					storyboard2.Begin(notificationPanel);
 				}
 				OnPropertyChanged(StringResolver.ResolveString(2108095352));
 			}
@@ -450,11 +450,11 @@ namespace App.Player
 		{
 			if (notificationEpg == null)
 			{
-				subtitlePanel.Opacity = 0.0;
+				epgNotificationPanel.Opacity = 0.0;
 				return;
 			}
 			Storyboard storyboard = FindStoryboard(StringResolver.ResolveString(2108095362));
-			storyboard.Begin(subtitlePanel);
+			storyboard.Begin(epgNotificationPanel);
 			OnPropertyChanged(StringResolver.ResolveString(2108095396));
 		}
 
@@ -527,7 +527,7 @@ namespace App.Player
 		private void ShowVideoView()
 		{
 			videoView.Visibility = Visibility.Hidden;
-			playlistPanel.Visibility = Visibility.Collapsed;
+			notificationPanel.Visibility = Visibility.Collapsed;
 		}
 
 		private void OnVideoMouseDown(object sender, MouseStateEventArgs e)
@@ -571,7 +571,7 @@ namespace App.Player
 
 		private void OnIdleTimerTick2(object sender, EventArgs e)
 		{
-			if (DateTime.UtcNow.Subtract(lastActivityTime).TotalMilliseconds >= 3000.0 && !PlaylistGrid.IsMouseOver && !playerGrid.IsMouseOver && !overlayGrid.IsMouseOver && !videoContextMenu.IsOpen && !PanelBorder.IsMouseOver)
+			if (DateTime.UtcNow.Subtract(lastActivityTime).TotalMilliseconds >= 3000.0 && !PlaylistGrid.IsMouseOver && !playerGrid.IsMouseOver && !overlayGrid.IsMouseOver && !videoContextMenu.IsOpen && !playlistHandle.IsMouseOver)
 			{
 				if (playerGrid.Opacity > 0.0)
 				{
@@ -581,9 +581,9 @@ namespace App.Player
 					clone.Completed += new EventHandler(HideInfoBar);
 					clone.Begin(overlayGrid);
 					clone.Begin(playerGrid);
-					clone.Begin(PanelBorder);
+					clone.Begin(playlistHandle);
 					ThicknessAnimation animation = new ThicknessAnimation(new Thickness(0.0, 0.0, -40.0, 0.0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
-					PanelBorder.BeginAnimation(FrameworkElement.MarginProperty, animation);
+					playlistHandle.BeginAnimation(FrameworkElement.MarginProperty, animation);
 					return;
 				}
 			}
@@ -598,17 +598,17 @@ namespace App.Player
 				{
 					Storyboard storyboard3 = FindStoryboard(StringResolver.ResolveString(2108095410));
 					Storyboard clone3 = storyboard3.Clone();
-					PanelBorder.Visibility = Visibility.Visible;
-					clone3.Begin(PanelBorder);
+					playlistHandle.Visibility = Visibility.Visible;
+					clone3.Begin(playlistHandle);
 					ThicknessAnimation animation2 = new ThicknessAnimation(new Thickness(0.0, 0.0, 0.0, 0.0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
-					PanelBorder.BeginAnimation(FrameworkElement.MarginProperty, animation2);
+					playlistHandle.BeginAnimation(FrameworkElement.MarginProperty, animation2);
 				}
 			}
 		}
 
 		private void HideInfoBar(object sender, EventArgs e)
 		{
-			PanelBorder.Visibility = Visibility.Collapsed;
+			playlistHandle.Visibility = Visibility.Collapsed;
 		}
 
 		private void UpdateClock(object sender, EventArgs e)
@@ -671,10 +671,10 @@ namespace App.Player
 					videoTrackState.Owner = this;
 					videoTrackState.Selected = mediaPlayer.VideoTrack;
 					dictionary.ForEachEnumerable(new Action<KeyValuePair<string, string>>(videoTrackState.AddVideoItem), default(CancellationToken));
-					nextMenuItem.IsEnabled = true;
+					videoMenuItem.IsEnabled = true;
 					try
 					{
-						((MenuItem)openFileMenuItem.Items[0]).IsChecked = true;
+						((MenuItem)aspectRatioMenuItem.Items[0]).IsChecked = true;
 					}
 					catch
 					{
@@ -687,7 +687,7 @@ namespace App.Player
 					audioTrackState.Owner = this;
 					audioTrackState.Selected = mediaPlayer.AudioTrack;
 					dictionary2.ForEachEnumerable(new Action<KeyValuePair<string, string>>(audioTrackState.AddLanguageItem), default(CancellationToken));
-					previousMenuItem.IsEnabled = true;
+					audioMenuItem.IsEnabled = true;
 				}
 				Dictionary<string, string> dictionary3;
 				if (trackList.TryGetValue(StringResolver.ResolveString(2108095484), out dictionary3) && dictionary3 != null && dictionary3.Count > 1)
@@ -696,54 +696,54 @@ namespace App.Player
 					subtitleTrackState.Owner = this;
 					subtitleTrackState.Expected = mediaPlayer.SubtitleTrack;
 					dictionary3.ForEachEnumerable(new Action<KeyValuePair<string, string>>(subtitleTrackState.AddTrackItem), default(CancellationToken));
-					rewindMenuItem.IsEnabled = true;
+					subtitlesMenuItem.IsEnabled = true;
 				}
 			}
 		}
 
 		private void ClearTrackMenus()
 		{
-			int count = nextMenuItem.Items.Count;
+			int count = videoMenuItem.Items.Count;
 			if (count > 0)
 			{
 				for (int i = 0; i < count; i++)
 				{
-					MenuItem menuItem = nextMenuItem.Items[i] as MenuItem;
+					MenuItem menuItem = videoMenuItem.Items[i] as MenuItem;
 					if (menuItem != null)
 					{
 						menuItem.Click -= new RoutedEventHandler(OnAudioTrackClick);
 					}
 				}
-				nextMenuItem.Items.Clear();
-				nextMenuItem.IsEnabled = false;
+				videoMenuItem.Items.Clear();
+				videoMenuItem.IsEnabled = false;
 			}
-			count = previousMenuItem.Items.Count;
+			count = audioMenuItem.Items.Count;
 			if (count > 0)
 			{
 				for (int j = 0; j < count; j++)
 				{
-					MenuItem menuItem2 = previousMenuItem.Items[j] as MenuItem;
+					MenuItem menuItem2 = audioMenuItem.Items[j] as MenuItem;
 					if (menuItem2 != null)
 					{
 						menuItem2.Click -= new RoutedEventHandler(OnSubtitleClick);
 					}
 				}
-				previousMenuItem.Items.Clear();
-				previousMenuItem.IsEnabled = false;
+				audioMenuItem.Items.Clear();
+				audioMenuItem.IsEnabled = false;
 			}
-			count = rewindMenuItem.Items.Count;
+			count = subtitlesMenuItem.Items.Count;
 			if (count > 0)
 			{
 				for (int k = 0; k < count; k++)
 				{
-					MenuItem menuItem3 = rewindMenuItem.Items[k] as MenuItem;
+					MenuItem menuItem3 = subtitlesMenuItem.Items[k] as MenuItem;
 					if (menuItem3 != null)
 					{
 						menuItem3.Click -= new RoutedEventHandler(OnVideoClick);
 					}
 				}
-				rewindMenuItem.Items.Clear();
-				rewindMenuItem.IsEnabled = false;
+				subtitlesMenuItem.Items.Clear();
+				subtitlesMenuItem.IsEnabled = false;
 			}
 		}
 
@@ -763,35 +763,35 @@ namespace App.Player
 
 		private void PlayPreviousEntry()
 		{
-			forwardMenuItem.IsEnabled = false;
+			downloadSubtitlesMenuItem.IsEnabled = false;
 			PlayEntryAsync(GetCurrentEntry());
 			NotificationMessage = StringResolver.ResolveString(2108094556);
 		}
 
 		private void HideInfoBarFromButton()
 		{
-			forwardMenuItem.IsEnabled = false;
+			downloadSubtitlesMenuItem.IsEnabled = false;
 			PlayNext(null, new RoutedEventArgs());
 			NotificationMessage = StringResolver.ResolveString(2108094574);
 		}
 
 		private void PlayNextEntry()
 		{
-			forwardMenuItem.IsEnabled = false;
+			downloadSubtitlesMenuItem.IsEnabled = false;
 			PlayEntryAsync(GetCurrentEntry());
 			NotificationMessage = StringResolver.ResolveString(2108094556);
 		}
 
 		private void HideInfoBarFromMenu()
 		{
-			forwardMenuItem.IsEnabled = false;
+			downloadSubtitlesMenuItem.IsEnabled = false;
 			PlayNext(null, new RoutedEventArgs());
 			NotificationMessage = StringResolver.ResolveString(2108094574);
 		}
 
 		private void OnPlaybackStarted()
 		{
-			openUrlMenuItem.IsEnabled = true;
+			recordMenuItem.IsEnabled = true;
 			ToggleIsPlaying = true;
 			MediaLoadedVisibility = Visibility.Visible;
 			if (currentEpg != null)
@@ -799,7 +799,7 @@ namespace App.Player
 				EpgNotification = currentEpg;
 			}
 			mediaPlayer.LoopTimeOut = 200;
-			forwardMenuItem.IsEnabled = true;
+			downloadSubtitlesMenuItem.IsEnabled = true;
 			MainWindow2.Log.WriteLog(string.Format(StringResolver.ResolveString(2108094584), mediaPlayer.MediaTitle, mediaPlayer.CurrentUrl));
 		}
 
