@@ -166,21 +166,21 @@ namespace App.Player
                 case 0:
                 SetPlaylistMode(RepeatMode.RepeatPlaylist);
                 MainWindow2.Settings.Instance.RepeatMode = 1;
-                this.RepeatIcon.Data = (Geometry)FindResource("PlaylistLoopData");
+                this.RepeatIcon.Data = (Geometry)FindResource("repeat_all");
                 this.NotificationMessage = "Playlist looping is On";
                 MainWindow2.Log.WriteLog("RepeatHandler: Has toggled playlist looping ON");
                 break;
                 case 1:
                 SetPlaylistMode(RepeatMode.RepeatTrack);
                 MainWindow2.Settings.Instance.RepeatMode = 2;
-                this.RepeatIcon.Data = (Geometry)FindResource("LoopData");
+                this.RepeatIcon.Data = (Geometry)FindResource("repeat_one");
                 this.NotificationMessage = "Track looping is On";
                 MainWindow2.Log.WriteLog("RepeatHandler: Has toggled track looping ON");
                 break;
                 default:
                 SetPlaylistMode(RepeatMode.NoRepeat);
                 MainWindow2.Settings.Instance.RepeatMode = 0;
-                this.RepeatIcon.Data = (Geometry)FindResource("PauseData");
+                this.RepeatIcon.Data = (Geometry)FindResource("repeat_none");
                 this.NotificationMessage = "Playlist looping is Off";
                 MainWindow2.Log.WriteLog("RepeatHandler: Has toggled off playlist and track looping");
                 break;

@@ -173,7 +173,7 @@ namespace App.Player
 						loadingPage = new LoadingPage();
 						loadingPage.CancelButton.Visibility = Visibility.Hidden;
 						owner.PushPage(loadingPage);
-						storyboard = owner.FindStoryboard("hideControlsAnim");
+						storyboard = owner.FindStoryboard("blinkAnim");
 						storyboardCopy = storyboard.Clone();
 						storyboardCopy?.Begin(owner.reconnectIcon);
 						awaiter = ChannelService.HandshakeAsync(owner.GetMacAddress(), default(CancellationToken)).GetAwaiter();

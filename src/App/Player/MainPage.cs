@@ -835,7 +835,7 @@ namespace App.Player
             dsa.Opacity = 0;
             dsa.Content = d;
 
-            Storyboard dsb = FindStoryboard("showDipMenuOpen");
+            Storyboard dsb = FindStoryboard("pageFadeIn");
             pageHost.Visibility = Visibility.Visible;
             pageHost.Children.Add(dsa);
             dsb.Begin(dsa);
@@ -846,7 +846,7 @@ namespace App.Player
             ElementClickHelper dsa = new ElementClickHelper();
             dsa.Owner = this;
             dsa.Element = pageHost.Children[pageHost.Children.Count - 1] as FrameworkElement;
-            Storyboard dsb = FindStoryboard("showDipMenuClose");
+            Storyboard dsb = FindStoryboard("pageFadeOut");
             if (dsa.Element != null)
             {
                 Storyboard dsc = dsb.Clone();
@@ -883,7 +883,7 @@ namespace App.Player
                                 isDropAccepted = true;
                                 e.Handled = true;
                                 e.Effects = DragDropEffects.Copy | DragDropEffects.Move;
-                                channelGrid.Background = (Brush)FindResource("dragZone");
+                                channelGrid.Background = (Brush)FindResource("dropHighlightBrush");
                                 break;
                             }
 
@@ -895,7 +895,7 @@ namespace App.Player
                                     isDropAccepted = true;
                                     e.Handled = true;
                                     e.Effects = DragDropEffects.Copy | DragDropEffects.Move;
-                                    channelGrid.Background = (Brush)FindResource("dragZone");
+                                    channelGrid.Background = (Brush)FindResource("dropHighlightBrush");
                                     break;
                                 }
                                 else
@@ -939,13 +939,13 @@ namespace App.Player
                 }
             }
             isDropAccepted = false;
-            channelGrid.Background = (Brush)FindResource("dragDropZone");
+            channelGrid.Background = (Brush)FindResource("listBackgroundBrush");
         }
 
         private void OnFileDragLeave(object d, DragEventArgs e)
         {
             isDropAccepted = false;
-            channelGrid.Background = (Brush)FindResource("dragDropZone");
+            channelGrid.Background = (Brush)FindResource("listBackgroundBrush");
         }
 
         private void OnChannelItemMouseDown(object d, MouseButtonEventArgs e)
