@@ -55,32 +55,32 @@ namespace App.Player
                 if (Playlist.GetFirstList() != null && Playlist.GetFirstList().Count > 0)
                 {
                     page.channelLogoColumn.Visibility = page.GetLogoShown() ? Visibility.Visible : Visibility.Collapsed;
-                    page.sourceEntries.ReplaceAll((List<M3UEntry>)(object)Playlist.GetFirstList(), page.epgCancellation.Token);
+                    page.sourceEntries.ReplaceAll((List<M3UEntry>)(object)Playlist.GetFirstList(), page.listCancellation.Token);
                 }
                 else
                 {
-                    if (page.epgCancellation != null && !page.epgCancellation.IsCancellationRequested)
+                    if (page.listCancellation != null && !page.listCancellation.IsCancellationRequested)
                     {
-                        page.epgCancellation.Cancel();
-                        page.epgCancellation = null;
+                        page.listCancellation.Cancel();
+                        page.listCancellation = null;
                     }
-                    page.epgCancellation = new CancellationTokenSource();
+                    page.listCancellation = new CancellationTokenSource();
                     if (page.accountType != 'X')
                     {
                         if (Host.Name == StringResolver.ResolveString(2108067232))
                         {
-                            Playlist = await ChannelService.LoadAllChannelsAsync(Host.Name, page.GetMacAddress(), StringExtensions.Empty, page.epgCancellation.Token);
+                            Playlist = await ChannelService.LoadAllChannelsAsync(Host.Name, page.GetMacAddress(), StringExtensions.Empty, page.listCancellation.Token);
                         }
                         else
                         {
-                            Playlist = await ChannelService.LoadGenreChannelsAsync(Host.Name, page.GetMacAddress(), StringExtensions.Empty, page.epgCancellation.Token);
+                            Playlist = await ChannelService.LoadGenreChannelsAsync(Host.Name, page.GetMacAddress(), StringExtensions.Empty, page.listCancellation.Token);
                         }
 
                         if (Playlist.GetFirstList() != null && Playlist.GetFirstList().Count > 0)
                         {
-                            page.SetPortalAddress(Playlist.GetSessionToken());
+                            page.SetPortalToken(Playlist.GetSessionToken());
                             page.channelLogoColumn.Visibility = page.GetLogoShown() ? Visibility.Visible : Visibility.Collapsed;
-                            page.sourceEntries.ReplaceAll((List<M3UEntry>)(object)Playlist.GetFirstList(), page.epgCancellation.Token);
+                            page.sourceEntries.ReplaceAll((List<M3UEntry>)(object)Playlist.GetFirstList(), page.listCancellation.Token);
                         }
                     }
                 }
@@ -104,13 +104,13 @@ namespace App.Player
 
             internal void OnCancelClick(object sender, RoutedEventArgs e)
             {
-                if (Owner.epgCancellation != null && !Owner.epgCancellation.IsCancellationRequested)
+                if (Owner.listCancellation != null && !Owner.listCancellation.IsCancellationRequested)
                 {
-                    Owner.epgCancellation.Cancel();
+                    Owner.listCancellation.Cancel();
                 }
-                if (Owner.loadCancellation != null && !Owner.loadCancellation.IsCancellationRequested)
+                if (Owner.logoCancellation != null && !Owner.logoCancellation.IsCancellationRequested)
                 {
-                    Owner.loadCancellation.Cancel();
+                    Owner.logoCancellation.Cancel();
                 }
                 UiDispatcher.RunOnUi(new Action(ResetLoading));
             }
@@ -129,15 +129,15 @@ namespace App.Player
                 {
                     if (Owner.accountType == 'X')
                     {
-                        loader.Playlist = await XtreamApi.LoadLivePlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), Name, Owner.epgCancellation.Token);
+                        loader.Playlist = await XtreamApi.LoadLivePlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), Name, Owner.listCancellation.Token);
                     }
                     else if (Name == StringResolver.ResolveString(2108067232))
                     {
-                        loader.Playlist = await ChannelService.LoadAllChannelsAsync(Name, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
+                        loader.Playlist = await ChannelService.LoadAllChannelsAsync(Name, Owner.GetMacAddress(), Owner.GetPortalToken(), Owner.listCancellation.Token);
                     }
                     else
                     {
-                        loader.Playlist = await ChannelService.LoadGenreChannelsAsync(Name, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
+                        loader.Playlist = await ChannelService.LoadGenreChannelsAsync(Name, Owner.GetMacAddress(), Owner.GetPortalToken(), Owner.listCancellation.Token);
                     }
                 }
                 catch (Exception)
@@ -147,20 +147,20 @@ namespace App.Player
                 }
 
                 await UiDispatcher.InvokeForResult<Task>(new Func<Task>(loader.LoadCategoriesAsync), DispatcherPriority.Send);
-                if (Owner.epgCancellation != null && !Owner.epgCancellation.IsCancellationRequested)
+                if (Owner.listCancellation != null && !Owner.listCancellation.IsCancellationRequested)
                 {
-                    Owner.epgCancellation.Cancel();
-                    Owner.epgCancellation = null;
+                    Owner.listCancellation.Cancel();
+                    Owner.listCancellation = null;
                 }
 
                 if (Owner.GetLogoShown())
                 {
-                    await Owner.LoadSourceAsync(ArcKind.Live, Owner.loadCancellation.Token);
+                    await Owner.LoadSourceAsync(ArcKind.Live, Owner.logoCancellation.Token);
                 }
-                else if (Owner.loadCancellation != null)
+                else if (Owner.logoCancellation != null)
                 {
-                    Owner.loadCancellation.Cancel();
-                    Owner.loadCancellation = null;
+                    Owner.logoCancellation.Cancel();
+                    Owner.logoCancellation = null;
                 }
             }
         }
@@ -209,9 +209,9 @@ namespace App.Player
 
             internal void HandleStopClick(object sender, RoutedEventArgs e)
             {
-                if (Owner.Owner.epgCancellation != null && !Owner.Owner.epgCancellation.IsCancellationRequested)
+                if (Owner.Owner.listCancellation != null && !Owner.Owner.listCancellation.IsCancellationRequested)
                 {
-                    Owner.Owner.epgCancellation.Cancel();
+                    Owner.Owner.listCancellation.Cancel();
                 }
                 UiDispatcher.RunOnUi(new Action(ResetPlayback));
             }
@@ -226,7 +226,7 @@ namespace App.Player
             {
                 ApplyEntriesHandler handler = new ApplyEntriesHandler();
                 handler.openFile = this;
-                handler.entries = await PlaylistService.LoadFromFileAsync(Owner.Url, Owner.Owner.epgCancellation.Token);
+                handler.entries = await PlaylistService.LoadFromFileAsync(Owner.Url, Owner.Owner.listCancellation.Token);
                 if (handler.entries != null && handler.entries.Count > 0)
                 {
                     await UiDispatcher.PostWithSendPriority(new Action(handler.ApplyEntries));
@@ -381,13 +381,13 @@ namespace App.Player
 
             internal void HandleStopClick(object sender, RoutedEventArgs e)
             {
-                if (Owner.epgCancellation != null && !Owner.epgCancellation.IsCancellationRequested)
+                if (Owner.listCancellation != null && !Owner.listCancellation.IsCancellationRequested)
                 {
-                    Owner.epgCancellation.Cancel();
+                    Owner.listCancellation.Cancel();
                 }
-                if (Owner.loadCancellation != null && !Owner.loadCancellation.IsCancellationRequested)
+                if (Owner.logoCancellation != null && !Owner.logoCancellation.IsCancellationRequested)
                 {
-                    Owner.loadCancellation.Cancel();
+                    Owner.logoCancellation.Cancel();
                 }
                 UiDispatcher.RunOnUi(new Action(ResetPlayback));
             }
@@ -404,28 +404,28 @@ namespace App.Player
                 handler.stop = this;
                 if (Owner.accountType == 'X')
                 {
-                    handler.request = await XtreamApi.LoadVodPlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), Url, Owner.epgCancellation.Token);
+                    handler.request = await XtreamApi.LoadVodPlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), Url, Owner.listCancellation.Token);
                 }
                 else
                 {
-                    handler.request = await ChannelService.LoadVodCategoryAsync(Url, Owner.GetMacAddress(), Owner.GetPortalAddress(), Owner.epgCancellation.Token);
+                    handler.request = await ChannelService.LoadVodCategoryAsync(Url, Owner.GetMacAddress(), Owner.GetPortalToken(), Owner.listCancellation.Token);
                 }
 
                 await UiDispatcher.InvokeForResult<Task>(new Func<Task>(handler.ReloadEntries), DispatcherPriority.Send);
-                if (Owner.epgCancellation != null && !Owner.epgCancellation.IsCancellationRequested)
+                if (Owner.listCancellation != null && !Owner.listCancellation.IsCancellationRequested)
                 {
-                    Owner.epgCancellation.Cancel();
-                    Owner.epgCancellation = null;
+                    Owner.listCancellation.Cancel();
+                    Owner.listCancellation = null;
                 }
 
                 if (Owner.GetLogoShown())
                 {
-                    await Owner.LoadSourceAsync(ArcKind.Vod, Owner.loadCancellation.Token);
+                    await Owner.LoadSourceAsync(ArcKind.Vod, Owner.logoCancellation.Token);
                 }
-                else if (Owner.loadCancellation != null)
+                else if (Owner.logoCancellation != null)
                 {
-                    Owner.loadCancellation.Cancel();
-                    Owner.loadCancellation = null;
+                    Owner.logoCancellation.Cancel();
+                    Owner.logoCancellation = null;
                 }
             }
         }

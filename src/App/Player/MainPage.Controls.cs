@@ -46,11 +46,11 @@ namespace App.Player
             session.owner = this;
             session.sourceUrl = url;
 
-            if (loadCancellation != null &&
-                !loadCancellation.IsCancellationRequested)
+            if (logoCancellation != null &&
+                !logoCancellation.IsCancellationRequested)
             {
-                loadCancellation.Cancel();
-                loadCancellation = null;
+                logoCancellation.Cancel();
+                logoCancellation = null;
             }
 
             if (StringExtensions.IsNullOrEmpty(session.sourceUrl))
@@ -64,15 +64,15 @@ namespace App.Player
                                       name;
             }
 
-            if (epgCancellation != null &&
-                !epgCancellation.IsCancellationRequested)
+            if (listCancellation != null &&
+                !listCancellation.IsCancellationRequested)
             {
-                epgCancellation.Cancel();
-                epgCancellation = null;
+                listCancellation.Cancel();
+                listCancellation = null;
             }
 
-            epgCancellation = new CancellationTokenSource();
-            loadCancellation = new CancellationTokenSource();
+            listCancellation = new CancellationTokenSource();
+            logoCancellation = new CancellationTokenSource();
 
             session.arcsPanel = new LoadingPage();
             session.arcsPanel.CancelClick += session.OnStopClick;
@@ -81,7 +81,7 @@ namespace App.Player
 
             seriesLogoColumn.Visibility = Visibility.Collapsed;
             seriesEntries.Clear();
-            Task.Run(() => session.StopAndRefreshAsync(), epgCancellation.Token);
+            Task.Run(() => session.StopAndRefreshAsync(), listCancellation.Token);
         }
 
         private void RunStatusAsync(string url, string name)
@@ -90,11 +90,11 @@ namespace App.Player
             handler.Owner = this;
             handler.Url = url;
 
-            if (loadCancellation != null &&
-                !loadCancellation.IsCancellationRequested)
+            if (logoCancellation != null &&
+                !logoCancellation.IsCancellationRequested)
             {
-                loadCancellation.Cancel();
-                loadCancellation = null;
+                logoCancellation.Cancel();
+                logoCancellation = null;
             }
 
             if (StringExtensions.IsNullOrEmpty(handler.Url))
@@ -108,15 +108,15 @@ namespace App.Player
                                       name;
             }
 
-            if (epgCancellation != null &&
-                !epgCancellation.IsCancellationRequested)
+            if (listCancellation != null &&
+                !listCancellation.IsCancellationRequested)
             {
-                epgCancellation.Cancel();
-                epgCancellation = null;
+                listCancellation.Cancel();
+                listCancellation = null;
             }
 
-            epgCancellation = new CancellationTokenSource();
-            loadCancellation = new CancellationTokenSource();
+            listCancellation = new CancellationTokenSource();
+            logoCancellation = new CancellationTokenSource();
 
             handler.ArcsView = new LoadingPage();
             handler.ArcsView.CancelClick += handler.HandleStopClick;
@@ -125,7 +125,7 @@ namespace App.Player
 
             vodLogoColumn.Visibility = Visibility.Collapsed;
             vodEntries.Clear();
-            Task.Run(() => handler.StopAsync(), epgCancellation.Token);
+            Task.Run(() => handler.StopAsync(), listCancellation.Token);
         }
 
         private void OnAudioTrackClick(object sender, RoutedEventArgs e)
@@ -257,30 +257,30 @@ namespace App.Player
 
         private void OnSeekStart(object sender, MouseButtonEventArgs e)
         {
-            autoHideTimer?.Stop();
-            refreshTimer.Stop();
-            refreshTimer = new DispatcherTimer
+            progressTimer?.Stop();
+            seekTimer.Stop();
+            seekTimer = new DispatcherTimer
             {
                 Interval = TimeSpan.FromMilliseconds(500)
             };
             mediaPlayer.Pause();
-            refreshTimer.Tick += RestorePosition;
-            refreshTimer.Start();
+            seekTimer.Tick += RestorePosition;
+            seekTimer.Start();
         }
 
         private void OnSeekEnd(object sender, MouseButtonEventArgs e)
         {
             mediaPlayer.Position = PositionPlayer;
-            refreshTimer.Stop();
+            seekTimer.Stop();
             mediaPlayer.Resume();
-            autoHideTimer?.Start();
+            progressTimer?.Start();
         }
 
         private void ToggleMute(object sender, RoutedEventArgs e)
         {
-            ToggleIsMuted = !mediaPlayer.IsMuted;
-            mediaPlayer.IsMuted = ToggleIsMuted;
-            NotificationMessage = ToggleIsMuted
+            IsMuted = !mediaPlayer.IsMuted;
+            mediaPlayer.IsMuted = IsMuted;
+            NotificationMessage = IsMuted
                 ? StringResolver.ResolveString(2108093482)
                 : StringResolver.ResolveString(2108093461);
         }
@@ -370,7 +370,7 @@ namespace App.Player
 
         private void ResetPlayback(object sender, RoutedEventArgs e)
         {
-            SetPlaylistMode(default(RepeatMode));
+            SetRepeatMode(default(RepeatMode));
             SetCurrentEntry(null);
             if (mediaPlayer != null)
             {
@@ -379,9 +379,9 @@ namespace App.Player
                     HandleStopRecording(null, new RoutedEventArgs());
                 }
 
-                if (epgTimer.IsEnabled)
+                if (mediaInfoTimer.IsEnabled)
                 {
-                    epgTimer.Stop();
+                    mediaInfoTimer.Stop();
                     mediaPlayer.ShowText(StringExtensions.Empty, StringResolver.ResolveString(2108093497));
                 }
 
@@ -391,7 +391,7 @@ namespace App.Player
                     NotificationMessage = StringResolver.ResolveString(2108093556);
                 }
 
-                autoHideTimer?.Stop();
+                progressTimer?.Stop();
                 mediaPlayer.Stop();
                 UnloadMedia();
                 titleBlock.Text = StringExtensions.Empty;
@@ -409,23 +409,23 @@ namespace App.Player
 
         private void UnloadMedia()
         {
-            if (epgTimer.IsEnabled)
+            if (mediaInfoTimer.IsEnabled)
             {
-                epgTimer.Stop();
+                mediaInfoTimer.Stop();
                 mediaPlayer.ShowText(StringExtensions.Empty, StringResolver.ResolveString(2108093497));
             }
 
             downloadSubtitlesMenuItem.IsEnabled = false;
-            if (autoHideTimer != null && autoHideTimer.IsEnabled)
+            if (progressTimer != null && progressTimer.IsEnabled)
             {
-                autoHideTimer.Stop();
+                progressTimer.Stop();
                 mediaPlayer.Stop();
                 MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108093491));
             }
 
             recordScheduleText.Visibility = Visibility.Collapsed;
             PostClearTrackMenus();
-            ToggleIsPlaying = false;
+            IsPlaying = false;
             seekSlider.Value = 0d;
             seekSlider.Maximum = 100d;
             MediaLoadedVisibility = Visibility.Collapsed;
@@ -441,14 +441,14 @@ namespace App.Player
 
         private void OnMediaStopping(object sender, EventArgs e)
         {
-            autoHideTimer?.Stop();
+            progressTimer?.Stop();
             UiDispatcher.RunOnUi(ClearSearchText);
         }
 
         private void OnMediaLoaded(object sender, EventArgs e)
         {
             UiDispatcher.RunOnUi(OnPlaybackStarted);
-            autoHideTimer?.Start();
+            progressTimer?.Start();
         }
 
         private void OnMediaPaused(object sender, EventArgs e)
@@ -463,13 +463,13 @@ namespace App.Player
 
         private void OnMediaResumed(object sender, EventArgs e)
         {
-            autoHideTimer?.Start();
+            progressTimer?.Start();
             UiDispatcher.RunOnUi(PlayMedia);
         }
 
         private void OnMediaHalted(object sender, EventArgs e)
         {
-            autoHideTimer?.Stop();
+            progressTimer?.Stop();
             UiDispatcher.RunOnUi(PauseMedia);
         }
 
@@ -480,7 +480,7 @@ namespace App.Player
 
         private void OnMediaFinished(object sender, EventArgs e)
         {
-            switch (GetPlaylistMode())
+            switch (GetRepeatMode())
             {
                 case RepeatMode.One:
                     UiDispatcher.RunOnUi(PlayPreviousEntry);
@@ -497,12 +497,12 @@ namespace App.Player
         private void EnterFullscreen()
         {
             resizeGrip.Visibility = Visibility.Collapsed;
-            NotificationMessage = !ToggleFullscreenState
+            NotificationMessage = !IsFullscreen
                 ? StringResolver.ResolveString(2108094414)
                 : StringResolver.ResolveString(2108094368);
             cursorState = (int) MainWindow2.ToggleWindowMode(MainWindow2.ConfigKey.FullScreen);
 
-            ToggleFullscreenState = cursorState == 1;
+            IsFullscreen = cursorState == 1;
 
             FocusManager.SetIsFocusScope(this, true);
             FocusManager.SetFocusedElement(this, this);
@@ -615,11 +615,11 @@ namespace App.Player
                 extension == StringResolver.ResolveString(2108094259))
             {
                 sourceEntries.Clear();
-                epgCancellation = new CancellationTokenSource();
+                listCancellation = new CancellationTokenSource();
                 state.ArcsView = new LoadingPage();
                 state.ArcsView.CancelClick += state.HandleStopClick;
                 PushPage(state.ArcsView);
-                Task.Run(() => state.StopAsync(), epgCancellation.Token);
+                Task.Run(() => state.StopAsync(), listCancellation.Token);
             }
             else if (extension == StringResolver.ResolveString(2108094279) ||
                      extension == StringResolver.ResolveString(2108094296) ||
@@ -678,11 +678,11 @@ namespace App.Player
             if (extension == StringResolver.ResolveString(2108094270))
             {
                 sourceEntries.Clear();
-                epgCancellation = new CancellationTokenSource();
+                listCancellation = new CancellationTokenSource();
                 openState.arcsPanel = new LoadingPage();
                 openState.arcsPanel.CancelClick += openState.HandleClick;
                 PushPage(openState.arcsPanel);
-                Task.Run(() => openState.LoadEntriesAsync(), epgCancellation.Token);
+                Task.Run(() => openState.LoadEntriesAsync(), listCancellation.Token);
             }
             else if (extension == StringResolver.ResolveString(2108094279) ||
                      extension == StringResolver.ResolveString(2108094296) ||
@@ -797,16 +797,16 @@ namespace App.Player
             isDisposed = true;
             streamCancellation?.Dispose();
             streamCancellation = null;
-            epgCancellation?.Dispose();
-            epgCancellation = null;
-            loadCancellation?.Dispose();
-            loadCancellation = null;
+            listCancellation?.Dispose();
+            listCancellation = null;
+            logoCancellation?.Dispose();
+            logoCancellation = null;
             clockTimer?.Stop();
-            refreshTimer?.Stop();
-            autoHideTimer?.Stop();
+            seekTimer?.Stop();
+            progressTimer?.Stop();
             hideControlsTimer?.Stop();
-            epgTimer?.Stop();
-            SetPlaylistMode(default(RepeatMode));
+            mediaInfoTimer?.Stop();
+            SetRepeatMode(default(RepeatMode));
             SetCurrentEntry(null);
             MainWindow2.Settings.SaveConfig();
             MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108093747));
@@ -816,7 +816,7 @@ namespace App.Player
                 if (mediaPlayer != null)
                 {
                     mediaPlayer.Stop();
-                    if (GetSyncing())
+                    if (GetMediaEventsHooked())
                     {
                         mediaPlayer.MediaPaused -= OnMediaHalted;
                         mediaPlayer.MediaResumed -= OnMediaResumed;

@@ -174,9 +174,9 @@ namespace App.Player
                                     Args.Handled = true;
                                     break;
                                 case Key.A:
-                                    if (!Owner.GetSeriesLoading())
+                                    if (!Owner.GetShowingAccountInfo())
                                     {
-                                        Owner.SetSeriesLoading(true);
+                                        Owner.SetShowingAccountInfo(true);
                                         if (StringExtensions.Any(Owner.mediaPlayer.CurrentUrl))
                                         {
                                             awaiter = ChannelService.GetStreamUserInfoAsync(Owner.mediaPlayer.CurrentUrl, default(CancellationToken)).GetAwaiter();
@@ -201,7 +201,7 @@ namespace App.Player
                                                 Owner.NotificationMessage = Path;
                                                 Path = null;
                                             }
-                                            Owner.SetSeriesLoading(false);
+                                            Owner.SetShowingAccountInfo(false);
                                         }
                                     }
                                     Args.Handled = true;
@@ -330,9 +330,9 @@ namespace App.Player
                                     Args.Handled = true;
                                     break;
                                 case Key.T:
-                                    if (!Owner.GetChannelsLoading() && Owner.mediaPlayer.IsMediaLoaded)
+                                    if (!Owner.GetTakingSnapshot() && Owner.mediaPlayer.IsMediaLoaded)
                                     {
-                                        Owner.SetChannelsLoading(true);
+                                        Owner.SetTakingSnapshot(true);
                                         try
                                         {
                                             if (StringExtensions.IsNullOrEmpty(MainWindow2.Settings.Instance.SnapshotsLocation))
@@ -351,7 +351,7 @@ namespace App.Player
                                         }
                                         finally
                                         {
-                                            Owner.SetChannelsLoading(false);
+                                            Owner.SetTakingSnapshot(false);
                                         }
                                     }
                                     Args.Handled = true;
@@ -423,7 +423,7 @@ namespace App.Player
                     Name = null;
                 }
                 Info = null;
-                Owner.SetSeriesLoading(false);
+                Owner.SetShowingAccountInfo(false);
             }
 
             void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
@@ -495,8 +495,8 @@ namespace App.Player
 
             internal void OnStopClick(object sender, RoutedEventArgs e)
             {
-                if (owner.epgCancellation != null && !owner.epgCancellation.IsCancellationRequested) owner.epgCancellation.Cancel();
-                if (owner.loadCancellation != null && !owner.loadCancellation.IsCancellationRequested) owner.loadCancellation.Cancel();
+                if (owner.listCancellation != null && !owner.listCancellation.IsCancellationRequested) owner.listCancellation.Cancel();
+                if (owner.logoCancellation != null && !owner.logoCancellation.IsCancellationRequested) owner.logoCancellation.Cancel();
                 UiDispatcher.RunOnUi(ResetArcs);
             }
 
@@ -511,26 +511,26 @@ namespace App.Player
                 RefreshCompletion completion = new RefreshCompletion { session = this };
                 if (owner.accountType == 'X')
                 {
-                    completion.request = await XtreamApi.LoadSeriesPlaylistAsync(owner.GetServerHost(), owner.GetServerPort(), owner.GetUsername(), owner.GetPassword(), sourceUrl, owner.epgCancellation.Token);
+                    completion.request = await XtreamApi.LoadSeriesPlaylistAsync(owner.GetServerHost(), owner.GetServerPort(), owner.GetUsername(), owner.GetPassword(), sourceUrl, owner.listCancellation.Token);
                 }
                 else
                 {
-                    completion.request = await ChannelService.LoadSeriesCategoryAsync(sourceUrl, owner.GetMacAddress(), owner.GetPortalAddress(), owner.epgCancellation.Token);
+                    completion.request = await ChannelService.LoadSeriesCategoryAsync(sourceUrl, owner.GetMacAddress(), owner.GetPortalToken(), owner.listCancellation.Token);
                 }
                 await UiDispatcher.PostWithPriority(completion.Refresh, DispatcherPriority.Send);
-                if (owner.epgCancellation != null && !owner.epgCancellation.IsCancellationRequested)
+                if (owner.listCancellation != null && !owner.listCancellation.IsCancellationRequested)
                 {
-                    owner.epgCancellation.Cancel();
-                    owner.epgCancellation = null;
+                    owner.listCancellation.Cancel();
+                    owner.listCancellation = null;
                 }
                 if (owner.GetLogoShown())
                 {
-                    await owner.LoadSourceAsync(ArcKind.Series, owner.loadCancellation.Token);
+                    await owner.LoadSourceAsync(ArcKind.Series, owner.logoCancellation.Token);
                 }
-                else if (owner.loadCancellation != null)
+                else if (owner.logoCancellation != null)
                 {
-                    owner.loadCancellation.Cancel();
-                    owner.loadCancellation = null;
+                    owner.logoCancellation.Cancel();
+                    owner.logoCancellation = null;
                 }
             }
         }
@@ -571,7 +571,7 @@ namespace App.Player
 
             internal void dce()
             {
-                dcd.parent.clipboard.owner.sourceEntries.ReplaceAll((System.Collections.Generic.List<M3UEntry>)dcc, dcd.parent.clipboard.owner.epgCancellation.Token);
+                dcd.parent.clipboard.owner.sourceEntries.ReplaceAll((System.Collections.Generic.List<M3UEntry>)dcc, dcd.parent.clipboard.owner.listCancellation.Token);
                 dcd.parent.clipboard.owner.vodTab.IsEnabled = false;
                 dcd.parent.clipboard.owner.channelGroupBox.Visibility = Visibility.Hidden;
             }
@@ -589,7 +589,7 @@ namespace App.Player
 
             internal void HandleClick(object sender, RoutedEventArgs e)
             {
-                if (parent.clipboard.owner.epgCancellation != null && !parent.clipboard.owner.epgCancellation.IsCancellationRequested) parent.clipboard.owner.epgCancellation.Cancel();
+                if (parent.clipboard.owner.listCancellation != null && !parent.clipboard.owner.listCancellation.IsCancellationRequested) parent.clipboard.owner.listCancellation.Cancel();
                 UiDispatcher.RunOnUi(FinishClick);
             }
 
@@ -607,11 +607,11 @@ namespace App.Player
                 };
                 if (parent.clipboard.index == 1)
                 {
-                    holder.dcc = await PlaylistService.LoadFromFileAsync(parent.clipboard.text, parent.clipboard.owner.epgCancellation.Token);
+                    holder.dcc = await PlaylistService.LoadFromFileAsync(parent.clipboard.text, parent.clipboard.owner.listCancellation.Token);
                 }
                 else
                 {
-                    holder.dcc = await PlaylistService.LoadFromUrlAsync(parent.clipboard.text, parent.clipboard.owner.epgCancellation.Token);
+                    holder.dcc = await PlaylistService.LoadFromUrlAsync(parent.clipboard.text, parent.clipboard.owner.listCancellation.Token);
                 }
                 if (holder.dcc != null && holder.dcc.Count > 0)
                 {

@@ -24,14 +24,14 @@ namespace App.Player
         /// <param name="e">RoutedEventArgs</param>
         private void ToggleInfoOverlay(object sender, RoutedEventArgs e)
         {
-            if (mediaPlayer.IsMediaLoaded && !epgTimer.IsEnabled)
+            if (mediaPlayer.IsMediaLoaded && !mediaInfoTimer.IsEnabled)
             {
-                epgTimer.Start();
+                mediaInfoTimer.Start();
                 mediaPlayer.ShowInfo();
             }
-            else if (epgTimer.IsEnabled)
+            else if (mediaInfoTimer.IsEnabled)
             {
-                epgTimer.Stop();
+                mediaInfoTimer.Stop();
                 mediaPlayer.ShowText(StringExtensions.Empty, StringResolver.ResolveString(2108093497));
             }
         }
@@ -43,12 +43,12 @@ namespace App.Player
         /// <param name="e">RoutedEventArgs</param>
         private void TakeSnapshot(object sender, RoutedEventArgs e)
         {
-            if (GetChannelsLoading() || !mediaPlayer.IsPlaying)
+            if (GetTakingSnapshot() || !mediaPlayer.IsPlaying)
             {
                 return;
             }
 
-            SetChannelsLoading(true);
+            SetTakingSnapshot(true);
 
             try
             {
@@ -66,7 +66,7 @@ namespace App.Player
             }
             finally
             {
-                SetChannelsLoading(false);
+                SetTakingSnapshot(false);
             }
         }
 
@@ -102,7 +102,7 @@ namespace App.Player
         {
             if (!EventScheduler.HasEvents())
             {
-                positionTimer.Stop();
+                scheduleTimer.Stop();
                 UiDispatcher.InvokeOnUi(new Action(OnStopClick));
                 return;
             }
@@ -164,21 +164,21 @@ namespace App.Player
             switch (MainWindow2.Settings.Instance.RepeatMode)
             {
                 case 0:
-                SetPlaylistMode(RepeatMode.RepeatPlaylist);
+                SetRepeatMode(RepeatMode.RepeatPlaylist);
                 MainWindow2.Settings.Instance.RepeatMode = 1;
                 this.RepeatIcon.Data = (Geometry)FindResource("repeat_all");
                 this.NotificationMessage = "Playlist looping is On";
                 MainWindow2.Log.WriteLog("RepeatHandler: Has toggled playlist looping ON");
                 break;
                 case 1:
-                SetPlaylistMode(RepeatMode.RepeatTrack);
+                SetRepeatMode(RepeatMode.RepeatTrack);
                 MainWindow2.Settings.Instance.RepeatMode = 2;
                 this.RepeatIcon.Data = (Geometry)FindResource("repeat_one");
                 this.NotificationMessage = "Track looping is On";
                 MainWindow2.Log.WriteLog("RepeatHandler: Has toggled track looping ON");
                 break;
                 default:
-                SetPlaylistMode(RepeatMode.NoRepeat);
+                SetRepeatMode(RepeatMode.NoRepeat);
                 MainWindow2.Settings.Instance.RepeatMode = 0;
                 this.RepeatIcon.Data = (Geometry)FindResource("repeat_none");
                 this.NotificationMessage = "Playlist looping is Off";
@@ -212,7 +212,7 @@ namespace App.Player
 
             if (!recordSchedulePanel.IsAlarmEnabled())
             {
-                positionTimer.Stop();
+                scheduleTimer.Stop();
                 recordScheduleText.Visibility = Visibility.Collapsed;
                 EventScheduler.Clear();
             }
@@ -229,9 +229,9 @@ namespace App.Player
             DateTime current = recordSchedulePanel.GetAlarmDate();
             DateTime clockDate = recordSchedulePanel.GetClockDate();
 
-            if (positionTimer.IsEnabled)
+            if (scheduleTimer.IsEnabled)
             {
-                positionTimer.Stop();
+                scheduleTimer.Stop();
                 recordScheduleText.Visibility = Visibility.Collapsed;
                 EventScheduler.Clear();
             }
@@ -251,14 +251,14 @@ namespace App.Player
                     DateTime tmp = new DateTime(current.Year, current.Month, current.Day, recordSchedulePanel.GetAlarmHour(), recordSchedulePanel.GetAlarmMinute(), 0);
                     EventScheduler.Schedule(tmp, tmp2);
                     recordScheduleText.Text = string.Format("\t\t\t30 sec before alarm: {0}  ", tmp.ToString(CultureInfo.InvariantCulture));
-                    positionTimer.Start();
+                    scheduleTimer.Start();
                     recordScheduleText.Visibility = Visibility.Visible;
                 }
                 else if(tmp2 != null)
                 {
                     EventScheduler.Schedule(tmp_now, tmp2);
                     recordScheduleText.Visibility = Visibility.Visible;
-                    positionTimer.Start();
+                    scheduleTimer.Start();
                 }
             }
         }
@@ -267,7 +267,7 @@ namespace App.Player
         {
             if (mediaPlayer.IsPlaying && !mediaPlayer.IsRecording)
             {
-                if (!positionTimer.IsEnabled)
+                if (!scheduleTimer.IsEnabled)
                 {
                     recordSchedulePanel.Reset();
                     EventScheduler.Clear();
@@ -324,7 +324,7 @@ namespace App.Player
                 RecordIcon.Fill = (Brush)FindResource("recordData");
             }
 
-            positionTimer.Stop();
+            scheduleTimer.Stop();
 
             if (EventScheduler.HasEvents())
                 EventScheduler.Clear();
@@ -415,7 +415,7 @@ namespace App.Player
                 PlaylistGrid.BeginAnimation(FrameworkElement.MarginProperty, gridAnimation);
                 this.Cursor = Cursors.Arrow;
                 this.NotificationMessage = StringResolver.ResolveString(2108095184);
-                this.TogglePlaylist = true;
+                this.IsPlaylistShown = true;
             }
             else
             {
@@ -470,7 +470,7 @@ namespace App.Player
         private void OnPlaylistHidden(object sender, EventArgs e)
         {
             PlaylistGrid.Visibility = Visibility.Hidden;
-            this.TogglePlaylist = false;
+            this.IsPlaylistShown = false;
         }
 
         private void LayoutControls(object sender, SizeChangedEventArgs e)
@@ -491,7 +491,7 @@ namespace App.Player
             Grid grip = sender as Grid;
             if (grip != null)
             {
-                isInitializing = true;
+                isResizing = true;
                 grip.CaptureMouse();
             }
         }
@@ -501,14 +501,14 @@ namespace App.Player
             Grid grip = sender as Grid;
             if (grip != null)
             {
-                isInitializing = false;
+                isResizing = false;
                 grip.ReleaseMouseCapture();
             }
         }
 
         private void OnResizeDrag(object sender, MouseEventArgs e)
         {
-            if (!isInitializing)
+            if (!isResizing)
             {
                 return;
             }

@@ -31,13 +31,13 @@ namespace App.Player
 
         private async void PlayEntryAsync(M3UEntry me)
         {
-            if (GetVodLoading()) return;
-            SetVodLoading(true);
+            if (GetOpeningEntry()) return;
+            SetOpeningEntry(true);
             downloadSubtitlesMenuItem.IsEnabled = false;
-            if (!GetSyncing())
+            if (!GetMediaEventsHooked())
             {
-                autoHideTimer = new DispatcherTimer(DispatcherPriority.Background) { Interval = new System.TimeSpan(0, 0, 0, 0, 500), IsEnabled = false };
-                autoHideTimer.Tick += OnMediaPaused;
+                progressTimer = new DispatcherTimer(DispatcherPriority.Background) { Interval = new System.TimeSpan(0, 0, 0, 0, 500), IsEnabled = false };
+                progressTimer.Tick += OnMediaPaused;
                 mediaPlayer.MediaPaused += OnMediaHalted;
                 mediaPlayer.MediaResumed += OnMediaResumed;
                 mediaPlayer.MediaLoaded += OnMediaLoaded;
@@ -45,7 +45,7 @@ namespace App.Player
                 mediaPlayer.MediaFinished += OnMediaFinished;
                 mediaPlayer.MediaUnloaded += OnMediaStopping;
                 mediaPlayer.MediaTracksChanged += OnSelectionChangedAsync;
-                SetSyncing(true);
+                SetMediaEventsHooked(true);
             }
             logoImage.Visibility = Visibility.Hidden;
             epgNotificationPanel.ChannelLogo.Visibility = Visibility.Hidden;
@@ -53,11 +53,11 @@ namespace App.Player
             epgNotificationPanel.ChannelLogo.Source = null;
             epgGuidePanel.ChannelLogo.Source = null;
             epgGuidePanel.ChannelLogo.Visibility = Visibility.Hidden;
-            SetPlaylistMode(RepeatMode.Off);
+            SetRepeatMode(RepeatMode.Off);
             SetCurrentEntry(null);
             mediaPlayer.LoopTimeOut = 50;
             HandleStopRecording(null, new RoutedEventArgs());
-            autoHideTimer.Stop();
+            progressTimer.Stop();
             if (mediaPlayer.IsPlaying)
             {
                 mediaPlayer.Stop();
@@ -101,18 +101,18 @@ namespace App.Player
                 }
                 else if (me.UrlType == ArcKind.Live)
                 {
-                    if (GetPortalAddress() == null)
-                        SetPortalAddress(string.Empty);
+                    if (GetPortalToken() == null)
+                        SetPortalToken(string.Empty);
                     var selectHttpStreamTmpVisible = me.UseHttpTmpLink != 0;
                     if (!selectHttpStreamTmpVisible)
                         selectHttpStreamTmpVisible = me.Url.IndexOfAnyArray(new[] { StringResolver.ResolveString(2108093060), StringResolver.ResolveString(2108093076), StringResolver.ResolveString(2108093092) }, StringComparison.CurrentCulture) != -1;
                     if (selectHttpStreamTmpVisible)
                     {
-                        epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Live, GetMacAddress(), me.Url, me.Id, GetPortalAddress(), streamCancellation.Token);
+                        epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Live, GetMacAddress(), me.Url, me.Id, GetPortalToken(), streamCancellation.Token);
                         if (epgEntry != null)
                         {
                             lnk = epgEntry.Link;
-                            SetPortalAddress(epgEntry.Token);
+                            SetPortalToken(epgEntry.Token);
                         }
                         else
                         {
@@ -126,7 +126,7 @@ namespace App.Player
                             if (epgEntry != null)
                             {
                                 lnk = epgEntry.Link;
-                                SetPortalAddress(epgEntry.Token);
+                                SetPortalToken(epgEntry.Token);
                             }
                             else
                                 lnk = StripLeadingToken(me.Url);
@@ -137,11 +137,11 @@ namespace App.Player
                 }
                 else if (me.UrlType == ArcKind.Vod && !me.Url.IsHttp())
                 {
-                    epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Vod, GetMacAddress(), me.Url, me.Id, GetPortalAddress(), streamCancellation.Token);
+                    epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Vod, GetMacAddress(), me.Url, me.Id, GetPortalToken(), streamCancellation.Token);
                     if (epgEntry != null)
                     {
                         lnk = epgEntry.Link;
-                        SetPortalAddress(epgEntry.Token);
+                        SetPortalToken(epgEntry.Token);
                     }
                     else
                     {
@@ -149,7 +149,7 @@ namespace App.Player
                         if (epgEntry != null)
                         {
                             lnk = epgEntry.Link;
-                            SetPortalAddress(epgEntry.Token);
+                            SetPortalToken(epgEntry.Token);
                         }
                     }
                 }
@@ -183,15 +183,15 @@ namespace App.Player
                     switch (MainWindow2.Settings.Instance.RepeatMode)
                     {
                         case 0:
-                            SetPlaylistMode(RepeatMode.Off);
+                            SetRepeatMode(RepeatMode.Off);
                             RepeatIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108093127));
                             break;
                         case 1:
-                            SetPlaylistMode(RepeatMode.All);
+                            SetRepeatMode(RepeatMode.All);
                             RepeatIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108093164));
                             break;
                         default:
-                            SetPlaylistMode(RepeatMode.One);
+                            SetRepeatMode(RepeatMode.One);
                             RepeatIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108093173));
                             break;
                     }
@@ -263,7 +263,7 @@ namespace App.Player
             }
             finally
             {
-                SetVodLoading(false);
+                SetOpeningEntry(false);
             }
         }
 
@@ -292,7 +292,7 @@ namespace App.Player
 
         private Func<M3UEntry, Task> GetChannelWorker()
         {
-            CancellationToken token = loadCancellation.Token;
+            CancellationToken token = logoCancellation.Token;
             return async (M3UEntry entry) => entry.Logo = await ImageExtensions.LoadImageAsync(entry.LogoUrl, token);
         }
 

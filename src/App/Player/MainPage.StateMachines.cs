@@ -53,10 +53,10 @@ namespace App.Player
 							closure = new ChannelLoadClosure();
 							closure.Owner = owner;
 							closure.Name = firstText;
-							if (owner.loadCancellation != null && !owner.loadCancellation.IsCancellationRequested)
+							if (owner.logoCancellation != null && !owner.logoCancellation.IsCancellationRequested)
 							{
-								owner.loadCancellation.Cancel();
-								owner.loadCancellation = null;
+								owner.logoCancellation.Cancel();
+								owner.logoCancellation = null;
 							}
 							if (closure.Name.IsNullOrEmpty())
 							{
@@ -94,19 +94,19 @@ namespace App.Player
 							{
 								owner.NotificationMessage = "URI File: " + secondText;
 							}
-							if (owner.epgCancellation != null && !owner.epgCancellation.IsCancellationRequested)
+							if (owner.listCancellation != null && !owner.listCancellation.IsCancellationRequested)
 							{
-								owner.epgCancellation.Cancel();
-								owner.epgCancellation = null;
+								owner.listCancellation.Cancel();
+								owner.listCancellation = null;
 							}
-							owner.epgCancellation = new CancellationTokenSource();
-							owner.loadCancellation = new CancellationTokenSource();
+							owner.listCancellation = new CancellationTokenSource();
+							owner.logoCancellation = new CancellationTokenSource();
 							closure.LoadingPage = new LoadingPage();
 							closure.LoadingPage.CancelClick += closure.OnCancelClick;
 							owner.PushPage(closure.LoadingPage);
 							owner.channelLogoColumn.Visibility = Visibility.Hidden;
 							owner.sourceEntries.Clear();
-							TaskAwaiter loadAwaiter = Task.Run(new Func<Task>(closure.LoadAsync), owner.epgCancellation.Token).GetAwaiter();
+							TaskAwaiter loadAwaiter = Task.Run(new Func<Task>(closure.LoadAsync), owner.listCancellation.Token).GetAwaiter();
 							if (!loadAwaiter.IsCompleted)
 							{
 								state = num = 1;
@@ -193,7 +193,7 @@ namespace App.Player
 						state = num = -1;
 					}
 					address = awaiter.GetResult();
-					owner.SetPortalAddress(address);
+					owner.SetPortalToken(address);
 					address = null;
 					loadingPage.IsArcsActive = false;
 					owner.PopPage();
@@ -277,9 +277,9 @@ namespace App.Player
 
 			internal void OnCancelClick(object sender, RoutedEventArgs e)
 			{
-				if (media.owner.epgCancellation != null && !media.owner.epgCancellation.IsCancellationRequested)
+				if (media.owner.listCancellation != null && !media.owner.listCancellation.IsCancellationRequested)
 				{
-					media.owner.epgCancellation.Cancel();
+					media.owner.listCancellation.Cancel();
 				}
 				UiDispatcher.RunOnUi(ResetCancelState);
 			}
@@ -294,7 +294,7 @@ namespace App.Player
 			{
 				EntryApplier applier = new EntryApplier();
 				applier.handler = this;
-				applier.entries = await PlaylistService.LoadFromFileAsync(media.firstValue, media.owner.epgCancellation.Token);
+				applier.entries = await PlaylistService.LoadFromFileAsync(media.firstValue, media.owner.listCancellation.Token);
 				if (applier.entries != null && applier.entries.Count > 0)
 				{
 					await UiDispatcher.PostWithSendPriority(applier.ApplyEntriesToList);
@@ -320,29 +320,29 @@ namespace App.Player
 				if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
 				{
 					stop.Owner.vodLogoColumn.Visibility = ((!stop.Owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
-					stop.Owner.vodEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), stop.Owner.epgCancellation.Token);
+					stop.Owner.vodEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), stop.Owner.listCancellation.Token);
 				}
 				else
 				{
-					if (stop.Owner.epgCancellation != null && !stop.Owner.epgCancellation.IsCancellationRequested)
+					if (stop.Owner.listCancellation != null && !stop.Owner.listCancellation.IsCancellationRequested)
 					{
-						stop.Owner.epgCancellation.Cancel();
-						stop.Owner.epgCancellation = null;
+						stop.Owner.listCancellation.Cancel();
+						stop.Owner.listCancellation = null;
 					}
-					stop.Owner.epgCancellation = new CancellationTokenSource();
+					stop.Owner.listCancellation = new CancellationTokenSource();
 					if (stop.Owner.accountType == 'X')
 					{
-						request = await XtreamApi.LoadVodPlaylistAsync(stop.Owner.GetServerHost(), stop.Owner.GetServerPort(), stop.Owner.GetUsername(), stop.Owner.GetPassword(), stop.Url, stop.Owner.epgCancellation.Token);
+						request = await XtreamApi.LoadVodPlaylistAsync(stop.Owner.GetServerHost(), stop.Owner.GetServerPort(), stop.Owner.GetUsername(), stop.Owner.GetPassword(), stop.Url, stop.Owner.listCancellation.Token);
 					}
 					else
 					{
-						request = await ChannelService.LoadVodCategoryAsync(stop.Url, stop.Owner.GetMacAddress(), StringExtensions.Empty, stop.Owner.epgCancellation.Token);
+						request = await ChannelService.LoadVodCategoryAsync(stop.Url, stop.Owner.GetMacAddress(), StringExtensions.Empty, stop.Owner.listCancellation.Token);
 					}
 					if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
 					{
-						stop.Owner.SetPortalAddress(request.GetSessionToken());
+						stop.Owner.SetPortalToken(request.GetSessionToken());
 						stop.Owner.vodLogoColumn.Visibility = ((!stop.Owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
-						stop.Owner.vodEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), stop.Owner.epgCancellation.Token);
+						stop.Owner.vodEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), stop.Owner.listCancellation.Token);
 					}
 				}
 				stop.ArcsView.IsArcsActive = false;
@@ -380,7 +380,7 @@ namespace App.Player
 
 			internal void ApplyEntries()
 			{
-				openFile.Owner.Owner.sourceEntries.ReplaceAll((List<M3UEntry>)entries, openFile.Owner.Owner.epgCancellation.Token);
+				openFile.Owner.Owner.sourceEntries.ReplaceAll((List<M3UEntry>)entries, openFile.Owner.Owner.listCancellation.Token);
 				openFile.Owner.Owner.vodTab.IsEnabled = false;
 				openFile.Owner.Owner.channelGroupBox.Visibility = Visibility.Hidden;
 			}
@@ -421,7 +421,7 @@ namespace App.Player
 				}
 				else if (e.Button == MouseInput.Left)
 				{
-					Owner.isDraggingSlider = false;
+					Owner.isDraggingWindow = false;
 				}
 			}
 		}
@@ -468,7 +468,7 @@ namespace App.Player
 						closure = new ControlClickClosure();
 						closure.Owner = owner;
 						closure.Sender = sender;
-						if (!File.Exists(owner.playerConfigPath))
+						if (!File.Exists(owner.libmpvPath))
 						{
 							TaskAwaiter awaiter = UiDispatcher.InvokeForResult<Task>(owner.LoadPlaylistAsync, DispatcherPriority.Send).GetAwaiter();
 							if (!awaiter.IsCompleted)
@@ -486,7 +486,7 @@ namespace App.Player
 							UiDispatcher.RunOnUi(owner.ShowVideoView);
 							if (owner.mediaPlayer == null)
 							{
-								MpvPlayer mpvPlayer = new MpvPlayer(owner.playerConfigPath);
+								MpvPlayer mpvPlayer = new MpvPlayer(owner.libmpvPath);
 								mpvPlayer.Loop = false;
 								mpvPlayer.Volume = (int)MainWindow2.Settings.Instance.Volume;
 								mpvPlayer.AutoPlay = true;
@@ -513,15 +513,15 @@ namespace App.Player
 							switch (MainWindow2.Settings.Instance.RepeatMode)
 							{
 							case 0:
-								owner.SetPlaylistMode(RepeatMode.None);
+								owner.SetRepeatMode(RepeatMode.None);
 								owner.RepeatIcon.Data = (Geometry)owner.FindResource("repeat_none");
 								break;
 							case 1:
-								owner.SetPlaylistMode(RepeatMode.All);
+								owner.SetRepeatMode(RepeatMode.All);
 								owner.RepeatIcon.Data = (Geometry)owner.FindResource("repeat_all");
 								break;
 							default:
-								owner.SetPlaylistMode(RepeatMode.One);
+								owner.SetRepeatMode(RepeatMode.One);
 								owner.RepeatIcon.Data = (Geometry)owner.FindResource("repeat_one");
 								break;
 							}
@@ -574,18 +574,18 @@ namespace App.Player
 							owner.BrightnessSlider.Value = MainWindow2.Settings.Instance.Brightness;
 							owner.SaturationSlider.Value = MainWindow2.Settings.Instance.Saturation;
 							owner.HueSlider.Value = MainWindow2.Settings.Instance.Hue;
-							owner.positionTimer = new DispatcherTimer(DispatcherPriority.Background)
+							owner.scheduleTimer = new DispatcherTimer(DispatcherPriority.Background)
 							{
 								Interval = TimeSpan.FromSeconds(2.0),
 								IsEnabled = false
 							};
-							owner.positionTimer.Tick += owner.OnIdleTimerTick;
-							owner.epgTimer = new DispatcherTimer(DispatcherPriority.Background)
+							owner.scheduleTimer.Tick += owner.OnIdleTimerTick;
+							owner.mediaInfoTimer = new DispatcherTimer(DispatcherPriority.Background)
 							{
 								Interval = TimeSpan.FromSeconds(1.0),
 								IsEnabled = false
 							};
-							owner.epgTimer.Tick += owner.OnMediaUnloaded;
+							owner.mediaInfoTimer.Tick += owner.OnMediaUnloaded;
 							FocusManager.SetIsFocusScope(owner, value: true);
 							FocusManager.SetFocusedElement(owner, owner);
 						}
@@ -637,7 +637,7 @@ namespace App.Player
 
 			internal void ApplyEntriesToList()
 			{
-				handler.media.owner.sourceEntries.ReplaceAll((List<M3UEntry>)entries, handler.media.owner.epgCancellation.Token);
+				handler.media.owner.sourceEntries.ReplaceAll((List<M3UEntry>)entries, handler.media.owner.listCancellation.Token);
 				handler.media.owner.vodTab.IsEnabled = false;
 				handler.media.owner.channelGroupBox.Visibility = Visibility.Hidden;
 			}
@@ -665,7 +665,7 @@ namespace App.Player
 				if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
 				{
 					session.owner.seriesLogoColumn.Visibility = ((!session.owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
-					session.owner.seriesEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), session.owner.epgCancellation.Token);
+					session.owner.seriesEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), session.owner.listCancellation.Token);
 				}
 				session.arcsPanel.IsArcsActive = false;
 				session.owner.PopPage();

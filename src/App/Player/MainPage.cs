@@ -32,23 +32,23 @@ namespace App.Player
     public sealed partial class MainPage : Page, INotifyPropertyChanged
     {
         private MpvPlayerBase mediaPlayer;
-        private readonly string playerConfigPath;
-        private DispatcherTimer refreshTimer = new DispatcherTimer();
-        private DispatcherTimer autoHideTimer = null;
-        private DispatcherTimer epgTimer = null;
+        private readonly string libmpvPath;
+        private DispatcherTimer seekTimer = new DispatcherTimer();
+        private DispatcherTimer progressTimer = null;
+        private DispatcherTimer mediaInfoTimer = null;
         private DispatcherTimer clockTimer = null;
         private DateTime lastActivityTime;
         private Point lastPointerPosition;
         private DispatcherTimer hideControlsTimer;
-        private DispatcherTimer positionTimer;
+        private DispatcherTimer scheduleTimer;
         private Window hostWindow;
         private bool isDisposed;
-        private bool isDraggingSlider;
+        private bool isDraggingWindow;
         private int cursorState;
         private readonly System.Windows.Forms.Cursor blankCursor;
-        private readonly object channelsLock = new object();
-        private readonly object vodLock = new object();
-        private readonly object seriesLock = new object();
+        private readonly object snapshotLock = new object();
+        private readonly object openEntryLock = new object();
+        private readonly object accountInfoLock = new object();
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private readonly ICommand clearSearchCommand;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -58,23 +58,23 @@ namespace App.Player
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private string password;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private string portalAddress;
+        private string portalToken;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private string serverHost;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private string serverPort;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private RepeatMode playlistMode;
+        private RepeatMode repeatMode;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private bool isLogoShown;
-        private CancellationTokenSource loadCancellation;
-        private CancellationTokenSource epgCancellation;
+        private CancellationTokenSource logoCancellation;
+        private CancellationTokenSource listCancellation;
         private CancellationTokenSource streamCancellation;
-        private bool fullscreenFlag = false;
-        private bool playlistFlag = false;
-        private bool isPlayingFlag = false;
+        private bool isFullscreen = false;
+        private bool isPlaylistShown = false;
+        private bool isPlaying = false;
         private Visibility mediaLoadedState = Visibility.Collapsed;
-        private bool muteFlag = false;
+        private bool isMuted = false;
         private double positionValue = 0;
         private double durationValue = 100;
         private string positionTextValue = "--:--:--";
@@ -83,16 +83,16 @@ namespace App.Player
         private double playlistFontValue = 13.667;
         private string notificationText = string.Empty;
         private bool isDropAccepted;
-        private bool isInitializing = false;
+        private bool isResizing = false;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private bool isSyncing;
+        private bool areMediaEventsHooked;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private belreren.M3U.Xtream.Entities.MagUserInfo userInfo;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private M3UEntry currentEntry;
-        private bool isChannelsLoading;
-        private bool isSeriesLoading;
-        private bool isVodLoading;
+        private bool isTakingSnapshot;
+        private bool isShowingAccountInfo;
+        private bool isOpeningEntry;
         private ListCollectionView sourceView;
         private ListCollectionView vodView;
         private ListCollectionView seriesView;
@@ -191,7 +191,7 @@ namespace App.Player
                 SetMacAddress(d.Mac.SafeTrim());
                 SetUsername(d.Username.SafeTrim());
                 SetPassword(d.Password.SafeTrim());
-                SetPortalAddress(e.GetSessionToken().SafeTrim());
+                SetPortalToken(e.GetSessionToken().SafeTrim());
 
                 Uri dsb = new Uri(dsa);
                 SetServerHost(dsb.Host);
@@ -319,10 +319,10 @@ namespace App.Player
             seriesEntries = new BulkObservableCollection<M3UEntry>();
             SeriesSourceCollectionView = new ListCollectionView(seriesEntries);
 
-            playerConfigPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libmpv-2.dll");
-            if (File.Exists(playerConfigPath))
+            libmpvPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libmpv-2.dll");
+            if (File.Exists(libmpvPath))
             {
-                mediaPlayer = new MpvPlayer(playerConfigPath)
+                mediaPlayer = new MpvPlayer(libmpvPath)
                 {
                     Loop = false,
                     Volume = (int)MainWindow2.Settings.Instance.Volume,
@@ -401,14 +401,14 @@ namespace App.Player
             password = d;
         }
 
-        private string GetPortalAddress()
+        private string GetPortalToken()
         {
-            return portalAddress;
+            return portalToken;
         }
 
-        private void SetPortalAddress(string d)
+        private void SetPortalToken(string d)
         {
-            portalAddress = d;
+            portalToken = d;
         }
 
         private string GetServerHost()
@@ -431,14 +431,14 @@ namespace App.Player
             serverPort = d;
         }
 
-        private RepeatMode GetPlaylistMode()
+        private RepeatMode GetRepeatMode()
         {
-            return playlistMode;
+            return repeatMode;
         }
 
-        private void SetPlaylistMode(RepeatMode d)
+        private void SetRepeatMode(RepeatMode d)
         {
-            playlistMode = d;
+            repeatMode = d;
         }
 
         private bool GetLogoShown()
@@ -451,14 +451,14 @@ namespace App.Player
             isLogoShown = d;
         }
 
-        private bool GetSyncing()
+        private bool GetMediaEventsHooked()
         {
-            return isSyncing;
+            return areMediaEventsHooked;
         }
 
-        private void SetSyncing(bool d)
+        private void SetMediaEventsHooked(bool d)
         {
-            isSyncing = d;
+            areMediaEventsHooked = d;
         }
 
         private belreren.M3U.Xtream.Entities.MagUserInfo GetUserInfo()
@@ -481,51 +481,51 @@ namespace App.Player
             currentEntry = d;
         }
 
-        private bool GetChannelsLoading()
+        private bool GetTakingSnapshot()
         {
-            lock (channelsLock)
+            lock (snapshotLock)
             {
-                return isChannelsLoading;
+                return isTakingSnapshot;
             }
         }
 
-        private void SetChannelsLoading(bool d)
+        private void SetTakingSnapshot(bool d)
         {
-            lock (channelsLock)
+            lock (snapshotLock)
             {
-                isChannelsLoading = d;
+                isTakingSnapshot = d;
             }
         }
 
-        private bool GetSeriesLoading()
+        private bool GetShowingAccountInfo()
         {
-            lock (seriesLock)
+            lock (accountInfoLock)
             {
-                return isSeriesLoading;
+                return isShowingAccountInfo;
             }
         }
 
-        private void SetSeriesLoading(bool d)
+        private void SetShowingAccountInfo(bool d)
         {
-            lock (seriesLock)
+            lock (accountInfoLock)
             {
-                isSeriesLoading = d;
+                isShowingAccountInfo = d;
             }
         }
 
-        private bool GetVodLoading()
+        private bool GetOpeningEntry()
         {
-            lock (vodLock)
+            lock (openEntryLock)
             {
-                return isVodLoading;
+                return isOpeningEntry;
             }
         }
 
-        private void SetVodLoading(bool d)
+        private void SetOpeningEntry(bool d)
         {
-            lock (vodLock)
+            lock (openEntryLock)
             {
-                isVodLoading = d;
+                isOpeningEntry = d;
             }
         }
 
@@ -578,32 +578,32 @@ namespace App.Player
             }
         }
 
-        public bool ToggleFullscreenState
+        public bool IsFullscreen
         {
-            get { return fullscreenFlag; }
+            get { return isFullscreen; }
             set
             {
-                fullscreenFlag = value;
+                isFullscreen = value;
                 OnPropertyChanged();
             }
         }
 
-        public bool TogglePlaylist
+        public bool IsPlaylistShown
         {
-            get { return playlistFlag; }
+            get { return isPlaylistShown; }
             set
             {
-                playlistFlag = value;
+                isPlaylistShown = value;
                 OnPropertyChanged();
             }
         }
 
-        public bool ToggleIsPlaying
+        public bool IsPlaying
         {
-            get { return isPlayingFlag; }
+            get { return isPlaying; }
             set
             {
-                isPlayingFlag = value;
+                isPlaying = value;
                 OnPropertyChanged();
             }
         }
@@ -618,12 +618,12 @@ namespace App.Player
             }
         }
 
-        public bool ToggleIsMuted
+        public bool IsMuted
         {
-            get { return muteFlag; }
+            get { return isMuted; }
             set
             {
-                muteFlag = value;
+                isMuted = value;
                 OnPropertyChanged();
             }
         }

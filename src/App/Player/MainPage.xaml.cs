@@ -432,7 +432,7 @@ namespace App.Player
 			}
 			else
 			{
-				if (GetSeriesLoading())
+				if (GetShowingAccountInfo())
 				{
 					Storyboard storyboard = FindStoryboard(StringResolver.ResolveString(2108095304));
 					storyboard.Begin(notificationPanel);
@@ -541,7 +541,7 @@ namespace App.Player
 				else if (cursorState != 1)
 				{
 					lastPointerPosition = PointToScreen(e.Location);
-					isDraggingSlider = true;
+					isDraggingWindow = true;
 					hostWindow.ReleaseMouseCapture();
 				}
 			}
@@ -554,7 +554,7 @@ namespace App.Player
 
 		private void OnVideoMouseMove(object sender, MouseStateEventArgs e)
 		{
-			if (isDraggingSlider)
+			if (isDraggingWindow)
 			{
 				Point point = PointToScreen(e.Location);
 				hostWindow.Left = hostWindow.Left + point.X - lastPointerPosition.X;
@@ -631,12 +631,12 @@ namespace App.Player
 			string extension = cancelHandler.media.targetValue;
 			if (extension == StringResolver.ResolveString(2108094270) || extension == StringResolver.ResolveString(2108094259))
 			{
-				epgCancellation = new CancellationTokenSource();
+				listCancellation = new CancellationTokenSource();
 				cancelHandler.loadingPage = new LoadingPage();
 				cancelHandler.loadingPage.CancelClick += new RoutedEventHandler(cancelHandler.OnCancelClick);
 				PushPage(cancelHandler.loadingPage);
 				sourceEntries.Clear();
-				Task.Run(new Func<Task>(cancelHandler.RunCancelAsync), epgCancellation.Token);
+				Task.Run(new Func<Task>(cancelHandler.RunCancelAsync), listCancellation.Token);
 				return;
 			}
 			if (extension == StringResolver.ResolveString(2108094279) || extension == StringResolver.ResolveString(2108094296) || extension == StringResolver.ResolveString(2108094317) || extension == StringResolver.ResolveString(2108094310))
@@ -792,7 +792,7 @@ namespace App.Player
 		private void OnPlaybackStarted()
 		{
 			recordMenuItem.IsEnabled = true;
-			ToggleIsPlaying = true;
+			IsPlaying = true;
 			MediaLoadedVisibility = Visibility.Visible;
 			if (currentEpg != null)
 			{
@@ -818,24 +818,24 @@ namespace App.Player
 				mediaPlayer.ShowInfo();
 				return;
 			}
-			epgTimer.Stop();
+			mediaInfoTimer.Stop();
 			mediaPlayer.ShowText(string.Empty, StringResolver.ResolveString(2108093497));
 		}
 
 		private void PlayMedia()
 		{
-			if (!ToggleIsPlaying)
+			if (!IsPlaying)
 			{
-				ToggleIsPlaying = true;
+				IsPlaying = true;
 				NotificationMessage = StringResolver.ResolveString(2108094651);
 			}
 		}
 
 		private void PauseMedia()
 		{
-			if (ToggleIsPlaying)
+			if (IsPlaying)
 			{
-				ToggleIsPlaying = false;
+				IsPlaying = false;
 				NotificationMessage = StringResolver.ResolveString(2108094659);
 			}
 		}
