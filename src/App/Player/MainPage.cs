@@ -224,7 +224,7 @@ namespace App.Player
                 {
                     if (e.GetFirstList() != null && e.GetFirstList().Count > 0)
                     {
-                        LoadChannelsAsync(e.GetFirstList());
+                        LoadChannelGroups(e.GetFirstList());
                     }
                     else
                     {
@@ -232,7 +232,7 @@ namespace App.Player
                     }
                     if (e.GetSecondList() != null && e.GetSecondList().Count > 0)
                     {
-                        LoadVodAsync(e.GetSecondList());
+                        LoadVodGroups(e.GetSecondList());
                     }
                     else
                     {
@@ -241,7 +241,7 @@ namespace App.Player
                     }
                     if (e.GetThirdList() != null && e.GetThirdList().Count > 0)
                     {
-                        LoadSeriesAsync(e.GetThirdList());
+                        LoadSeriesGroups(e.GetThirdList());
                     }
                     else
                     {
@@ -253,7 +253,7 @@ namespace App.Player
                 {
                     if (e.GetFirstList() != null && e.GetFirstList().Count > 0)
                     {
-                        LoadChannelsAsync(e.GetFirstList());
+                        LoadChannelGroups(e.GetFirstList());
                     }
                     else
                     {
@@ -261,7 +261,7 @@ namespace App.Player
                     }
                     if (e.GetSecondList() != null && e.GetSecondList().Count > 0)
                     {
-                        LoadVodAsync(e.GetSecondList());
+                        LoadVodGroups(e.GetSecondList());
                     }
                     else
                     {
@@ -270,7 +270,7 @@ namespace App.Player
                     }
                     if (e.GetThirdList() != null && e.GetThirdList().Count > 0)
                     {
-                        LoadSeriesAsync(e.GetThirdList());
+                        LoadSeriesGroups(e.GetThirdList());
                     }
                     else
                     {
@@ -738,10 +738,10 @@ namespace App.Player
             }
         }
 
-        public void LoadChannelsAsync(IList d)
+        public void LoadChannelGroups(IList groups)
         {
-            ChannelLoader dsa = new ChannelLoader { Owner = this, Items = d };
-            Task.Run(new Action(dsa.Run));
+            ChannelLoader loader = new ChannelLoader { Owner = this, Items = groups };
+            Task.Run(new Action(loader.Run));
         }
 
         private void OnChannelGroupTextInput(object d, TextCompositionEventArgs e)
@@ -749,7 +749,7 @@ namespace App.Player
             channelGroupBox.IsDropDownOpen = true;
         }
 
-        private void OnChannelGroupKeyDown(object d, KeyEventArgs e)
+        private void OnChannelGroupKeyUp(object d, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
             {
@@ -763,10 +763,10 @@ namespace App.Player
             }
         }
 
-        public void LoadVodAsync(IList d)
+        public void LoadVodGroups(IList groups)
         {
-            ItemsHolder dsa = new ItemsHolder { Owner = this, Items = d };
-            Task.Run(new Action(dsa.Run));
+            ItemsHolder loader = new ItemsHolder { Owner = this, Items = groups };
+            Task.Run(new Action(loader.Run));
         }
 
         private void OnVodGroupTextInput(object d, TextCompositionEventArgs e)
@@ -774,7 +774,7 @@ namespace App.Player
             vodGroupBox.IsDropDownOpen = true;
         }
 
-        private void OnVodGroupKeyDown(object d, KeyEventArgs e)
+        private void OnVodGroupKeyUp(object d, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
             {
@@ -788,10 +788,10 @@ namespace App.Player
             }
         }
 
-        public void LoadSeriesAsync(IList d)
+        public void LoadSeriesGroups(IList groups)
         {
-            SeriesListFiller dsa = new SeriesListFiller { owner = this, items = d };
-            Task.Run(new Action(dsa.FillSeriesList));
+            SeriesListFiller loader = new SeriesListFiller { owner = this, items = groups };
+            Task.Run(new Action(loader.FillSeriesList));
         }
 
         private void OnSeriesGroupTextInput(object d, TextCompositionEventArgs e)
@@ -799,7 +799,7 @@ namespace App.Player
             seriesGroupBox.IsDropDownOpen = true;
         }
 
-        private void OnSeriesGroupKeyDown(object d, KeyEventArgs e)
+        private void OnSeriesGroupKeyUp(object d, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
             {

@@ -476,7 +476,7 @@ namespace App.Player
 
 		private void EnableSearchKeyHandling()
 		{
-			channelGroupBox.KeyUp += new KeyEventHandler(OnChannelGroupKeyDown);
+			channelGroupBox.KeyUp += new KeyEventHandler(OnChannelGroupKeyUp);
 			channelGroupBox.IsEnabled = true;
 		}
 
@@ -499,7 +499,7 @@ namespace App.Player
 		private void EnableSubtitleSearch()
 		{
 			vodGroupBox.IsEnabled = true;
-			vodGroupBox.KeyUp += new KeyEventHandler(OnVodGroupKeyDown);
+			vodGroupBox.KeyUp += new KeyEventHandler(OnVodGroupKeyUp);
 		}
 
 		private void OnXtreamSeriesLoaded(belreren.M3U.Xtream.Entities.XtreamSeries series)
@@ -521,7 +521,7 @@ namespace App.Player
 		private void EnableAudioSearch()
 		{
 			seriesGroupBox.IsEnabled = true;
-			seriesGroupBox.KeyUp += new KeyEventHandler(OnSeriesGroupKeyDown);
+			seriesGroupBox.KeyUp += new KeyEventHandler(OnSeriesGroupKeyUp);
 		}
 
 		private void ShowVideoView()
