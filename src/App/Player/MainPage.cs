@@ -176,7 +176,7 @@ namespace App.Player
         internal SearchPanel recordSchedulePanel;
         internal SubtitleSearchControl subtitleSearchPanel;
 
-        public MainPage(belreren.Classes.Account d, PlaylistRequest e)
+        public MainPage(belreren.Classes.Account account, PlaylistRequest request)
         {
             DataContext = this;
 
@@ -185,31 +185,31 @@ namespace App.Player
             PlaylistFont = MainWindow2.Settings.Instance.PlaylistFontSize;
             SetLogoShown(MainWindow2.Settings.Instance.IsLogo);
             ChannelService.SetTimezone(MainWindow2.Settings.Instance.Timezone.IsNullOrEmpty() ? "UTC" : MainWindow2.Settings.Instance.Timezone.Replace(StringResolver.ResolveString(2108077297), StringResolver.ResolveString(2108077320)).Replace(StringResolver.ResolveString(2108077320), StringResolver.ResolveString(2108071055)));
-            if (d != null)
+            if (account != null)
             {
-                string dsa = d.Address.SafeTrim();
-                SetMacAddress(d.Mac.SafeTrim());
-                SetUsername(d.Username.SafeTrim());
-                SetPassword(d.Password.SafeTrim());
-                SetPortalToken(e.GetSessionToken().SafeTrim());
+                string address = account.Address.SafeTrim();
+                SetMacAddress(account.Mac.SafeTrim());
+                SetUsername(account.Username.SafeTrim());
+                SetPassword(account.Password.SafeTrim());
+                SetPortalToken(request.GetSessionToken().SafeTrim());
 
-                Uri dsb = new Uri(dsa);
-                SetServerHost(dsb.Host);
-                SetServerPort(dsb.Port.ToString());
-                SetUserInfo(e.GetUserInfo());
-                accountType = e.GetKindCode();
+                Uri serverUri = new Uri(address);
+                SetServerHost(serverUri.Host);
+                SetServerPort(serverUri.Port.ToString());
+                SetUserInfo(request.GetUserInfo());
+                accountType = request.GetKindCode();
 
                 if (GetUserInfo() != null && libmpv.Extensions.StringExtensions.Any(GetUserInfo().exp_date))
                 {
-                    if (long.TryParse(GetUserInfo().exp_date, out long dsg))
+                    if (long.TryParse(GetUserInfo().exp_date, out long expiryUnix))
                     {
-                        GetUserInfo().exp_date = dsg.UnixTimestampToString();
+                        GetUserInfo().exp_date = expiryUnix.UnixTimestampToString();
                     }
                 }
 
-                if (e.GetKindCode() == 'P')
+                if (request.GetKindCode() == 'P')
                 {
-                    sourceEntries = new BulkObservableCollection<M3UEntry>((List<M3UEntry>)e.GetFirstList());
+                    sourceEntries = new BulkObservableCollection<M3UEntry>((List<M3UEntry>)request.GetFirstList());
                     SourceCollectionView = new ListCollectionView(sourceEntries);
                     vodTab.Visibility = Visibility.Collapsed;
                     seriesTab.Visibility = Visibility.Collapsed;
@@ -220,28 +220,28 @@ namespace App.Player
                     reconnectButton.Visibility = Visibility.Hidden;
                     SetLogoShown(false);
                 }
-                else if (e.GetKindCode() == 'X')
+                else if (request.GetKindCode() == 'X')
                 {
-                    if (e.GetFirstList() != null && e.GetFirstList().Count > 0)
+                    if (request.GetFirstList() != null && request.GetFirstList().Count > 0)
                     {
-                        LoadChannelGroups(e.GetFirstList());
+                        LoadChannelGroups(request.GetFirstList());
                     }
                     else
                     {
                         channelGroupBox.Visibility = Visibility.Collapsed;
                     }
-                    if (e.GetSecondList() != null && e.GetSecondList().Count > 0)
+                    if (request.GetSecondList() != null && request.GetSecondList().Count > 0)
                     {
-                        LoadVodGroups(e.GetSecondList());
+                        LoadVodGroups(request.GetSecondList());
                     }
                     else
                     {
                         vodTab.Visibility = Visibility.Collapsed;
                         vodGroupBox.Visibility = Visibility.Collapsed;
                     }
-                    if (e.GetThirdList() != null && e.GetThirdList().Count > 0)
+                    if (request.GetThirdList() != null && request.GetThirdList().Count > 0)
                     {
-                        LoadSeriesGroups(e.GetThirdList());
+                        LoadSeriesGroups(request.GetThirdList());
                     }
                     else
                     {
@@ -251,26 +251,26 @@ namespace App.Player
                 }
                 else
                 {
-                    if (e.GetFirstList() != null && e.GetFirstList().Count > 0)
+                    if (request.GetFirstList() != null && request.GetFirstList().Count > 0)
                     {
-                        LoadChannelGroups(e.GetFirstList());
+                        LoadChannelGroups(request.GetFirstList());
                     }
                     else
                     {
                         channelGroupBox.Visibility = Visibility.Collapsed;
                     }
-                    if (e.GetSecondList() != null && e.GetSecondList().Count > 0)
+                    if (request.GetSecondList() != null && request.GetSecondList().Count > 0)
                     {
-                        LoadVodGroups(e.GetSecondList());
+                        LoadVodGroups(request.GetSecondList());
                     }
                     else
                     {
                         vodTab.Visibility = Visibility.Collapsed;
                         vodGroupBox.Visibility = Visibility.Collapsed;
                     }
-                    if (e.GetThirdList() != null && e.GetThirdList().Count > 0)
+                    if (request.GetThirdList() != null && request.GetThirdList().Count > 0)
                     {
-                        LoadSeriesGroups(e.GetThirdList());
+                        LoadSeriesGroups(request.GetThirdList());
                     }
                     else
                     {
@@ -279,7 +279,7 @@ namespace App.Player
                     }
                     reconnectButton.Visibility = Visibility.Visible;
                 }
-                accountNameBlock.Text = d.Name;
+                accountNameBlock.Text = account.Name;
             }
             else
             {
@@ -295,9 +295,9 @@ namespace App.Player
                 SetLogoShown(false);
             }
 
-            using (MemoryStream dsa = new MemoryStream(AppAssets.HiddenCursor))
+            using (MemoryStream cursorStream = new MemoryStream(AppAssets.HiddenCursor))
             {
-                blankCursor = new System.Windows.Forms.Cursor(dsa);
+                blankCursor = new System.Windows.Forms.Cursor(cursorStream);
             }
 
             cursorState = 2;
@@ -376,9 +376,9 @@ namespace App.Player
             return macAddress;
         }
 
-        private void SetMacAddress(string d)
+        private void SetMacAddress(string value)
         {
-            macAddress = d;
+            macAddress = value;
         }
 
         private string GetUsername()
@@ -386,9 +386,9 @@ namespace App.Player
             return username;
         }
 
-        private void SetUsername(string d)
+        private void SetUsername(string value)
         {
-            username = d;
+            username = value;
         }
 
         private string GetPassword()
@@ -396,9 +396,9 @@ namespace App.Player
             return password;
         }
 
-        private void SetPassword(string d)
+        private void SetPassword(string value)
         {
-            password = d;
+            password = value;
         }
 
         private string GetPortalToken()
@@ -406,9 +406,9 @@ namespace App.Player
             return portalToken;
         }
 
-        private void SetPortalToken(string d)
+        private void SetPortalToken(string value)
         {
-            portalToken = d;
+            portalToken = value;
         }
 
         private string GetServerHost()
@@ -416,9 +416,9 @@ namespace App.Player
             return serverHost;
         }
 
-        private void SetServerHost(string d)
+        private void SetServerHost(string value)
         {
-            serverHost = d;
+            serverHost = value;
         }
 
         private string GetServerPort()
@@ -426,9 +426,9 @@ namespace App.Player
             return serverPort;
         }
 
-        private void SetServerPort(string d)
+        private void SetServerPort(string value)
         {
-            serverPort = d;
+            serverPort = value;
         }
 
         private RepeatMode GetRepeatMode()
@@ -436,9 +436,9 @@ namespace App.Player
             return repeatMode;
         }
 
-        private void SetRepeatMode(RepeatMode d)
+        private void SetRepeatMode(RepeatMode value)
         {
-            repeatMode = d;
+            repeatMode = value;
         }
 
         private bool GetLogoShown()
@@ -446,9 +446,9 @@ namespace App.Player
             return isLogoShown;
         }
 
-        private void SetLogoShown(bool d)
+        private void SetLogoShown(bool value)
         {
-            isLogoShown = d;
+            isLogoShown = value;
         }
 
         private bool GetMediaEventsHooked()
@@ -456,9 +456,9 @@ namespace App.Player
             return areMediaEventsHooked;
         }
 
-        private void SetMediaEventsHooked(bool d)
+        private void SetMediaEventsHooked(bool value)
         {
-            areMediaEventsHooked = d;
+            areMediaEventsHooked = value;
         }
 
         private belreren.M3U.Xtream.Entities.MagUserInfo GetUserInfo()
@@ -466,9 +466,9 @@ namespace App.Player
             return userInfo;
         }
 
-        private void SetUserInfo(belreren.M3U.Xtream.Entities.MagUserInfo d)
+        private void SetUserInfo(belreren.M3U.Xtream.Entities.MagUserInfo value)
         {
-            userInfo = d;
+            userInfo = value;
         }
 
         private M3UEntry GetCurrentEntry()
@@ -476,9 +476,9 @@ namespace App.Player
             return currentEntry;
         }
 
-        private void SetCurrentEntry(M3UEntry d)
+        private void SetCurrentEntry(M3UEntry value)
         {
-            currentEntry = d;
+            currentEntry = value;
         }
 
         private bool GetTakingSnapshot()
@@ -489,11 +489,11 @@ namespace App.Player
             }
         }
 
-        private void SetTakingSnapshot(bool d)
+        private void SetTakingSnapshot(bool value)
         {
             lock (snapshotLock)
             {
-                isTakingSnapshot = d;
+                isTakingSnapshot = value;
             }
         }
 
@@ -505,11 +505,11 @@ namespace App.Player
             }
         }
 
-        private void SetShowingAccountInfo(bool d)
+        private void SetShowingAccountInfo(bool value)
         {
             lock (accountInfoLock)
             {
-                isShowingAccountInfo = d;
+                isShowingAccountInfo = value;
             }
         }
 
@@ -521,11 +521,11 @@ namespace App.Player
             }
         }
 
-        private void SetOpeningEntry(bool d)
+        private void SetOpeningEntry(bool value)
         {
             lock (openEntryLock)
             {
-                isOpeningEntry = d;
+                isOpeningEntry = value;
             }
         }
 
@@ -744,21 +744,21 @@ namespace App.Player
             Task.Run(new Action(loader.Run));
         }
 
-        private void OnChannelGroupTextInput(object d, TextCompositionEventArgs e)
+        private void OnChannelGroupTextInput(object sender, TextCompositionEventArgs e)
         {
             channelGroupBox.IsDropDownOpen = true;
         }
 
-        private void OnChannelGroupKeyUp(object d, KeyEventArgs e)
+        private void OnChannelGroupKeyUp(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
             {
-                ComboItemMatcher dsa = new ComboItemMatcher { Expected = channelGroupBox.Text.TrimFast() };
+                ComboItemMatcher matcher = new ComboItemMatcher { Expected = channelGroupBox.Text.TrimFast() };
 
-                if (channelGroupBox.Items.FirstOrDefaultEnumerable<ComboBoxItem>(dsa.MatchesItem) is ComboBoxItem dsb)
+                if (channelGroupBox.Items.FirstOrDefaultEnumerable<ComboBoxItem>(matcher.MatchesItem) is ComboBoxItem item)
                 {
-                    channelGroupBox.SelectedItem = dsb;
-                    PlayChannelAsync(dsb.Tag.ToString(), (string)dsb.Content);
+                    channelGroupBox.SelectedItem = item;
+                    PlayChannelAsync(item.Tag.ToString(), (string)item.Content);
                 }
             }
         }
@@ -769,21 +769,21 @@ namespace App.Player
             Task.Run(new Action(loader.Run));
         }
 
-        private void OnVodGroupTextInput(object d, TextCompositionEventArgs e)
+        private void OnVodGroupTextInput(object sender, TextCompositionEventArgs e)
         {
             vodGroupBox.IsDropDownOpen = true;
         }
 
-        private void OnVodGroupKeyUp(object d, KeyEventArgs e)
+        private void OnVodGroupKeyUp(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
             {
-                ComboItemMatcher dsa = new ComboItemMatcher { Expected = vodGroupBox.Text.TrimFast() };
+                ComboItemMatcher matcher = new ComboItemMatcher { Expected = vodGroupBox.Text.TrimFast() };
 
-                if (vodGroupBox.Items.FirstOrDefaultEnumerable<ComboBoxItem>(dsa.MatchesItem) is ComboBoxItem dsb)
+                if (vodGroupBox.Items.FirstOrDefaultEnumerable<ComboBoxItem>(matcher.MatchesItem) is ComboBoxItem item)
                 {
-                    vodGroupBox.SelectedItem = dsb;
-                    RunStatusAsync(dsb.Tag.ToString(), (string)dsb.Content);
+                    vodGroupBox.SelectedItem = item;
+                    RunStatusAsync(item.Tag.ToString(), (string)item.Content);
                 }
             }
         }
@@ -794,31 +794,31 @@ namespace App.Player
             Task.Run(new Action(loader.FillSeriesList));
         }
 
-        private void OnSeriesGroupTextInput(object d, TextCompositionEventArgs e)
+        private void OnSeriesGroupTextInput(object sender, TextCompositionEventArgs e)
         {
             seriesGroupBox.IsDropDownOpen = true;
         }
 
-        private void OnSeriesGroupKeyUp(object d, KeyEventArgs e)
+        private void OnSeriesGroupKeyUp(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
             {
-                ComboItemMatcher dsa = new ComboItemMatcher { Expected = seriesGroupBox.Text.TrimFast() };
+                ComboItemMatcher matcher = new ComboItemMatcher { Expected = seriesGroupBox.Text.TrimFast() };
 
-                if (seriesGroupBox.Items.FirstOrDefaultEnumerable<ComboBoxItem>(dsa.MatchesItem) is ComboBoxItem dsb)
+                if (seriesGroupBox.Items.FirstOrDefaultEnumerable<ComboBoxItem>(matcher.MatchesItem) is ComboBoxItem item)
                 {
-                    seriesGroupBox.SelectedItem = dsb;
-                    BeginLoad(dsb.Tag.ToString(), (string)dsb.Content);
+                    seriesGroupBox.SelectedItem = item;
+                    BeginLoad(item.Tag.ToString(), (string)item.Content);
                 }
             }
         }
 
-        private Storyboard FindStoryboard(string d)
+        private Storyboard FindStoryboard(string key)
         {
-            return (Storyboard)FindResource(d);
+            return (Storyboard)FindResource(key);
         }
 
-        private void OnMouseWheelVolume(object d, MouseWheelDeltaEventArgs e)
+        private void OnMouseWheelVolume(object sender, MouseWheelDeltaEventArgs e)
         {
             if (!PlaylistGrid.IsMouseOver
                 && !subtitleSearchPanel.IsMouseOver
@@ -828,49 +828,49 @@ namespace App.Player
             }
         }
 
-        public void PushPage(Page d)
+        public void PushPage(Page page)
         {
-            Frame dsa = new Frame();
-            Grid.SetRowSpan(dsa, 2);
-            dsa.Opacity = 0;
-            dsa.Content = d;
+            Frame frame = new Frame();
+            Grid.SetRowSpan(frame, 2);
+            frame.Opacity = 0;
+            frame.Content = page;
 
-            Storyboard dsb = FindStoryboard("pageFadeIn");
+            Storyboard fadeIn = FindStoryboard("pageFadeIn");
             pageHost.Visibility = Visibility.Visible;
-            pageHost.Children.Add(dsa);
-            dsb.Begin(dsa);
+            pageHost.Children.Add(frame);
+            fadeIn.Begin(frame);
         }
 
         public void PopPage()
         {
-            ElementClickHelper dsa = new ElementClickHelper();
-            dsa.Owner = this;
-            dsa.Element = pageHost.Children[pageHost.Children.Count - 1] as FrameworkElement;
-            Storyboard dsb = FindStoryboard("pageFadeOut");
-            if (dsa.Element != null)
+            ElementClickHelper remover = new ElementClickHelper();
+            remover.Owner = this;
+            remover.Element = pageHost.Children[pageHost.Children.Count - 1] as FrameworkElement;
+            Storyboard fadeOut = FindStoryboard("pageFadeOut");
+            if (remover.Element != null)
             {
-                Storyboard dsc = dsb.Clone();
-                dsc.Completed += dsa.HandleElementClick;
-                dsc.Begin(dsa.Element);
+                Storyboard fadeOutCopy = fadeOut.Clone();
+                fadeOutCopy.Completed += remover.HandleElementClick;
+                fadeOutCopy.Begin(remover.Element);
             }
         }
 
-        private void RemovePage(UIElement d)
+        private void RemovePage(UIElement page)
         {
-            pageHost.Children.Remove(d);
+            pageHost.Children.Remove(page);
             pageHost.Visibility = Visibility.Collapsed;
         }
 
-        private void OnFileDragEnter(object d, DragEventArgs e)
+        private void OnFileDragEnter(object sender, DragEventArgs e)
         {
             if (e.Data.GetDataPresent(DataFormats.FileDrop, true) == true)
             {
-                string[] dsa = e.Data.GetData(DataFormats.FileDrop) as string[];
-                if (dsa != null
-                    && dsa.Length > 0)
+                string[] files = e.Data.GetData(DataFormats.FileDrop) as string[];
+                if (files != null
+                    && files.Length > 0)
                 {
-                    FileDropHandler dsd = new FileDropHandler { Expected = dsa[0].SafeExtension().FastToUpper() };
-                    string dsb = dsd.Expected;
+                    FileDropHandler extensionMatcher = new FileDropHandler { Expected = files[0].SafeExtension().FastToUpper() };
+                    string dsb = extensionMatcher.Expected;
                     switch (dsb)
                     {
                         case ".M3U":
@@ -889,7 +889,7 @@ namespace App.Player
 
                         default:
                             {
-                                bool dsc = AppAssets.MediaExtensions.AnyEnumerable<string>(dsd.Matches);
+                                bool dsc = AppAssets.MediaExtensions.AnyEnumerable<string>(extensionMatcher.Matches);
                                 if (dsc)
                                 {
                                     isDropAccepted = true;
@@ -923,56 +923,56 @@ namespace App.Player
             }
         }
 
-        private void OnFileDragOver(object d, DragEventArgs e)
+        private void OnFileDragOver(object sender, DragEventArgs e)
         {
             e.Effects = !isDropAccepted ? DragDropEffects.None : DragDropEffects.Copy | DragDropEffects.Move;
         }
 
-        private void OnFileDrop(object d, DragEventArgs e)
+        private void OnFileDrop(object sender, DragEventArgs e)
         {
             if (mediaPlayer != null && e.Data.GetDataPresent(DataFormats.FileDrop, true) == true)
             {
-                string[] dsa = e.Data.GetData(DataFormats.FileDrop) as string[];
-                if (dsa != null && dsa.Length > 0)
+                string[] files = e.Data.GetData(DataFormats.FileDrop) as string[];
+                if (files != null && files.Length > 0)
                 {
-                    dsa.ForEachEnumerable((dsb, dsc) => OpenMedia(dsb, dsc), sourceEntries.Count + 1);
+                    files.ForEachEnumerable((path, index) => OpenMedia(path, index), sourceEntries.Count + 1);
                 }
             }
             isDropAccepted = false;
             channelGrid.Background = (Brush)FindResource("listBackgroundBrush");
         }
 
-        private void OnFileDragLeave(object d, DragEventArgs e)
+        private void OnFileDragLeave(object sender, DragEventArgs e)
         {
             isDropAccepted = false;
             channelGrid.Background = (Brush)FindResource("listBackgroundBrush");
         }
 
-        private void OnChannelItemMouseDown(object d, MouseButtonEventArgs e)
+        private void OnChannelItemMouseDown(object sender, MouseButtonEventArgs e)
         {
-            if (d is ComboBoxItem dsa)
+            if (sender is ComboBoxItem item)
             {
                 try
                 {
-                    channelGroupBox.SelectedItem = dsa;
+                    channelGroupBox.SelectedItem = item;
                     channelGroupBox.IsDropDownOpen = false;
                 }
                 catch { }
-                PlayChannelAsync(dsa.Tag.ToString(), (string)dsa.Content);
+                PlayChannelAsync(item.Tag.ToString(), (string)item.Content);
             }
         }
 
-        private void OnVodItemMouseDown(object d, MouseButtonEventArgs e)
+        private void OnVodItemMouseDown(object sender, MouseButtonEventArgs e)
         {
-            if (d is ComboBoxItem dsa)
+            if (sender is ComboBoxItem item)
             {
                 try
                 {
-                    vodGroupBox.SelectedItem = dsa;
+                    vodGroupBox.SelectedItem = item;
                     vodGroupBox.IsDropDownOpen = false;
                 }
                 catch { }
-                RunStatusAsync(dsa.Tag.ToString(), (string)dsa.Content);
+                RunStatusAsync(item.Tag.ToString(), (string)item.Content);
             }
         }
     }
