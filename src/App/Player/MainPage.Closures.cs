@@ -327,13 +327,13 @@ namespace App.Player
             {
                 if (Owner.accountType == 'X')
                 {
-                    Items.ForEachEnumerable<XtreamCategory>(Owner.OnXtreamCategoryLoaded, default(CancellationToken));
+                    Items.ForEachEnumerable<XtreamCategory>(Owner.AddXtreamChannelGroup, default(CancellationToken));
                 }
                 else
                 {
-                    Items.ForEachEnumerable<MagGenre>(Owner.OnMagGenreLoaded, default(CancellationToken));
+                    Items.ForEachEnumerable<MagGenre>(Owner.AddMagChannelGroup, default(CancellationToken));
                 }
-                UiDispatcher.InvokeWithPriority(new Action(Owner.EnableSearchKeyHandling), DispatcherPriority.Send);
+                UiDispatcher.InvokeWithPriority(new Action(Owner.EnableChannelGroupBox), DispatcherPriority.Send);
             }
         }
 
@@ -347,13 +347,13 @@ namespace App.Player
             {
                 if (Owner.accountType == 'X')
                 {
-                    Items.ForEachEnumerable<XtreamCategory>(Owner.OnXtreamCategoryListed, default(CancellationToken));
+                    Items.ForEachEnumerable<XtreamCategory>(Owner.AddXtreamVodGroup, default(CancellationToken));
                 }
                 else
                 {
-                    Items.ForEachEnumerable<MagCategory>(Owner.OnMagCategoryLoaded, default(CancellationToken));
+                    Items.ForEachEnumerable<MagCategory>(Owner.AddMagVodGroup, default(CancellationToken));
                 }
-                UiDispatcher.InvokeWithPriority(new Action(Owner.EnableSubtitleSearch), DispatcherPriority.Send);
+                UiDispatcher.InvokeWithPriority(new Action(Owner.EnableVodGroupBox), DispatcherPriority.Send);
             }
         }
 

@@ -442,7 +442,7 @@ namespace App.Player
         private void OnMediaStopping(object sender, EventArgs e)
         {
             progressTimer?.Stop();
-            UiDispatcher.RunOnUi(ClearSearchText);
+            UiDispatcher.RunOnUi(ClearTitleAndUnload);
         }
 
         private void OnMediaLoaded(object sender, EventArgs e)
@@ -464,18 +464,18 @@ namespace App.Player
         private void OnMediaResumed(object sender, EventArgs e)
         {
             progressTimer?.Start();
-            UiDispatcher.RunOnUi(PlayMedia);
+            UiDispatcher.RunOnUi(ShowPlayingState);
         }
 
         private void OnMediaHalted(object sender, EventArgs e)
         {
             progressTimer?.Stop();
-            UiDispatcher.RunOnUi(PauseMedia);
+            UiDispatcher.RunOnUi(ShowPausedState);
         }
 
         private async void OnMediaErrorAsync(object sender, EventArgs e)
         {
-            await UiDispatcher.PostWithSendPriority(ClearChannelText);
+            await UiDispatcher.PostWithSendPriority(ShowPlaybackError);
         }
 
         private void OnMediaFinished(object sender, EventArgs e)
@@ -483,13 +483,13 @@ namespace App.Player
             switch (GetRepeatMode())
             {
                 case RepeatMode.One:
-                    UiDispatcher.RunOnUi(PlayPreviousEntry);
+                    UiDispatcher.RunOnUi(RepeatCurrentEntry);
                     break;
                 case RepeatMode.All:
-                    UiDispatcher.RunOnUi(HideInfoBarFromButton);
+                    UiDispatcher.RunOnUi(PlayNextOnFinish);
                     break;
                 default:
-                    UiDispatcher.RunOnUi(ClearSearchText);
+                    UiDispatcher.RunOnUi(ClearTitleAndUnload);
                     break;
             }
         }

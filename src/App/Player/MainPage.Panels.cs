@@ -103,7 +103,7 @@ namespace App.Player
             if (!EventScheduler.HasEvents())
             {
                 scheduleTimer.Stop();
-                UiDispatcher.InvokeOnUi(new Action(OnStopClick));
+                UiDispatcher.InvokeOnUi(new Action(OnRecordScheduleFinished));
                 return;
             }
 
@@ -404,7 +404,7 @@ namespace App.Player
             {
                 Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108065432));
                 var sbClone = sb1.Clone();
-                sbClone.Completed += new EventHandler(HideInfoBar);
+                sbClone.Completed += new EventHandler(HidePlaylistHandle);
                 sbClone.Begin(playlistHandle);
                 var borderAnimation = new ThicknessAnimation(new Thickness(0, 0, -40, 0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
                 playlistHandle.BeginAnimation(FrameworkElement.MarginProperty, borderAnimation);

@@ -259,13 +259,13 @@ namespace App.Player
 			{
 				if (owner.accountType == 'X')
 				{
-					((IEnumerable)items).ForEachEnumerable<XtreamSeries>(owner.OnXtreamSeriesLoaded, default(CancellationToken));
+					((IEnumerable)items).ForEachEnumerable<XtreamSeries>(owner.AddXtreamSeriesGroup, default(CancellationToken));
 				}
 				else
 				{
-					((IEnumerable)items).ForEachEnumerable<MagCategory>(owner.OnMagCategoryListed, default(CancellationToken));
+					((IEnumerable)items).ForEachEnumerable<MagCategory>(owner.AddMagSeriesGroup, default(CancellationToken));
 				}
-				UiDispatcher.InvokeWithPriority(owner.EnableAudioSearch, DispatcherPriority.Send);
+				UiDispatcher.InvokeWithPriority(owner.EnableSeriesGroupBox, DispatcherPriority.Send);
 			}
 		}
 
@@ -483,7 +483,7 @@ namespace App.Player
 						}
 						else
 						{
-							UiDispatcher.RunOnUi(owner.ShowVideoView);
+							UiDispatcher.RunOnUi(owner.HideVideoView);
 							if (owner.mediaPlayer == null)
 							{
 								MpvPlayer mpvPlayer = new MpvPlayer(owner.libmpvPath);
@@ -530,14 +530,14 @@ namespace App.Player
 							owner.videoView.VideoMouseUp += closure.OnVideoMouseUp;
 							owner.lastActivityTime = DateTime.UtcNow;
 							owner.videoView.VideoMouseMove += owner.OnVideoMouseMove;
-							owner.videoView.VideoMouseLeave += owner.ResetIdleTimer;
+							owner.videoView.VideoMouseLeave += owner.OnVideoMouseLeave;
 							owner.videoView.VideoMouseWheel += owner.OnMouseWheelVolume;
 							owner.hideControlsTimer = new DispatcherTimer(DispatcherPriority.Background)
 							{
 								Interval = TimeSpan.FromMilliseconds(500.0),
 								IsEnabled = true
 							};
-							owner.hideControlsTimer.Tick += owner.OnIdleTimerTick2;
+							owner.hideControlsTimer.Tick += owner.OnHideControlsTimerTick;
 							owner.hideControlsTimer.Start();
 							owner.clockTimer = new DispatcherTimer(DispatcherPriority.Background)
 							{

@@ -560,18 +560,18 @@ namespace App.Player
                 {
                     if (d)
                     {
-                        SourceCollectionView.Filter = new Predicate<object>(MatchesSearchFilter);
+                        SourceCollectionView.Filter = new Predicate<object>(MatchesChannelFilter);
                     }
                     else
                     {
                         d = vodTab.IsSelected;
                         if (d)
                         {
-                            VodSourceCollectionView.Filter = new Predicate<object>(MatchesSubtitleFilter);
+                            VodSourceCollectionView.Filter = new Predicate<object>(MatchesVodFilter);
                         }
                         else
                         {
-                            SeriesSourceCollectionView.Filter = new Predicate<object>(MatchesAudioFilter);
+                            SeriesSourceCollectionView.Filter = new Predicate<object>(MatchesSeriesFilter);
                         }
                     }
                 }
@@ -710,7 +710,7 @@ namespace App.Player
             set
             {
                 notificationText = value;
-                UiDispatcher.RunOnUi(ShowLogoOverlay);
+                UiDispatcher.RunOnUi(ShowNotification);
             }
         }
 
@@ -724,7 +724,7 @@ namespace App.Player
                     return;
                 }
                 notificationEpg = value;
-                UiDispatcher.RunOnUi(FadeOutPoster);
+                UiDispatcher.RunOnUi(ShowEpgNotification);
             }
         }
 

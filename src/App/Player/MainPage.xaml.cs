@@ -409,22 +409,22 @@ namespace App.Player
 			}
 		}
 
-		private bool MatchesSearchFilter(object item)
+		private bool MatchesChannelFilter(object item)
 		{
 			return ((M3UEntry)item).Title.FastToUpper().ContainsString(filterQuery.FastToUpper());
 		}
 
-		private bool MatchesSubtitleFilter(object item)
+		private bool MatchesVodFilter(object item)
 		{
 			return ((M3UEntry)item).Title.FastToUpper().ContainsString(filterQuery.FastToUpper());
 		}
 
-		private bool MatchesAudioFilter(object item)
+		private bool MatchesSeriesFilter(object item)
 		{
 			return ((M3UEntry)item).Title.FastToUpper().ContainsString(filterQuery.FastToUpper());
 		}
 
-		private void ShowLogoOverlay()
+		private void ShowNotification()
 		{
 			if (notificationText.IsNullOrEmpty())
 			{
@@ -446,7 +446,7 @@ namespace App.Player
 			}
 		}
 
-		private void FadeOutPoster()
+		private void ShowEpgNotification()
 		{
 			if (notificationEpg == null)
 			{
@@ -458,7 +458,7 @@ namespace App.Player
 			OnPropertyChanged(StringResolver.ResolveString(2108095396));
 		}
 
-		private void OnXtreamCategoryLoaded(belreren.M3U.Xtream.Entities.XtreamCategory category)
+		private void AddXtreamChannelGroup(belreren.M3U.Xtream.Entities.XtreamCategory category)
 		{
 			CategoryLoadState state = new CategoryLoadState();
 			state.Page = this;
@@ -466,7 +466,7 @@ namespace App.Player
 			UiDispatcher.InvokeWithPriority(new Action(state.Apply), DispatcherPriority.Send);
 		}
 
-		private void OnMagGenreLoaded(belreren.M3U.Xtream.Entities.MagGenre genre)
+		private void AddMagChannelGroup(belreren.M3U.Xtream.Entities.MagGenre genre)
 		{
 			GenreContext context = new GenreContext();
 			context.owner = this;
@@ -474,13 +474,13 @@ namespace App.Player
 			UiDispatcher.InvokeWithPriority(new Action(context.Apply), DispatcherPriority.Send);
 		}
 
-		private void EnableSearchKeyHandling()
+		private void EnableChannelGroupBox()
 		{
 			channelGroupBox.KeyUp += new KeyEventHandler(OnChannelGroupKeyUp);
 			channelGroupBox.IsEnabled = true;
 		}
 
-		private void OnXtreamCategoryListed(belreren.M3U.Xtream.Entities.XtreamCategory category)
+		private void AddXtreamVodGroup(belreren.M3U.Xtream.Entities.XtreamCategory category)
 		{
 			XtreamCategoryState state = new XtreamCategoryState();
 			state.Owner = this;
@@ -488,7 +488,7 @@ namespace App.Player
 			UiDispatcher.InvokeWithPriority(new Action(state.Apply), DispatcherPriority.Send);
 		}
 
-		private void OnMagCategoryLoaded(belreren.M3U.Xtream.Entities.MagCategory category)
+		private void AddMagVodGroup(belreren.M3U.Xtream.Entities.MagCategory category)
 		{
 			CategoryItemFactory factory = new CategoryItemFactory();
 			factory.Owner = this;
@@ -496,13 +496,13 @@ namespace App.Player
 			UiDispatcher.InvokeWithPriority(new Action(factory.BuildCategoryItem), DispatcherPriority.Send);
 		}
 
-		private void EnableSubtitleSearch()
+		private void EnableVodGroupBox()
 		{
 			vodGroupBox.IsEnabled = true;
 			vodGroupBox.KeyUp += new KeyEventHandler(OnVodGroupKeyUp);
 		}
 
-		private void OnXtreamSeriesLoaded(belreren.M3U.Xtream.Entities.XtreamSeries series)
+		private void AddXtreamSeriesGroup(belreren.M3U.Xtream.Entities.XtreamSeries series)
 		{
 			SeriesItemContext context = new SeriesItemContext();
 			context.owner = this;
@@ -510,7 +510,7 @@ namespace App.Player
 			UiDispatcher.InvokeWithPriority(new Action(context.AddSeriesItem), DispatcherPriority.Send);
 		}
 
-		private void OnMagCategoryListed(belreren.M3U.Xtream.Entities.MagCategory category)
+		private void AddMagSeriesGroup(belreren.M3U.Xtream.Entities.MagCategory category)
 		{
 			MagCategoryItemBuilder builder = new MagCategoryItemBuilder();
 			builder.owner = this;
@@ -518,13 +518,13 @@ namespace App.Player
 			UiDispatcher.InvokeWithPriority(new Action(builder.BuildCategoryItem), DispatcherPriority.Send);
 		}
 
-		private void EnableAudioSearch()
+		private void EnableSeriesGroupBox()
 		{
 			seriesGroupBox.IsEnabled = true;
 			seriesGroupBox.KeyUp += new KeyEventHandler(OnSeriesGroupKeyUp);
 		}
 
-		private void ShowVideoView()
+		private void HideVideoView()
 		{
 			videoView.Visibility = Visibility.Hidden;
 			notificationPanel.Visibility = Visibility.Collapsed;
@@ -564,12 +564,12 @@ namespace App.Player
 			lastActivityTime = DateTime.UtcNow;
 		}
 
-		private void ResetIdleTimer(object sender, EventArgs e)
+		private void OnVideoMouseLeave(object sender, EventArgs e)
 		{
 			lastActivityTime = DateTime.UtcNow.Subtract(TimeSpan.FromSeconds(10.0));
 		}
 
-		private void OnIdleTimerTick2(object sender, EventArgs e)
+		private void OnHideControlsTimerTick(object sender, EventArgs e)
 		{
 			if (DateTime.UtcNow.Subtract(lastActivityTime).TotalMilliseconds >= 3000.0 && !PlaylistGrid.IsMouseOver && !playerGrid.IsMouseOver && !overlayGrid.IsMouseOver && !videoContextMenu.IsOpen && !playlistHandle.IsMouseOver)
 			{
@@ -577,13 +577,13 @@ namespace App.Player
 				{
 					videoView.VideoCursor = blankCursor;
 					Storyboard storyboard = FindStoryboard(StringResolver.ResolveString(2108065432));
-					Storyboard clone = storyboard.Clone();
-					clone.Completed += new EventHandler(HideInfoBar);
-					clone.Begin(overlayGrid);
-					clone.Begin(playerGrid);
-					clone.Begin(playlistHandle);
-					ThicknessAnimation animation = new ThicknessAnimation(new Thickness(0.0, 0.0, -40.0, 0.0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
-					playlistHandle.BeginAnimation(FrameworkElement.MarginProperty, animation);
+					Storyboard fadeOut = storyboard.Clone();
+					fadeOut.Completed += new EventHandler(HidePlaylistHandle);
+					fadeOut.Begin(overlayGrid);
+					fadeOut.Begin(playerGrid);
+					fadeOut.Begin(playlistHandle);
+					ThicknessAnimation slideOut = new ThicknessAnimation(new Thickness(0.0, 0.0, -40.0, 0.0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
+					playlistHandle.BeginAnimation(FrameworkElement.MarginProperty, slideOut);
 					return;
 				}
 			}
@@ -591,22 +591,22 @@ namespace App.Player
 			{
 				videoView.VideoCursor = System.Windows.Forms.Cursors.Arrow;
 				Storyboard storyboard2 = FindStoryboard(StringResolver.ResolveString(2108065401));
-				Storyboard clone2 = storyboard2.Clone();
-				clone2.Begin(overlayGrid);
-				clone2.Begin(playerGrid);
+				Storyboard fadeIn = storyboard2.Clone();
+				fadeIn.Begin(overlayGrid);
+				fadeIn.Begin(playerGrid);
 				if (PlaylistGrid.Visibility != Visibility.Visible)
 				{
 					Storyboard storyboard3 = FindStoryboard(StringResolver.ResolveString(2108095410));
-					Storyboard clone3 = storyboard3.Clone();
+					Storyboard handleFadeIn = storyboard3.Clone();
 					playlistHandle.Visibility = Visibility.Visible;
-					clone3.Begin(playlistHandle);
-					ThicknessAnimation animation2 = new ThicknessAnimation(new Thickness(0.0, 0.0, 0.0, 0.0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
-					playlistHandle.BeginAnimation(FrameworkElement.MarginProperty, animation2);
+					handleFadeIn.Begin(playlistHandle);
+					ThicknessAnimation slideIn = new ThicknessAnimation(new Thickness(0.0, 0.0, 0.0, 0.0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
+					playlistHandle.BeginAnimation(FrameworkElement.MarginProperty, slideIn);
 				}
 			}
 		}
 
-		private void HideInfoBar(object sender, EventArgs e)
+		private void HidePlaylistHandle(object sender, EventArgs e)
 		{
 			playlistHandle.Visibility = Visibility.Collapsed;
 		}
@@ -664,13 +664,13 @@ namespace App.Player
 			Dictionary<string, Dictionary<string, string>> trackList = mediaPlayer.TrackList;
 			if (trackList != null && trackList.Count > 0)
 			{
-				Dictionary<string, string> dictionary;
-				if (trackList.TryGetValue(StringResolver.ResolveString(2108095444), out dictionary) && dictionary != null && dictionary.Count > 1)
+				Dictionary<string, string> videoTracks;
+				if (trackList.TryGetValue(StringResolver.ResolveString(2108095444), out videoTracks) && videoTracks != null && videoTracks.Count > 1)
 				{
 					VideoTrackState videoTrackState = new VideoTrackState();
 					videoTrackState.Owner = this;
 					videoTrackState.Selected = mediaPlayer.VideoTrack;
-					dictionary.ForEachEnumerable(new Action<KeyValuePair<string, string>>(videoTrackState.AddVideoItem), default(CancellationToken));
+					videoTracks.ForEachEnumerable(new Action<KeyValuePair<string, string>>(videoTrackState.AddVideoItem), default(CancellationToken));
 					videoMenuItem.IsEnabled = true;
 					try
 					{
@@ -680,22 +680,22 @@ namespace App.Player
 					{
 					}
 				}
-				Dictionary<string, string> dictionary2;
-				if (trackList.TryGetValue(StringResolver.ResolveString(2108095464), out dictionary2) && dictionary2 != null && dictionary2.Count > 1)
+				Dictionary<string, string> audioTracks;
+				if (trackList.TryGetValue(StringResolver.ResolveString(2108095464), out audioTracks) && audioTracks != null && audioTracks.Count > 1)
 				{
 					AudioTrackState audioTrackState = new AudioTrackState();
 					audioTrackState.Owner = this;
 					audioTrackState.Selected = mediaPlayer.AudioTrack;
-					dictionary2.ForEachEnumerable(new Action<KeyValuePair<string, string>>(audioTrackState.AddLanguageItem), default(CancellationToken));
+					audioTracks.ForEachEnumerable(new Action<KeyValuePair<string, string>>(audioTrackState.AddLanguageItem), default(CancellationToken));
 					audioMenuItem.IsEnabled = true;
 				}
-				Dictionary<string, string> dictionary3;
-				if (trackList.TryGetValue(StringResolver.ResolveString(2108095484), out dictionary3) && dictionary3 != null && dictionary3.Count > 1)
+				Dictionary<string, string> subtitleTracks;
+				if (trackList.TryGetValue(StringResolver.ResolveString(2108095484), out subtitleTracks) && subtitleTracks != null && subtitleTracks.Count > 1)
 				{
 					SubtitleTrackState subtitleTrackState = new SubtitleTrackState();
 					subtitleTrackState.Owner = this;
 					subtitleTrackState.Expected = mediaPlayer.SubtitleTrack;
-					dictionary3.ForEachEnumerable(new Action<KeyValuePair<string, string>>(subtitleTrackState.AddTrackItem), default(CancellationToken));
+					subtitleTracks.ForEachEnumerable(new Action<KeyValuePair<string, string>>(subtitleTrackState.AddTrackItem), default(CancellationToken));
 					subtitlesMenuItem.IsEnabled = true;
 				}
 			}
@@ -708,10 +708,10 @@ namespace App.Player
 			{
 				for (int i = 0; i < count; i++)
 				{
-					MenuItem menuItem = videoMenuItem.Items[i] as MenuItem;
-					if (menuItem != null)
+					MenuItem item = videoMenuItem.Items[i] as MenuItem;
+					if (item != null)
 					{
-						menuItem.Click -= new RoutedEventHandler(OnAudioTrackClick);
+						item.Click -= new RoutedEventHandler(OnAudioTrackClick);
 					}
 				}
 				videoMenuItem.Items.Clear();
@@ -722,10 +722,10 @@ namespace App.Player
 			{
 				for (int j = 0; j < count; j++)
 				{
-					MenuItem menuItem2 = audioMenuItem.Items[j] as MenuItem;
-					if (menuItem2 != null)
+					MenuItem item = audioMenuItem.Items[j] as MenuItem;
+					if (item != null)
 					{
-						menuItem2.Click -= new RoutedEventHandler(OnSubtitleClick);
+						item.Click -= new RoutedEventHandler(OnSubtitleClick);
 					}
 				}
 				audioMenuItem.Items.Clear();
@@ -736,10 +736,10 @@ namespace App.Player
 			{
 				for (int k = 0; k < count; k++)
 				{
-					MenuItem menuItem3 = subtitlesMenuItem.Items[k] as MenuItem;
-					if (menuItem3 != null)
+					MenuItem item = subtitlesMenuItem.Items[k] as MenuItem;
+					if (item != null)
 					{
-						menuItem3.Click -= new RoutedEventHandler(OnVideoClick);
+						item.Click -= new RoutedEventHandler(OnVideoClick);
 					}
 				}
 				subtitlesMenuItem.Items.Clear();
@@ -747,13 +747,13 @@ namespace App.Player
 			}
 		}
 
-		private void ClearSearchText()
+		private void ClearTitleAndUnload()
 		{
 			titleBlock.Text = string.Empty;
 			UnloadMedia();
 		}
 
-		private void ClearChannelText()
+		private void ShowPlaybackError()
 		{
 			titleBlock.Text = string.Empty;
 			NotificationMessage = StringResolver.ResolveString(2108095478);
@@ -761,14 +761,14 @@ namespace App.Player
 			UnloadMedia();
 		}
 
-		private void PlayPreviousEntry()
+		private void RepeatCurrentEntry()
 		{
 			downloadSubtitlesMenuItem.IsEnabled = false;
 			PlayEntryAsync(GetCurrentEntry());
 			NotificationMessage = StringResolver.ResolveString(2108094556);
 		}
 
-		private void HideInfoBarFromButton()
+		private void PlayNextOnFinish()
 		{
 			downloadSubtitlesMenuItem.IsEnabled = false;
 			PlayNext(null, new RoutedEventArgs());
@@ -822,7 +822,7 @@ namespace App.Player
 			mediaPlayer.ShowText(string.Empty, StringResolver.ResolveString(2108093497));
 		}
 
-		private void PlayMedia()
+		private void ShowPlayingState()
 		{
 			if (!IsPlaying)
 			{
@@ -831,7 +831,7 @@ namespace App.Player
 			}
 		}
 
-		private void PauseMedia()
+		private void ShowPausedState()
 		{
 			if (IsPlaying)
 			{
@@ -863,7 +863,7 @@ namespace App.Player
 			mediaPlayer.Position = PositionPlayer;
 		}
 
-		private void OnStopClick()
+		private void OnRecordScheduleFinished()
 		{
 			MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108094696));
 			HandleStopRecording(null, new RoutedEventArgs());
