@@ -500,9 +500,9 @@ namespace App.Player
             NotificationMessage = !IsFullscreen
                 ? StringResolver.ResolveString(2108094414)
                 : StringResolver.ResolveString(2108094368);
-            cursorState = (int) MainWindow2.ToggleWindowMode(MainWindow2.ConfigKey.FullScreen);
+            windowMode = MainWindow2.ToggleWindowMode(MainWindow2.ConfigKey.FullScreen);
 
-            IsFullscreen = cursorState == 1;
+            IsFullscreen = windowMode == MainWindow2.ConfigKey.FullScreen;
 
             FocusManager.SetIsFocusScope(this, true);
             FocusManager.SetFocusedElement(this, this);
@@ -515,13 +515,13 @@ namespace App.Player
 
         private void ToggleFullscreenOverlay(object sender, RoutedEventArgs e)
         {
-            cursorState = (int) MainWindow2.ToggleWindowMode(MainWindow2.ConfigKey.PictureInPicture);
+            windowMode = MainWindow2.ToggleWindowMode(MainWindow2.ConfigKey.PictureInPicture);
             resizeGrip.Visibility =
-                cursorState != 0
+                windowMode != MainWindow2.ConfigKey.PictureInPicture
                     ? Visibility.Collapsed
                     : Visibility.Visible;
 
-            var state = cursorState != 0
+            var state = windowMode != MainWindow2.ConfigKey.PictureInPicture
                 ? StringResolver.ResolveString(2108093590)
                 : StringResolver.ResolveString(2108093596);
 

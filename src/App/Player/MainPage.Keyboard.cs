@@ -167,7 +167,7 @@ namespace App.Player
                                     Args.Handled = true;
                                     break;
                                 case Key.Escape:
-                                    if (Owner.cursorState != 2)
+                                    if (Owner.windowMode != MainWindow2.ConfigKey.Normal)
                                     {
                                         Owner.EnterFullscreen();
                                     }
@@ -225,7 +225,7 @@ namespace App.Player
                                     Args.Handled = true;
                                     break;
                                 case Key.S:
-                                    if (Owner.cursorState != 2)
+                                    if (Owner.windowMode != MainWindow2.ConfigKey.Normal)
                                     {
                                         Owner.EnterFullscreen();
                                     }

@@ -44,7 +44,7 @@ namespace App.Player
         private Window hostWindow;
         private bool isDisposed;
         private bool isDraggingWindow;
-        private int cursorState;
+        private MainWindow2.ConfigKey windowMode;
         private readonly System.Windows.Forms.Cursor blankCursor;
         private readonly object snapshotLock = new object();
         private readonly object openEntryLock = new object();
@@ -300,7 +300,7 @@ namespace App.Player
                 blankCursor = new System.Windows.Forms.Cursor(cursorStream);
             }
 
-            cursorState = 2;
+            windowMode = MainWindow2.ConfigKey.Normal;
             clearSearchCommand = new RelayCommand2(ClearFilter);
 
             videoMenuItem.IsEnabled = false;

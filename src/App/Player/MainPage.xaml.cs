@@ -538,7 +538,7 @@ namespace App.Player
 				{
 					EnterFullscreen();
 				}
-				else if (cursorState != 1)
+				else if (windowMode != MainWindow2.ConfigKey.FullScreen)
 				{
 					lastPointerPosition = PointToScreen(e.Location);
 					isDraggingWindow = true;
