@@ -741,7 +741,7 @@ namespace App.Player
         public void LoadChannelGroups(IList groups)
         {
             ChannelLoader loader = new ChannelLoader { Owner = this, Items = groups };
-            Task.Run(new Action(loader.Run));
+            Task.Run(loader.Run);
         }
 
         private void OnChannelGroupTextInput(object sender, TextCompositionEventArgs e)
@@ -766,7 +766,7 @@ namespace App.Player
         public void LoadVodGroups(IList groups)
         {
             ItemsHolder loader = new ItemsHolder { Owner = this, Items = groups };
-            Task.Run(new Action(loader.Run));
+            Task.Run(loader.Run);
         }
 
         private void OnVodGroupTextInput(object sender, TextCompositionEventArgs e)
@@ -791,7 +791,7 @@ namespace App.Player
         public void LoadSeriesGroups(IList groups)
         {
             SeriesListFiller loader = new SeriesListFiller { owner = this, items = groups };
-            Task.Run(new Action(loader.FillSeriesList));
+            Task.Run(loader.FillSeriesList);
         }
 
         private void OnSeriesGroupTextInput(object sender, TextCompositionEventArgs e)
@@ -835,10 +835,9 @@ namespace App.Player
             frame.Opacity = 0;
             frame.Content = page;
 
-            Storyboard fadeIn = FindStoryboard("pageFadeIn");
             pageHost.Visibility = Visibility.Visible;
             pageHost.Children.Add(frame);
-            fadeIn.Begin(frame);
+            FindStoryboard("pageFadeIn").Begin(frame);
         }
 
         public void PopPage()
@@ -846,12 +845,11 @@ namespace App.Player
             ElementClickHelper remover = new ElementClickHelper();
             remover.Owner = this;
             remover.Element = pageHost.Children[pageHost.Children.Count - 1] as FrameworkElement;
-            Storyboard fadeOut = FindStoryboard("pageFadeOut");
             if (remover.Element != null)
             {
-                Storyboard fadeOutCopy = fadeOut.Clone();
-                fadeOutCopy.Completed += remover.HandleElementClick;
-                fadeOutCopy.Begin(remover.Element);
+                Storyboard fadeOut = FindStoryboard("pageFadeOut").Clone();
+                fadeOut.Completed += remover.HandleElementClick;
+                fadeOut.Begin(remover.Element);
             }
         }
 
@@ -863,15 +861,14 @@ namespace App.Player
 
         private void OnFileDragEnter(object sender, DragEventArgs e)
         {
-            if (e.Data.GetDataPresent(DataFormats.FileDrop, true) == true)
+            if (e.Data.GetDataPresent(DataFormats.FileDrop, true))
             {
                 string[] files = e.Data.GetData(DataFormats.FileDrop) as string[];
                 if (files != null
                     && files.Length > 0)
                 {
                     FileDropHandler extensionMatcher = new FileDropHandler { Expected = files[0].SafeExtension().FastToUpper() };
-                    string dsb = extensionMatcher.Expected;
-                    switch (dsb)
+                    switch (extensionMatcher.Expected)
                     {
                         case ".M3U":
                         case ".M3U8":
@@ -889,8 +886,7 @@ namespace App.Player
 
                         default:
                             {
-                                bool dsc = AppAssets.MediaExtensions.AnyEnumerable<string>(extensionMatcher.Matches);
-                                if (dsc)
+                                if (AppAssets.MediaExtensions.AnyEnumerable<string>(extensionMatcher.Matches))
                                 {
                                     isDropAccepted = true;
                                     e.Handled = true;
@@ -930,7 +926,7 @@ namespace App.Player
 
         private void OnFileDrop(object sender, DragEventArgs e)
         {
-            if (mediaPlayer != null && e.Data.GetDataPresent(DataFormats.FileDrop, true) == true)
+            if (mediaPlayer != null && e.Data.GetDataPresent(DataFormats.FileDrop, true))
             {
                 string[] files = e.Data.GetData(DataFormats.FileDrop) as string[];
                 if (files != null && files.Length > 0)

@@ -434,13 +434,11 @@ namespace App.Player
 			{
 				if (GetShowingAccountInfo())
 				{
-					Storyboard storyboard = FindStoryboard(StringResolver.ResolveString(2108095304));
-					storyboard.Begin(notificationPanel);
+					FindStoryboard(StringResolver.ResolveString(2108095304)).Begin(notificationPanel);
 				}
 				else
 				{
-					Storyboard storyboard2 = FindStoryboard(StringResolver.ResolveString(2108095315));
-					storyboard2.Begin(notificationPanel);
+					FindStoryboard(StringResolver.ResolveString(2108095315)).Begin(notificationPanel);
 				}
 				OnPropertyChanged(StringResolver.ResolveString(2108095352));
 			}
@@ -453,8 +451,7 @@ namespace App.Player
 				epgNotificationPanel.Opacity = 0.0;
 				return;
 			}
-			Storyboard storyboard = FindStoryboard(StringResolver.ResolveString(2108095362));
-			storyboard.Begin(epgNotificationPanel);
+			FindStoryboard(StringResolver.ResolveString(2108095362)).Begin(epgNotificationPanel);
 			OnPropertyChanged(StringResolver.ResolveString(2108095396));
 		}
 
@@ -463,7 +460,7 @@ namespace App.Player
 			CategoryLoadState state = new CategoryLoadState();
 			state.Page = this;
 			state.Category = category;
-			UiDispatcher.InvokeWithPriority(new Action(state.Apply), DispatcherPriority.Send);
+			UiDispatcher.InvokeWithPriority(state.Apply, DispatcherPriority.Send);
 		}
 
 		private void AddMagChannelGroup(belreren.M3U.Xtream.Entities.MagGenre genre)
@@ -471,7 +468,7 @@ namespace App.Player
 			GenreContext context = new GenreContext();
 			context.owner = this;
 			context.genre = genre;
-			UiDispatcher.InvokeWithPriority(new Action(context.Apply), DispatcherPriority.Send);
+			UiDispatcher.InvokeWithPriority(context.Apply, DispatcherPriority.Send);
 		}
 
 		private void EnableChannelGroupBox()
@@ -485,7 +482,7 @@ namespace App.Player
 			XtreamCategoryState state = new XtreamCategoryState();
 			state.Owner = this;
 			state.Category = category;
-			UiDispatcher.InvokeWithPriority(new Action(state.Apply), DispatcherPriority.Send);
+			UiDispatcher.InvokeWithPriority(state.Apply, DispatcherPriority.Send);
 		}
 
 		private void AddMagVodGroup(belreren.M3U.Xtream.Entities.MagCategory category)
@@ -493,7 +490,7 @@ namespace App.Player
 			CategoryItemFactory factory = new CategoryItemFactory();
 			factory.Owner = this;
 			factory.Category = category;
-			UiDispatcher.InvokeWithPriority(new Action(factory.BuildCategoryItem), DispatcherPriority.Send);
+			UiDispatcher.InvokeWithPriority(factory.BuildCategoryItem, DispatcherPriority.Send);
 		}
 
 		private void EnableVodGroupBox()
@@ -507,7 +504,7 @@ namespace App.Player
 			SeriesItemContext context = new SeriesItemContext();
 			context.owner = this;
 			context.series = series;
-			UiDispatcher.InvokeWithPriority(new Action(context.AddSeriesItem), DispatcherPriority.Send);
+			UiDispatcher.InvokeWithPriority(context.AddSeriesItem, DispatcherPriority.Send);
 		}
 
 		private void AddMagSeriesGroup(belreren.M3U.Xtream.Entities.MagCategory category)
@@ -515,7 +512,7 @@ namespace App.Player
 			MagCategoryItemBuilder builder = new MagCategoryItemBuilder();
 			builder.owner = this;
 			builder.category = category;
-			UiDispatcher.InvokeWithPriority(new Action(builder.BuildCategoryItem), DispatcherPriority.Send);
+			UiDispatcher.InvokeWithPriority(builder.BuildCategoryItem, DispatcherPriority.Send);
 		}
 
 		private void EnableSeriesGroupBox()
@@ -576,9 +573,8 @@ namespace App.Player
 				if (playerGrid.Opacity > 0.0)
 				{
 					videoView.VideoCursor = blankCursor;
-					Storyboard storyboard = FindStoryboard(StringResolver.ResolveString(2108065432));
-					Storyboard fadeOut = storyboard.Clone();
-					fadeOut.Completed += new EventHandler(HidePlaylistHandle);
+					Storyboard fadeOut = FindStoryboard(StringResolver.ResolveString(2108065432)).Clone();
+					fadeOut.Completed += HidePlaylistHandle;
 					fadeOut.Begin(overlayGrid);
 					fadeOut.Begin(playerGrid);
 					fadeOut.Begin(playlistHandle);
@@ -590,14 +586,12 @@ namespace App.Player
 			else if (playerGrid.Opacity < 1.0)
 			{
 				videoView.VideoCursor = System.Windows.Forms.Cursors.Arrow;
-				Storyboard storyboard2 = FindStoryboard(StringResolver.ResolveString(2108065401));
-				Storyboard fadeIn = storyboard2.Clone();
+				Storyboard fadeIn = FindStoryboard(StringResolver.ResolveString(2108065401)).Clone();
 				fadeIn.Begin(overlayGrid);
 				fadeIn.Begin(playerGrid);
 				if (PlaylistGrid.Visibility != Visibility.Visible)
 				{
-					Storyboard storyboard3 = FindStoryboard(StringResolver.ResolveString(2108095410));
-					Storyboard handleFadeIn = storyboard3.Clone();
+					Storyboard handleFadeIn = FindStoryboard(StringResolver.ResolveString(2108095410)).Clone();
 					playlistHandle.Visibility = Visibility.Visible;
 					handleFadeIn.Begin(playlistHandle);
 					ThicknessAnimation slideIn = new ThicknessAnimation(new Thickness(0.0, 0.0, 0.0, 0.0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
@@ -649,13 +643,13 @@ namespace App.Player
 				}
 				return;
 			}
-			if (AppAssets.ImageExtensions.AnyEnumerable(new Func<string, bool>(cancelHandler.media.Matches)))
+			if (AppAssets.ImageExtensions.AnyEnumerable(cancelHandler.media.Matches))
 			{
 				EntryAdder entryAdder = new EntryAdder();
 				entryAdder.handler = cancelHandler;
 				entryAdder.fileName = entryAdder.handler.media.firstValue.SafeFileName();
 				entryAdder.logoSize = MainWindow2.Settings.Instance.LogoSize;
-				UiDispatcher.RunOnUi(new Action(entryAdder.AddEntry));
+				UiDispatcher.RunOnUi(entryAdder.AddEntry);
 			}
 		}
 
@@ -855,7 +849,7 @@ namespace App.Player
 
 		private void RestorePosition(object sender, EventArgs e)
 		{
-			UiDispatcher.RunOnUi(new Action(RestorePlaybackPosition));
+			UiDispatcher.RunOnUi(RestorePlaybackPosition);
 		}
 
 		private void RestorePlaybackPosition()
