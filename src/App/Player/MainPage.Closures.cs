@@ -49,7 +49,7 @@ namespace App.Player
 
             public ChannelLoadClosure Host;
 
-            internal async Task LoadCategoriesAsync()
+            internal async Task ApplyEntriesAsync()
             {
                 MainPage page = Host.Owner;
                 if (Playlist.GetFirstList() != null && Playlist.GetFirstList().Count > 0)
@@ -67,13 +67,13 @@ namespace App.Player
                     page.listCancellation = new CancellationTokenSource();
                     if (page.accountType != 'X')
                     {
-                        if (Host.Name == StringResolver.ResolveString(2108067232))
+                        if (Host.GroupId == StringResolver.ResolveString(2108067232))
                         {
-                            Playlist = await ChannelService.LoadAllChannelsAsync(Host.Name, page.GetMacAddress(), StringExtensions.Empty, page.listCancellation.Token);
+                            Playlist = await ChannelService.LoadAllChannelsAsync(Host.GroupId, page.GetMacAddress(), StringExtensions.Empty, page.listCancellation.Token);
                         }
                         else
                         {
-                            Playlist = await ChannelService.LoadGenreChannelsAsync(Host.Name, page.GetMacAddress(), StringExtensions.Empty, page.listCancellation.Token);
+                            Playlist = await ChannelService.LoadGenreChannelsAsync(Host.GroupId, page.GetMacAddress(), StringExtensions.Empty, page.listCancellation.Token);
                         }
 
                         if (Playlist.GetFirstList() != null && Playlist.GetFirstList().Count > 0)
@@ -98,7 +98,7 @@ namespace App.Player
         {
             public LoadingPage LoadingPage;
 
-            public string Name;
+            public string GroupId;
 
             public MainPage Owner;
 
@@ -129,15 +129,15 @@ namespace App.Player
                 {
                     if (Owner.accountType == 'X')
                     {
-                        loader.Playlist = await XtreamApi.LoadLivePlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), Name, Owner.listCancellation.Token);
+                        loader.Playlist = await XtreamApi.LoadLivePlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), GroupId, Owner.listCancellation.Token);
                     }
-                    else if (Name == StringResolver.ResolveString(2108067232))
+                    else if (GroupId == StringResolver.ResolveString(2108067232))
                     {
-                        loader.Playlist = await ChannelService.LoadAllChannelsAsync(Name, Owner.GetMacAddress(), Owner.GetPortalToken(), Owner.listCancellation.Token);
+                        loader.Playlist = await ChannelService.LoadAllChannelsAsync(GroupId, Owner.GetMacAddress(), Owner.GetPortalToken(), Owner.listCancellation.Token);
                     }
                     else
                     {
-                        loader.Playlist = await ChannelService.LoadGenreChannelsAsync(Name, Owner.GetMacAddress(), Owner.GetPortalToken(), Owner.listCancellation.Token);
+                        loader.Playlist = await ChannelService.LoadGenreChannelsAsync(GroupId, Owner.GetMacAddress(), Owner.GetPortalToken(), Owner.listCancellation.Token);
                     }
                 }
                 catch (Exception)
@@ -146,7 +146,7 @@ namespace App.Player
                     return;
                 }
 
-                await UiDispatcher.InvokeForResult<Task>(new Func<Task>(loader.LoadCategoriesAsync), DispatcherPriority.Send);
+                await UiDispatcher.InvokeForResult<Task>(new Func<Task>(loader.ApplyEntriesAsync), DispatcherPriority.Send);
                 if (Owner.listCancellation != null && !Owner.listCancellation.IsCancellationRequested)
                 {
                     Owner.listCancellation.Cancel();
@@ -375,11 +375,11 @@ namespace App.Player
         {
             public LoadingPage ArcsView;
 
-            public string Url;
+            public string GroupId;
 
             public MainPage Owner;
 
-            internal void HandleStopClick(object sender, RoutedEventArgs e)
+            internal void OnCancelClick(object sender, RoutedEventArgs e)
             {
                 if (Owner.listCancellation != null && !Owner.listCancellation.IsCancellationRequested)
                 {
@@ -389,26 +389,26 @@ namespace App.Player
                 {
                     Owner.logoCancellation.Cancel();
                 }
-                UiDispatcher.RunOnUi(new Action(ResetPlayback));
+                UiDispatcher.RunOnUi(new Action(ResetLoading));
             }
 
-            internal void ResetPlayback()
+            internal void ResetLoading()
             {
                 ArcsView.IsArcsActive = false;
                 Owner.PopPage();
             }
 
-            internal async Task StopAsync()
+            internal async Task LoadAsync()
             {
                 ReloadEntriesHandler handler = new ReloadEntriesHandler();
-                handler.stop = this;
+                handler.host = this;
                 if (Owner.accountType == 'X')
                 {
-                    handler.request = await XtreamApi.LoadVodPlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), Url, Owner.listCancellation.Token);
+                    handler.request = await XtreamApi.LoadVodPlaylistAsync(Owner.GetServerHost(), Owner.GetServerPort(), Owner.GetUsername(), Owner.GetPassword(), GroupId, Owner.listCancellation.Token);
                 }
                 else
                 {
-                    handler.request = await ChannelService.LoadVodCategoryAsync(Url, Owner.GetMacAddress(), Owner.GetPortalToken(), Owner.listCancellation.Token);
+                    handler.request = await ChannelService.LoadVodCategoryAsync(GroupId, Owner.GetMacAddress(), Owner.GetPortalToken(), Owner.listCancellation.Token);
                 }
 
                 await UiDispatcher.InvokeForResult<Task>(new Func<Task>(handler.ReloadEntries), DispatcherPriority.Send);

@@ -35,16 +35,16 @@ namespace App.Player
                     // ignored
                 }
 
-                BeginLoad(item.Tag.ToString(),
+                OpenSeriesGroup(item.Tag.ToString(),
                     (string) item.Content);
             }
         }
 
-        private void BeginLoad(string url, string name)
+        private void OpenSeriesGroup(string groupId, string groupName)
         {
             var session = new LoadingSession();
             session.owner = this;
-            session.sourceUrl = url;
+            session.groupId = groupId;
 
             if (logoCancellation != null &&
                 !logoCancellation.IsCancellationRequested)
@@ -53,15 +53,15 @@ namespace App.Player
                 logoCancellation = null;
             }
 
-            if (StringExtensions.IsNullOrEmpty(session.sourceUrl))
+            if (StringExtensions.IsNullOrEmpty(session.groupId))
             {
                 return;
             }
 
-            if (!StringExtensions.IsNullOrEmpty(name))
+            if (!StringExtensions.IsNullOrEmpty(groupName))
             {
                 NotificationMessage = StringResolver.ResolveString(2108092750) +
-                                      name;
+                                      groupName;
             }
 
             if (listCancellation != null &&
@@ -75,20 +75,20 @@ namespace App.Player
             logoCancellation = new CancellationTokenSource();
 
             session.arcsPanel = new LoadingPage();
-            session.arcsPanel.CancelClick += session.OnStopClick;
+            session.arcsPanel.CancelClick += session.OnCancelClick;
 
             PushPage(session.arcsPanel);
 
             seriesLogoColumn.Visibility = Visibility.Collapsed;
             seriesEntries.Clear();
-            Task.Run(() => session.StopAndRefreshAsync(), listCancellation.Token);
+            Task.Run(() => session.LoadAsync(), listCancellation.Token);
         }
 
-        private void RunStatusAsync(string url, string name)
+        private void OpenVodGroup(string groupId, string groupName)
         {
             var handler = new StopHandler();
             handler.Owner = this;
-            handler.Url = url;
+            handler.GroupId = groupId;
 
             if (logoCancellation != null &&
                 !logoCancellation.IsCancellationRequested)
@@ -97,15 +97,15 @@ namespace App.Player
                 logoCancellation = null;
             }
 
-            if (StringExtensions.IsNullOrEmpty(handler.Url))
+            if (StringExtensions.IsNullOrEmpty(handler.GroupId))
             {
                 return;
             }
 
-            if (!StringExtensions.IsNullOrEmpty(name))
+            if (!StringExtensions.IsNullOrEmpty(groupName))
             {
                 NotificationMessage = StringResolver.ResolveString(2108092750) +
-                                      name;
+                                      groupName;
             }
 
             if (listCancellation != null &&
@@ -119,13 +119,13 @@ namespace App.Player
             logoCancellation = new CancellationTokenSource();
 
             handler.ArcsView = new LoadingPage();
-            handler.ArcsView.CancelClick += handler.HandleStopClick;
+            handler.ArcsView.CancelClick += handler.OnCancelClick;
 
             PushPage(handler.ArcsView);
 
             vodLogoColumn.Visibility = Visibility.Collapsed;
             vodEntries.Clear();
-            Task.Run(() => handler.StopAsync(), listCancellation.Token);
+            Task.Run(() => handler.LoadAsync(), listCancellation.Token);
         }
 
         private void OnAudioTrackClick(object sender, RoutedEventArgs e)

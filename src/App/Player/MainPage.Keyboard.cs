@@ -15,9 +15,9 @@ namespace App.Player
 {
     public sealed partial class MainPage
     {
-        private void PlayChannelAsync(string id, string name)
+        private void OpenChannelGroup(string groupId, string groupName)
         {
-            ChannelPlayer stateMachine = new ChannelPlayer { builder = AsyncVoidMethodBuilder.Create(), owner = this, firstText = id, secondText = name, state = -1 };
+            ChannelPlayer stateMachine = new ChannelPlayer { builder = AsyncVoidMethodBuilder.Create(), owner = this, groupId = groupId, groupName = groupName, state = -1 };
             stateMachine.builder.Start(ref stateMachine);
         }
 
@@ -33,15 +33,15 @@ namespace App.Player
 
             public AsyncVoidMethodBuilder builder;
 
-            public string firstText;
+            public string groupId;
 
-            public string secondText;
+            public string groupName;
 
             public MainPage owner;
 
             private ChannelLoadClosure closure;
 
-            private string text;
+            private string pin;
 
             private LoginResult firstInfo;
 
@@ -489,33 +489,33 @@ namespace App.Player
         {
             public LoadingPage arcsPanel;
 
-            public string sourceUrl;
+            public string groupId;
 
             public MainPage owner;
 
-            internal void OnStopClick(object sender, RoutedEventArgs e)
+            internal void OnCancelClick(object sender, RoutedEventArgs e)
             {
                 if (owner.listCancellation != null && !owner.listCancellation.IsCancellationRequested) owner.listCancellation.Cancel();
                 if (owner.logoCancellation != null && !owner.logoCancellation.IsCancellationRequested) owner.logoCancellation.Cancel();
-                UiDispatcher.RunOnUi(ResetArcs);
+                UiDispatcher.RunOnUi(ResetLoading);
             }
 
-            internal void ResetArcs()
+            internal void ResetLoading()
             {
                 arcsPanel.IsArcsActive = false;
                 owner.PopPage();
             }
 
-            internal async Task StopAndRefreshAsync()
+            internal async Task LoadAsync()
             {
-                RefreshCompletion completion = new RefreshCompletion { session = this };
+                RefreshCompletion completion = new RefreshCompletion { host = this };
                 if (owner.accountType == 'X')
                 {
-                    completion.request = await XtreamApi.LoadSeriesPlaylistAsync(owner.GetServerHost(), owner.GetServerPort(), owner.GetUsername(), owner.GetPassword(), sourceUrl, owner.listCancellation.Token);
+                    completion.request = await XtreamApi.LoadSeriesPlaylistAsync(owner.GetServerHost(), owner.GetServerPort(), owner.GetUsername(), owner.GetPassword(), groupId, owner.listCancellation.Token);
                 }
                 else
                 {
-                    completion.request = await ChannelService.LoadSeriesCategoryAsync(sourceUrl, owner.GetMacAddress(), owner.GetPortalToken(), owner.listCancellation.Token);
+                    completion.request = await ChannelService.LoadSeriesCategoryAsync(groupId, owner.GetMacAddress(), owner.GetPortalToken(), owner.listCancellation.Token);
                 }
                 await UiDispatcher.PostWithPriority(completion.Refresh, DispatcherPriority.Send);
                 if (owner.listCancellation != null && !owner.listCancellation.IsCancellationRequested)

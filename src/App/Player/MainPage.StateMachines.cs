@@ -52,20 +52,20 @@ namespace App.Player
 						{
 							closure = new ChannelLoadClosure();
 							closure.Owner = owner;
-							closure.Name = firstText;
+							closure.GroupId = groupId;
 							if (owner.logoCancellation != null && !owner.logoCancellation.IsCancellationRequested)
 							{
 								owner.logoCancellation.Cancel();
 								owner.logoCancellation = null;
 							}
-							if (closure.Name.IsNullOrEmpty())
+							if (closure.GroupId.IsNullOrEmpty())
 							{
-								closure.Name = "index.m3u8";
+								closure.GroupId = "index.m3u8";
 							}
-							text = MainWindow2.Settings.Instance.Pin;
-							if (text.Any() && (closure.Name == "index.m3u8" || secondText.IndexOfAnyArray(new string[2] { "/live/", "/hls/" }, StringComparison.OrdinalIgnoreCase) != -1))
+							pin = MainWindow2.Settings.Instance.Pin;
+							if (pin.Any() && (closure.GroupId == "index.m3u8" || groupName.IndexOfAnyArray(new string[2] { "/live/", "/hls/" }, StringComparison.OrdinalIgnoreCase) != -1))
 							{
-								unlockAwaiter = UnlockPage.UnlockAsync(text, owner).GetAwaiter();
+								unlockAwaiter = UnlockPage.UnlockAsync(pin, owner).GetAwaiter();
 								if (!unlockAwaiter.IsCompleted)
 								{
 									state = num = 0;
@@ -90,9 +90,9 @@ namespace App.Player
 						}
 						if (!locked)
 						{
-							if (!secondText.IsNullOrEmpty())
+							if (!groupName.IsNullOrEmpty())
 							{
-								owner.NotificationMessage = "URI File: " + secondText;
+								owner.NotificationMessage = "URI File: " + groupName;
 							}
 							if (owner.listCancellation != null && !owner.listCancellation.IsCancellationRequested)
 							{
@@ -313,43 +313,43 @@ namespace App.Player
 		{
 			public PlaylistRequest request;
 
-			public StopHandler stop;
+			public StopHandler host;
 
 			internal async Task ReloadEntries()
 			{
 				if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
 				{
-					stop.Owner.vodLogoColumn.Visibility = ((!stop.Owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
-					stop.Owner.vodEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), stop.Owner.listCancellation.Token);
+					host.Owner.vodLogoColumn.Visibility = ((!host.Owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
+					host.Owner.vodEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), host.Owner.listCancellation.Token);
 				}
 				else
 				{
-					if (stop.Owner.listCancellation != null && !stop.Owner.listCancellation.IsCancellationRequested)
+					if (host.Owner.listCancellation != null && !host.Owner.listCancellation.IsCancellationRequested)
 					{
-						stop.Owner.listCancellation.Cancel();
-						stop.Owner.listCancellation = null;
+						host.Owner.listCancellation.Cancel();
+						host.Owner.listCancellation = null;
 					}
-					stop.Owner.listCancellation = new CancellationTokenSource();
-					if (stop.Owner.accountType == 'X')
+					host.Owner.listCancellation = new CancellationTokenSource();
+					if (host.Owner.accountType == 'X')
 					{
-						request = await XtreamApi.LoadVodPlaylistAsync(stop.Owner.GetServerHost(), stop.Owner.GetServerPort(), stop.Owner.GetUsername(), stop.Owner.GetPassword(), stop.Url, stop.Owner.listCancellation.Token);
+						request = await XtreamApi.LoadVodPlaylistAsync(host.Owner.GetServerHost(), host.Owner.GetServerPort(), host.Owner.GetUsername(), host.Owner.GetPassword(), host.GroupId, host.Owner.listCancellation.Token);
 					}
 					else
 					{
-						request = await ChannelService.LoadVodCategoryAsync(stop.Url, stop.Owner.GetMacAddress(), StringExtensions.Empty, stop.Owner.listCancellation.Token);
+						request = await ChannelService.LoadVodCategoryAsync(host.GroupId, host.Owner.GetMacAddress(), StringExtensions.Empty, host.Owner.listCancellation.Token);
 					}
 					if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
 					{
-						stop.Owner.SetPortalToken(request.GetSessionToken());
-						stop.Owner.vodLogoColumn.Visibility = ((!stop.Owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
-						stop.Owner.vodEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), stop.Owner.listCancellation.Token);
+						host.Owner.SetPortalToken(request.GetSessionToken());
+						host.Owner.vodLogoColumn.Visibility = ((!host.Owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
+						host.Owner.vodEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), host.Owner.listCancellation.Token);
 					}
 				}
-				stop.ArcsView.IsArcsActive = false;
-				stop.Owner.PopPage();
-				if (stop.Owner.PlaylistGrid.Visibility != Visibility.Visible)
+				host.ArcsView.IsArcsActive = false;
+				host.Owner.PopPage();
+				if (host.Owner.PlaylistGrid.Visibility != Visibility.Visible)
 				{
-					stop.Owner.SlidePlaylist();
+					host.Owner.SlidePlaylist();
 				}
 			}
 		}
@@ -658,20 +658,20 @@ namespace App.Player
 		private sealed class RefreshCompletion
 		{
 			public PlaylistRequest request;
-			public LoadingSession session;
+			public LoadingSession host;
 
 			internal void Refresh()
 			{
 				if (request?.GetFirstList() != null && request.GetFirstList().Count > 0)
 				{
-					session.owner.seriesLogoColumn.Visibility = ((!session.owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
-					session.owner.seriesEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), session.owner.listCancellation.Token);
+					host.owner.seriesLogoColumn.Visibility = ((!host.owner.GetLogoShown()) ? Visibility.Collapsed : Visibility.Visible);
+					host.owner.seriesEntries.ReplaceAll((List<M3UEntry>)request.GetFirstList(), host.owner.listCancellation.Token);
 				}
-				session.arcsPanel.IsArcsActive = false;
-				session.owner.PopPage();
-				if (session.owner.PlaylistGrid.Visibility != Visibility.Visible)
+				host.arcsPanel.IsArcsActive = false;
+				host.owner.PopPage();
+				if (host.owner.PlaylistGrid.Visibility != Visibility.Visible)
 				{
-					session.owner.SlidePlaylist();
+					host.owner.SlidePlaylist();
 				}
 			}
 		}

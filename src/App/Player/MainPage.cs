@@ -758,7 +758,7 @@ namespace App.Player
                 if (channelGroupBox.Items.FirstOrDefaultEnumerable<ComboBoxItem>(matcher.MatchesItem) is ComboBoxItem item)
                 {
                     channelGroupBox.SelectedItem = item;
-                    PlayChannelAsync(item.Tag.ToString(), (string)item.Content);
+                    OpenChannelGroup(item.Tag.ToString(), (string)item.Content);
                 }
             }
         }
@@ -783,7 +783,7 @@ namespace App.Player
                 if (vodGroupBox.Items.FirstOrDefaultEnumerable<ComboBoxItem>(matcher.MatchesItem) is ComboBoxItem item)
                 {
                     vodGroupBox.SelectedItem = item;
-                    RunStatusAsync(item.Tag.ToString(), (string)item.Content);
+                    OpenVodGroup(item.Tag.ToString(), (string)item.Content);
                 }
             }
         }
@@ -808,7 +808,7 @@ namespace App.Player
                 if (seriesGroupBox.Items.FirstOrDefaultEnumerable<ComboBoxItem>(matcher.MatchesItem) is ComboBoxItem item)
                 {
                     seriesGroupBox.SelectedItem = item;
-                    BeginLoad(item.Tag.ToString(), (string)item.Content);
+                    OpenSeriesGroup(item.Tag.ToString(), (string)item.Content);
                 }
             }
         }
@@ -954,7 +954,7 @@ namespace App.Player
                     channelGroupBox.IsDropDownOpen = false;
                 }
                 catch { }
-                PlayChannelAsync(item.Tag.ToString(), (string)item.Content);
+                OpenChannelGroup(item.Tag.ToString(), (string)item.Content);
             }
         }
 
@@ -968,7 +968,7 @@ namespace App.Player
                     vodGroupBox.IsDropDownOpen = false;
                 }
                 catch { }
-                RunStatusAsync(item.Tag.ToString(), (string)item.Content);
+                OpenVodGroup(item.Tag.ToString(), (string)item.Content);
             }
         }
     }
