@@ -37,7 +37,7 @@ namespace App.Player
 
             public MainPage Owner;
 
-            internal void HandleElementClick(object sender, EventArgs e)
+            internal void OnFadeOutCompleted(object sender, EventArgs e)
             {
                 Owner.RemovePage(Element);
             }
@@ -205,39 +205,39 @@ namespace App.Player
         {
             public LoadingPage ArcsView;
 
-            public OpenFileInfo Owner;
+            public OpenFileInfo Info;
 
-            internal void HandleStopClick(object sender, RoutedEventArgs e)
+            internal void OnCancelClick(object sender, RoutedEventArgs e)
             {
-                if (Owner.Owner.listCancellation != null && !Owner.Owner.listCancellation.IsCancellationRequested)
+                if (Info.Owner.listCancellation != null && !Info.Owner.listCancellation.IsCancellationRequested)
                 {
-                    Owner.Owner.listCancellation.Cancel();
+                    Info.Owner.listCancellation.Cancel();
                 }
-                UiDispatcher.RunOnUi(new Action(ResetPlayback));
+                UiDispatcher.RunOnUi(new Action(ResetLoading));
             }
 
-            internal void ResetPlayback()
+            internal void ResetLoading()
             {
                 ArcsView.IsArcsActive = false;
-                Owner.Owner.PopPage();
+                Info.Owner.PopPage();
             }
 
-            internal async Task StopAsync()
+            internal async Task LoadEntriesAsync()
             {
                 ApplyEntriesHandler handler = new ApplyEntriesHandler();
                 handler.openFile = this;
-                handler.entries = await PlaylistService.LoadFromFileAsync(Owner.Url, Owner.Owner.listCancellation.Token);
+                handler.entries = await PlaylistService.LoadFromFileAsync(Info.Url, Info.Owner.listCancellation.Token);
                 if (handler.entries != null && handler.entries.Count > 0)
                 {
                     await UiDispatcher.PostWithSendPriority(new Action(handler.ApplyEntries));
                 }
-                UiDispatcher.InvokeBlocking(new Action(ApplyStoppedState));
+                UiDispatcher.InvokeBlocking(new Action(FinishLoading));
             }
 
-            internal void ApplyStoppedState()
+            internal void FinishLoading()
             {
                 ArcsView.IsArcsActive = false;
-                Owner.Owner.PopPage();
+                Info.Owner.PopPage();
             }
         }
 
@@ -366,9 +366,9 @@ namespace App.Player
 
         private sealed class FileDropHandler
         {
-            public string Expected;
+            public string Extension;
 
-            internal bool Matches(string value) => value == Expected;
+            internal bool Matches(string value) => value == Extension;
         }
 
         private sealed class StopHandler
@@ -432,7 +432,7 @@ namespace App.Player
 
         private sealed class SubtitleTrackState
         {
-            public string Expected;
+            public string Selected;
 
             public MainPage Owner;
 
@@ -441,7 +441,7 @@ namespace App.Player
                 if (StringExtensions.Any(pair.Key))
                 {
                     MenuItem item = new MenuItem { Header = pair.Key };
-                    if (Expected == pair.Value) item.IsChecked = true;
+                    if (Selected == pair.Value) item.IsChecked = true;
                     item.Click += new RoutedEventHandler(Owner.OnVideoClick);
                     Owner.subtitlesMenuItem.Items.Add(item);
                 }
@@ -452,11 +452,11 @@ namespace App.Player
         {
             public string Url;
 
-            public string Expected;
+            public string Extension;
 
             public MainPage Owner;
 
-            internal bool Matches(string value) => value == Expected;
+            internal bool Matches(string value) => value == Extension;
         }
 
         private sealed class SubtitleLoadState
@@ -467,13 +467,13 @@ namespace App.Player
 
             internal void ProcessSubtitle()
             {
-                string text = Source.parent.clipboard.index == 1 ? Source.parent.clipboard.text : UpdateChecker.DownloadText(Source.parent.clipboard.text);
+                string text = Source.parent.clipboard.separatorIndex == 1 ? Source.parent.clipboard.text : UpdateChecker.DownloadText(Source.parent.clipboard.text);
                 if (StringExtensions.Any(text))
                 {
                     SubtitleApplier applier = new SubtitleApplier();
                     applier.Context = this;
                     applier.SubtitlePath = null;
-                    if (Source.parent.clipboard.index != 1)
+                    if (Source.parent.clipboard.separatorIndex != 1)
                     {
                         applier.SubtitlePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringResolver.ResolveString(2108067322) + Source.parent.extension);
                         File.WriteAllText(applier.SubtitlePath, text);

@@ -605,11 +605,11 @@ namespace App.Player
             var info = new OpenFileInfo();
             info.Owner = this;
             info.Url = dialog.FileName;
-            info.Expected = StringExtensions.FastToUpper(StringExtensions.SafeExtension(info.Url));
+            info.Extension = StringExtensions.FastToUpper(StringExtensions.SafeExtension(info.Url));
 
             var state = new OpenFileState();
-            state.Owner = info;
-            var extension = state.Owner.Expected;
+            state.Info = info;
+            var extension = state.Info.Extension;
 
             if (extension == StringResolver.ResolveString(2108094270) ||
                 extension == StringResolver.ResolveString(2108094259))
@@ -617,9 +617,9 @@ namespace App.Player
                 sourceEntries.Clear();
                 listCancellation = new CancellationTokenSource();
                 state.ArcsView = new LoadingPage();
-                state.ArcsView.CancelClick += state.HandleStopClick;
+                state.ArcsView.CancelClick += state.OnCancelClick;
                 PushPage(state.ArcsView);
-                Task.Run(() => state.StopAsync(), listCancellation.Token);
+                Task.Run(() => state.LoadEntriesAsync(), listCancellation.Token);
             }
             else if (extension == StringResolver.ResolveString(2108094279) ||
                      extension == StringResolver.ResolveString(2108094296) ||
@@ -629,19 +629,19 @@ namespace App.Player
                 if (mediaPlayer.IsMediaLoaded)
                 {
                     mediaPlayer.RemoveSubtitle();
-                    mediaPlayer.AddSubtitle(state.Owner.Url);
+                    mediaPlayer.AddSubtitle(state.Info.Url);
                     NotificationMessage = StringResolver.ResolveString(2108067307) +
-                                          StringExtensions.SafeFileName(state.Owner.Url);
+                                          StringExtensions.SafeFileName(state.Info.Url);
                 }
             }
-            else if (AsyncEnumerableExtensions.AnyEnumerable(AppAssets.MediaExtensions, state.Owner.Matches))
+            else if (AsyncEnumerableExtensions.AnyEnumerable(AppAssets.MediaExtensions, state.Info.Matches))
             {
                 var logoSize = MainWindow2.Settings.Instance.LogoSize;
-                var title = StringExtensions.SafeFileName(state.Owner.Url);
+                var title = StringExtensions.SafeFileName(state.Info.Url);
                 sourceEntries.Clear();
-                sourceEntries.Add(new M3UEntry(0, title, state.Owner.Url, null, logoSize, null, null, null, 0,
+                sourceEntries.Add(new M3UEntry(0, title, state.Info.Url, null, logoSize, null, null, null, 0,
                     default(ArcKind)));
-                PlayEntryAsync(new M3UEntry(0, title, state.Owner.Url, null, logoSize, null, null, null, 0,
+                PlayEntryAsync(new M3UEntry(0, title, state.Info.Url, null, logoSize, null, null, null, 0,
                     default(ArcKind)));
             }
         }
@@ -656,10 +656,10 @@ namespace App.Player
             var clipboard = new ClipboardState();
             clipboard.owner = this;
             clipboard.text = Clipboard.GetText(TextDataFormat.Text);
-            clipboard.index = StringExtensions.IndexOfAnyArray(clipboard.text,
+            clipboard.separatorIndex = StringExtensions.IndexOfAnyArray(clipboard.text,
                 new[] {StringResolver.ResolveString(2108093645), StringResolver.ResolveString(2108093639)},
                 StringComparison.CurrentCulture);
-            if (clipboard.index == -1)
+            if (clipboard.separatorIndex == -1)
             {
                 return;
             }
@@ -680,7 +680,7 @@ namespace App.Player
                 sourceEntries.Clear();
                 listCancellation = new CancellationTokenSource();
                 openState.arcsPanel = new LoadingPage();
-                openState.arcsPanel.CancelClick += openState.HandleClick;
+                openState.arcsPanel.CancelClick += openState.OnCancelClick;
                 PushPage(openState.arcsPanel);
                 Task.Run(() => openState.LoadEntriesAsync(), listCancellation.Token);
             }
@@ -704,10 +704,10 @@ namespace App.Player
             else
             {
                 openState.entryName = StringExtensions.SafeFileName(openState.parent.clipboard.text);
-                openState.entryDuration = MainWindow2.Settings.Instance.LogoSize;
+                openState.logoSize = MainWindow2.Settings.Instance.LogoSize;
                 UiDispatcher.RunOnUi(openState.AddEntry);
                 PlayEntryAsync(new M3UEntry(0, openState.entryName, openState.parent.clipboard.text, null,
-                    openState.entryDuration, null, null, null, 0, default(ArcKind)));
+                    openState.logoSize, null, null, null, 0, default(ArcKind)));
             }
         }
 

@@ -471,17 +471,17 @@ namespace App.Player
 
         private sealed class OpenMediaState
         {
-            public string firstValue;
+            public string path;
 
-            public string targetValue;
+            public string extension;
 
-            public int matchIndex;
+            public int entryNumber;
 
             public MainPage owner;
 
             internal bool Matches(string value)
             {
-                return value == targetValue;
+                return value == extension;
             }
         }
 
@@ -563,17 +563,17 @@ namespace App.Player
             public string extension;
         }
 
-        private sealed class nn
+        private sealed class ClipboardEntriesApplier
         {
-            public System.Collections.IList dcc;
+            public System.Collections.IList entries;
 
-            public ClipboardOpenState dcd;
+            public ClipboardOpenState openState;
 
-            internal void dce()
+            internal void ApplyEntries()
             {
-                dcd.parent.clipboard.owner.sourceEntries.ReplaceAll((System.Collections.Generic.List<M3UEntry>)dcc, dcd.parent.clipboard.owner.listCancellation.Token);
-                dcd.parent.clipboard.owner.vodTab.IsEnabled = false;
-                dcd.parent.clipboard.owner.channelGroupBox.Visibility = Visibility.Hidden;
+                openState.parent.clipboard.owner.sourceEntries.ReplaceAll((System.Collections.Generic.List<M3UEntry>)entries, openState.parent.clipboard.owner.listCancellation.Token);
+                openState.parent.clipboard.owner.vodTab.IsEnabled = false;
+                openState.parent.clipboard.owner.channelGroupBox.Visibility = Visibility.Hidden;
             }
         }
 
@@ -583,17 +583,17 @@ namespace App.Player
 
             public string entryName;
 
-            public double entryDuration;
+            public double logoSize;
 
             public ClipboardTextState parent;
 
-            internal void HandleClick(object sender, RoutedEventArgs e)
+            internal void OnCancelClick(object sender, RoutedEventArgs e)
             {
                 if (parent.clipboard.owner.listCancellation != null && !parent.clipboard.owner.listCancellation.IsCancellationRequested) parent.clipboard.owner.listCancellation.Cancel();
-                UiDispatcher.RunOnUi(FinishClick);
+                UiDispatcher.RunOnUi(ResetLoading);
             }
 
-            internal void FinishClick()
+            internal void ResetLoading()
             {
                 arcsPanel.IsArcsActive = false;
                 parent.clipboard.owner.PopPage();
@@ -601,26 +601,26 @@ namespace App.Player
 
             internal async Task LoadEntriesAsync()
             {
-                nn holder = new nn
+                ClipboardEntriesApplier applier = new ClipboardEntriesApplier
                 {
-                    dcd = this
+                    openState = this
                 };
-                if (parent.clipboard.index == 1)
+                if (parent.clipboard.separatorIndex == 1)
                 {
-                    holder.dcc = await PlaylistService.LoadFromFileAsync(parent.clipboard.text, parent.clipboard.owner.listCancellation.Token);
+                    applier.entries = await PlaylistService.LoadFromFileAsync(parent.clipboard.text, parent.clipboard.owner.listCancellation.Token);
                 }
                 else
                 {
-                    holder.dcc = await PlaylistService.LoadFromUrlAsync(parent.clipboard.text, parent.clipboard.owner.listCancellation.Token);
+                    applier.entries = await PlaylistService.LoadFromUrlAsync(parent.clipboard.text, parent.clipboard.owner.listCancellation.Token);
                 }
-                if (holder.dcc != null && holder.dcc.Count > 0)
+                if (applier.entries != null && applier.entries.Count > 0)
                 {
-                    await UiDispatcher.PostWithSendPriority(holder.dce);
+                    await UiDispatcher.PostWithSendPriority(applier.ApplyEntries);
                 }
-                UiDispatcher.InvokeBlocking(Complete);
+                UiDispatcher.InvokeBlocking(FinishLoading);
             }
 
-            internal void Complete()
+            internal void FinishLoading()
             {
                 arcsPanel.IsArcsActive = false;
                 parent.clipboard.owner.PopPage();
@@ -628,7 +628,7 @@ namespace App.Player
 
             internal void AddEntry()
             {
-                parent.clipboard.owner.sourceEntries.Add(new belreren.M3U.Models.M3UEntry(parent.clipboard.owner.sourceEntries.Count + 1, entryName, parent.clipboard.text, null, entryDuration));
+                parent.clipboard.owner.sourceEntries.Add(new belreren.M3U.Models.M3UEntry(parent.clipboard.owner.sourceEntries.Count + 1, entryName, parent.clipboard.text, null, logoSize));
             }
         }
     }

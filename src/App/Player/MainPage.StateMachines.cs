@@ -281,28 +281,28 @@ namespace App.Player
 				{
 					media.owner.listCancellation.Cancel();
 				}
-				UiDispatcher.RunOnUi(ResetCancelState);
+				UiDispatcher.RunOnUi(ResetLoading);
 			}
 
-			internal void ResetCancelState()
+			internal void ResetLoading()
 			{
 				loadingPage.IsArcsActive = false;
 				media.owner.PopPage();
 			}
 
-			internal async Task RunCancelAsync()
+			internal async Task LoadEntriesAsync()
 			{
 				EntryApplier applier = new EntryApplier();
 				applier.handler = this;
-				applier.entries = await PlaylistService.LoadFromFileAsync(media.firstValue, media.owner.listCancellation.Token);
+				applier.entries = await PlaylistService.LoadFromFileAsync(media.path, media.owner.listCancellation.Token);
 				if (applier.entries != null && applier.entries.Count > 0)
 				{
 					await UiDispatcher.PostWithSendPriority(applier.ApplyEntriesToList);
 				}
-				UiDispatcher.InvokeBlocking(ResetArcs);
+				UiDispatcher.InvokeBlocking(FinishLoading);
 			}
 
-			internal void ResetArcs()
+			internal void FinishLoading()
 			{
 				loadingPage.IsArcsActive = false;
 				media.owner.PopPage();
@@ -380,9 +380,9 @@ namespace App.Player
 
 			internal void ApplyEntries()
 			{
-				openFile.Owner.Owner.sourceEntries.ReplaceAll((List<M3UEntry>)entries, openFile.Owner.Owner.listCancellation.Token);
-				openFile.Owner.Owner.vodTab.IsEnabled = false;
-				openFile.Owner.Owner.channelGroupBox.Visibility = Visibility.Hidden;
+				openFile.Info.Owner.sourceEntries.ReplaceAll((List<M3UEntry>)entries, openFile.Info.Owner.listCancellation.Token);
+				openFile.Info.Owner.vodTab.IsEnabled = false;
+				openFile.Info.Owner.channelGroupBox.Visibility = Visibility.Hidden;
 			}
 		}
 
@@ -651,7 +651,7 @@ namespace App.Player
 
 			internal void AddEntry()
 			{
-				handler.media.owner.sourceEntries.Add(new M3UEntry(handler.media.matchIndex, fileName, handler.media.firstValue, null, logoSize));
+				handler.media.owner.sourceEntries.Add(new M3UEntry(handler.media.entryNumber, fileName, handler.media.path, null, logoSize));
 			}
 		}
 
@@ -697,7 +697,7 @@ namespace App.Player
 
 		private sealed class ClipboardState
 		{
-			public int index;
+			public int separatorIndex;
 			public string text;
 			public MainPage owner;
 		}

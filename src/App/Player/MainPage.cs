@@ -848,7 +848,7 @@ namespace App.Player
             if (remover.Element != null)
             {
                 Storyboard fadeOut = FindStoryboard("pageFadeOut").Clone();
-                fadeOut.Completed += remover.HandleElementClick;
+                fadeOut.Completed += remover.OnFadeOutCompleted;
                 fadeOut.Begin(remover.Element);
             }
         }
@@ -867,8 +867,8 @@ namespace App.Player
                 if (files != null
                     && files.Length > 0)
                 {
-                    FileDropHandler extensionMatcher = new FileDropHandler { Expected = files[0].SafeExtension().FastToUpper() };
-                    switch (extensionMatcher.Expected)
+                    FileDropHandler extensionMatcher = new FileDropHandler { Extension = files[0].SafeExtension().FastToUpper() };
+                    switch (extensionMatcher.Extension)
                     {
                         case ".M3U":
                         case ".M3U8":

@@ -617,12 +617,12 @@ namespace App.Player
 		{
 			OpenMediaState openMediaState = new OpenMediaState();
 			openMediaState.owner = this;
-			openMediaState.firstValue = path;
-			openMediaState.matchIndex = index;
-			openMediaState.targetValue = openMediaState.firstValue.SafeExtension().FastToUpper();
+			openMediaState.path = path;
+			openMediaState.entryNumber = index;
+			openMediaState.extension = openMediaState.path.SafeExtension().FastToUpper();
 			CancelPlaybackHandler cancelHandler = new CancelPlaybackHandler();
 			cancelHandler.media = openMediaState;
-			string extension = cancelHandler.media.targetValue;
+			string extension = cancelHandler.media.extension;
 			if (extension == StringResolver.ResolveString(2108094270) || extension == StringResolver.ResolveString(2108094259))
 			{
 				listCancellation = new CancellationTokenSource();
@@ -630,7 +630,7 @@ namespace App.Player
 				cancelHandler.loadingPage.CancelClick += new RoutedEventHandler(cancelHandler.OnCancelClick);
 				PushPage(cancelHandler.loadingPage);
 				sourceEntries.Clear();
-				Task.Run(new Func<Task>(cancelHandler.RunCancelAsync), listCancellation.Token);
+				Task.Run(new Func<Task>(cancelHandler.LoadEntriesAsync), listCancellation.Token);
 				return;
 			}
 			if (extension == StringResolver.ResolveString(2108094279) || extension == StringResolver.ResolveString(2108094296) || extension == StringResolver.ResolveString(2108094317) || extension == StringResolver.ResolveString(2108094310))
@@ -638,8 +638,8 @@ namespace App.Player
 				if (mediaPlayer.IsMediaLoaded)
 				{
 					mediaPlayer.RemoveSubtitle();
-					mediaPlayer.AddSubtitle(cancelHandler.media.firstValue);
-					NotificationMessage = StringResolver.ResolveString(2108067307) + cancelHandler.media.firstValue.SafeFileName();
+					mediaPlayer.AddSubtitle(cancelHandler.media.path);
+					NotificationMessage = StringResolver.ResolveString(2108067307) + cancelHandler.media.path.SafeFileName();
 				}
 				return;
 			}
@@ -647,7 +647,7 @@ namespace App.Player
 			{
 				EntryAdder entryAdder = new EntryAdder();
 				entryAdder.handler = cancelHandler;
-				entryAdder.fileName = entryAdder.handler.media.firstValue.SafeFileName();
+				entryAdder.fileName = entryAdder.handler.media.path.SafeFileName();
 				entryAdder.logoSize = MainWindow2.Settings.Instance.LogoSize;
 				UiDispatcher.RunOnUi(entryAdder.AddEntry);
 			}
@@ -688,7 +688,7 @@ namespace App.Player
 				{
 					SubtitleTrackState subtitleTrackState = new SubtitleTrackState();
 					subtitleTrackState.Owner = this;
-					subtitleTrackState.Expected = mediaPlayer.SubtitleTrack;
+					subtitleTrackState.Selected = mediaPlayer.SubtitleTrack;
 					subtitleTracks.ForEachEnumerable(new Action<KeyValuePair<string, string>>(subtitleTrackState.AddTrackItem), default(CancellationToken));
 					subtitlesMenuItem.IsEnabled = true;
 				}
