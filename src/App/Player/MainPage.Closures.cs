@@ -256,7 +256,7 @@ namespace App.Player
             }
         }
 
-        private void OnSelectionChangedAsync(object sender, EventArgs e)
+        private void OnMediaTracksChangedAsync(object sender, EventArgs e)
         {
             ReloadStateMachine stateMachine = new ReloadStateMachine { Builder = AsyncVoidMethodBuilder.Create(), Owner = this, Sender = sender, Args = e, State = -1 };
             stateMachine.Builder.Start(ref stateMachine);
@@ -510,19 +510,19 @@ namespace App.Player
 
             public MainPage Owner;
 
-            private bool IsProcessing;
+            private bool IsControlDown;
 
             private MagUserInfo Info;
 
             private MagUserInfo FallbackInfo;
 
-            private long Id;
+            private long ExpiryTimestamp;
 
             private string Name;
 
             private string Path;
 
-            private ErrorMessageFormatter ProcessingState;
+            private ErrorMessageFormatter Formatter;
 
             private TaskAwaiter<MagUserInfo> Awaiter;
         }

@@ -72,8 +72,8 @@ namespace App.Player
                     {
                         FocusManager.SetIsFocusScope(Owner, true);
                         FocusManager.SetFocusedElement(Owner, Owner);
-                        IsProcessing = Keyboard.Modifiers == ModifierKeys.Control;
-                        if (IsProcessing)
+                        IsControlDown = Keyboard.Modifiers == ModifierKeys.Control;
+                        if (IsControlDown)
                         {
                             switch (Args.Key)
                             {
@@ -344,10 +344,10 @@ namespace App.Player
                                         }
                                         catch (Exception ex)
                                         {
-                                            ProcessingState = new ErrorMessageFormatter();
-                                            ProcessingState.owner = Owner;
-                                            ProcessingState.error = ex;
-                                            UiDispatcher.InvokeBlocking(ProcessingState.FormatError);
+                                            Formatter = new ErrorMessageFormatter();
+                                            Formatter.owner = Owner;
+                                            Formatter.error = ex;
+                                            UiDispatcher.InvokeBlocking(Formatter.FormatError);
                                         }
                                         finally
                                         {
@@ -403,9 +403,9 @@ namespace App.Player
                 {
                     if (StringExtensions.Any(Info.exp_date))
                     {
-                        if (long.TryParse(Info.exp_date, out Id))
+                        if (long.TryParse(Info.exp_date, out ExpiryTimestamp))
                         {
-                            Info.exp_date = StringExtensions.UnixTimestampToString(Id);
+                            Info.exp_date = StringExtensions.UnixTimestampToString(ExpiryTimestamp);
                         }
                     }
                     else

@@ -44,7 +44,7 @@ namespace App.Player
                 mediaPlayer.MediaError += OnMediaErrorAsync;
                 mediaPlayer.MediaFinished += OnMediaFinished;
                 mediaPlayer.MediaUnloaded += OnMediaStopping;
-                mediaPlayer.MediaTracksChanged += OnSelectionChangedAsync;
+                mediaPlayer.MediaTracksChanged += OnMediaTracksChangedAsync;
                 SetMediaEventsHooked(true);
             }
             logoImage.Visibility = Visibility.Hidden;

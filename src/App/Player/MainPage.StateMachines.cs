@@ -135,7 +135,7 @@ namespace App.Player
 			}
 		}
 
-		private void HandleAsyncCommand(object sender, RoutedEventArgs e)
+		private void OnReconnectClick(object sender, RoutedEventArgs e)
 		{
 			AsyncHandlerState stateMachine = new AsyncHandlerState { builder = AsyncVoidMethodBuilder.Create(), owner = this, sender = sender, args = e, state = -1 };
 			stateMachine.builder.Start(ref stateMachine);
@@ -397,12 +397,12 @@ namespace App.Player
 			}
 		}
 
-		private async Task LoadPlaylistAsync()
+		private async Task ShowLibmpvMissingAsync()
 		{
 			await DetailPage.ShowMessageAsync(this, "libmpv-2.dll file not found...", StringResolver.ResolveString(2108077222));
 		}
 
-		private void OnControlClickAsync(object sender, RoutedEventArgs e)
+		private void OnVideoViewLoadedAsync(object sender, RoutedEventArgs e)
 		{
 			ControlClickHandler stateMachine = new ControlClickHandler { builder = AsyncVoidMethodBuilder.Create(), owner = this, sender = sender, args = e, state = -1 };
 			stateMachine.builder.Start(ref stateMachine);
@@ -470,7 +470,7 @@ namespace App.Player
 						closure.Sender = sender;
 						if (!File.Exists(owner.libmpvPath))
 						{
-							TaskAwaiter awaiter = UiDispatcher.InvokeForResult<Task>(owner.LoadPlaylistAsync, DispatcherPriority.Send).GetAwaiter();
+							TaskAwaiter awaiter = UiDispatcher.InvokeForResult<Task>(owner.ShowLibmpvMissingAsync, DispatcherPriority.Send).GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
 								state = num = 0;

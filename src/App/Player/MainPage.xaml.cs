@@ -66,7 +66,7 @@ namespace App.Player
 				return;
 			case 3:
 				videoView = (VideoView)target;
-				videoView.Loaded += new RoutedEventHandler(OnControlClickAsync);
+				videoView.Loaded += new RoutedEventHandler(OnVideoViewLoadedAsync);
 				return;
 			case 4:
 				videoContextMenu = (ContextMenu)target;
@@ -208,7 +208,7 @@ namespace App.Player
 				return;
 			case 48:
 				reconnectButton = (Button)target;
-				reconnectButton.Click += new RoutedEventHandler(HandleAsyncCommand);
+				reconnectButton.Click += new RoutedEventHandler(OnReconnectClick);
 				return;
 			case 49:
 				reconnectIcon = (Path)target;
