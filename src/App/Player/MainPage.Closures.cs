@@ -177,7 +177,7 @@ namespace App.Player
                 {
                     MenuItem item = new MenuItem { Header = pair.Key };
                     if (Selected == pair.Value) item.IsChecked = true;
-                    item.Click += new RoutedEventHandler(Owner.OnAudioTrackClick);
+                    item.Click += new RoutedEventHandler(Owner.OnVideoTrackClick);
                     Owner.videoMenuItem.Items.Add(item);
                 }
             }
@@ -195,7 +195,7 @@ namespace App.Player
                 {
                     MenuItem item = new MenuItem { Header = pair.Key };
                     if (Selected == pair.Value) item.IsChecked = true;
-                    item.Click += new RoutedEventHandler(Owner.OnSubtitleClick);
+                    item.Click += new RoutedEventHandler(Owner.OnAudioTrackClick);
                     Owner.audioMenuItem.Items.Add(item);
                 }
             }
@@ -442,7 +442,7 @@ namespace App.Player
                 {
                     MenuItem item = new MenuItem { Header = pair.Key };
                     if (Selected == pair.Value) item.IsChecked = true;
-                    item.Click += new RoutedEventHandler(Owner.OnVideoClick);
+                    item.Click += new RoutedEventHandler(Owner.OnSubtitleTrackClick);
                     Owner.subtitlesMenuItem.Items.Add(item);
                 }
             }

@@ -21,7 +21,7 @@ namespace App.Player
     {
         #region 菜单
 
-        private void ApplyComboSelection(object sender, MouseButtonEventArgs e)
+        private void OnSeriesItemMouseDown(object sender, MouseButtonEventArgs e)
         {
             if (sender is ComboBoxItem item)
             {
@@ -128,7 +128,7 @@ namespace App.Player
             Task.Run(() => handler.LoadAsync(), listCancellation.Token);
         }
 
-        private void OnAudioTrackClick(object sender, RoutedEventArgs e)
+        private void OnVideoTrackClick(object sender, RoutedEventArgs e)
         {
             var state = new AudioMenuState();
             state.owner = this;
@@ -144,7 +144,7 @@ namespace App.Player
             UiDispatcher.RunOnUi(state.ApplyVideoTrack);
         }
 
-        private void OnSubtitleClick(object sender, RoutedEventArgs e)
+        private void OnAudioTrackClick(object sender, RoutedEventArgs e)
         {
             var state = new AudioTrackContext();
             state.owner = this;
@@ -160,7 +160,7 @@ namespace App.Player
             UiDispatcher.RunOnUi(state.ApplyAudioTrack);
         }
 
-        private void OnVideoClick(object sender, RoutedEventArgs e)
+        private void OnSubtitleTrackClick(object sender, RoutedEventArgs e)
         {
             var state = new SubtitleTrackSelector();
             state.owner = this;
@@ -439,7 +439,7 @@ namespace App.Player
 
         #region MPV播放事件
 
-        private void OnMediaStopping(object sender, EventArgs e)
+        private void OnMediaUnloaded(object sender, EventArgs e)
         {
             progressTimer?.Stop();
             UiDispatcher.RunOnUi(ClearTitleAndUnload);
@@ -451,12 +451,12 @@ namespace App.Player
             progressTimer?.Start();
         }
 
-        private void OnMediaPaused(object sender, EventArgs e)
+        private void OnProgressTimerTick(object sender, EventArgs e)
         {
             UiDispatcher.InvokeOnUi(UpdateProgress);
         }
 
-        private void OnMediaUnloaded(object sender, EventArgs e)
+        private void OnMediaInfoTimerTick(object sender, EventArgs e)
         {
             UiDispatcher.InvokeOnUi(ShowMediaInfo);
         }
@@ -467,7 +467,7 @@ namespace App.Player
             UiDispatcher.RunOnUi(ShowPlayingState);
         }
 
-        private void OnMediaHalted(object sender, EventArgs e)
+        private void OnMediaPaused(object sender, EventArgs e)
         {
             progressTimer?.Stop();
             UiDispatcher.RunOnUi(ShowPausedState);
@@ -494,7 +494,7 @@ namespace App.Player
             }
         }
 
-        private void EnterFullscreen()
+        private void ToggleFullscreen()
         {
             resizeGrip.Visibility = Visibility.Collapsed;
             NotificationMessage = !IsFullscreen
@@ -510,10 +510,10 @@ namespace App.Player
 
         private void OnFullscreenClick(object sender, RoutedEventArgs e)
         {
-            EnterFullscreen();
+            ToggleFullscreen();
         }
 
-        private void ToggleFullscreenOverlay(object sender, RoutedEventArgs e)
+        private void TogglePictureInPicture(object sender, RoutedEventArgs e)
         {
             windowMode = MainWindow2.ToggleWindowMode(MainWindow2.ConfigKey.PictureInPicture);
             resizeGrip.Visibility =
@@ -818,12 +818,12 @@ namespace App.Player
                     mediaPlayer.Stop();
                     if (GetMediaEventsHooked())
                     {
-                        mediaPlayer.MediaPaused -= OnMediaHalted;
+                        mediaPlayer.MediaPaused -= OnMediaPaused;
                         mediaPlayer.MediaResumed -= OnMediaResumed;
                         mediaPlayer.MediaLoaded -= OnMediaLoaded;
                         mediaPlayer.MediaError -= OnMediaErrorAsync;
                         mediaPlayer.MediaFinished -= OnMediaFinished;
-                        mediaPlayer.MediaUnloaded -= OnMediaStopping;
+                        mediaPlayer.MediaUnloaded -= OnMediaUnloaded;
                     }
                 }
             }

@@ -169,7 +169,7 @@ namespace App.Player
                                 case Key.Escape:
                                     if (Owner.windowMode != MainWindow2.ConfigKey.Normal)
                                     {
-                                        Owner.EnterFullscreen();
+                                        Owner.ToggleFullscreen();
                                     }
                                     Args.Handled = true;
                                     break;
@@ -227,13 +227,13 @@ namespace App.Player
                                 case Key.S:
                                     if (Owner.windowMode != MainWindow2.ConfigKey.Normal)
                                     {
-                                        Owner.EnterFullscreen();
+                                        Owner.ToggleFullscreen();
                                     }
                                     Owner.ResetPlayback(Sender, new RoutedEventArgs());
                                     Args.Handled = true;
                                     break;
                                 case Key.F:
-                                    Owner.EnterFullscreen();
+                                    Owner.ToggleFullscreen();
                                     Args.Handled = true;
                                     break;
                                 case Key.M:
@@ -241,7 +241,7 @@ namespace App.Player
                                     Args.Handled = true;
                                     break;
                                 case Key.P:
-                                    Owner.ToggleFullscreenOverlay(Sender, new RoutedEventArgs());
+                                    Owner.TogglePictureInPicture(Sender, new RoutedEventArgs());
                                     Args.Handled = true;
                                     break;
                                 case Key.L:
@@ -318,7 +318,7 @@ namespace App.Player
                                     Args.Handled = true;
                                     break;
                                 case Key.I:
-                                    Owner.ToggleInfoOverlay(null, new RoutedEventArgs());
+                                    Owner.ToggleMediaInfo(null, new RoutedEventArgs());
                                     Args.Handled = true;
                                     break;
                                 case Key.Right:
@@ -464,7 +464,7 @@ namespace App.Player
                     Tag = series.series_id.ToString(),
                     Focusable = true
                 };
-                comboBoxItem.PreviewMouseDown += owner.ApplyComboSelection;
+                comboBoxItem.PreviewMouseDown += owner.OnSeriesItemMouseDown;
                 owner.seriesGroupBox.Items.Add(comboBoxItem);
             }
         }

@@ -18,11 +18,11 @@ namespace App.Player
         #region Private Methods
 
         /// <summary>
-        /// Toggles the visibility of the Info Panel
+        /// Toggles mpv's media info overlay
         /// </summary>
         /// <param name="sender">Sender</param>
         /// <param name="e">RoutedEventArgs</param>
-        private void ToggleInfoOverlay(object sender, RoutedEventArgs e)
+        private void ToggleMediaInfo(object sender, RoutedEventArgs e)
         {
             if (mediaPlayer.IsMediaLoaded && !mediaInfoTimer.IsEnabled)
             {
@@ -98,7 +98,7 @@ namespace App.Player
         /// </summary>
         /// <param name="sender">Sender</param>
         /// <param name="e">EventArgs</param>
-        private void OnIdleTimerTick(object sender, EventArgs e)
+        private void OnScheduleTimerTick(object sender, EventArgs e)
         {
             if (!EventScheduler.HasEvents())
             {
@@ -110,10 +110,10 @@ namespace App.Player
             switch (EventScheduler.TakeDue())
             {
                 case EventKind.Alarm:
-                UiDispatcher.InvokeOnUi(new Action(OnScheduledAlarm));
+                UiDispatcher.InvokeOnUi(new Action(StartScheduledRecording));
                 break;
                 case EventKind.Clock:
-                UiDispatcher.InvokeOnUi(new Action(OnScheduledClock));
+                UiDispatcher.InvokeOnUi(new Action(StopScheduledRecording));
                 break;
                 default:
                 UiDispatcher.InvokeOnUi(new Action(OnScheduledEvent));
@@ -124,7 +124,7 @@ namespace App.Player
         /// <summary>
         /// Starts the scheduled recording of the playing stream
         /// </summary>
-        private void OnScheduledAlarm()
+        private void StartScheduledRecording()
         {
             if (MainWindow2.Settings.Instance.RecordingLocation.IsNullOrEmpty())
             {
@@ -141,7 +141,7 @@ namespace App.Player
         /// <summary>
         /// Stops the scheduled recording
         /// </summary>
-        private void OnScheduledClock()
+        private void StopScheduledRecording()
         {
             HandleStopRecording(null, new RoutedEventArgs());
         }
@@ -196,7 +196,7 @@ namespace App.Player
         {
             if (mediaPlayer.IsPlaying && !mediaPlayer.IsRecording)
             {
-                ShowControls(null, new RoutedEventArgs());
+                ShowRecordSchedulePanel(null, new RoutedEventArgs());
             }
             else if (mediaPlayer.IsPlaying && mediaPlayer.IsRecording)
             {
@@ -204,7 +204,7 @@ namespace App.Player
             }
         }
 
-        private void HideSleepPanel(object sender, RoutedEventArgs e)
+        private void OnRecordScheduleCancel(object sender, RoutedEventArgs e)
         {
             Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108094424));
             var sbClone = sb1.Clone();
@@ -221,7 +221,7 @@ namespace App.Player
                 EventScheduler.RemoveByKind(EventKind.Clock);
         }
 
-        private void ShowSleepSchedule(object sender, RoutedEventArgs e)
+        private void OnRecordScheduleOk(object sender, RoutedEventArgs e)
         {
             Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108094424));
             var sbClone = sb1.Clone();
@@ -263,7 +263,7 @@ namespace App.Player
             }
         }
 
-        private void ShowControls(object sender, RoutedEventArgs e)
+        private void ShowRecordSchedulePanel(object sender, RoutedEventArgs e)
         {
             if (mediaPlayer.IsPlaying && !mediaPlayer.IsRecording)
             {
@@ -297,9 +297,9 @@ namespace App.Player
         }
 
         /// <summary>
-        /// Loads a dropped subtitle file into the playing media
+        /// Loads a downloaded subtitle file into the playing media
         /// </summary>
-        private void OnFileDropped(object sender, StringRoutedEventArgs e)
+        private void OnSubtitleDownloaded(object sender, StringRoutedEventArgs e)
         {
             if (mediaPlayer.IsPlaying && e.GetPayload().Any())
             {

@@ -37,13 +37,13 @@ namespace App.Player
             if (!GetMediaEventsHooked())
             {
                 progressTimer = new DispatcherTimer(DispatcherPriority.Background) { Interval = new System.TimeSpan(0, 0, 0, 0, 500), IsEnabled = false };
-                progressTimer.Tick += OnMediaPaused;
-                mediaPlayer.MediaPaused += OnMediaHalted;
+                progressTimer.Tick += OnProgressTimerTick;
+                mediaPlayer.MediaPaused += OnMediaPaused;
                 mediaPlayer.MediaResumed += OnMediaResumed;
                 mediaPlayer.MediaLoaded += OnMediaLoaded;
                 mediaPlayer.MediaError += OnMediaErrorAsync;
                 mediaPlayer.MediaFinished += OnMediaFinished;
-                mediaPlayer.MediaUnloaded += OnMediaStopping;
+                mediaPlayer.MediaUnloaded += OnMediaUnloaded;
                 mediaPlayer.MediaTracksChanged += OnMediaTracksChangedAsync;
                 SetMediaEventsHooked(true);
             }

@@ -579,13 +579,13 @@ namespace App.Player
 								Interval = TimeSpan.FromSeconds(2.0),
 								IsEnabled = false
 							};
-							owner.scheduleTimer.Tick += owner.OnIdleTimerTick;
+							owner.scheduleTimer.Tick += owner.OnScheduleTimerTick;
 							owner.mediaInfoTimer = new DispatcherTimer(DispatcherPriority.Background)
 							{
 								Interval = TimeSpan.FromSeconds(1.0),
 								IsEnabled = false
 							};
-							owner.mediaInfoTimer.Tick += owner.OnMediaUnloaded;
+							owner.mediaInfoTimer.Tick += owner.OnMediaInfoTimerTick;
 							FocusManager.SetIsFocusScope(owner, value: true);
 							FocusManager.SetFocusedElement(owner, owner);
 						}
@@ -625,7 +625,7 @@ namespace App.Player
 					Tag = category.id,
 					Focusable = true
 				};
-				item.PreviewMouseDown += owner.ApplyComboSelection;
+				item.PreviewMouseDown += owner.OnSeriesItemMouseDown;
 				owner.seriesGroupBox.Items.Add(item);
 			}
 		}

@@ -133,7 +133,7 @@ namespace App.Player
 				return;
 			case 25:
 				scheduleRecordingMenuItem = (MenuItem)target;
-				scheduleRecordingMenuItem.Click += new RoutedEventHandler(ShowControls);
+				scheduleRecordingMenuItem.Click += new RoutedEventHandler(ShowRecordSchedulePanel);
 				return;
 			case 26:
 				((MenuItem)target).Click += new RoutedEventHandler(HandleStopRecording);
@@ -148,7 +148,7 @@ namespace App.Player
 				subtitlesMenuItem = (MenuItem)target;
 				return;
 			case 30:
-				((MenuItem)target).Click += new RoutedEventHandler(ToggleInfoOverlay);
+				((MenuItem)target).Click += new RoutedEventHandler(ToggleMediaInfo);
 				return;
 			case 31:
 				((MenuItem)target).Click += new RoutedEventHandler(OnPlaylistButtonClick);
@@ -364,7 +364,7 @@ namespace App.Player
 				return;
 			case 94:
 				pipButton = (Button)target;
-				pipButton.Click += new RoutedEventHandler(ToggleFullscreenOverlay);
+				pipButton.Click += new RoutedEventHandler(TogglePictureInPicture);
 				return;
 			case 95:
 				fullscreenButton = (Button)target;
@@ -395,13 +395,13 @@ namespace App.Player
 				return;
 			case 102:
 				recordSchedulePanel = (SearchPanel)target;
-				recordSchedulePanel.OkClick += new RoutedEventHandler(ShowSleepSchedule);
-				recordSchedulePanel.CancelClick += new RoutedEventHandler(HideSleepPanel);
+				recordSchedulePanel.OkClick += new RoutedEventHandler(OnRecordScheduleOk);
+				recordSchedulePanel.CancelClick += new RoutedEventHandler(OnRecordScheduleCancel);
 				return;
 			case 103:
 				subtitleSearchPanel = (SubtitleSearchControl)target;
 				subtitleSearchPanel.CancelSubDownloaderClick += new RoutedEventHandler(HideSideFlyout);
-				subtitleSearchPanel.DownloadFinished += new DownloadedSubEventHandler(OnFileDropped);
+				subtitleSearchPanel.DownloadFinished += new DownloadedSubEventHandler(OnSubtitleDownloaded);
 				return;
 			default:
 				isInitialized = true;
@@ -533,7 +533,7 @@ namespace App.Player
 			{
 				if (e.ClickCount == 2)
 				{
-					EnterFullscreen();
+					ToggleFullscreen();
 				}
 				else if (windowMode != MainWindow2.ConfigKey.FullScreen)
 				{
@@ -705,7 +705,7 @@ namespace App.Player
 					MenuItem item = videoMenuItem.Items[i] as MenuItem;
 					if (item != null)
 					{
-						item.Click -= new RoutedEventHandler(OnAudioTrackClick);
+						item.Click -= new RoutedEventHandler(OnVideoTrackClick);
 					}
 				}
 				videoMenuItem.Items.Clear();
@@ -719,7 +719,7 @@ namespace App.Player
 					MenuItem item = audioMenuItem.Items[j] as MenuItem;
 					if (item != null)
 					{
-						item.Click -= new RoutedEventHandler(OnSubtitleClick);
+						item.Click -= new RoutedEventHandler(OnAudioTrackClick);
 					}
 				}
 				audioMenuItem.Items.Clear();
@@ -733,7 +733,7 @@ namespace App.Player
 					MenuItem item = subtitlesMenuItem.Items[k] as MenuItem;
 					if (item != null)
 					{
-						item.Click -= new RoutedEventHandler(OnVideoClick);
+						item.Click -= new RoutedEventHandler(OnSubtitleTrackClick);
 					}
 				}
 				subtitlesMenuItem.Items.Clear();
