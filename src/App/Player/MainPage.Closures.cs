@@ -155,7 +155,7 @@ namespace App.Player
 
                 if (Owner.GetLogoShown())
                 {
-                    await Owner.LoadSourceAsync(ArcKind.Live, Owner.logoCancellation.Token);
+                    await Owner.LoadLogosAsync(ArcKind.Live, Owner.logoCancellation.Token);
                 }
                 else if (Owner.logoCancellation != null)
                 {
@@ -420,7 +420,7 @@ namespace App.Player
 
                 if (Owner.GetLogoShown())
                 {
-                    await Owner.LoadSourceAsync(ArcKind.Vod, Owner.logoCancellation.Token);
+                    await Owner.LoadLogosAsync(ArcKind.Vod, Owner.logoCancellation.Token);
                 }
                 else if (Owner.logoCancellation != null)
                 {

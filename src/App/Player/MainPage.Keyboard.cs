@@ -525,7 +525,7 @@ namespace App.Player
                 }
                 if (owner.GetLogoShown())
                 {
-                    await owner.LoadSourceAsync(ArcKind.Series, owner.logoCancellation.Token);
+                    await owner.LoadLogosAsync(ArcKind.Series, owner.logoCancellation.Token);
                 }
                 else if (owner.logoCancellation != null)
                 {

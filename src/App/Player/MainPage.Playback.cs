@@ -274,57 +274,57 @@ namespace App.Player
         }
 
 
-        private async Task LoadSourceAsync(ArcKind kind, CancellationToken cp)
+        private async Task LoadLogosAsync(ArcKind kind, CancellationToken cp)
         {
             switch (kind)
             {
                 case ArcKind.Live:
-                    await RunChannelsAsync(cp);
+                    await LoadChannelLogosAsync(cp);
                     break;
                 case ArcKind.Vod:
-                    await RunFavoritesAsync(cp);
+                    await LoadVodLogosAsync(cp);
                     break;
                 default:
-                    await RunAllAsync(cp);
+                    await LoadSeriesLogosAsync(cp);
                     break;
             }
         }
 
-        private Func<M3UEntry, Task> GetChannelWorker()
+        private Func<M3UEntry, Task> CreateLogoLoader()
         {
             CancellationToken token = logoCancellation.Token;
             return async (M3UEntry entry) => entry.Logo = await ImageExtensions.LoadImageAsync(entry.LogoUrl, token);
         }
 
-        private async Task RunChannelsAsync(CancellationToken cp)
+        private async Task LoadChannelLogosAsync(CancellationToken cp)
         {
             await Task.Run(async () =>
             {
                 if (sourceEntries != null && sourceEntries.Count > 0)
                 {
-                    await sourceEntries.ParallelForEachAsync(GetChannelWorker(), 4, cp).ConfigureAwait(false);
+                    await sourceEntries.ParallelForEachAsync(CreateLogoLoader(), 4, cp).ConfigureAwait(false);
                 }
             });
         }
 
-        private async Task RunFavoritesAsync(CancellationToken cp)
+        private async Task LoadVodLogosAsync(CancellationToken cp)
         {
             await Task.Run(async () =>
             {
                 if (vodEntries != null && vodEntries.Count > 0)
                 {
-                    await vodEntries.ParallelForEachAsync(GetChannelWorker(), 4, cp).ConfigureAwait(false);
+                    await vodEntries.ParallelForEachAsync(CreateLogoLoader(), 4, cp).ConfigureAwait(false);
                 }
             });
         }
 
-        private async Task RunAllAsync(CancellationToken cp)
+        private async Task LoadSeriesLogosAsync(CancellationToken cp)
         {
             await Task.Run(async () =>
             {
                 if (seriesEntries != null && seriesEntries.Count > 0)
                 {
-                    await seriesEntries.ParallelForEachAsync(GetChannelWorker(), 4, cp).ConfigureAwait(false);
+                    await seriesEntries.ParallelForEachAsync(CreateLogoLoader(), 4, cp).ConfigureAwait(false);
                 }
             });
         }
