@@ -60,9 +60,9 @@ namespace App.Player
                 mediaPlayer.TakeSnapshot(TimestampedPathExtensions.CreateTimestampedPath(MainWindow2.Settings.Instance.SnapshotsLocation, StringResolver.ResolveString(2108092560), StringResolver.ResolveString(2108092577)));
                 this.NotificationMessage = "Snapshot taken";
             }
-            catch (Exception se)
+            catch (Exception ex)
             {
-                this.NotificationMessage = string.Format("OnSnapshot: ({0}) {1}", se.GetType(), se.Message);
+                this.NotificationMessage = string.Format("OnSnapshot: ({0}) {1}", ex.GetType(), ex.Message);
             }
             finally
             {
@@ -226,8 +226,8 @@ namespace App.Player
             Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108094424));
             var sbClone = sb1.Clone();
             sbClone.Begin(recordSchedulePanel);
-            DateTime current = recordSchedulePanel.GetAlarmDate();
-            DateTime clockDate = recordSchedulePanel.GetClockDate();
+            DateTime startDate = recordSchedulePanel.GetAlarmDate();
+            DateTime stopDate = recordSchedulePanel.GetClockDate();
 
             if (scheduleTimer.IsEnabled)
             {
@@ -236,27 +236,27 @@ namespace App.Player
                 EventScheduler.Clear();
             }
 
-            DateTime tmp_now = DateTime.Now;
-            DateTime? tmp2 = null;
+            DateTime now = DateTime.Now;
+            DateTime? stopTime = null;
 
-            if (recordSchedulePanel.IsClockEnabled() && clockDate.Date + new TimeSpan(recordSchedulePanel.GetClockHour(), recordSchedulePanel.GetClockMinute(), 0) > tmp_now)
+            if (recordSchedulePanel.IsClockEnabled() && stopDate.Date + new TimeSpan(recordSchedulePanel.GetClockHour(), recordSchedulePanel.GetClockMinute(), 0) > now)
             {
-                tmp2 = new DateTime(clockDate.Year, clockDate.Month, clockDate.Day, recordSchedulePanel.GetClockHour(), recordSchedulePanel.GetClockMinute(), 0);
+                stopTime = new DateTime(stopDate.Year, stopDate.Month, stopDate.Day, recordSchedulePanel.GetClockHour(), recordSchedulePanel.GetClockMinute(), 0);
             }
 
             if (recordSchedulePanel.IsAlarmEnabled())
             {
-                if (current.Date + new TimeSpan(recordSchedulePanel.GetAlarmHour(), recordSchedulePanel.GetAlarmMinute(), 0) >= tmp_now.Date + new TimeSpan(tmp_now.Hour, tmp_now.Minute, 0))
+                if (startDate.Date + new TimeSpan(recordSchedulePanel.GetAlarmHour(), recordSchedulePanel.GetAlarmMinute(), 0) >= now.Date + new TimeSpan(now.Hour, now.Minute, 0))
                 {
-                    DateTime tmp = new DateTime(current.Year, current.Month, current.Day, recordSchedulePanel.GetAlarmHour(), recordSchedulePanel.GetAlarmMinute(), 0);
-                    EventScheduler.Schedule(tmp, tmp2);
-                    recordScheduleText.Text = string.Format("\t\t\t30 sec before alarm: {0}  ", tmp.ToString(CultureInfo.InvariantCulture));
+                    DateTime startTime = new DateTime(startDate.Year, startDate.Month, startDate.Day, recordSchedulePanel.GetAlarmHour(), recordSchedulePanel.GetAlarmMinute(), 0);
+                    EventScheduler.Schedule(startTime, stopTime);
+                    recordScheduleText.Text = string.Format("\t\t\t30 sec before alarm: {0}  ", startTime.ToString(CultureInfo.InvariantCulture));
                     scheduleTimer.Start();
                     recordScheduleText.Visibility = Visibility.Visible;
                 }
-                else if(tmp2 != null)
+                else if(stopTime != null)
                 {
-                    EventScheduler.Schedule(tmp_now, tmp2);
+                    EventScheduler.Schedule(now, stopTime);
                     recordScheduleText.Visibility = Visibility.Visible;
                     scheduleTimer.Start();
                 }

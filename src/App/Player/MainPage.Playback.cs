@@ -29,7 +29,7 @@ namespace App.Player
     public sealed partial class MainPage : Page, System.ComponentModel.INotifyPropertyChanged, System.Windows.Markup.IComponentConnector
     {
 
-        private async void PlayEntryAsync(M3UEntry me)
+        private async void PlayEntryAsync(M3UEntry entry)
         {
             if (GetOpeningEntry()) return;
             SetOpeningEntry(true);
@@ -76,9 +76,9 @@ namespace App.Player
             mediaPlayer.LoopTimeOut = 100;
             try
             {
-                if (me == null || !me.Url.Any())
+                if (entry == null || !entry.Url.Any())
                     return;
-                SetCurrentEntry(me);
+                SetCurrentEntry(entry);
 
                 if (streamCancellation != null)
                 {
@@ -86,33 +86,33 @@ namespace App.Player
                     streamCancellation = null;
                 }
                 streamCancellation = new CancellationTokenSource();
-                PlayEntry epgEntry = null;
-                string lnk = null;
-                if (string.IsNullOrEmpty(GetMacAddress()) || System.IO.File.Exists(me.Url))
+                PlayEntry playEntry = null;
+                string streamUrl = null;
+                if (string.IsNullOrEmpty(GetMacAddress()) || System.IO.File.Exists(entry.Url))
                 {
-                    if (accountType == 'X' && !me.Url.IsHttp() && !System.IO.File.Exists(me.Url))
+                    if (accountType == 'X' && !entry.Url.IsHttp() && !System.IO.File.Exists(entry.Url))
                     {
-                        lnk = XtreamApi.BuildStreamUrl(GetServerHost(), GetServerPort(), GetUsername(), GetPassword(), me.Url, me.UrlType, me.StreamType, me.UrlType == ArcKind.Live ? StringResolver.ResolveString(2108093048) : me.Id, StringResolver.ResolveString(2108093043));
+                        streamUrl = XtreamApi.BuildStreamUrl(GetServerHost(), GetServerPort(), GetUsername(), GetPassword(), entry.Url, entry.UrlType, entry.StreamType, entry.UrlType == ArcKind.Live ? StringResolver.ResolveString(2108093048) : entry.Id, StringResolver.ResolveString(2108093043));
                     }
                     else
                     {
-                        lnk = me.Url.SafeTrim();
+                        streamUrl = entry.Url.SafeTrim();
                     }
                 }
-                else if (me.UrlType == ArcKind.Live)
+                else if (entry.UrlType == ArcKind.Live)
                 {
                     if (GetPortalToken() == null)
                         SetPortalToken(string.Empty);
-                    var selectHttpStreamTmpVisible = me.UseHttpTmpLink != 0;
-                    if (!selectHttpStreamTmpVisible)
-                        selectHttpStreamTmpVisible = me.Url.IndexOfAnyArray(new[] { StringResolver.ResolveString(2108093060), StringResolver.ResolveString(2108093076), StringResolver.ResolveString(2108093092) }, StringComparison.CurrentCulture) != -1;
-                    if (selectHttpStreamTmpVisible)
+                    var useTemporaryLink = entry.UseHttpTmpLink != 0;
+                    if (!useTemporaryLink)
+                        useTemporaryLink = entry.Url.IndexOfAnyArray(new[] { StringResolver.ResolveString(2108093060), StringResolver.ResolveString(2108093076), StringResolver.ResolveString(2108093092) }, StringComparison.CurrentCulture) != -1;
+                    if (useTemporaryLink)
                     {
-                        epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Live, GetMacAddress(), me.Url, me.Id, GetPortalToken(), streamCancellation.Token);
-                        if (epgEntry != null)
+                        playEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Live, GetMacAddress(), entry.Url, entry.Id, GetPortalToken(), streamCancellation.Token);
+                        if (playEntry != null)
                         {
-                            lnk = epgEntry.Link;
-                            SetPortalToken(epgEntry.Token);
+                            streamUrl = playEntry.Link;
+                            SetPortalToken(playEntry.Token);
                         }
                         else
                         {
@@ -122,58 +122,58 @@ namespace App.Player
                                 streamCancellation = null;
                             }
                             streamCancellation = new CancellationTokenSource();
-                            epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Live, GetMacAddress(), me.Url, me.Id, null, streamCancellation.Token);
-                            if (epgEntry != null)
+                            playEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Live, GetMacAddress(), entry.Url, entry.Id, null, streamCancellation.Token);
+                            if (playEntry != null)
                             {
-                                lnk = epgEntry.Link;
-                                SetPortalToken(epgEntry.Token);
+                                streamUrl = playEntry.Link;
+                                SetPortalToken(playEntry.Token);
                             }
                             else
-                                lnk = StripLeadingToken(me.Url);
+                                streamUrl = StripLeadingToken(entry.Url);
                         }
                     }
                     else
-                        lnk = StripLeadingToken(me.Url);
+                        streamUrl = StripLeadingToken(entry.Url);
                 }
-                else if (me.UrlType == ArcKind.Vod && !me.Url.IsHttp())
+                else if (entry.UrlType == ArcKind.Vod && !entry.Url.IsHttp())
                 {
-                    epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Vod, GetMacAddress(), me.Url, me.Id, GetPortalToken(), streamCancellation.Token);
-                    if (epgEntry != null)
+                    playEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Vod, GetMacAddress(), entry.Url, entry.Id, GetPortalToken(), streamCancellation.Token);
+                    if (playEntry != null)
                     {
-                        lnk = epgEntry.Link;
-                        SetPortalToken(epgEntry.Token);
+                        streamUrl = playEntry.Link;
+                        SetPortalToken(playEntry.Token);
                     }
                     else
                     {
-                        epgEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Vod, GetMacAddress(), me.Url, me.Id, null, streamCancellation.Token);
-                        if (epgEntry != null)
+                        playEntry = await ChannelService.GetPlayEntryAsync(ArcKind.Vod, GetMacAddress(), entry.Url, entry.Id, null, streamCancellation.Token);
+                        if (playEntry != null)
                         {
-                            lnk = epgEntry.Link;
-                            SetPortalToken(epgEntry.Token);
+                            streamUrl = playEntry.Link;
+                            SetPortalToken(playEntry.Token);
                         }
                     }
                 }
                 else
-                    lnk = StripLeadingToken(me.Url);
+                    streamUrl = StripLeadingToken(entry.Url);
 
 
                 currentEpg = null;
                 EpgListItems?.Clear();
-                if (!lnk.IsNullOrEmpty())
+                if (!streamUrl.IsNullOrEmpty())
                 {
-                    string hf = MainWindow2.Settings.Instance.HeaderFields.SafeTrim(',', ' ');
-                    if (hf.Any())
-                        mediaPlayer.HeaderFields = hf;
-                    string r = MainWindow2.Settings.Instance.Referrer.SafeTrim();
-                    if (r.Any())
-                        mediaPlayer.Referrer = r;
-                    string ua = MainWindow2.Settings.Instance.PlayerUserAgent.SafeTrim();
-                    if (ua.IsNullOrEmpty())
+                    string headerFields = MainWindow2.Settings.Instance.HeaderFields.SafeTrim(',', ' ');
+                    if (headerFields.Any())
+                        mediaPlayer.HeaderFields = headerFields;
+                    string referrer = MainWindow2.Settings.Instance.Referrer.SafeTrim();
+                    if (referrer.Any())
+                        mediaPlayer.Referrer = referrer;
+                    string userAgent = MainWindow2.Settings.Instance.PlayerUserAgent.SafeTrim();
+                    if (userAgent.IsNullOrEmpty())
                     {
-                        ua = StringResolver.ResolveString(2108093113);
-                        MainWindow2.Settings.Instance.PlayerUserAgent = ua;
+                        userAgent = StringResolver.ResolveString(2108093113);
+                        MainWindow2.Settings.Instance.PlayerUserAgent = userAgent;
                     }
-                    mediaPlayer.SetUserAgent(ua);
+                    mediaPlayer.SetUserAgent(userAgent);
                     mediaPlayer.NetworkTimeout = (long)MainWindow2.Settings.Instance.NetworkTimeout;
                     mediaPlayer.Volume = (int)VolumePlayer;
                     mediaPlayer.Contrast = (long)ContrastSlider.Value;
@@ -195,46 +195,46 @@ namespace App.Player
                             RepeatIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108093173));
                             break;
                     }
-                    mediaPlayer.Load(lnk, me.Title, true);
+                    mediaPlayer.Load(streamUrl, entry.Title, true);
                     mediaPlayer.Resume();
                     mediaPlayer.SetAspectRatio(StringResolver.ResolveString(2108093186));
                     if (GetLogoShown())
                     {
                         logoImage.Visibility = Visibility.Visible;
-                        logoImage.Source = await ImageExtensions.LoadImageAsync(me.LogoUrl, streamCancellation.Token);
+                        logoImage.Source = await ImageExtensions.LoadImageAsync(entry.LogoUrl, streamCancellation.Token);
                         epgNotificationPanel.ChannelLogo.Source = logoImage.Source;
                         epgNotificationPanel.ChannelLogo.Visibility = Visibility.Visible;
                         epgGuidePanel.ChannelLogo.Source = logoImage.Source;
                         epgGuidePanel.ChannelLogo.Visibility = Visibility.Visible;
                     }
-                    titleBlock.Text = me.Title;
-                    NotificationMessage = StringResolver.ResolveString(2108093200) + me.Title;
+                    titleBlock.Text = entry.Title;
+                    NotificationMessage = StringResolver.ResolveString(2108093200) + entry.Title;
                     MediaLoadedVisibility = Visibility.Visible;
-                    if (me.UrlType == ArcKind.Live)
+                    if (entry.UrlType == ArcKind.Live)
                     {
-                        if (epgEntry?.Epg != null && epgEntry.Epg.Count > 0)
+                        if (playEntry?.Epg != null && playEntry.Epg.Count > 0)
                         {
-                            var ct = libmpv.Extensions.StringExtensions.CurrentUnixTimestamp();
-                            currentEpg = epgEntry.EpgFirstOrDefault((MagEpgItem e) => e.start_timestamp <= ct && e.stop_timestamp > ct);
+                            var now = libmpv.Extensions.StringExtensions.CurrentUnixTimestamp();
+                            currentEpg = playEntry.EpgFirstOrDefault(item => item.start_timestamp <= now && item.stop_timestamp > now);
                             if (currentEpg == null)
-                                currentEpg = epgEntry.Epg[0];
-                            EpgListItems = new ObservableCollection<MagEpgItem>(epgEntry.Epg);
+                                currentEpg = playEntry.Epg[0];
+                            EpgListItems = new ObservableCollection<MagEpgItem>(playEntry.Epg);
                         }
                         else if (accountType == 'X')
                         {
-                            var ln = await XtreamApi.GetEpgListingsAsync(GetServerHost(), GetServerPort(), GetUsername(), GetPassword(), me.Id, streamCancellation.Token);
-                            if (ln != null)
+                            var listings = await XtreamApi.GetEpgListingsAsync(GetServerHost(), GetServerPort(), GetUsername(), GetPassword(), entry.Id, streamCancellation.Token);
+                            if (listings != null)
                             {
                                 EpgListItems = new ObservableCollection<MagEpgItem>();
-                                ln.ForEachEnumerable(OnEpgListingLoaded, streamCancellation.Token);
+                                listings.ForEachEnumerable(OnEpgListingLoaded, streamCancellation.Token);
                                 if (EpgListItems != null && EpgListItems.Count > 0)
                                     currentEpg = EpgListItems[0];
                             }
                         }
                     }
-                    else if (me.Id.Any())
+                    else if (entry.Id.Any())
                     {
-                        currentEpg = new MagEpgItem() { name = me.Title, descr = me.Description };
+                        currentEpg = new MagEpgItem() { name = entry.Title, descr = entry.Description };
                         EpgListItems = new ObservableCollection<MagEpgItem>(new[] { currentEpg });
                     }
                 }
@@ -244,22 +244,21 @@ namespace App.Player
                     streamCancellation.Dispose();
                     streamCancellation = null;
                 }
-                epgEntry = null;
-                lnk = null;
+                playEntry = null;
+                streamUrl = null;
             }
             catch (Exception ex)
             {
                 mediaPlayer.Stop();
-                string sv = ex.Message.SafeTrim();
-                MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108093217) + sv);
-                if (sv.Length > 70)
+                string message = ex.Message.SafeTrim();
+                MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108093217) + message);
+                if (message.Length > 70)
                 {
-                    string oData = sv.UnsafeSubstring(0, 70);
-                    var io = oData.LastIndexOf(' ');
-                    if (io != -1)
-                        sv = sv.UnsafeSubstring(0, io) + StringResolver.ResolveString(2108066772) + sv.UnsafeSubstring(io + 1, sv.Length - (io + 1));
+                    var breakIndex = message.UnsafeSubstring(0, 70).LastIndexOf(' ');
+                    if (breakIndex != -1)
+                        message = message.UnsafeSubstring(0, breakIndex) + StringResolver.ResolveString(2108066772) + message.UnsafeSubstring(breakIndex + 1, message.Length - (breakIndex + 1));
                 }
-                NotificationMessage = sv;
+                NotificationMessage = message;
             }
             finally
             {
@@ -274,18 +273,18 @@ namespace App.Player
         }
 
 
-        private async Task LoadLogosAsync(ArcKind kind, CancellationToken cp)
+        private async Task LoadLogosAsync(ArcKind kind, CancellationToken cancellationToken)
         {
             switch (kind)
             {
                 case ArcKind.Live:
-                    await LoadChannelLogosAsync(cp);
+                    await LoadChannelLogosAsync(cancellationToken);
                     break;
                 case ArcKind.Vod:
-                    await LoadVodLogosAsync(cp);
+                    await LoadVodLogosAsync(cancellationToken);
                     break;
                 default:
-                    await LoadSeriesLogosAsync(cp);
+                    await LoadSeriesLogosAsync(cancellationToken);
                     break;
             }
         }
@@ -296,35 +295,35 @@ namespace App.Player
             return async (M3UEntry entry) => entry.Logo = await ImageExtensions.LoadImageAsync(entry.LogoUrl, token);
         }
 
-        private async Task LoadChannelLogosAsync(CancellationToken cp)
+        private async Task LoadChannelLogosAsync(CancellationToken cancellationToken)
         {
             await Task.Run(async () =>
             {
                 if (sourceEntries != null && sourceEntries.Count > 0)
                 {
-                    await sourceEntries.ParallelForEachAsync(CreateLogoLoader(), 4, cp).ConfigureAwait(false);
+                    await sourceEntries.ParallelForEachAsync(CreateLogoLoader(), 4, cancellationToken).ConfigureAwait(false);
                 }
             });
         }
 
-        private async Task LoadVodLogosAsync(CancellationToken cp)
+        private async Task LoadVodLogosAsync(CancellationToken cancellationToken)
         {
             await Task.Run(async () =>
             {
                 if (vodEntries != null && vodEntries.Count > 0)
                 {
-                    await vodEntries.ParallelForEachAsync(CreateLogoLoader(), 4, cp).ConfigureAwait(false);
+                    await vodEntries.ParallelForEachAsync(CreateLogoLoader(), 4, cancellationToken).ConfigureAwait(false);
                 }
             });
         }
 
-        private async Task LoadSeriesLogosAsync(CancellationToken cp)
+        private async Task LoadSeriesLogosAsync(CancellationToken cancellationToken)
         {
             await Task.Run(async () =>
             {
                 if (seriesEntries != null && seriesEntries.Count > 0)
                 {
-                    await seriesEntries.ParallelForEachAsync(CreateLogoLoader(), 4, cp).ConfigureAwait(false);
+                    await seriesEntries.ParallelForEachAsync(CreateLogoLoader(), 4, cancellationToken).ConfigureAwait(false);
                 }
             });
         }
