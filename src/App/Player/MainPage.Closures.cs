@@ -55,7 +55,7 @@ namespace App.Player
                 if (Playlist.GetFirstList() != null && Playlist.GetFirstList().Count > 0)
                 {
                     page.channelLogoColumn.Visibility = page.GetLogoShown() ? Visibility.Visible : Visibility.Collapsed;
-                    page.sourceEntries.ReplaceAll((List<M3UEntry>)(object)Playlist.GetFirstList(), page.listCancellation.Token);
+                    page.sourceEntries.ReplaceAll((List<M3UEntry>)Playlist.GetFirstList(), page.listCancellation.Token);
                 }
                 else
                 {
@@ -80,7 +80,7 @@ namespace App.Player
                         {
                             page.SetPortalToken(Playlist.GetSessionToken());
                             page.channelLogoColumn.Visibility = page.GetLogoShown() ? Visibility.Visible : Visibility.Collapsed;
-                            page.sourceEntries.ReplaceAll((List<M3UEntry>)(object)Playlist.GetFirstList(), page.listCancellation.Token);
+                            page.sourceEntries.ReplaceAll((List<M3UEntry>)Playlist.GetFirstList(), page.listCancellation.Token);
                         }
                     }
                 }
@@ -512,15 +512,7 @@ namespace App.Player
 
             private bool IsControlDown;
 
-            private MagUserInfo Info;
-
-            private MagUserInfo FallbackInfo;
-
             private long ExpiryTimestamp;
-
-            private string Name;
-
-            private string Path;
 
             private ErrorMessageFormatter Formatter;
 

@@ -43,10 +43,6 @@ namespace App.Player
 
             private string pin;
 
-            private LoginResult firstInfo;
-
-            private LoginResult secondInfo;
-
             private TaskAwaiter<LoginResult> infoAwaiter;
 
             private TaskAwaiter voidAwaiter;
@@ -195,11 +191,9 @@ namespace App.Player
                                         {
                                             if (Owner.GetUserInfo() != null && StringExtensions.Any(Owner.GetUserInfo().exp_date))
                                             {
-                                                Path = Owner.reconnectButton.Visibility != Visibility.Visible
+                                                Owner.NotificationMessage = Owner.reconnectButton.Visibility != Visibility.Visible
                                                     ? string.Format(StringResolver.ResolveString(2108093367), Owner.GetUserInfo().status, Owner.GetUserInfo().exp_date, Owner.GetUserInfo().max_connections, Owner.GetUserInfo().active_cons)
                                                     : string.Format(StringResolver.ResolveString(2108092423), Owner.GetUserInfo().exp_date);
-                                                Owner.NotificationMessage = Path;
-                                                Path = null;
                                             }
                                             Owner.SetShowingAccountInfo(false);
                                         }
@@ -394,35 +388,29 @@ namespace App.Player
                 Builder.SetResult();
             }
 
-            private void ShowUserInfo(MagUserInfo result)
+            private void ShowUserInfo(MagUserInfo userInfo)
             {
-                FallbackInfo = result;
-                Info = FallbackInfo;
-                FallbackInfo = null;
-                if (Info != null)
+                if (userInfo != null)
                 {
-                    if (StringExtensions.Any(Info.exp_date))
+                    if (StringExtensions.Any(userInfo.exp_date))
                     {
-                        if (long.TryParse(Info.exp_date, out ExpiryTimestamp))
+                        if (long.TryParse(userInfo.exp_date, out ExpiryTimestamp))
                         {
-                            Info.exp_date = StringExtensions.UnixTimestampToString(ExpiryTimestamp);
+                            userInfo.exp_date = StringExtensions.UnixTimestampToString(ExpiryTimestamp);
                         }
                     }
                     else
                     {
-                        Info.exp_date = StringResolver.ResolveString(2108093345);
+                        userInfo.exp_date = StringResolver.ResolveString(2108093345);
                     }
-                    Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108093367), Info.status, Info.exp_date, Info.max_connections, Info.active_cons);
+                    Owner.NotificationMessage = string.Format(StringResolver.ResolveString(2108093367), userInfo.status, userInfo.exp_date, userInfo.max_connections, userInfo.active_cons);
                 }
                 else if (Owner.GetUserInfo() != null && StringExtensions.Any(Owner.GetUserInfo().exp_date))
                 {
-                    Name = Owner.reconnectButton.Visibility != Visibility.Visible
+                    Owner.NotificationMessage = Owner.reconnectButton.Visibility != Visibility.Visible
                         ? string.Format(StringResolver.ResolveString(2108093367), Owner.GetUserInfo().status, Owner.GetUserInfo().exp_date, Owner.GetUserInfo().max_connections, Owner.GetUserInfo().active_cons)
                         : string.Format(StringResolver.ResolveString(2108092423), Owner.GetUserInfo().exp_date);
-                    Owner.NotificationMessage = Name;
-                    Name = null;
                 }
-                Info = null;
                 Owner.SetShowingAccountInfo(false);
             }
 
@@ -628,7 +616,7 @@ namespace App.Player
 
             internal void AddEntry()
             {
-                parent.clipboard.owner.sourceEntries.Add(new belreren.M3U.Models.M3UEntry(parent.clipboard.owner.sourceEntries.Count + 1, entryName, parent.clipboard.text, null, logoSize));
+                parent.clipboard.owner.sourceEntries.Add(new M3UEntry(parent.clipboard.owner.sourceEntries.Count + 1, entryName, parent.clipboard.text, null, logoSize));
             }
         }
     }

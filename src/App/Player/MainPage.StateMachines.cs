@@ -80,9 +80,7 @@ namespace App.Player
 						bool locked = false;
 						if (checkUnlock)
 						{
-							secondInfo = unlockAwaiter.GetResult();
-							firstInfo = secondInfo;
-							if (firstInfo != 0)
+							if (unlockAwaiter.GetResult() != LoginResult.Ok)
 							{
 								owner.channelGroupBox.Text = StringExtensions.Empty;
 								locked = true;
@@ -154,12 +152,6 @@ namespace App.Player
 
 			private LoadingPage loadingPage;
 
-			private Storyboard storyboard;
-
-			private Storyboard storyboardCopy;
-
-			private string address;
-
 			private TaskAwaiter<string> addressAwaiter;
 
 			void IAsyncStateMachine.MoveNext()
@@ -173,9 +165,7 @@ namespace App.Player
 						loadingPage = new LoadingPage();
 						loadingPage.CancelButton.Visibility = Visibility.Hidden;
 						owner.PushPage(loadingPage);
-						storyboard = owner.FindStoryboard("blinkAnim");
-						storyboardCopy = storyboard.Clone();
-						storyboardCopy?.Begin(owner.reconnectIcon);
+						owner.FindStoryboard("blinkAnim").Clone().Begin(owner.reconnectIcon);
 						awaiter = ChannelService.HandshakeAsync(owner.GetMacAddress(), default(CancellationToken)).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
@@ -192,9 +182,7 @@ namespace App.Player
 						addressAwaiter = default(TaskAwaiter<string>);
 						state = num = -1;
 					}
-					address = awaiter.GetResult();
-					owner.SetPortalToken(address);
-					address = null;
+					owner.SetPortalToken(awaiter.GetResult());
 					loadingPage.IsArcsActive = false;
 					owner.PopPage();
 				}
@@ -259,11 +247,11 @@ namespace App.Player
 			{
 				if (owner.accountType == 'X')
 				{
-					((IEnumerable)items).ForEachEnumerable<XtreamSeries>(owner.AddXtreamSeriesGroup, default(CancellationToken));
+					items.ForEachEnumerable<XtreamSeries>(owner.AddXtreamSeriesGroup, default(CancellationToken));
 				}
 				else
 				{
-					((IEnumerable)items).ForEachEnumerable<MagCategory>(owner.AddMagSeriesGroup, default(CancellationToken));
+					items.ForEachEnumerable<MagCategory>(owner.AddMagSeriesGroup, default(CancellationToken));
 				}
 				UiDispatcher.InvokeWithPriority(owner.EnableSeriesGroupBox, DispatcherPriority.Send);
 			}
@@ -554,7 +542,7 @@ namespace App.Player
 								owner.clockTimer.Start();
 								owner.DigitalClock.Visibility = Visibility.Visible;
 							}
-							((UIElement)owner.videoView).Visibility = Visibility.Visible;
+							owner.videoView.Visibility = Visibility.Visible;
 							owner.PlaylistGrid.Visibility = Visibility.Hidden;
 							owner.SlidePlaylist();
 							owner.notificationPanel.Visibility = Visibility.Visible;
