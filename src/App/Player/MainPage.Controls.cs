@@ -183,8 +183,7 @@ namespace App.Player
                 EpgListItems.Count > 0)
             {
                 epgGuidePanel.EpgChannelName = StringResolver.ResolveString(2108094460) + mediaPlayer.MediaTitle;
-                var storyboard = FindStoryboard(StringResolver.ResolveString(2108094451));
-                storyboard.Begin(epgGuidePanel);
+                FindStoryboard(StringResolver.ResolveString(2108094451)).Begin(epgGuidePanel);
             }
             else if (epgGuidePanel.Visibility == Visibility.Visible)
             {
@@ -194,22 +193,19 @@ namespace App.Player
 
         private void FadeOutEpg(object sender, RoutedEventArgs e)
         {
-            var storyboard = FindStoryboard(StringResolver.ResolveString(2108094424));
-            storyboard.Begin(epgGuidePanel);
+            FindStoryboard(StringResolver.ResolveString(2108094424)).Begin(epgGuidePanel);
         }
 
         private void FadeOutInfo(object sender, RoutedEventArgs e)
         {
-            var storyboard = FindStoryboard(StringResolver.ResolveString(2108094424));
-            storyboard.Begin(channelInfoPanel);
+            FindStoryboard(StringResolver.ResolveString(2108094424)).Begin(channelInfoPanel);
         }
 
         private void ToggleInfoPanel(object sender, RoutedEventArgs e)
         {
             if (channelInfoPanel.Visibility != Visibility.Visible)
             {
-                var storyboard = FindStoryboard(StringResolver.ResolveString(2108094451));
-                storyboard.Begin(channelInfoPanel);
+                FindStoryboard(StringResolver.ResolveString(2108094451)).Begin(channelInfoPanel);
             }
             else if (channelInfoPanel.Visibility == Visibility.Visible)
             {

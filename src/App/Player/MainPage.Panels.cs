@@ -206,9 +206,7 @@ namespace App.Player
 
         private void OnRecordScheduleCancel(object sender, RoutedEventArgs e)
         {
-            Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108094424));
-            var sbClone = sb1.Clone();
-            sbClone.Begin(recordSchedulePanel);
+            FindStoryboard(StringResolver.ResolveString(2108094424)).Clone().Begin(recordSchedulePanel);
 
             if (!recordSchedulePanel.IsAlarmEnabled())
             {
@@ -223,9 +221,7 @@ namespace App.Player
 
         private void OnRecordScheduleOk(object sender, RoutedEventArgs e)
         {
-            Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108094424));
-            var sbClone = sb1.Clone();
-            sbClone.Begin(recordSchedulePanel);
+            FindStoryboard(StringResolver.ResolveString(2108094424)).Clone().Begin(recordSchedulePanel);
             DateTime startDate = recordSchedulePanel.GetAlarmDate();
             DateTime stopDate = recordSchedulePanel.GetClockDate();
 
@@ -273,9 +269,7 @@ namespace App.Player
                     EventScheduler.Clear();
                 }
                 
-                Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108095106));
-                var sbClone = sb1.Clone();
-                sbClone.Begin(recordSchedulePanel);
+                FindStoryboard(StringResolver.ResolveString(2108095106)).Clone().Begin(recordSchedulePanel);
             }
         }
 
@@ -283,17 +277,13 @@ namespace App.Player
         {
             if (mediaPlayer.IsMediaLoaded)
             {
-                Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108095106));
-                var sbClone = sb1.Clone();
-                sbClone.Begin(subtitleSearchPanel);
+                FindStoryboard(StringResolver.ResolveString(2108095106)).Clone().Begin(subtitleSearchPanel);
             }
         }
 
         private void HideSideFlyout(object sender, RoutedEventArgs e)
         {
-            Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108094424));
-            var sbClone = sb1.Clone();
-            sbClone.Begin(subtitleSearchPanel);
+            FindStoryboard(StringResolver.ResolveString(2108094424)).Clone().Begin(subtitleSearchPanel);
         }
 
         /// <summary>
@@ -402,15 +392,13 @@ namespace App.Player
         {
             if (PlaylistGrid.Visibility != Visibility.Visible)
             {
-                Storyboard sb1 = FindStoryboard(StringResolver.ResolveString(2108065432));
-                var sbClone = sb1.Clone();
-                sbClone.Completed += new EventHandler(HidePlaylistHandle);
-                sbClone.Begin(playlistHandle);
+                var fadeOut = FindStoryboard(StringResolver.ResolveString(2108065432)).Clone();
+                fadeOut.Completed += new EventHandler(HidePlaylistHandle);
+                fadeOut.Begin(playlistHandle);
                 var borderAnimation = new ThicknessAnimation(new Thickness(0, 0, -40, 0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
                 playlistHandle.BeginAnimation(FrameworkElement.MarginProperty, borderAnimation);
                 PlaylistGrid.Visibility = Visibility.Visible;
-                Storyboard showStoryboard = FindStoryboard(StringResolver.ResolveString(2108095176));
-                showStoryboard.Begin(PlaylistGrid);
+                FindStoryboard(StringResolver.ResolveString(2108095176)).Begin(PlaylistGrid);
                 var gridAnimation = new ThicknessAnimation(new Thickness(0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
                 PlaylistGrid.BeginAnimation(FrameworkElement.MarginProperty, gridAnimation);
                 this.Cursor = Cursors.Arrow;
@@ -458,9 +446,9 @@ namespace App.Player
 
         private void HidePlaylist(object sender, RoutedEventArgs e)
         {
-            Storyboard sbClone = FindStoryboard(StringResolver.ResolveString(2108065432)).Clone();
-            sbClone.Completed += new EventHandler(OnPlaylistHidden);
-            sbClone.Begin(PlaylistGrid);
+            Storyboard fadeOut = FindStoryboard(StringResolver.ResolveString(2108065432)).Clone();
+            fadeOut.Completed += new EventHandler(OnPlaylistHidden);
+            fadeOut.Begin(PlaylistGrid);
             double right = -MainWindow2.Settings.Instance.PlaylistWidth;
             var gridAnimation = new ThicknessAnimation(new Thickness(0, 0, right, 0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
             PlaylistGrid.BeginAnimation(FrameworkElement.MarginProperty, gridAnimation);

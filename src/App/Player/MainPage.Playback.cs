@@ -174,7 +174,7 @@ namespace App.Player
                         MainWindow2.Settings.Instance.PlayerUserAgent = userAgent;
                     }
                     mediaPlayer.SetUserAgent(userAgent);
-                    mediaPlayer.NetworkTimeout = (long)MainWindow2.Settings.Instance.NetworkTimeout;
+                    mediaPlayer.NetworkTimeout = MainWindow2.Settings.Instance.NetworkTimeout;
                     mediaPlayer.Volume = (int)VolumePlayer;
                     mediaPlayer.Contrast = (long)ContrastSlider.Value;
                     mediaPlayer.Brightness = (long)BrightnessSlider.Value;
@@ -244,8 +244,6 @@ namespace App.Player
                     streamCancellation.Dispose();
                     streamCancellation = null;
                 }
-                playEntry = null;
-                streamUrl = null;
             }
             catch (Exception ex)
             {
