@@ -112,7 +112,7 @@ namespace App.Player
                 {
                     Owner.logoCancellation.Cancel();
                 }
-                UiDispatcher.RunOnUi(new Action(ResetLoading));
+                UiDispatcher.RunOnUi(ResetLoading);
             }
 
             internal void ResetLoading()
@@ -146,7 +146,7 @@ namespace App.Player
                     return;
                 }
 
-                await UiDispatcher.InvokeForResult<Task>(new Func<Task>(loader.ApplyEntriesAsync), DispatcherPriority.Send);
+                await UiDispatcher.InvokeForResult<Task>(loader.ApplyEntriesAsync, DispatcherPriority.Send);
                 if (Owner.listCancellation != null && !Owner.listCancellation.IsCancellationRequested)
                 {
                     Owner.listCancellation.Cancel();
@@ -213,7 +213,7 @@ namespace App.Player
                 {
                     Info.Owner.listCancellation.Cancel();
                 }
-                UiDispatcher.RunOnUi(new Action(ResetLoading));
+                UiDispatcher.RunOnUi(ResetLoading);
             }
 
             internal void ResetLoading()
@@ -229,9 +229,9 @@ namespace App.Player
                 handler.entries = await PlaylistService.LoadFromFileAsync(Info.Url, Info.Owner.listCancellation.Token);
                 if (handler.entries != null && handler.entries.Count > 0)
                 {
-                    await UiDispatcher.PostWithSendPriority(new Action(handler.ApplyEntries));
+                    await UiDispatcher.PostWithSendPriority(handler.ApplyEntries);
                 }
-                UiDispatcher.InvokeBlocking(new Action(FinishLoading));
+                UiDispatcher.InvokeBlocking(FinishLoading);
             }
 
             internal void FinishLoading()
@@ -284,7 +284,7 @@ namespace App.Player
                     if (State != 0)
                     {
                         Owner.PostClearTrackMenus();
-                        awaiter = UiDispatcher.PostWithSendPriority(new Action(Owner.LoadTrackMenus)).GetAwaiter();
+                        awaiter = UiDispatcher.PostWithSendPriority(Owner.LoadTrackMenus).GetAwaiter();
                         if (!awaiter.IsCompleted)
                         {
                             State = 0;
@@ -333,7 +333,7 @@ namespace App.Player
                 {
                     Items.ForEachEnumerable<MagGenre>(Owner.AddMagChannelGroup, default(CancellationToken));
                 }
-                UiDispatcher.InvokeWithPriority(new Action(Owner.EnableChannelGroupBox), DispatcherPriority.Send);
+                UiDispatcher.InvokeWithPriority(Owner.EnableChannelGroupBox, DispatcherPriority.Send);
             }
         }
 
@@ -353,7 +353,7 @@ namespace App.Player
                 {
                     Items.ForEachEnumerable<MagCategory>(Owner.AddMagVodGroup, default(CancellationToken));
                 }
-                UiDispatcher.InvokeWithPriority(new Action(Owner.EnableVodGroupBox), DispatcherPriority.Send);
+                UiDispatcher.InvokeWithPriority(Owner.EnableVodGroupBox, DispatcherPriority.Send);
             }
         }
 
@@ -389,7 +389,7 @@ namespace App.Player
                 {
                     Owner.logoCancellation.Cancel();
                 }
-                UiDispatcher.RunOnUi(new Action(ResetLoading));
+                UiDispatcher.RunOnUi(ResetLoading);
             }
 
             internal void ResetLoading()
@@ -411,7 +411,7 @@ namespace App.Player
                     handler.request = await ChannelService.LoadVodCategoryAsync(GroupId, Owner.GetMacAddress(), Owner.GetPortalToken(), Owner.listCancellation.Token);
                 }
 
-                await UiDispatcher.InvokeForResult<Task>(new Func<Task>(handler.ReloadEntries), DispatcherPriority.Send);
+                await UiDispatcher.InvokeForResult<Task>(handler.ReloadEntries, DispatcherPriority.Send);
                 if (Owner.listCancellation != null && !Owner.listCancellation.IsCancellationRequested)
                 {
                     Owner.listCancellation.Cancel();
@@ -485,10 +485,10 @@ namespace App.Player
 
                     if (StringExtensions.Any(applier.SubtitlePath))
                     {
-                        UiDispatcher.InvokeBlocking(new Action(applier.ApplySubtitle));
+                        UiDispatcher.InvokeBlocking(applier.ApplySubtitle);
                     }
                 }
-                UiDispatcher.InvokeBlocking(new Action(FinishProcessing));
+                UiDispatcher.InvokeBlocking(FinishProcessing);
             }
 
             internal void FinishProcessing()

@@ -103,20 +103,20 @@ namespace App.Player
             if (!EventScheduler.HasEvents())
             {
                 scheduleTimer.Stop();
-                UiDispatcher.InvokeOnUi(new Action(OnRecordScheduleFinished));
+                UiDispatcher.InvokeOnUi(OnRecordScheduleFinished);
                 return;
             }
 
             switch (EventScheduler.TakeDue())
             {
                 case EventKind.Alarm:
-                UiDispatcher.InvokeOnUi(new Action(StartScheduledRecording));
+                UiDispatcher.InvokeOnUi(StartScheduledRecording);
                 break;
                 case EventKind.Clock:
-                UiDispatcher.InvokeOnUi(new Action(StopScheduledRecording));
+                UiDispatcher.InvokeOnUi(StopScheduledRecording);
                 break;
                 default:
-                UiDispatcher.InvokeOnUi(new Action(OnScheduledEvent));
+                UiDispatcher.InvokeOnUi(OnScheduledEvent);
                 break;
             }
         }
@@ -393,7 +393,7 @@ namespace App.Player
             if (PlaylistGrid.Visibility != Visibility.Visible)
             {
                 var fadeOut = FindStoryboard(StringResolver.ResolveString(2108065432)).Clone();
-                fadeOut.Completed += new EventHandler(HidePlaylistHandle);
+                fadeOut.Completed += HidePlaylistHandle;
                 fadeOut.Begin(playlistHandle);
                 var borderAnimation = new ThicknessAnimation(new Thickness(0, 0, -40, 0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));
                 playlistHandle.BeginAnimation(FrameworkElement.MarginProperty, borderAnimation);
@@ -447,7 +447,7 @@ namespace App.Player
         private void HidePlaylist(object sender, RoutedEventArgs e)
         {
             Storyboard fadeOut = FindStoryboard(StringResolver.ResolveString(2108065432)).Clone();
-            fadeOut.Completed += new EventHandler(OnPlaylistHidden);
+            fadeOut.Completed += OnPlaylistHidden;
             fadeOut.Begin(PlaylistGrid);
             double right = -MainWindow2.Settings.Instance.PlaylistWidth;
             var gridAnimation = new ThicknessAnimation(new Thickness(0, 0, right, 0), new Duration(new TimeSpan(0, 0, 0, 0, 300)));

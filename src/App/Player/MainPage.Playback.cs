@@ -267,7 +267,7 @@ namespace App.Player
 
         private async void PostClearTrackMenus()
         {
-            await UiDispatcher.PostWithSendPriority(new Action(ClearTrackMenus));
+            await UiDispatcher.PostWithSendPriority(ClearTrackMenus);
         }
 
 

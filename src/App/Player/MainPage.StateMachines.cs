@@ -104,7 +104,7 @@ namespace App.Player
 							owner.PushPage(closure.LoadingPage);
 							owner.channelLogoColumn.Visibility = Visibility.Hidden;
 							owner.sourceEntries.Clear();
-							TaskAwaiter loadAwaiter = Task.Run(new Func<Task>(closure.LoadAsync), owner.listCancellation.Token).GetAwaiter();
+							TaskAwaiter loadAwaiter = Task.Run(closure.LoadAsync, owner.listCancellation.Token).GetAwaiter();
 							if (!loadAwaiter.IsCompleted)
 							{
 								state = num = 1;

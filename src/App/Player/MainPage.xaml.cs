@@ -630,7 +630,7 @@ namespace App.Player
 				cancelHandler.loadingPage.CancelClick += new RoutedEventHandler(cancelHandler.OnCancelClick);
 				PushPage(cancelHandler.loadingPage);
 				sourceEntries.Clear();
-				Task.Run(new Func<Task>(cancelHandler.LoadEntriesAsync), listCancellation.Token);
+				Task.Run(cancelHandler.LoadEntriesAsync, listCancellation.Token);
 				return;
 			}
 			if (extension == StringResolver.ResolveString(2108094279) || extension == StringResolver.ResolveString(2108094296) || extension == StringResolver.ResolveString(2108094317) || extension == StringResolver.ResolveString(2108094310))
