@@ -3,5 +3,5 @@ namespace App.Player
 {
     public enum LoginResult { Ok = 0, Cancel, NoChange }
     public enum PanelMode { Fixed = 0 }
-    public enum RepeatMode { None = 0, Off = None, NoRepeat = None, All = 1, RepeatPlaylist = All, One = 2, RepeatTrack = One }
+    public enum RepeatMode { None = 0, All = 1, One = 2 }
 }

@@ -366,7 +366,7 @@ namespace App.Player
 
         private void ResetPlayback(object sender, RoutedEventArgs e)
         {
-            SetRepeatMode(default(RepeatMode));
+            SetRepeatMode(RepeatMode.None);
             SetCurrentEntry(null);
             if (mediaPlayer != null)
             {
@@ -802,7 +802,7 @@ namespace App.Player
             progressTimer?.Stop();
             hideControlsTimer?.Stop();
             mediaInfoTimer?.Stop();
-            SetRepeatMode(default(RepeatMode));
+            SetRepeatMode(RepeatMode.None);
             SetCurrentEntry(null);
             MainWindow2.Settings.SaveConfig();
             MainWindow2.Log.WriteLog(StringResolver.ResolveString(2108093747));

@@ -163,23 +163,23 @@ namespace App.Player
         {
             switch (MainWindow2.Settings.Instance.RepeatMode)
             {
-                case 0:
-                SetRepeatMode(RepeatMode.RepeatPlaylist);
-                MainWindow2.Settings.Instance.RepeatMode = 1;
+                case (int)RepeatMode.None:
+                SetRepeatMode(RepeatMode.All);
+                MainWindow2.Settings.Instance.RepeatMode = (int)RepeatMode.All;
                 this.RepeatIcon.Data = (Geometry)FindResource("repeat_all");
                 this.NotificationMessage = "Playlist looping is On";
                 MainWindow2.Log.WriteLog("RepeatHandler: Has toggled playlist looping ON");
                 break;
-                case 1:
-                SetRepeatMode(RepeatMode.RepeatTrack);
-                MainWindow2.Settings.Instance.RepeatMode = 2;
+                case (int)RepeatMode.All:
+                SetRepeatMode(RepeatMode.One);
+                MainWindow2.Settings.Instance.RepeatMode = (int)RepeatMode.One;
                 this.RepeatIcon.Data = (Geometry)FindResource("repeat_one");
                 this.NotificationMessage = "Track looping is On";
                 MainWindow2.Log.WriteLog("RepeatHandler: Has toggled track looping ON");
                 break;
                 default:
-                SetRepeatMode(RepeatMode.NoRepeat);
-                MainWindow2.Settings.Instance.RepeatMode = 0;
+                SetRepeatMode(RepeatMode.None);
+                MainWindow2.Settings.Instance.RepeatMode = (int)RepeatMode.None;
                 this.RepeatIcon.Data = (Geometry)FindResource("repeat_none");
                 this.NotificationMessage = "Playlist looping is Off";
                 MainWindow2.Log.WriteLog("RepeatHandler: Has toggled off playlist and track looping");

@@ -53,7 +53,7 @@ namespace App.Player
             epgNotificationPanel.ChannelLogo.Source = null;
             epgGuidePanel.ChannelLogo.Source = null;
             epgGuidePanel.ChannelLogo.Visibility = Visibility.Hidden;
-            SetRepeatMode(RepeatMode.Off);
+            SetRepeatMode(RepeatMode.None);
             SetCurrentEntry(null);
             mediaPlayer.LoopTimeOut = 50;
             HandleStopRecording(null, new RoutedEventArgs());
@@ -182,11 +182,11 @@ namespace App.Player
                     mediaPlayer.Hue = (long)HueSlider.Value;
                     switch (MainWindow2.Settings.Instance.RepeatMode)
                     {
-                        case 0:
-                            SetRepeatMode(RepeatMode.Off);
+                        case (int)RepeatMode.None:
+                            SetRepeatMode(RepeatMode.None);
                             RepeatIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108093127));
                             break;
-                        case 1:
+                        case (int)RepeatMode.All:
                             SetRepeatMode(RepeatMode.All);
                             RepeatIcon.Data = (Geometry)FindResource(StringResolver.ResolveString(2108093164));
                             break;

@@ -500,11 +500,11 @@ namespace App.Player
 							owner.PlaylistGrid.Margin = new Thickness(0.0, 0.0, rightMargin, 0.0);
 							switch (MainWindow2.Settings.Instance.RepeatMode)
 							{
-							case 0:
+							case (int)RepeatMode.None:
 								owner.SetRepeatMode(RepeatMode.None);
 								owner.RepeatIcon.Data = (Geometry)owner.FindResource("repeat_none");
 								break;
-							case 1:
+							case (int)RepeatMode.All:
 								owner.SetRepeatMode(RepeatMode.All);
 								owner.RepeatIcon.Data = (Geometry)owner.FindResource("repeat_all");
 								break;
